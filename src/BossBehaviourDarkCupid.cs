@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the base boss behaviour unchanged.
+/// </summary>
+public class BossBehaviourDarkCupid : BossBehaviour
+{
+    
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+public class DailyRewardSlut : MonoBehaviour
+{
+        public TextMeshProUGUI labelAmount;
+        public TextMeshProUGUI labelNumber;
+        public Image icon;
+        public Image background;
+        public GameObject amountBanner;
+
+        public Color textColorFutureDays;
+        public Color textColorToday;
+        public Color collectedColor;
+        public Color uncollectedColor;
+        public Color todayColor;
+        public float todayScale = 1.1f;
+
+        public void SetAsCollected()
+        {
+                icon.color = collectedColor;
+                background.color = collectedColor;
+                labelNumber.color = collectedColor;
+                amountBanner.SetActive(false);
+        }
+
+        /// <summary>
+        /// Enlarges the slot and replaces the day label with the today text.
+        /// </summary>
+        public void SetAsToday()
+        {
+                labelNumber.color = textColorToday;
+                background.color = todayColor;
+                gameObject.transform.localScale = Vector3.one * todayScale;
+                labelNumber.text = Loc.Get(224);
+        }
+
+        public void SetAsLastDay()
+        {
+                labelNumber.color = textColorToday;
+                labelNumber.text = Loc.Get(224);
+        }
+        /// <summary>
+        /// x is zero-based; the label shows x + 1, so slot 0 reads as day 1. The icon is loaded
+        /// from Resources by path.
+        /// </summary>
+        public void SetDay(GameConfig.DailyReward reward, int x)
+        {                
+                // Resets the scale and colours set by the today and collected states, so slots can
+                // be reused.
+                gameObject.transform.localScale = Vector3.one;
+                labelAmount.text = string.Format("{0}x", reward.amount);
+                icon.sprite = Resources.Load<Sprite>(reward.rewardIcon);
+                background.color = uncollectedColor;            
+                labelNumber.color = textColorFutureDays;
+                labelNumber.text = Loc.Get(222) + " " + (x+1).ToString();                
+        }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.Events;
+using Bosses;
+
+/// <summary>
+/// Uses BossMission behaviour unchanged.
+/// </summary>
+public class DarkCupidMission : BossMission
+{
+
+}

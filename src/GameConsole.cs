@@ -1,0 +1,50 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+#if UNITY_ASSERTIONS
+using UnityEngine.Assertions;
+#endif
+
+public class GameConsole : SingletonMonoPrefab<GameConsole>
+{
+    [SerializeField] private Button buttonClear;
+    [SerializeField] private TextMeshProUGUI labelLogs;
+    [SerializeField] private bool enableLogs = true;
+
+    public static void Log(string aMessage, bool aShowMethodName = false, int aFrame = 0)
+    {
+        if (Instance.enableLogs)
+        {
+            Instance.labelLogs.text += "\n" + aMessage;
+            Instance.buttonClear.gameObject.SetActive(true);
+        }
+
+        Debug.Log(aMessage);
+    }
+
+    public static void LogFormat(string v, params object[] objs)
+    {
+        if (Instance.enableLogs)
+        {
+            Instance.labelLogs.text += "\n" + string.Format(v, objs);
+            Instance.buttonClear.gameObject.SetActive(true);
+        }
+
+        Debug.LogFormat(v, objs);
+    }
+
+    protected override void OnCreation()
+    {
+        if (!enableLogs)
+            Destroy(transform.GetChild(0).gameObject);
+        else
+            buttonClear.onClick.AddListener(Clear);
+    }
+
+    private void Clear()
+    {
+        labelLogs.text = string.Empty;
+        Instance.buttonClear.gameObject.SetActive(false);
+    }
+}

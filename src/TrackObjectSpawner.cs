@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Base for track objects that spawn prefabs when activated and recycle them when deactivated.
+/// </summary>
+public abstract class TrackObjectSpawner : MonoBehaviour
+{
+    public abstract void AddPrefabsToPreinst(Dictionary<GameObject, int> allObjs);
+
+    /// <summary>
+    /// Registers the prefab together with every effect prefab its pickups use, including the
+    /// on-player effect of powerups, for pre-instantiation.
+    /// </summary>
+    public static void AddPrefabToPreinstListWithEffects(Dictionary<GameObject, int> allObjs, GameObject aPrefab)
+    {
+        Track.CachedObstacleConfig.AddToDic(aPrefab, allObjs);
+        PickUpAble[] pas = aPrefab.GetComponentsInChildren<PickUpAble>(true);
+        foreach (PickUpAble p in pas)
+        {
+            if (p.prefabEffect != null)
+            {
+                Track.CachedObstacleConfig.AddToDic(p.prefabEffect, allObjs);
+            }
+
+            Powerup poww = p as Powerup;
+            if (poww)
+            {
+                Track.CachedObstacleConfig.AddToDic(poww.prefabEffectOnPlayer, allObjs);
+            }
+        }
+    }
+
+    protected abstract void Spawn();
+
+    /// <summary>
+    /// Recycles any earlier children before spawning, so a reused piece does not accumulate
+    /// objects.
+    /// </summary>
+    public void ActivateTrackObjectSpawner()
+    {
+        if (transform.childCount > 0)
+        {
+            foreach (Transform t in transform)
+            {
+                MainObjRecycler.DestroyObj(t.gameObject);
+            }
+        }
+
+        Spawn();
+    }
+
+    public void DeactivateTrackObjectSpawner()
+    {
+        int count = 0;
+        // Children are copied to a list first, since recycling them during iteration would change
+        // the hierarchy being enumerated.
+        List<GameObject> gos = new List<GameObject>();
+
+        foreach (Transform t in transform)
+        {
+            gos.Add(t.gameObject);
+        }
+
+        foreach (GameObject go in gos)
+        {
+            count++;
+            MainObjRecycler.DestroyObj(go);
+        }
+    }
+
+    /// <summary>
+    /// Removes the editor-only visuals from the spawner and its children. Renderers on inactive
+    /// children are not included.
+    /// </summary>
+    protected virtual void Awake()
+    {
+        Renderer[] x = GetComponentsInChildren<Renderer>();
+
+        foreach (Renderer m in x)
+        {
+            Destroy(m);
+        }
+
+        MeshFilter[] y = GetComponentsInChildren<MeshFilter>();
+        foreach (MeshFilter m in y)
+        {
+            Destroy(m);
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using UnityEngine;
+
+/// <summary>
+/// Finds a scene object, then a Resources prefab, then creates an empty object.
+/// </summary>
+public class UnitySingleton<T> : MonoBehaviour where T : UnitySingleton<T> {
+    private static T instance;
+
+    public static T Instance {
+        get {
+            if (instance == null) {
+                instance = FindObjectOfType<T>();
+                if (instance == null) {
+                    GameObject prefab = Resources.Load(typeof(T).ToString()) as GameObject;
+                    if (prefab) {
+                        Instantiate(prefab);
+                        // Reads T from the prefab asset, not from the spawned copy, so instance
+                        // points to the asset.
+                        instance = prefab.GetComponent<T>();
+                    }
+                    if (prefab == null || instance == null) {
+                        GameObject go = new GameObject();
+                        go.name = typeof(T).ToString();
+                        var script = go.AddComponent<T>();
+                        instance = script;
+                    }
+                    // A scene object found by search does not get OnCreation here; its own Awake
+                    // handles that.
+                    instance.OnCreation();
+                }
+                // Runs on whatever was found or made, including the prefab asset case.
+                DontDestroyOnLoad(instance);
+            }
+            return instance;
+        }
+    }
+
+    public static bool InstanceExists => instance != null;
+
+    protected virtual void Awake() {
+        if (instance == null) {
+            instance = this as T;
+            instance.OnCreation();
+            DontDestroyOnLoad(this);
+        } else {
+            if (this != instance) {
+                Destroy(this.gameObject);
+            }
+        }
+    }
+    protected virtual void OnCreation() { }
+
+}
