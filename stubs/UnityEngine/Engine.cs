@@ -35,11 +35,18 @@ namespace UnityEngine.StandIn
         public static SceneData ActiveScene;
         public static bool QuitRequested;
         public static event Action EachFrame;
+        static readonly List<KeyValuePair<float, Action>> later = new List<KeyValuePair<float, Action>>();
+
+        /// <summary>Runs an action on a later frame, after the given seconds of real time (stand-ins use it for their answers).</summary>
+        public static void Later(Action action, float seconds = 0f)
+        {
+            later.Add(new KeyValuePair<float, Action>(Time.realtimeSinceStartup + Math.Max(seconds, FrameTime / 2f), action));
+        }
 
         public static void Reset()
         {
             foreach (GameObject g in objects.ToArray()) g.destroyed = true;
-            objects.Clear(); behaviours.Clear(); scenes.Clear(); pendingDestroy.Clear(); pendingLoads.Clear();
+            objects.Clear(); behaviours.Clear(); scenes.Clear(); pendingDestroy.Clear(); pendingLoads.Clear(); later.Clear();
             sceneList.Clear(); built.Clear();
             building = null; buildingDepth = 0; QuitRequested = false; EachFrame = null;
             scenes.Add(DontDestroyScene);
@@ -279,6 +286,7 @@ namespace UnityEngine.StandIn
             Physics.Step();
             foreach (MonoBehaviour mb in Running()) if (mb.started) Call(mb, "Update", null);
             Scheduler.Step(false);
+            foreach (var a in later.Where(p => p.Key <= Time.realtimeSinceStartup).ToList()) { later.Remove(a); a.Value(); }
             if (EachFrame != null) EachFrame();
             foreach (MonoBehaviour mb in Running()) if (mb.started) Call(mb, "LateUpdate", null);
             Scheduler.Step(true);
