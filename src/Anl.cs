@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ObleTix.Analytics;
-using Purchasing;
 
 public static class Anl
 {
@@ -67,6 +65,8 @@ public static class Anl
 		missionObstacles = 27,
 		mainScreen = 28,
 		removeUserswith = 29,
+		unlocking_new_level = 30,
+		unlocking_new_boss_episode = 31,
 	}
 
 	/// <summary>

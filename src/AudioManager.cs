@@ -4,7 +4,7 @@ using UnityEngine;
 /// </summary>
 public static class AudioExtensions
 {
-    public static void AMPlay(this AudioSource aSource, SoundReference aClip, bool aLoop)
+    public static void AMPlay(this AudioSource aSource, SoundReference aClip, bool aLoop = false)
     {
         SingletonMonoPrefab<AudioManager>.Instance.PlaySource(aClip, aSource, aLoop);
     }

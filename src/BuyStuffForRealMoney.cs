@@ -50,7 +50,7 @@ public abstract class BuyStuffForRealMoney : TransactionHandler
 
 		
 
-		if (PersistentSelfGeneratingSingleton<BillingManager>.Instance.GetPriceAndCurrency (out cost, out currency, GetIAPId(id))) 
+		if (PersistentSelfGeneratingSingleton<BillingManager>.Instance.GetPriceAndCurrency (ref cost, ref currency, GetIAPId(id))) 
 		{
 			if (cost.Equals(0))
 			{

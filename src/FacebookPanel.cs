@@ -126,7 +126,7 @@ public class FacebookPanel : MonoBehaviour
 		OperationalManager.Log("<color=008080ff>PopulateFronds</color>");
 		if(!loadedOk)
 		{
-			OperationalManager.Log("Populate friends won't work in facebook panel if OnAllFriendsScoreLoaded was called with false", isError : true);
+			OperationalManager.Log("Populate friends won't work in facebook panel if OnAllFriendsScoreLoaded was called with false", isCritical : true);
 			return;
 		}
 		loadingIndicator.SetActive(false);

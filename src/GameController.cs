@@ -545,13 +545,13 @@ public class GameController : SingletonMono<GameController>
         // A plain tap ends the step only when no swipe or obstacle tap is expected; the second
         // check also lets a tap end an "any direction" step. Neither applies while paused.
         if (model.controller.tutorialInfo != null &&
-            model.controller.tutorialInfo.waitForSwipe == TouchController.SwipeDirection.None &&
+            model.controller.tutorialInfo.waitForSwipe == TouchController.SwipeDirection.Null &&
             !model.controller.tutorialInfo.waitForObstacleTap && !isGamePaused)
         {
             isWaitingForGesture = false;
             Anl.LogTutorialStepEnd(model.controller.tutorialInfo.tutStepName, model.controller.tutorialInfo.tutStepId);
-            model.RestartTime();
-            view.DeactivateTutorialInstructions();
+            view.DeactivateTutorialInstructions(model.controller.tutorialInfo);
+            model.RestartTime(model.controller.tutorialInfo);
         }
 
         if (model.controller.tutorialInfo != null &&
@@ -559,21 +559,21 @@ public class GameController : SingletonMono<GameController>
         {
             isWaitingForGesture = false;
             Anl.LogTutorialStepEnd(model.controller.tutorialInfo.tutStepName, model.controller.tutorialInfo.tutStepId);
-            model.RestartTime();
-            view.DeactivateTutorialInstructions();
+            view.DeactivateTutorialInstructions(model.controller.tutorialInfo);
+            model.RestartTime(model.controller.tutorialInfo);
         }
     }
 
     public void OnTutorialObstacleTap()
     {
         if (model.controller.tutorialInfo != null &&
-            model.controller.tutorialInfo.waitForSwipe == TouchController.SwipeDirection.None &&
+            model.controller.tutorialInfo.waitForSwipe == TouchController.SwipeDirection.Null &&
             model.controller.tutorialInfo.waitForObstacleTap)
         {
             isWaitingForGesture = false;
             Anl.LogTutorialStepEnd(model.controller.tutorialInfo.tutStepName, model.controller.tutorialInfo.tutStepId);
-            model.RestartTime();
-            view.DeactivateTutorialInstructions();
+            view.DeactivateTutorialInstructions(model.controller.tutorialInfo);
+            model.RestartTime(model.controller.tutorialInfo);
         }
     }
 
@@ -584,8 +584,8 @@ public class GameController : SingletonMono<GameController>
         {
             isWaitingForGesture = false;
             Anl.LogTutorialStepEnd(model.controller.tutorialInfo.tutStepName, model.controller.tutorialInfo.tutStepId);
-            model.RestartTime();
-            view.DeactivateTutorialInstructions();
+            view.DeactivateTutorialInstructions(model.controller.tutorialInfo);
+            model.RestartTime(model.controller.tutorialInfo);
         }
     }
 

@@ -158,7 +158,7 @@ public class GameView : MonoBehaviour
         }
         // Swipe directions map to the instruction array with an offset of one, so the first real
         // direction uses index 0; None and Any have no instruction panel.
-        if (tutorialInfo.waitForSwipe != TouchController.SwipeDirection.None && tutorialInfo.waitForSwipe != TouchController.SwipeDirection.Any)
+        if (tutorialInfo.waitForSwipe != TouchController.SwipeDirection.Null && tutorialInfo.waitForSwipe != TouchController.SwipeDirection.Any)
             parentsForTutorialInstructions[(int)tutorialInfo.waitForSwipe - 1].SetActive(true);
         // Tutorial videos only play on collect missions, even when the step asks for one.
         if (tutorialInfo.showTutorialVideo  && isCollectMission)
@@ -210,7 +210,7 @@ public class GameView : MonoBehaviour
 
         if (tt != null)
         {
-            if (tt.waitForSwipe != TouchController.SwipeDirection.None && tt.waitForSwipe != TouchController.SwipeDirection.Any)
+            if (tt.waitForSwipe != TouchController.SwipeDirection.Null && tt.waitForSwipe != TouchController.SwipeDirection.Any)
                 parentsForTutorialInstructions[(int)tt.waitForSwipe - 1].SetActive(false);
 
             if (tt.enableControllerAfter)

@@ -1,5 +1,4 @@
 using System;
-using I2.Loc;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -106,17 +105,16 @@ public class MainMenuController : MonoBehaviour
 
     public void OnButtonPlay()
     {
-        // The flags are set before the interstitial so they already hold while the ad plays. A
-        // failed ad leaves the player on the menu with both flags set.
+        // The flags are set before the interstitial so they already hold while the ad plays. When
+        // no ad is shown the level loads at once.
         PluginManager.HideBanners();
         Constants.Instance.playerIsInLevel = true;
         SaveManager.Data.skipSchedulingThisTime = true;
 
         AdsManager.Instance.ShowInterstitial(
-            placement: "sceneTransitions",
-            onFailed: () => { },
-            onComplete: () => { GoToLevel(); },
-            onSkipped: () => { GoToLevel(); });
+            location: "sceneTransitions",
+            onClosed: () => { GoToLevel(); },
+            onFailed: () => { GoToLevel(); });
     }
 
     /// <summary>
@@ -126,9 +124,8 @@ public class MainMenuController : MonoBehaviour
     public void OnButtonPlayFree(Action onRvSuccesfull = null, Action onRvFailed = null)
     {
         AdsManager.Instance.ShowRewardedAd(
-            placement: "ButtonRVFreeRun",
-            onRewarded: null, 
-            onComplete: () => {
+            origin: "ButtonRVFreeRun",
+            onSuccess: () => {
                 OperationalManager.Log("rewarding user in shop for rw ad");
                 onRvSuccesfull?.Invoke();
                 GoToLevel();
@@ -186,9 +183,8 @@ public class MainMenuController : MonoBehaviour
         if (AdsManager.Instance.IsAdReady())
         {
             AdsManager.Instance.ShowRewardedAd(
-                placement: "DoubleDailyReward",
-                onRewarded: null, 
-                onComplete: () => {
+                origin: "DoubleDailyReward",
+                onSuccess: () => {
                     model.DoubleCurrentReward();
                     view.Update2XRewardButtonAndAmount();
                 },
@@ -209,13 +205,11 @@ public class MainMenuController : MonoBehaviour
 
     public void OnLevelButtonClick(PanelLevel aLevelInfo)
     {
-        // The details panel opens after the interstitial completes or is skipped; if the ad fails,
-        // nothing opens.
+        // The details panel opens after the interstitial closes, or at once when no ad is shown.
         AdsManager.Instance.ShowInterstitial(
-            placement: "preLevel",
-            onFailed: () => { },
-            onComplete: () => { UpdateLevelDetails(aLevelInfo); },
-            onSkipped: () => { UpdateLevelDetails(aLevelInfo); });
+            location: "preLevel",
+            onClosed: () => { UpdateLevelDetails(aLevelInfo); },
+            onFailed: () => { UpdateLevelDetails(aLevelInfo); });
     }
 
     public void OnToggleLocalNotifications(UnityEngine.UI.Toggle toggle)

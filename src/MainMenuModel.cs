@@ -194,6 +194,6 @@ public class MainMenuModel : MonoBehaviour
 
     public void PlayMenuMusic()
     {
-        AudioManager.Instance.PlayMusic(clipMusic, loop: true);
+        AudioManager.Instance.PlayMusic(clipMusic, aLoop: true);
     }
 }

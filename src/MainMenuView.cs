@@ -510,7 +510,7 @@ public class MainMenuView : MonoBehaviour
 		
 		Timer.CreateAndStartTimer(2, () =>
 		{
-			infiniteLevelsTicker.StartTicker();
+			infiniteLevelsTicker.StartTicker(1f);
 			buttonPlay.interactable = true;
 		});
 	}
@@ -649,7 +649,7 @@ public class MainMenuView : MonoBehaviour
 
 			if (levelTimeRemaining > 0)
 			{
-				infiniteLevelsTicker.StartTicker();
+				infiniteLevelsTicker.StartTicker(1f);
 			}
 
 			UpdateInfiniteLevelTime();

@@ -98,7 +98,7 @@ public class PanelLevel : MonoBehaviour
 		allMaterials[materialIndex].SetColor("_Color", color);
 	}
 
-	public void SetNewMaterial(Texture newTexture, int[] materialIndex)
+	public void SetNewMaterial(Texture newTexture, params int[] materialIndex)
 	{
 		for (int i = 0; i <= materialIndex.Length - 1; i++)
 		{

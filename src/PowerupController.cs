@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.MissionHandlerControl;
 
 /// <summary>
 /// Keeps the active powerups, ticks their timers, passes coin events to them and counts pickups for

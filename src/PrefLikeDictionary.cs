@@ -24,7 +24,7 @@ public class PrefLikeDictionary<T> {
         }
     }
 
-    public T Get(string aKey, T aDefault) {
+    public T Get(string aKey, T aDefault = default(T)) {
         
         if (dictionary.ContainsKey(aKey))
             return dictionary[aKey];

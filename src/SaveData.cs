@@ -441,8 +441,7 @@ public class SaveData
 
         public int Get(Currency aCurrency)
         {
-            //Hack!!!
-            return 55555555;
+            return dic.Get(aCurrency.ToString(), 0);
         }
 
         public void Set(Currency aCurrency, int aValue)
@@ -746,7 +745,7 @@ public class SaveData
         EpisodeInfo epInfo = SingletonMonoPrefab<LevelManager>.Instance.episodes[infiniteLevelIndex];
         foreach (EpisodeInfo.StickerData.StickerPictureInfo picInfo in epInfo.stickers.pictures)
         {
-            for (int i = 0; i < (picInfo.stickerCount + 2) ; i++)
+            for (int i = 0; i < ((int)picInfo.stickerCount + 2) ; i++)
             {
                 if (SaveManager.Data.stickerData.GetStickerCount(string.Format("EP_{0}_PIC_{1}_{2}", infiniteLevelIndex, j, i)) <= 0)
                     stickersMissing++;

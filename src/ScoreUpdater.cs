@@ -1,4 +1,3 @@
-using Com.ForbiddenByte.OSA.Examples.DataInjectorExample;
 using System.Collections;
 using System.Collections.Generic;
 using TMPro;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using Bosses;
 
 /// <summary>
 /// Uses BossMission behaviour unchanged.

@@ -28,7 +28,7 @@ public class Timer : MonoBehaviour {
     /// <summary>
     /// Creates and starts a blank timer gameobject with a Timer component.
     /// </summary>
-    public static Timer CreateAndStartTimer(float aTime, EventHandlerTimerExpired aOnTimerExpired, bool aRealTime) {
+    public static Timer CreateAndStartTimer(float aTime, EventHandlerTimerExpired aOnTimerExpired, bool aRealTime = false) {
         GameObject go = new GameObject("Timer");
         Timer timer = go.AddComponent<Timer>();
         timer.destroyOnExpired = true;

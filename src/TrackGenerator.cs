@@ -1,5 +1,4 @@
 using UnityEngine;
-using Constants;
 
 public class TrackGenerator : MonoBehaviour
 {
@@ -101,7 +100,7 @@ public class TrackGenerator : MonoBehaviour
 
 		// Shifting waits until the player is within 10 units past the start of a track in the
 		// first layer, so the reset happens only at a known track start.
-		if (layers[0].trackCurrentZ >= SingletonMonoPrefab<Constants.Constants>.Instance.resetMathDistance)
+		if (layers[0].trackCurrentZ >= SingletonMonoPrefab<Constants>.Instance.resetMathDistance)
 		{
 			foreach (Track track in layers[0].activeTracks)
 			{

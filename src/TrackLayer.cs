@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Com.ForbiddenByte.OSA.Examples.DataInjectorExample;
 using DG.Tweening;
 
 /// <summary>

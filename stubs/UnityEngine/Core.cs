@@ -189,6 +189,7 @@ namespace UnityEngine
     public static class GUI
     {
         public static void Box(Rect position, string text) { }
+        public static void Box(Rect position, Texture image) { }
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
     }

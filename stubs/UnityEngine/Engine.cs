@@ -45,7 +45,7 @@ namespace UnityEngine.StandIn
 
         public static void Reset()
         {
-            foreach (GameObject g in objects.ToArray()) g.destroyed = true;
+            foreach (GameObject g in objects.ToArray()) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
             objects.Clear(); behaviours.Clear(); scenes.Clear(); pendingDestroy.Clear(); pendingLoads.Clear(); later.Clear();
             sceneList.Clear(); built.Clear();
             building = null; buildingDepth = 0; QuitRequested = false; EachFrame = null;

@@ -71,7 +71,13 @@ namespace UnityEngine
             foreach (Object o in Engine.FindAll(typeof(T), false)) list.Add((T)o);
             return list.ToArray();
         }
-        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindAll(type, false)).ToArray(); }
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            List<Object> found = new List<Object>(Engine.FindAll(type, false));
+            Array result = Array.CreateInstance(type, found.Count);
+            for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
+            return (Object[])result;
+        }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

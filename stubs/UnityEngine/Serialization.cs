@@ -106,6 +106,7 @@ namespace UnityEngine.StandIn
                 if (concrete == null || typeof(MonoBehaviour).IsAssignableFrom(concrete) && !IsEngineType(concrete)) return null;
                 GameObject g = new GameObject(name);
                 g.tr.SetParent(parent, false);
+                if (typeof(UI.Selectable).IsAssignableFrom(concrete)) g.AddComponent<UI.Image>();
                 return g.AddComponent(concrete);
             }
             if (t.IsAbstract || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;

@@ -1,10 +1,13 @@
-// Stand-in for Unity's art assets (Unity engine): blank placeholders that keep the values set on them.
+// Stand-in for Unity's small art assets (Unity engine): Font, Mesh, Shader and ShaderVariantCollection are blank placeholders; nothing is drawn.
 namespace UnityEngine
 {
     public class Font : Object { }
-    public class Texture : Object { }
-    public class Texture2D : Texture { }
-    public class Sprite : Object { }
-    public class Material : Object { }
-    public class AudioClip : Object { }
+    public class Mesh : Object { }
+    public class Shader : Object { }
+
+    public class ShaderVariantCollection : Object
+    {
+        /// <summary>Compiles the shader variants ahead of use on a device; there is nothing to compile here.</summary>
+        public void WarmUp() { }
+    }
 }

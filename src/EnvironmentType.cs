@@ -1,0 +1,5 @@
+public enum EnvironmentType
+{
+    Street,
+    Roof
+}

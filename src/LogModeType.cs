@@ -1,0 +1,6 @@
+public enum LogModeType
+{
+    Off,
+    Critical,
+    Verbose
+}

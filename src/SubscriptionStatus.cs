@@ -1,0 +1,10 @@
+/// <summary>
+/// Sent to analytics by name.
+/// </summary>
+public enum SubscriptionStatus
+{
+    active,
+    canceled,
+    notActive,
+    notEligible
+}
