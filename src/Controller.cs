@@ -89,6 +89,8 @@ public class Controller : SingletonMono<Controller>
         body = own ? own.transform : transform;
         player = own ? own : FindObjectOfType<PlayerScript>();
         powerupController = GetComponentInParent<PowerupController>();
+        if (!powerupController)
+            powerupController = FindObjectOfType<PowerupController>();
         if (!touchController)
             touchController = FindObjectOfType<TouchController>();
         if (!characterHolder)
@@ -240,14 +242,14 @@ public class Controller : SingletonMono<Controller>
     #region Character and animations
 
     /// <summary>
-    /// Shows the model of aCharacter under characterHolder (instantiated from the CharacterManager
-    /// when it is not there yet) and hides the others.
+    /// Shows the player's model of aCharacter (instantiated under characterHolder from the
+    /// CharacterManager when the player has none yet) and hides the others.
     /// </summary>
     public void SetCharacter(MissionHandler.Characters aCharacter)
     {
         currentCharacter = aCharacter;
         CharacterInformation found = null;
-        foreach (CharacterInformation info in characterHolder.GetComponentsInChildren<CharacterInformation>(true))
+        foreach (CharacterInformation info in body.GetComponentsInChildren<CharacterInformation>(true))
         {
             info.gameObject.SetActive(info.character == aCharacter);
             if (info.character == aCharacter)
@@ -546,12 +548,14 @@ public class Controller : SingletonMono<Controller>
 
     void ClearMoves()
     {
-        isJumping = isChangingLane = isStumbling = false;
         if (isSliding)
             EndSlide();
         if (isWallrunning)
-            StopWallrun();
-        isWallrunning = false;
+        {
+            SetBool("Wallrun", false);
+            SetWallrunParticles(false);
+        }
+        isJumping = isWallrunning = isChangingLane = isStumbling = false;
         targetX = LaneX(trackIndex);
     }
 
