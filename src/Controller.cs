@@ -3,9 +3,7 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// The player's runner: three lanes, jump, slide and wallrun from swipes, forward speed from the
-/// level's curve, pickups and obstacle hits. Sits on the player object tagged "Player", whose own
-/// collider is a trigger.
+/// The player's runner: lanes, jump and slide from swipes, the level's speed, pickups and hits.
 /// </summary>
 public class Controller : SingletonMono<Controller>
 {
@@ -113,8 +111,7 @@ public class Controller : SingletonMono<Controller>
     #region Run
 
     /// <summary>
-    /// Back to the start of a run in the middle lane; stays disabled until the start sequence
-    /// enables it. The backwards-run direction set by a boss level is kept.
+    /// Back to the run's start in the middle lane, disabled until the start sequence enables it.
     /// </summary>
     public void Reset(TrackGenerator aTrackGenerator)
     {
@@ -152,8 +149,7 @@ public class Controller : SingletonMono<Controller>
     }
 
     /// <summary>
-    /// Back on the feet after a crash: at the death's custom respawn point, or the track's revive
-    /// point when that point says so, else where the crash happened.
+    /// Back on the feet where the crash happened, or at the death's respawn point when it has one.
     /// </summary>
     public void Revive()
     {
@@ -242,8 +238,7 @@ public class Controller : SingletonMono<Controller>
     #region Character and animations
 
     /// <summary>
-    /// Shows the player's model of aCharacter (instantiated under characterHolder from the
-    /// CharacterManager when the player has none yet) and hides the others.
+    /// Shows the player's model of aCharacter (from the CharacterManager if missing), hides the others.
     /// </summary>
     public void SetCharacter(MissionHandler.Characters aCharacter)
     {
@@ -425,7 +420,7 @@ public class Controller : SingletonMono<Controller>
     }
 
     /// <summary>
-    /// aDir -1 towards -x, 1 towards +x. Past an outer lane it starts a wallrun where a wall allows it.
+    /// aDir -1 towards -x, 1 towards +x; past an outer lane it wallruns where a wall allows it.
     /// </summary>
     void ChangeLane(int aDir)
     {
@@ -626,8 +621,7 @@ public class Controller : SingletonMono<Controller>
     #region Hits
 
     /// <summary>
-    /// Pickups are found by their PickUpAble and its trigger; any other solid collider that is not
-    /// tagged "ground" is an obstacle.
+    /// A PickUpAble's trigger is picked up; any other solid collider not tagged "ground" is an obstacle.
     /// </summary>
     void OnTriggerEnter(Collider other)
     {
@@ -657,8 +651,7 @@ public class Controller : SingletonMono<Controller>
     }
 
     /// <summary>
-    /// On a car roof the player vaults on; while changing lanes it stumbles back to the lane it
-    /// came from; otherwise it is a frontal crash, which a shield can absorb.
+    /// On a car it vaults, changing lanes it stumbles back, else it crashes (unless a shield saves it).
     /// </summary>
     void HitObstacle(Collider aObstacle)
     {
@@ -700,8 +693,7 @@ public class Controller : SingletonMono<Controller>
     }
 
     /// <summary>
-    /// Each frame of a jump (or slide) an obstacle found straight below the feet (or above the
-    /// lowered head, under standing height) counts once as jumped over (or slid under).
+    /// An obstacle straight below a jump (or over a slide, under standing height) counts once.
     /// </summary>
     void CountPassedObstacles()
     {
