@@ -7,7 +7,7 @@ public class AnalyticsManager : PersistentSelfGeneratingSingleton<AnalyticsManag
 {
 	private IAnalytics analyticsService = null;
 
-	internal void Init(IAnalytics analyticsServiceArg)
+	public void Init(IAnalytics analyticsServiceArg)
 	{
 		analyticsService = analyticsServiceArg;
 	}

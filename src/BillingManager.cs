@@ -23,7 +23,7 @@ public class BillingManager : PersistentSelfGeneratingSingleton<BillingManager>
 	private Action onPurchaseFail;
 	private Action<bool> onRestoreFinished;
 
-	internal void Init()
+	public void Init()
 	{
 		TabTaleManager.Instance.OnBillingInitialized += BillingInitializedHandler;
 		TabTaleManager.Instance.OnPurchaseCallback += PurchaseResultHandler;
