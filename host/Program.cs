@@ -21,10 +21,7 @@ public static class Program
     /// <summary>Starts the game from scene 0 and runs the commands until `quit` or the end of the input.</summary>
     public static void Run(TextReader input)
     {
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        Start.Register();
-        UnityEngine.SceneManagement.SceneManager.LoadScene(0);
-        Engine.Frame();
+        Boot();
         string line;
         while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
         {
@@ -36,7 +33,17 @@ public static class Program
         if (!Engine.QuitRequested) Engine.Quit();
     }
 
-    static bool Command(string line)
+    /// <summary>Registers what the editor's files would hold, loads scene 0 and runs its first frame.</summary>
+    public static void Boot()
+    {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Start.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+        Engine.Frame();
+    }
+
+    /// <summary>Runs one command; false once the game quits.</summary>
+    public static bool Command(string line)
     {
         string[] w = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
         string arg = w.Length > 1 ? w[1].Trim() : "";
