@@ -32,22 +32,14 @@ public class BillingManager : PersistentSelfGeneratingSingleton<BillingManager>
 	}
 
 	/// <summary>
-	/// Returns false, leaving price and currency as the caller set them, while billing is not ready
-	/// or the store has no price for the product.
+	/// Returns false, leaving price and currency as the caller set them, while billing is not ready.
 	/// </summary>
 	public bool GetPriceAndCurrency(ref decimal price, ref string currency, string productId)
 	{
 		if (!IsInitalized)
 			return false;
 
-		decimal storePrice = 0;
-		string storeCurrency = null;
-		TabTaleManager.Instance.GetBillingItems(productId, ref storePrice, ref storeCurrency);
-		if (string.IsNullOrEmpty(storeCurrency))
-			return false;
-
-		price = storePrice;
-		currency = storeCurrency;
+		TabTaleManager.Instance.GetBillingItems(productId, ref price, ref currency);
 		return true;
 	}
 
