@@ -1,6 +1,9 @@
 // Test support: each test plays from a clean engine and game state, with its own GAME_DATA_PATH folder, through the
 // start's scene list and prefabs and the host's commands.
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -41,17 +44,33 @@ public static class Play
         return w.ToString();
     }
 
-    /// <summary>The game's statics start over as in a new process (types whose statics are all plain fields).</summary>
+    static Dictionary<FieldInfo, object> pristine;
+
+    /// <summary>The game's and the stand-ins' statics start over as in a new process: each plain static field gets back
+    /// the value it had after its type was first initialised (a new instance of the same class for an object).</summary>
     static void ResetStatics()
     {
-        foreach (Assembly a in new[] { typeof(SaveManager).Assembly, typeof(UnityEngine.Object).Assembly })
-            foreach (Type t in a.GetTypes().Where(t => !t.ContainsGenericParameters))
-            {
-                FieldInfo[] statics = t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .Where(f => !f.IsLiteral).ToArray();
-                if (statics.Length == 0 || statics.Any(f => f.IsInitOnly)) continue;
-                foreach (FieldInfo f in statics) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
-            }
+        if (pristine == null)
+        {
+            pristine = new Dictionary<FieldInfo, object>();
+            foreach (Assembly a in new[] { typeof(SaveManager).Assembly, typeof(UnityEngine.Object).Assembly })
+                foreach (Type t in a.GetTypes().Where(t => !t.ContainsGenericParameters))
+                {
+                    RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral && !f.IsInitOnly) pristine[f] = Copy(f.GetValue(null));
+                }
+        }
+        foreach (var kv in pristine) kv.Key.SetValue(null, Copy(kv.Value));
+    }
+
+    static object Copy(object v)
+    {
+        if (v == null || v is string || v is Delegate || v.GetType().IsValueType) return v;
+        if (v is Array) return ((Array)v).Clone();
+        object copy = Activator.CreateInstance(v.GetType(), true);
+        if (v is IDictionary) foreach (DictionaryEntry e in (IDictionary)v) ((IDictionary)copy)[e.Key] = e.Value;
+        else if (v is IList) foreach (object e in (IList)v) ((IList)copy).Add(e);
+        return copy;
     }
 }

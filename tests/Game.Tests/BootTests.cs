@@ -1,0 +1,62 @@
+// Jobs 1-4: the start of the game in scene 0 (session count, SDK, age gate, consent panel).
+using System;
+using System.IO;
+using System.Linq;
+using TabTale.Plugins.PSDK;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class BootTests
+{
+    static string[] AgeUp(int times) { return Enumerable.Repeat("click ButtonAgeUp", times).ToArray(); }
+
+    [Fact]
+    public void EachStartCountsASessionAndTheSdkBecomesReady()
+    {
+        Play.Boot();
+        string log = Play.Do("wait 1");
+        Assert.Contains("PSDKREADYHANDLER", log);
+        Assert.Equal(1, SaveManager.Data.sessionCount);
+        Assert.Equal("Init", SceneManager.GetActiveScene().name);
+        Play.Do("quit");
+        Assert.Contains("\"sessionCount\": 1", File.ReadAllText(Path.Combine(Play.DataPath, "PlayerPrefs.txt")));
+
+        Play.Boot(keepData: true);
+        Play.Do("wait 1");
+        Assert.Equal(2, SaveManager.Data.sessionCount);
+    }
+
+    [Fact]
+    public void TheAgeGateAcceptsOnlyANumberThenSavesTheAgeAndGoesOn()
+    {
+        Play.Boot();
+        Play.Do("wait 1");
+        Assert.Contains("ButtonAccept [button] (disabled)", Play.Do("show CoppaMenu"));
+        Play.Do(AgeUp(9));
+        Play.Do("click ButtonAccept", "frames 2");
+        Assert.Equal(9, SaveManager.Data.age);
+        Assert.True(SaveManager.Data.isCoppaSet);
+        Assert.Equal(9, PSDKMgr.Instance.GetAudience().GetAge());
+        Assert.Equal("Splash", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void TheConsentPanelShowsForAFormTypeAndEachButtonSetsItsConsent()
+    {
+        Environment.SetEnvironmentVariable("PSDK_CONSENT_FORM", "Gdpr");
+        try
+        {
+            Play.Boot();
+            Play.Do("wait 1");
+            Assert.Contains("ConsentPanel", Play.Do("show"));
+            Play.Do("click ButtonNoThanksGDPR");
+            Assert.Equal(ConsentType.NPA, PSDKMgr.Instance.GetConsentService().GetConsent());
+            Assert.DoesNotContain("ConsentPanel", Play.Do("show"));
+        }
+        finally { Environment.SetEnvironmentVariable("PSDK_CONSENT_FORM", null); }
+
+        Play.Boot();
+        Play.Do("wait 1");
+        Assert.DoesNotContain("ConsentPanel", Play.Do("show"));
+    }
+}
