@@ -71,9 +71,9 @@ public class TrackGenerator : MonoBehaviour
 			}
 			tl.trackCurrentZ -= TrackPosZ;
 		}
-        // The distance travelled so far is stored before playerZ is shifted, so totals keep
+        // The shift is added to the distance travelled so far before playerZ is shifted, so totals keep
         // growing across origin resets.
-        controller.accumulatedPlayerZ += controller.playerZ;
+        controller.accumulatedPlayerZ += TrackPosZ;
 		controller.playerZ -= TrackPosZ;
 		playerTransform.transform.position -= new Vector3(0.0f, 0.0f, TrackPosZ);
 		cameraHolder.position -= new Vector3(0.0f, 0.0f, TrackPosZ);

@@ -13,10 +13,7 @@ public class UnitySingleton<T> : MonoBehaviour where T : UnitySingleton<T> {
                 if (instance == null) {
                     GameObject prefab = Resources.Load(typeof(T).ToString()) as GameObject;
                     if (prefab) {
-                        Instantiate(prefab);
-                        // Reads T from the prefab asset, not from the spawned copy, so instance
-                        // points to the asset.
-                        instance = prefab.GetComponent<T>();
+                        instance = Instantiate(prefab).GetComponent<T>();
                     }
                     if (prefab == null || instance == null) {
                         GameObject go = new GameObject();
@@ -28,7 +25,7 @@ public class UnitySingleton<T> : MonoBehaviour where T : UnitySingleton<T> {
                     // handles that.
                     instance.OnCreation();
                 }
-                // Runs on whatever was found or made, including the prefab asset case.
+                // Runs on whatever was found or made.
                 DontDestroyOnLoad(instance);
             }
             return instance;
