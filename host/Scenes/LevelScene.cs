@@ -1,10 +1,75 @@
-// Scene 4 "City" (the level scene that every MissionHandler.scene names): a placeholder until it is written.
+// Scene 4 "City" (the level scene that every MissionHandler.scene names), added on top of the game scene: the
+// environment that reports to GameController, the track generator with its layer (chunks, start chunks, the sideways
+// section), lights and fog. The tutorial starts on the chunks that hold its steps, a boss level holds its boss.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class Start
 {
     static void BuildLevelScene()
     {
-        Debug.Log("level City");
+        MissionHandler level = PersistentData.CurrentLevel;
+
+        LightAndFogPresets presets = B.New<LightAndFogPresets>("LightAndFog");
+        presets.gameObject.AddComponent<FogApply>();
+        presets.mainLight = B.New<Light>("Main Light", presets.transform);
+        presets.secondaryLight = B.New<Light>("Secondary Light", presets.transform);
+        presets.doesHaveSecondaryLight = true;
+        TimeOfDayManager timeOfDay = presets.gameObject.AddComponent<TimeOfDayManager>();
+        timeOfDay.light = presets.mainLight;
+        timeOfDay.extraNightLight1 = presets.secondaryLight;
+        timeOfDay.presets = new[]
+        {
+            new TimeOfDayManager.TimeOfDayModel { CameraBackgroundColor = new Color(0.5f, 0.75f, 1f), FogColor = presets.fogColor, LightIntensity = 1f },
+            new TimeOfDayManager.TimeOfDayModel { CameraBackgroundColor = new Color(0.05f, 0.05f, 0.2f), FogColor = new Color(0.1f, 0.1f, 0.3f), LightIntensity = 0.4f }
+        };
+        B.New<NightLightsActivator>("NightLights").objectsToActivate = new[] { B.Inactive(B.Go("StreetLamps")) };
+        B.New<ShadowColorizer>("ShadowColorizer");
+
+        if (level is BossMission)
+            LevelBoss();
+
+        TrackGenerator generator = B.New<TrackGenerator>("TrackGenerator");
+        TrackLayer layer = B.New<TrackLayer>("StreetLayer", generator.transform);
+        layer.gameObject.AddComponent<ObstacleFiles>();
+        layer.tracks = new List<GameObject> { B.Prefab("Tracks/Street"), B.Prefab("Tracks/Plaza") };
+        layer.startTracksAndTheirMaps = level is Tutorial
+            ? new List<ObstacleFiles.MapChunkPair> { TrackMap("Tutorial_Steps1", "Tutorial"), TrackMap("Tutorial_Steps2", "Tutorial") }
+            : new List<ObstacleFiles.MapChunkPair> { TrackMap("Start_Run", "Start") };
+        layer.sidewaysTrackConfig = LevelSideways();
+        generator.layers = new[] { layer };
+
+        EnvironmentManager environment = B.New<EnvironmentManager>("EnvironmentManager");
+        environment.timeOfDay = TimeOfDayManager.TimeOfDay.Day;
+        environment.envrionmentType = EnvironmentType.Street;
+        environment.trackGenerator = generator;
+        environment.skyBox = B.New<SkyScript>("Sky", environment.transform);
+        environment.skyBox.offset = new Vector3(0f, 100f, 600f);
+    }
+
+    /// <summary>After six to eight chunks, a sideways section of one or two middle chunks (lanes locked, camera to the side).</summary>
+    static Track.SpecialTrackSequence LevelSideways()
+    {
+        return new Track.SpecialTrackSequence
+        {
+            start = LevelSequencePart("SidewaysStart", "Sideways_Start"),
+            middle = LevelSequencePart("SidewaysMiddle", "Sideways_Middle"),
+            end = LevelSequencePart("SidewaysEnd", "Sideways_End"),
+            rate = new Track.Vector2Int1Float(6, 9, 0),
+            length = new Track.Vector2Int1Float(1, 3, 0)
+        };
+    }
+
+    static Track.SpecialTrackSequence.TracksAndObstacles LevelSequencePart(string chunk, string map)
+    {
+        return new Track.SpecialTrackSequence.TracksAndObstacles
+        {
+            tracks = new List<GameObject> { B.Prefab("Tracks/" + chunk) },
+            obstacleFiles = new List<TextAsset> { B.TextFile("Maps/" + map) }
+        };
+    }
+
+    static void LevelBoss()
+    {
     }
 }

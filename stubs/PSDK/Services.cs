@@ -49,6 +49,8 @@ namespace TabTale.Plugins.PSDK
     {
         public List<PsdkLoggedEvent> events = new List<PsdkLoggedEvent>();
         public List<KeyValuePair<string, IDictionary<string, object>>> engagements = new List<KeyValuePair<string, IDictionary<string, object>>>();
+        /// <summary>Whether a decision point answers at all (a test sets false: the request is sent, no answer comes).</summary>
+        public bool answersEngagement = true;
 
         public void LogEvent(long targets, string eventName, IDictionary<string, object> eventParams, bool timed)
         {
@@ -68,6 +70,7 @@ namespace TabTale.Plugins.PSDK
         {
             Debug.Log("PSDK engagement: " + decisionPoint);
             engagements.Add(new KeyValuePair<string, IDictionary<string, object>>(decisionPoint, parameters));
+            if (!answersEngagement) return true;
             Dictionary<string, object> answer = new Dictionary<string, object>();
             if (parameters != null) foreach (KeyValuePair<string, object> p in parameters) answer[p.Key] = p.Value;
             string gld = Environment.GetEnvironmentVariable("PSDK_ENGAGEMENT_GLD");
