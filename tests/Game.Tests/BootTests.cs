@@ -1,4 +1,4 @@
-// Jobs 1-4: the start of the game in scene 0 (session count, SDK, age gate, consent panel).
+// Jobs 1-4: the start of the game in scene 0 (session count, SDK, age gate, consent panel, OBB download).
 using System;
 using System.IO;
 using System.Linq;
@@ -58,5 +58,38 @@ public class BootTests
         Play.Boot();
         Play.Do("wait 1");
         Assert.DoesNotContain("ConsentPanel", Play.Do("show"));
+    }
+
+    [Fact]
+    public void WithNothingToDownloadTheObbStepLeavesTheAgeGateToGoOn()
+    {
+        Play.Boot();
+        Assert.False(PsdkObbDownloader.ShouldSplitBinaries());
+        Assert.Null(PsdkObbDownloader.GetMainOBBPath());
+        Assert.Contains("ButtonAccept", Play.Do("wait 1", "show CoppaMenu"));
+        Assert.Equal("Init", SceneManager.GetActiveScene().name);
+        Play.Do(AgeUp(3));
+        Play.Do("click ButtonAccept", "frames 2");
+        Assert.Equal("Splash", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void AnObbModeWithoutADownloaderOrAConfigWithoutRemoteAssetsDownloadsNothing()
+    {
+        string config = Path.Combine(UnityEngine.Application.streamingAssetsPath, "psdk_google.json");
+        try
+        {
+            File.WriteAllText(config, "{\"remoteAssets\": {\"mode\": \"OBB\", \"url\": \"https://obb.example.com\"}}");
+            Play.Boot();
+            Assert.True(PsdkObbDownloader.ShouldSplitBinaries());
+            Assert.False(PsdkObbDownloader.Download());
+            Assert.Contains("CoppaMenu", Play.Do("wait 1", "show"));
+
+            File.WriteAllText(config, "{\"global\": {\"googlePlayLicenceKey\": \"KEY\"}}");
+            Play.Boot();
+            Assert.False(PsdkObbDownloader.ShouldSplitBinaries());
+            Assert.Contains("CoppaMenu", Play.Do("wait 1", "show"));
+        }
+        finally { File.Delete(config); }
     }
 }

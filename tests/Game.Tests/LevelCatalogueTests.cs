@@ -1,0 +1,57 @@
+// Job 9: the level catalogue built on first access: level indexes across episodes, goals and stars from the config,
+// next and previous links, the infinite levels and the A/B level swap.
+using System;
+using Xunit;
+
+public class LevelCatalogueTests
+{
+    [Fact]
+    public void TheCatalogueNumbersLinksAndFillsTheLevelsFromTheConfig()
+    {
+        Play.Boot();
+        SplashTests.ToSplash();
+        EpisodeInfo[] episodes = LevelManager.Instance.episodes;
+        MissionHandler[] ep1 = episodes[0].levels, ep2 = episodes[1].levels;
+        for (int i = 0; i < 10; i++)
+        {
+            Assert.Equal(i, ep1[i].levelIndex);
+            Assert.Equal(10 + i, ep2[i].levelIndex);
+        }
+        Assert.Equal("Level_03", ep1[2].name);
+        Assert.Equal(new[] { 50, 100, 150 }, ep1[1].goals);
+        Assert.Equal(new[] { 3, 6, 9 }, ep2[4].goals);
+        Assert.Same(ep1[2], ep1[1].nextLevel);
+        Assert.Same(ep1[0], ep1[1].previousLevel);
+        Assert.Same(ep2[0], ep1[9].nextLevel);
+        Assert.Null(ep2[0].previousLevel);
+        Assert.Same(episodes[1], episodes[0].nextEpisode);
+        Assert.Equal(new[] { 10, 20 }, new[] { episodes[0].starsNeededForCompletion, episodes[1].starsNeededForCompletion });
+        InfiniteLevel infinite = (InfiniteLevel)LevelManager.Instance.infiniteLevels[1];
+        Assert.Equal(1, infinite.levelIndex);
+        Assert.Equal(3, infinite.scoreMultiplier);
+    }
+
+    [Fact]
+    public void TheConfigsTestIndexSwapsInTheVariantLevel()
+    {
+        try
+        {
+            Environment.SetEnvironmentVariable("PSDK_ENGAGEMENT_GLD", "GLD_B");
+            Play.Boot();
+            SplashTests.ToSplash();
+        }
+        finally { Environment.SetEnvironmentVariable("PSDK_ENGAGEMENT_GLD", null); }
+        LevelManager manager = LevelManager.Instance;
+        MissionHandler[] ep1 = manager.episodes[0].levels;
+        MissionHandler variant = ep1[2];
+        Assert.Equal("Level_03_B", variant.name);
+        Assert.Same(manager.episodes[0].transform, variant.transform.parent);
+        Assert.Equal(2, variant.transform.GetSiblingIndex());
+        Assert.Equal(2, variant.levelIndex);
+        Assert.Equal(new[] { 40, 80, 120 }, variant.goals);
+        Assert.Same(variant, ep1[1].nextLevel);
+        Assert.Same(ep1[3], variant.nextLevel);
+        Assert.Same(manager.transform, manager.transform.Find("Level_03").parent);
+        Assert.Equal(new[] { 40, 80, 120 }, ep1[1].goals);
+    }
+}
