@@ -83,7 +83,7 @@ public static class Program
         return false;
     }
 
-    /// <summary>The active objects of the loaded scenes as a tree, with the text of each label (in place of the screen).</summary>
+    /// <summary>The active objects of the loaded scenes as a tree, with the text of each label and where the runner is (in place of the screen).</summary>
     public static string Show(string name)
     {
         StringBuilder b = new StringBuilder();
@@ -122,6 +122,7 @@ public static class Program
         if (sel != null && !sel.interactable) d.Append(" (disabled)");
         Image image = g.GetComponent<Image>();
         if (image != null && image.enabled && image.sprite != null && image.sprite.name.Length > 0) d.Append(" <").Append(image.sprite.name).Append('>');
+        if (g.GetComponent<CharacterController>() != null) d.Append(" at ").Append(g.transform.position.ToString("F1"));
         return d.ToString().Replace("\n", "\\n");
     }
 }
