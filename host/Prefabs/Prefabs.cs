@@ -10,6 +10,7 @@ public static partial class Start
         RegisterDailyRewardIcons();
         RegisterTrackPrefabs();
         RegisterShopPrefabs();
+        RegisterBossPrefabs();
     }
 
     static partial void RegisterTrackPrefabs();

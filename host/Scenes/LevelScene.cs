@@ -26,9 +26,6 @@ public static partial class Start
         B.New<NightLightsActivator>("NightLights").objectsToActivate = new[] { B.Inactive(B.Go("StreetLamps")) };
         B.New<ShadowColorizer>("ShadowColorizer");
 
-        if (level is BossMission)
-            LevelBoss();
-
         TrackGenerator generator = B.New<TrackGenerator>("TrackGenerator");
         TrackLayer layer = B.New<TrackLayer>("StreetLayer", generator.transform);
         layer.gameObject.AddComponent<ObstacleFiles>();
@@ -38,6 +35,8 @@ public static partial class Start
             : new List<ObstacleFiles.MapChunkPair> { TrackMap("Start_Run", "Start") };
         layer.sidewaysTrackConfig = LevelSideways();
         generator.layers = new[] { layer };
+        if (level is BossMission)
+            LevelBoss(presets, layer);
 
         EnvironmentManager environment = B.New<EnvironmentManager>("EnvironmentManager");
         environment.timeOfDay = TimeOfDayManager.TimeOfDay.Day;
@@ -67,9 +66,5 @@ public static partial class Start
             tracks = new List<GameObject> { B.Prefab("Tracks/" + chunk) },
             obstacleFiles = new List<TextAsset> { B.TextFile("Maps/" + map) }
         };
-    }
-
-    static void LevelBoss()
-    {
     }
 }
