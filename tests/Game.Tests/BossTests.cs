@@ -38,6 +38,21 @@ public class BossTests
         return lane;
     }
 
+    /// <summary>Taps every bubble until the boss has taken its five hits (checking the state once before the last one);
+    /// the lanes the bubbles were thrown in.</summary>
+    static HashSet<int> FightTheBoss(MissionHandler level, Action beforeLastHit)
+    {
+        HashSet<int> lanes = new HashSet<int>();
+        for (int i = 0; i < 300 && level.currentProgress < 5; i++)
+        {
+            if (level.currentProgress == 4 && beforeLastHit != null) { beforeLastHit(); beforeLastHit = null; }
+            int? lane = TapBubble();
+            if (lane == null) Play.Do("wait 0.1");
+            else lanes.Add(lane.Value);
+        }
+        return lanes;
+    }
+
     [Fact]
     public void TappedBubblesHitTheStormyBossUntilItDiesAndTheLevelIsWon()
     {
@@ -47,18 +62,11 @@ public class BossTests
         Assert.NotNull(Object.FindObjectOfType<SidekickBehaviour>());
         LightAndFogPresets light = Object.FindObjectOfType<LightAndFogPresets>();
         Color sunny = light.fogColor;
-        HashSet<int> lanes = new HashSet<int>();
-        for (int i = 0; i < 300 && level.currentProgress < 5; i++)
+        HashSet<int> lanes = FightTheBoss(level, () =>
         {
-            int? lane = TapBubble();
-            if (lane == null) { Play.Do("wait 0.1"); continue; }
-            lanes.Add(lane.Value);
-            if (level.currentProgress == 4)
-            {
-                Assert.Equal(0, SaveManager.Data.GetStarsForLevel(level));
-                Assert.Equal(boss.weatherChanger.finalFogColor, light.fogColor);
-            }
-        }
+            Assert.Equal(0, SaveManager.Data.GetStarsForLevel(level));
+            Assert.Equal(boss.weatherChanger.finalFogColor, light.fogColor);
+        });
         Assert.Equal(5, level.currentProgress);
         Assert.True(lanes.Count > 1);
         Assert.Equal(3, SaveManager.Data.GetStarsForLevel(level));
@@ -66,5 +74,39 @@ public class BossTests
         Play.Do("wait 6");
         Assert.Equal(sunny, light.fogColor);
         Assert.True(Object.FindObjectOfType<GameView>().parentWinScreen.activeSelf);
+    }
+
+    [Fact]
+    public void AfterAPassedLevelASubscriberPlaysTheVipMissionAndItsChestOpensAtOnce()
+    {
+        MissionHandler boss = ToLevel(9);
+        FightTheBoss(boss, null);
+        Play.Do("wait 6", "click ButtonPlayVip");
+        GameObject page = Object.FindObjectOfType<SubscriptionButton>().transform.parent.gameObject;
+        Assert.True(page.activeSelf);
+        Play.Do("click ButtonSubscribe", "frames 5");
+        Assert.False(Constants.Instance.IsSubscribed);
+        Assert.True(page.activeSelf);
+        Assert.Same(boss, PersistentData.CurrentLevel);
+
+        PsdkBilling.SetPaidForTests(true);
+        Play.Do("click ButtonSubscribe", "wait 3", "click ButtonEpisodePlay", "wait 1");
+        MissionHandler vip = PersistentData.CurrentLevel;
+        Assert.Same(boss.vipMission, vip);
+        Assert.Equal("vip", SaveManager.Data.lastSelectedLevelType);
+        Assert.True(Constants.Instance.IsSubscribed);
+
+        // The ladybugs of the VIP goal, each through the handler that a coin's pickup calls.
+        Coin coin = Object.FindObjectOfType<Coin>();
+        for (int i = 0; i < vip.goals[2]; i++) GameController.Instance.OnCoinPickup(coin);
+        int ladybugs = SaveManager.Data.economy.Get(Currency.Ladybugs);
+        Play.Do("wait 2");
+        ChestRewardMenu chest = Object.FindObjectOfType<ChestRewardMenu>();
+        Assert.True(chest.transform.Find("Chest3D_Vip").gameObject.activeSelf);
+        Assert.Empty(SaveManager.Data.chestData.availableChests);
+        Assert.True(SaveManager.Data.economy.Get(Currency.Ladybugs) > ladybugs);
+        Play.Do("click ButtonCollectChestReward", "frames 2");
+        Assert.True(Object.FindObjectOfType<GameView>().parentWinScreen.activeSelf);
+        Assert.Equal("MISSION COMPLETE!", Object.FindObjectsOfType<TMPro.TextMeshProUGUI>().First(t => t.name == "LabelLevelComplete").text);
     }
 }
