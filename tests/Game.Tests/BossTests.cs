@@ -12,7 +12,7 @@ public class BossTests
 {
     /// <summary>A game whose tutorial is done starts at the map; from there the game's own load path opens the level
     /// (episode 1, level index given) and its Play button starts the run.</summary>
-    internal static MissionHandler ToLevel(int index)
+    internal static MissionHandler ToLevel(int index, Action atTheMap = null)
     {
         Play.Boot();
         SplashTests.ToSplash();
@@ -21,6 +21,7 @@ public class BossTests
         Play.Do("quit");
         Play.Boot(keepData: true);
         Play.Do("wait 2");
+        if (atTheMap != null) atTheMap();
         MainMenuModel.LoadLevel(LevelManager.Instance.episodes[0].levels[index]);
         Play.Do("wait 3", "click ButtonEpisodePlay");
         return PersistentData.CurrentLevel;
@@ -77,6 +78,17 @@ public class BossTests
     }
 
     [Fact]
+    public void AnUntappedBubbleRollingDownTheRunnersLaneCrashesHimBeforeAnyHit()
+    {
+        MissionHandler level = ToLevel(9);
+        Controller runner = Object.FindObjectOfType<Controller>();
+        for (int i = 0; i < 150 && runner.IsPlayerAlive(); i++) Play.Do("wait 0.1");
+        Assert.Equal("Bubble", runner.lastObstacleHit);
+        Assert.Equal(0, level.currentProgress);
+        Assert.Contains("ReviveMenu", Play.Do("wait 3", "show Canvas"));
+    }
+
+    [Fact]
     public void AfterAPassedLevelASubscriberPlaysTheVipMissionAndItsChestOpensAtOnce()
     {
         MissionHandler boss = ToLevel(9);
@@ -108,5 +120,29 @@ public class BossTests
         Play.Do("click ButtonCollectChestReward", "frames 2");
         Assert.True(Object.FindObjectOfType<GameView>().parentWinScreen.activeSelf);
         Assert.Equal("MISSION COMPLETE!", Object.FindObjectsOfType<TMPro.TextMeshProUGUI>().First(t => t.name == "LabelLevelComplete").text);
+    }
+
+    [Fact]
+    public void ASubscribersMagnetChargeSpawnsAMagnetAndAMultiplierThenTheRefillCountdownShows()
+    {
+        // Subscribed on the map (what its subscribe button calls), then a level of the episode.
+        ToLevel(1, () => { PsdkBilling.SetPaidForTests(true); Constants.Instance.BuySubscription(null); });
+        string tutorial = Play.Do("wait 1", "show PopUpMessager");
+        Assert.Contains("Tap here to use a VIP magnet!", tutorial);
+        Assert.True(TimeManager.CustomTimeScale < 0.01f);
+        Play.Do("wait 5");
+        Assert.True(SaveManager.Data.subMagnetsTutorialShown);
+        Assert.Equal(1f, TimeManager.CustomTimeScale);
+
+        Assert.Contains("LabelMagnetsCount: \"3\"", Play.Do("show SubscriptionMagnets"));
+        Play.Do("click ButtonUseSubMagnet", "frames 2");
+        PowerupController powerups = Object.FindObjectOfType<PowerupController>();
+        Assert.Contains(powerups.currentPowerups, p => p is Magnet && p.duration == 15f);
+        Assert.Contains(powerups.currentPowerups, p => p is Multiplier && p.duration == 15f);
+        Assert.Equal(2, SaveManager.Data.subscriptionMagnetsCount);
+        string refill = Play.Do("click ButtonUseSubMagnet", "click ButtonUseSubMagnet", "frames 2", "show SubscriptionMagnets");
+        Assert.Equal(0, SaveManager.Data.subscriptionMagnetsCount);
+        Assert.Matches("LabelRefillTime: \"\\d+h \\d+m\"", refill);
+        Assert.DoesNotContain("ButtonUseSubMagnet", refill);
     }
 }
