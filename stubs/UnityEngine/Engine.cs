@@ -173,7 +173,7 @@ namespace UnityEngine.StandIn
                 List<GameObject> all = g.Walk(true).ToList();
                 foreach (GameObject x in all) foreach (Component k in x.components.ToArray()) Teardown(k, x.activeInHierarchy);
                 foreach (GameObject x in all) x.destroyed = true;
-                if (g.tr.parentTr != null) g.tr.parentTr.children.Remove(g.tr);
+                if (g.tr.parentTr != null) g.tr.parentTr.children.RemoveAll(t => ReferenceEquals(t, g.tr));
                 objects.RemoveAll(x => x.destroyed);
             }
             else if (c is Transform) DestroyNow(c.go);
