@@ -317,7 +317,7 @@ public class EpisodeStickerMenu : MonoBehaviour
 
             int picNumStickers = 0;
 
-            var stickerHolders = holder.GetComponentsInChildren<StickerHolder>();
+            var stickerHolders = holder.GetComponentsInChildren<StickerHolder>(true);
             // Assumes exactly three sticker holders per page, matching the "/3" label; fewer
             // throws.
             for (int j = 0; j < 3; j++)
