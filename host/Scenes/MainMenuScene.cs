@@ -125,7 +125,7 @@ public static partial class Start
         view.parentForBulletPointsOn3DMap = B.Go("MapPoints", map3D).transform;
         view.parentForBulletPointsOn3DMapInfinite = B.Go("MapPointsEndless", map3D).transform;
         MapUnlocker unlocker = B.New<MapUnlocker>("MapUnlocker", map3D);
-        unlocker.mapAreaLength = MenuPinSpacing * 10f;
+        unlocker.mapAreaLength = MenuPinSpacing * levels.episodes[0].levels.Length;
         unlocker.forceField = B.Go("ForceField", unlocker.gameObject);
         unlocker.mapAreas = new Transform[levels.episodes.Length];
         int index = 0;
