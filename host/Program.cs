@@ -58,9 +58,14 @@ public static class Program
                 Input.Tap(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
                 Engine.Frames(2);
                 break;
+            case "swipe":
+                float[] s = Array.ConvertAll(arg.Split(' '), v => float.Parse(v, CultureInfo.InvariantCulture));
+                Input.Swipe(new Vector2(s[0], s[1]), new Vector2(s[2], s[3]));
+                Engine.Frames(3);
+                break;
             case "show": Console.Write(Show(arg)); break;
             case "quit": Engine.Quit(); return false;
-            default: Console.WriteLine("unknown command: " + w[0] + " (frames N, wait S, click NAME, key NAME, tap X Y, show [NAME], quit)"); break;
+            default: Console.WriteLine("unknown command: " + w[0] + " (frames N, wait S, click NAME, key NAME, tap X Y, swipe X1 Y1 X2 Y2, show [NAME], quit)"); break;
         }
         return true;
     }

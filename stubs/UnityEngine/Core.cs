@@ -89,6 +89,26 @@ namespace UnityEngine
             });
         }
 
+        /// <summary>A swipe: the finger (and the mouse button it simulates) goes down at from this frame, is dragged to
+        /// to on the next and lifted on the one after.</summary>
+        public static void Swipe(Vector2 from, Vector2 to)
+        {
+            mousePosition = from;
+            mouseHeld[0] = mouseDown[0] = true;
+            touchList.Add(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
+            next.Add(() =>
+            {
+                mousePosition = to;
+                mouseHeld[0] = true;
+                touchList.Add(new Touch { fingerId = 0, position = to, phase = TouchPhase.Moved });
+                next.Add(() =>
+                {
+                    mouseHeld[0] = false; mouseUp[0] = true;
+                    touchList.Add(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended });
+                });
+            });
+        }
+
         internal static void EndFrame()
         {
             down.Clear(); up.Clear(); touchList.Clear();
