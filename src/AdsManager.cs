@@ -148,10 +148,11 @@ public class AdsManager : PersistentSelfGeneratingSingleton<AdsManager>
 			return;
 		}
 
-		// This branch returns without calling onFailed, unlike the other rejection paths.
 		if (Constants.Instance.AdsDisabledForever)
 		{
 			areInterstitialsEnabled = false;
+			if(onFailed != null)
+				onFailed ();
 			return;
 		}
 

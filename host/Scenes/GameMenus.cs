@@ -59,6 +59,7 @@ public static partial class Start
     static void GamePauseMenu(Transform canvas, GameController game, GameView view)
     {
         GameObject pause = B.Inactive(B.Go("PauseMenu", canvas));
+        pause.AddComponent<CustomScreenScaler>().applyBannerAdMargin = true;
         B.Set(view, "parentMenuPause", pause);
         view.labelPauseMenuTitle = B.Tmp("LabelPauseTitle", pause.transform);
         view.labelPauseDescription = B.Tmp("LabelPauseDescription", pause.transform);

@@ -1,4 +1,4 @@
-// Stand-in for the publisher SDK's ad services (PSDK): a plain stand-in; rewarded and interstitial ads are ready, a shown ad closes as watched a second later through the SDK's events, banners keep their state.
+// Stand-in for the publisher SDK's ad services (PSDK): a plain stand-in; rewarded and interstitial ads are ready, a shown ad closes a second later through the SDK's events, as watched unless a test says otherwise, banners keep their state.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -39,6 +39,8 @@ namespace TabTale.Plugins.PSDK
         public int shownCount;
         /// <summary>Seconds an ad stays on screen before it closes as watched.</summary>
         public float adSeconds = 1f;
+        /// <summary>Whether the player watches a shown ad to the end (a test sets false: it closes unwatched).</summary>
+        public bool watched = true;
 
         public bool Setup()
         {
@@ -65,13 +67,14 @@ namespace TabTale.Plugins.PSDK
                 if (ev.pauseGameMusicEvent != null) ev.pauseGameMusicEvent(true);
                 if (ev.onRewardedAdWillShowEvent != null) ev.onRewardedAdWillShowEvent();
             });
+            bool result = watched;
             PsdkEventSystem.Later(() =>
             {
                 showing = false;
-                Debug.Log("PSDK: rewarded ad closed, watched");
+                Debug.Log("PSDK: rewarded ad closed, " + (result ? "watched" : "not watched"));
                 PsdkEventSystem ev = PsdkEventSystem.Instance;
                 if (ev.pauseGameMusicEvent != null) ev.pauseGameMusicEvent(false);
-                if (ev.onRewardedAdDidClosedWithResultEvent != null) ev.onRewardedAdDidClosedWithResultEvent(true);
+                if (ev.onRewardedAdDidClosedWithResultEvent != null) ev.onRewardedAdDidClosedWithResultEvent(result);
                 PsdkEventSystem.Later(() => { if (PsdkEventSystem.Instance.onRewardedAdIsReadyEvent != null) PsdkEventSystem.Instance.onRewardedAdIsReadyEvent(); });
             }, adSeconds);
             return true;
