@@ -92,6 +92,8 @@ namespace TabTale.Plugins.PSDK
         /// <summary>The location on screen, or null.</summary>
         public string showing;
         public float adSeconds = 1f;
+        /// <summary>Seconds the SDK takes to load a location's ad (a download on a device).</summary>
+        public float loadSeconds = 2f;
 
         public bool Setup()
         {
@@ -100,9 +102,9 @@ namespace TabTale.Plugins.PSDK
             return true;
         }
 
-        static void Loaded(string location)
+        void Loaded(string location)
         {
-            PsdkEventSystem.Later(() => { if (PsdkEventSystem.Instance.onLocationLoadedEvent != null) PsdkEventSystem.Instance.onLocationLoadedEvent(location, Attributes); });
+            PsdkEventSystem.Later(() => { if (PsdkEventSystem.Instance.onLocationLoadedEvent != null) PsdkEventSystem.Instance.onLocationLoadedEvent(location, Attributes); }, loadSeconds);
         }
 
         public void ReportLocation(string location)

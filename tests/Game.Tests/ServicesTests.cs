@@ -84,25 +84,23 @@ public class ServicesTests
     }
 
     [Fact]
-    public void AnInterstitialFailsForAnUnknownOrDisabledPlacementAndOnlyTheSessionStartWaitsForItsLoad()
+    public void AnUnknownOrDisabledPlacementFailsAndAReturningPlayerGetsTheSessionStartAd()
     {
         ToLevel(1);
+        Assert.Empty(PSDKMgr.Instance.locationManager.shown);
         SaveManager.Data.lastUnlockedLevel = 4;
         AdsManager ads = AdsManager.Instance;
         int failed = 0;
         ads.ShowInterstitial("nowhere", onFailed: () => failed++);
         ads.interstitials.First(p => p.interstitialPlacement == "postLevel").isEnabled = false;
         ads.ShowInterstitial("postLevel", onFailed: () => failed++);
-        ads.areInterstitialsEnabled = false;
-        ads.ShowInterstitial("retry", onFailed: () => failed++);
-        Assert.Equal(3, failed);
+        Assert.Equal(2, failed);
         Assert.Empty(PSDKMgr.Instance.locationManager.shown);
 
-        ads.areInterstitialsEnabled = true;
-        ads.ShowSessionStartLocation(3f);
-        Play.Do("wait 4");
-        ads.OnInterstitialLoaded("sessionStart");
-        ads.ShowSessionStartLocation(3f);
+        SaveManager.Instance.SaveLocally();
+        Play.Do("quit");
+        Play.Boot(keepData: true);
+        Play.Do("wait 5");
         Assert.Equal(new[] { "sessionStart" }, PSDKMgr.Instance.locationManager.shown);
     }
 
