@@ -209,4 +209,132 @@ public class ServicesTests
         Constants.Instance.levelsPassedForSubscriptionCondition = 5;
         Assert.True(Constants.Instance.ShouldShowSubscriptionPromo());
     }
+
+    // Job 66
+    [Fact]
+    public void ProgressIsSavedAndSurvivesARestart()
+    {
+        ToLevel(1);
+        Die();
+        MissionHandler level = LevelManager.Instance.episodes[0].levels[1];
+        SaveData before = SaveManager.Data;
+        int score = before.GetScoreForLevel(level), ladybugs = before.economy.Get(Currency.Ladybugs);
+        Assert.True(score > 0);
+        DateTime expiry = DateTime.UtcNow.AddDays(3);
+        before.SubscriptionExpirationDate = expiry;
+        Play.Do("quit");
+
+        Play.Boot(keepData: true);
+        Play.Do("wait 2");
+        SaveData after = SaveManager.Data;
+        Assert.NotSame(before, after);
+        level = LevelManager.Instance.episodes[0].levels[1];
+        Assert.Equal(score, after.GetScoreForLevel(level));
+        Assert.Equal(ladybugs, after.economy.Get(Currency.Ladybugs));
+        Assert.Equal(1, after.GetStarsForLevel(LevelManager.Instance.episodes[0].levels[0]));
+        Assert.Equal(1, after.lastPlayedLevel);
+        Assert.Equal(before.sessionCount + 1, after.sessionCount);
+        Assert.Equal(expiry, after.SubscriptionExpirationDate);
+
+        SaveManager.Instance.ClearSaveData();
+        Play.Do("quit");
+        Play.Boot(keepData: true);
+        Play.Do("wait 2");
+        Assert.Equal(0, SaveManager.Data.GetScoreForLevel(LevelManager.Instance.episodes[0].levels[1]));
+        Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+    }
+
+    // Job 67
+    [Fact]
+    public void TheLadybugLabelFollowsEveryChange()
+    {
+        ToLevel(1);
+        Play.Do("wait 3");
+        ScoreUpdater hud = View.scoreUpdater;
+        Assert.Equal(hud.CollectedLadybugs.ToString(), hud.labelLadybugs.text);
+        int shown = int.Parse(hud.labelLadybugs.text);
+        SaveManager.Data.economy.Add(Currency.Ladybugs, 25);
+        Assert.Equal((shown + 25).ToString(), hud.labelLadybugs.text);
+        SaveManager.Data.economy.Set(Currency.Ladybugs, SaveManager.Data.economy.Get(Currency.Ladybugs) - 5);
+        Assert.Equal((shown + 20).ToString(), hud.labelLadybugs.text);
+    }
+
+    // Job 68
+    [Fact]
+    public void TextsFollowTheLanguageAndAMissingKeyShowsAsItIs()
+    {
+        Play.Boot();
+        SplashTests.ToSplash();
+        WaitFor(() => GameObject.Find("LabelMessage") != null);
+        Assert.Equal("Swipe left!", GameObject.Find("LabelMessage").GetComponent<TMPro.TextMeshProUGUI>().text);
+        GameObject go = B.Inactive(B.Go("LabelFree"));
+        TMPro.TextMeshProUGUI text = go.AddComponent<TMPro.TextMeshProUGUI>();
+        go.AddComponent<LocalizedLabel>().textID = "FREE";
+        go.SetActive(true);
+        Assert.Equal("Free", text.text);
+        Loc.Instance.CurrentLanguage = "es_ES";
+        Assert.Equal("Gratis", text.text);
+        Assert.Equal("es_ES", SaveManager.Data.language);
+        Assert.Equal("NO_SUCH_KEY", Loc.Get("NO_SUCH_KEY"));
+
+        string lang = Environment.GetEnvironmentVariable("LANG");
+        try
+        {
+            Environment.SetEnvironmentVariable("LANG", "es_ES.UTF-8");
+            Play.Boot();
+            Application.systemLanguage = SystemLanguage.Spanish;
+            SplashTests.ToSplash();
+            WaitFor(() => GameObject.Find("LabelMessage") != null);
+            Assert.Equal("¡Desliza a la izquierda!", GameObject.Find("LabelMessage").GetComponent<TMPro.TextMeshProUGUI>().text);
+        }
+        finally { Environment.SetEnvironmentVariable("LANG", lang); }
+    }
+
+    // Job 69
+    [Fact]
+    public void MusicAndSoundsPlayAndAreMutedDuringAnAd()
+    {
+        ToLevel(1);
+        Play.Do("wait 3");
+        SoundFader music = (SoundFader)B.Get(AudioManager.Instance, "musicFader");
+        Assert.Equal("GameMusic", music.currentSource.clip.name);
+        Assert.True(music.currentSource.isPlaying);
+        Assert.Equal(0.3f, music.currentSource.volume);
+        SoundReference coin = B.Prefab("Pickups/Butterfly").GetComponent<PickUpAble>().clipPickup;
+        AudioSource sound = AudioManager.Instance.PlaySound2D(coin);
+        Assert.True(sound.isPlaying);
+        Assert.Equal(0.4f, sound.volume);
+        Play.Do("wait 1");
+        Assert.True(sound == null);
+
+        AudioManager.Instance.MuteAudio();
+        Play.Do("wait 2");
+        Assert.Equal(0f, music.currentSource.volume);
+        Assert.Equal(0f, AudioManager.Instance.PlaySound2D(coin).volume);
+        AudioManager.Instance.RestoreAudio();
+        Play.Do("wait 2");
+        Assert.Equal(0.3f, music.currentSource.volume);
+        Die();
+        Play.Do("wait 2");
+        Assert.Equal("BossMusic", music.currentSource.clip.name);
+    }
+
+    // Job 70
+    [Fact]
+    public void TheRunsEventsReachTheSdk()
+    {
+        ToLevel(1);
+        Die();
+        var events = PSDKMgr.Instance.analytics.events;
+        PsdkLoggedEvent started = events.First(e => e.name == "missionStarted");
+        Assert.Equal(4L, started.targets);
+        Assert.True(started.parameters.ContainsKey("missionID"));
+        Assert.Contains(events, e => e.name == "Level_01_duration" && e.timed);
+        Assert.Contains(events, e => e.name == "Level_01_duration" && e.ended);
+        Assert.Contains(events, e => e.name == "missionFailed");
+
+        int count = events.Count;
+        Anl.Log(Anl.Event.itemCollected, Anl.Params.itemCollectedName);
+        Assert.Equal(count, events.Count);
+    }
 }
