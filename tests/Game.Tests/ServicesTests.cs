@@ -27,6 +27,7 @@ public class ServicesTests
         SaveManager.Instance.SaveLocally();
         Play.Do("quit");
         Play.Boot(keepData: true);
+        UnityEngine.Random.InitState(7);
         Play.Do("wait 2");
         MainMenuModel.LoadLevel(LevelManager.Instance.episodes[0].levels[i]);
         Play.Do("wait 2", "click ButtonEpisodePlay");
@@ -336,5 +337,143 @@ public class ServicesTests
         int count = events.Count;
         Anl.Log(Anl.Event.itemCollected, Anl.Params.itemCollectedName);
         Assert.Equal(count, events.Count);
+    }
+
+    // Job 71
+    [Fact]
+    public void GameTimeStopsWhilePausedAndServerTimeIsTheUnbiasedClock()
+    {
+        ToLevel(1);
+        Play.Do("wait 1", "click ButtonPause");
+        Controller runner = Model.controller;
+        int ran = runner.TotalRanDistance;
+        Play.Do("wait 2");
+        Assert.Equal(ran, runner.TotalRanDistance);
+        Play.Do("click ButtonResume", "wait 0.9");
+        Assert.Equal("2", ((TMPro.TextMeshProUGUI)B.Get(View, "labelTimeToResume")).text);
+        Assert.Equal(ran, runner.TotalRanDistance);
+        Play.Do("wait 1.5");
+        Assert.Equal("", ((TMPro.TextMeshProUGUI)B.Get(View, "labelTimeToResume")).text);
+        Play.Do("wait 1");
+        Assert.True(runner.TotalRanDistance > ran);
+
+        Clock clock = new Clock { at = new DateTime(2031, 5, 1, 12, 0, 0) };
+        UnbiasedTime.Instance = clock;
+        Assert.Equal(clock.at, TimeKeeper.Instance.GetLegitServerNowTime());
+        Assert.Equal(200, TimeKeeper.Instance.SecondsRemaining(clock.at.AddSeconds(-100).ToString(), 300));
+        Assert.Equal(0, TimeKeeper.Instance.SecondsRemaining(clock.at.AddSeconds(-400).ToString(), 300));
+        Assert.Equal(0, TimeKeeper.Instance.SecondsRemaining(null, 300));
+        Assert.Equal("01:02:05", TimeKeeper.FormatSeconds(3725));
+        Assert.Equal("2 days 00:00:45", TimeKeeper.FormatSeconds(2 * 86400 + 45));
+    }
+
+    // Job 72
+    [Fact]
+    public void TheStartShipsNoCheats()
+    {
+        Play.Boot();
+        SplashTests.ToSplash();
+        Play.Do("wait 2");
+        Assert.False(OperationalManager.Instance.isDebug);
+        Assert.Null(Object.FindObjectOfType<CheatController>());
+        Assert.Null(Object.FindObjectOfType<CheatPanel>());
+        Assert.False(Object.FindObjectOfType<FPSCounter>().enabled);
+        UnbiasedTime.Instance = new Clock { at = new DateTime(2031, 5, 1) };
+        Assert.Equal(new DateTime(2031, 5, 1), TimeKeeper.Instance.GetLegitServerNowTime());
+        Constants.ConstantsResource.useTestSpeed = true;
+        Constants.ConstantsResource.testSpeed = 3f;
+        Assert.NotEqual(3f, SaveManager.Data.GetDifficultyFactor());
+    }
+
+    /// <summary>The cheat menu as a developer build's settings panel holds it (its builder belongs to the main menu).</summary>
+    static CheatController CheatMenu()
+    {
+        CheatController cheats = B.New<CheatController>("Cheats");
+        GameObject panel = B.Inactive(B.Go("PanelCheatMenu", cheats.gameObject));
+        CheatPanel info = panel.AddComponent<CheatPanel>();
+        info.ageText = B.Tmp("LabelAge", panel.transform);
+        info.adsCountdownText = B.Tmp("LabelAds", panel.transform);
+        info.loadedConfig = B.Tmp("LabelConfig", panel.transform);
+        return B.Set(cheats, "panelCheatMenu", panel);
+    }
+
+    [Fact]
+    public void InADeveloperBuildEachCheatWorks()
+    {
+        Play.Boot();
+        SplashTests.ToSplash();
+        Play.Do("wait 2");
+        OperationalManager.Instance.isDebug = true;
+        CheatController cheats = CheatMenu();
+        cheats.OnDoubleTappedCheatMenu();
+        CheatPanel panel = Object.FindObjectOfType<CheatPanel>();
+        Assert.Equal("GLD_A", panel.loadedConfig.text);
+        Assert.Equal("Ads are on!", panel.adsCountdownText.text);
+        cheats.ToggleAds();
+        Assert.False(AdsManager.Instance.areInterstitialsEnabled);
+        cheats.ReEnableAds();
+        Assert.True(AdsManager.Instance.areInterstitialsEnabled);
+        int butterflies = SaveManager.Data.economy.Get(Currency.Butterflies);
+        cheats.OnAddABillionButterflies();
+        Assert.Equal(butterflies + 1000, SaveManager.Data.economy.Get(Currency.Butterflies));
+        UnbiasedTime.Instance = new Clock { at = new DateTime(2001, 1, 1) };
+        cheats.OnButtonSubscribe();
+        Assert.True(Constants.Instance.IsSubscribed);
+        Play.Do("wait 1.1");
+        Assert.Equal("Ads disabled 5ever", panel.adsCountdownText.text);
+        SaveManager.Data.shouldShowStarterPack = false;
+        cheats.ResetStarterPack();
+        Assert.True(SaveManager.Data.shouldShowStarterPack);
+        Constants.ConstantsResource.useTestSpeed = true;
+        Constants.ConstantsResource.testSpeed = 3f;
+        Assert.Equal(3f, SaveManager.Data.GetDifficultyFactor());
+        GameConsole.Log("from the console");
+        Assert.Contains("from the console", ((TMPro.TextMeshProUGUI)B.Get(GameConsole.Instance, "labelLogs")).text);
+        B.New<TimeSlowDown>("TimeSlowDown");
+        Play.Do("key Z");
+        Assert.Equal(0.3f, TimeManager.CustomTimeScale);
+        cheats.OnButtonCloseCheatMenu();
+        Assert.Null(Object.FindObjectOfType<CheatPanel>());
+
+        EpisodeInfo[] episodes = LevelManager.Instance.episodes;
+        GameController run = Object.FindObjectOfType<GameController>();
+        cheats.OnUnlockLeveXl(5);
+        Replayed(run);
+        Assert.Equal(3, SaveManager.Data.GetStarsForLevel(episodes[0].levels[4]));
+        Assert.Equal(0, SaveManager.Data.GetStarsForLevel(episodes[0].levels[5]));
+        Assert.True(SaveManager.Data.isMainMenuTutorialDone);
+        run = Object.FindObjectOfType<GameController>();
+        CheatMenu().OnButtonUnlockAllLevels();
+        Replayed(run);
+        Assert.Equal(3, SaveManager.Data.GetStarsForLevel(episodes[1].levels.Last()));
+        run = Object.FindObjectOfType<GameController>();
+        CheatMenu().OnButtonClearAllSaveData();
+        Replayed(run);
+        Assert.Equal(0, SaveManager.Data.GetStarsForLevel(episodes[0].levels[0]));
+        Assert.Contains("\"lastUnlockedLevel\": -1", PlayerPrefs.GetString("GameSave"));
+    }
+
+    // Job 73
+    [Fact]
+    public void TheLevelSetsItsLightsFogTimeOfDayAndSky()
+    {
+        ToLevel(1);
+        Play.Do("wait 1");
+        LightAndFogPresets look = Object.FindObjectOfType<LightAndFogPresets>();
+        TimeOfDayManager day = look.GetComponent<TimeOfDayManager>();
+        Assert.True(RenderSettings.fog);
+        Assert.Equal(look.fogStart, RenderSettings.fogStartDistance);
+        Assert.Equal(look.fogEnd, RenderSettings.fogEndDistance);
+        Assert.Equal(look.shadowBias, look.mainLight.shadowBias);
+        Assert.Equal(day.presets[0].FogColor, RenderSettings.fogColor);
+        Assert.Equal(day.presets[0].LightIntensity, day.light.intensity);
+        Assert.Equal(day.presets[0].CameraBackgroundColor, day.GameplayCamera.backgroundColor);
+        Assert.False(Object.FindObjectOfType<NightLightsActivator>().objectsToActivate[0].activeSelf);
+        Assert.False(Object.FindObjectOfType<ShadowColorizer>().isNightLevel);
+
+        SkyScript sky = EnvironmentManager.Instance.skyBox;
+        Assert.Same(Camera.main.gameObject, sky.target);
+        Vector3 expected = sky.target.transform.position + sky.offset - new Vector3(sky.player.transform.position.x, 0f, 0f);
+        Assert.True((sky.transform.position - expected).magnitude < 0.01f);
     }
 }
