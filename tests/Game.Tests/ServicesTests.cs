@@ -247,7 +247,7 @@ public class ServicesTests
 
     // Job 67
     [Fact]
-    public void TheLadybugLabelFollowsEveryChange()
+    public void TheHudsCurrencyLabelFollowsEveryChange()
     {
         ToLevel(1);
         Play.Do("wait 3");
