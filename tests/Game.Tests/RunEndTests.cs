@@ -1,0 +1,245 @@
+// Jobs 51-58 (issue 11): what ends or marks a run.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using TabTale.Plugins.PSDK;
+using UnityEngine.UI;
+using Xunit;
+
+public class RunEndTests
+{
+    /// <summary>From a fresh save with the tutorial done: the level of episode 1 at index i, loaded as the menu's Play does, then its Play button.</summary>
+    internal static string ToLevel(int i)
+    {
+        Play.Boot();
+        SplashTests.ToSplash();
+        SaveManager.Data.SetStarsForLevel(1, LevelManager.Instance.episodes[0].levels[0]);
+        SaveManager.Instance.SaveLocally();
+        Play.Do("quit");
+        Play.Boot(keepData: true);
+        Play.Do("wait 2");
+        MainMenuModel.LoadLevel(LevelManager.Instance.episodes[0].levels[i]);
+        return Play.Do("wait 3", "click ButtonEpisodePlay", "wait 3");
+    }
+
+    /// <summary>Runs frames until the condition holds (at most a minute of game time).</summary>
+    internal static void Until(Func<bool> done)
+    {
+        for (int i = 0; i < 600 && !done(); i++) Play.Do("frames 6");
+        Assert.True(done());
+    }
+
+    /// <summary>A player's hand, until done: jumps barriers, slides under bars and steps around blocks ahead in the
+    /// runner's lane (keys), and takes a free revive.</summary>
+    internal static void Drive(Func<bool> done)
+    {
+        for (int i = 0; i < 3000 && !done(); i++)
+        {
+            Controller c = Controller.Instance;
+            if (c == null || GameObject.Find("ButtonRevive") != null && Program.Click("ButtonRevive")) { Play.Do("frames 2"); continue; }
+            string key = c.tutorialInfo == null ? null : c.tutorialInfo.waitForSwipe + "Arrow";
+            foreach (BoxCollider b in key != null ? new BoxCollider[0] : UnityEngine.Object.FindObjectsOfType<BoxCollider>())
+            {
+                Vector3 p = b.transform.position;
+                float ahead = p.z - c.transform.position.z;
+                if (!b.enabled || !b.gameObject.activeInHierarchy || !b.CompareTag("obstacle") || ahead < 8 || ahead > 40
+                    || Mathf.Abs(p.x - (c.trackIndex - 1) * 13f) > 6) continue;
+                if (b.name.StartsWith("Barrier")) key = ahead < 30 ? "UpArrow" : null;
+                else if (b.name.StartsWith("Bar")) key = ahead < 20 ? "DownArrow" : null;
+                else key = c.trackIndex == 0 ? "RightArrow" : c.trackIndex == 2 ? "LeftArrow" : Blocked(p.z, 0) ? "RightArrow" : "LeftArrow";
+                break;
+            }
+            if (key == null)
+                foreach (PickUpAble coin in UnityEngine.Object.FindObjectsOfType<PickUpAble>())
+                {
+                    Vector3 p = coin.transform.position;
+                    float ahead = p.z - c.transform.position.z;
+                    int lane = Mathf.RoundToInt(p.x / 13f) + 1, step = Math.Sign(lane - c.trackIndex);
+                    if (ahead < 15 || ahead > 50 || step == 0 || Blocked(c.transform.position.z + 20, c.trackIndex + step)) continue;
+                    key = step < 0 ? "LeftArrow" : "RightArrow";
+                    break;
+                }
+            Play.Do(key == null ? "frames 2" : "key " + key);
+        }
+        Assert.True(done());
+    }
+
+    static bool Blocked(float z, int lane)
+    {
+        foreach (BoxCollider b in UnityEngine.Object.FindObjectsOfType<BoxCollider>())
+            if (b.enabled && b.CompareTag("obstacle") && Mathf.Abs(b.transform.position.z - z) < 30 && Mathf.Abs(b.transform.position.x - (lane - 1) * 13f) < 6) return true;
+        return false;
+    }
+
+    static GameModel Model { get { return UnityEngine.Object.FindObjectOfType<GameModel>(); } }
+    static bool Active(string name) { return GameObject.Find(name) != null; }
+    static string Label(string name) { return GameObject.Find(name).GetComponent<TMPro.TextMeshProUGUI>().text; }
+    static bool Logged(string name) { return PSDKMgr.Instance.analytics.events.Exists(e => e.name == name); }
+    static bool ObstacleNear(float range)
+    {
+        foreach (BoxCollider b in UnityEngine.Object.FindObjectsOfType<BoxCollider>())
+            if (b.enabled && b.CompareTag("obstacle") && Mathf.Abs(b.transform.position.z - Controller.Instance.transform.position.z) < range) return true;
+        return false;
+    }
+
+    [Fact] // job 55
+    public void TheTutorialStopsTimeUntilTheAskedSwipeAndCanBeSkipped()
+    {
+        Play.Boot();
+        SplashTests.ToSplash();
+        Until(() => Controller.Instance != null && Controller.Instance.tutorialInfo != null);
+        Play.Do("wait 1");
+        float z = Controller.Instance.transform.position.z;
+        Play.Do("key RightArrow", "wait 1");
+        Assert.True(TimeManager.CustomTimeScale < 0.001f);
+        Assert.Equal(z, Controller.Instance.transform.position.z, 0);
+        Assert.Equal(1, Controller.Instance.trackIndex);
+        Assert.Equal("Swipe left!", Label("LabelMessage"));
+        Assert.True(Active("TutorialSwipeLeft"));
+        Assert.True(Logged("tutorialStepStarted"));
+
+        Play.Do("key LeftArrow", "wait 0.5");
+        Assert.Equal(1f, TimeManager.CustomTimeScale);
+        Assert.Equal(0, Controller.Instance.trackIndex);
+        Assert.True(Controller.Instance.transform.position.z > z);
+        Assert.False(Active("TutorialSwipeLeft"));
+        Assert.True(Logged("tutorialStepCompleted"));
+
+        Play.Do("click ButtonSkipTutorial");
+        Assert.Equal(0.0001f, Time.timeScale);
+        Play.Do("click ButtonConfirmSkipTutorial", "wait 3");
+        Assert.True(SaveManager.Data.isGameplayTutorialSkipped && SaveManager.Data.isMainMenuTutorialDone);
+        Assert.Equal(5, SaveManager.Data.lastTutorialInstruction);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+    }
+
+    [Fact] // job 53
+    public void TheTutorialRunsGoalsGiveStarsAndTheUnlockBanner()
+    {
+        Play.Boot();
+        SplashTests.ToSplash();
+        MissionHandler level = LevelManager.Instance.episodes[0].levels[0];
+        Drive(() => level.currentProgress >= 10);
+        Play.Do("wait 0.5");
+        Assert.Equal(1, SaveManager.Data.GetStarsForLevel(level));
+        Assert.Equal(0, SaveManager.Data.lastUnlockedLevel);
+        Assert.True(SaveManager.Data.newLevelUnlocked);
+        Assert.True(Logged("levelUp"));
+        Assert.Equal("Level 1 done: new level unlocked!", Label("LabelNewLevel"));
+        Assert.Equal(100f, GameObject.Find("Banner").GetComponent<RectTransform>().anchoredPosition.y);
+        Assert.True(GameObject.Find("ProgressHud/Star1/StarComplete") != null);
+        Drive(() => level.currentProgress >= 20);
+        Assert.Equal(2, SaveManager.Data.GetStarsForLevel(level));
+    }
+
+    [Fact] // job 57
+    public void TheThirdGoalWinsAndAnAdDoublesTheRunsLadybugs()
+    {
+        Play.Boot();
+        SplashTests.ToSplash();
+        Drive(() => Active("WinScreen"));
+        Play.Do("wait 2");
+        int bugs = Model.ScoreUpdater.CollectedLadybugs, saved = SaveManager.Data.economy.Get(Currency.Ladybugs);
+        Assert.Equal("LEVEL COMPLETE!", Label("LabelLevelComplete"));
+        Assert.Equal(bugs.ToString(), Label("LabelWinLadybugs"));
+        Assert.True(Active("ButtonMap"));
+        Assert.True(Logged("missionCompleted"));
+        Assert.Equal(1.01f, SaveManager.Data.playerSkillFactor, 3);
+        Play.Do("click ButtonDoubleReward", "wait 2");
+        Assert.Equal(saved + bugs, SaveManager.Data.economy.Get(Currency.Ladybugs));
+        Assert.False(Active("ButtonDoubleReward"));
+        Assert.Equal((2 * bugs).ToString(), Label("LabelWinLadybugs"));
+    }
+
+    [Fact] // job 57
+    public void ADeclinedReviveEndsInTheFailScreenWithTheScoreRegisteredAndReplayReloads()
+    {
+        ToLevel(2);
+        Until(() => Active("ReviveMenu"));
+        Play.Do("click ButtonNoThanksRevive", "wait 1");
+        Assert.Equal("Try again", Label("LabelPauseTitle"));
+        Assert.True(Active("ButtonReplay") && Active("ButtonQuit") && !Active("ButtonResume"));
+        Assert.True(Logged("missionFailed"));
+        Assert.Equal(Model.ScoreUpdater.CurrentScore, UserProfileManager.Instance.GetHighscore());
+        GameController game = GameController.Instance;
+        Play.Do("click ButtonReplay", "wait 3");
+        Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+        Assert.NotSame(game, GameController.Instance);
+    }
+
+    [Fact] // job 56
+    public void ACrashOpensTheRevivePopupAFreeReviveClearsTheWayAndOneAdRevivesOnce()
+    {
+        ToLevel(2);
+        Until(() => Active("ReviveMenu"));
+        Assert.Equal("Free", Label("LabelReviveCost"));
+        Assert.False(Active("HUD"));
+        Assert.True(Logged("missionReviveImpression"));
+        Assert.Equal(0.99f, SaveManager.Data.playerSkillFactor, 3);
+        Play.Do("click ButtonRevive");
+        Assert.Equal("3", Label("LabelTimeToResume"));
+        Assert.True(TimeManager.CustomTimeScale < 0.001f);
+        Assert.False(ObstacleNear(150));
+        Play.Do("wait 4");
+        Assert.True(Active("HUD") && Controller.Instance.IsPlayerAlive());
+        Assert.Equal(1f, TimeManager.CustomTimeScale);
+
+        Until(() => Active("ReviveMenu"));
+        Play.Do("click ButtonWatchAd", "wait 1");
+        Assert.False(Active("ReviveMenu"));
+        Assert.Equal(1, Model.adWatchRevives);
+        Play.Do("wait 4");
+        Until(() => Active("ReviveMenu"));
+        Assert.False(Active("ButtonWatchAd"));
+        Assert.Equal(2, Model.totalRevivesThisLevel);
+    }
+
+    [Fact] // job 56
+    public void PaidRevivesCostMoreEachTimeThenTheMiniShopOpens()
+    {
+        ToLevel(4);
+        SaveManager.Data.economy.Add(Currency.Butterflies, 45 - SaveManager.Data.economy.Get(Currency.Butterflies));
+        Until(() => Active("ReviveMenu"));
+        Assert.StartsWith("20", Label("LabelReviveCost"));
+        Play.Do("click ButtonRevive", "wait 4");
+        Assert.Equal(25, SaveManager.Data.economy.Get(Currency.Butterflies));
+        Until(() => Active("ReviveMenu"));
+        Assert.StartsWith("25", Label("LabelReviveCost"));
+        Play.Do("click ButtonRevive", "wait 4");
+        Assert.Equal(0, SaveManager.Data.economy.Get(Currency.Butterflies));
+        Until(() => Active("ReviveMenu"));
+        Play.Do("wait 2", "click ButtonRevive", "wait 10");
+        Assert.True(Active("MiniShop") && Active("ReviveMenu"));
+        Assert.Equal(0f, UnityEngine.Object.FindObjectOfType<GameView>().timerRevive.speed);
+        Play.Do("click ButtonCloseShop", "wait 6");
+        Assert.False(Active("ReviveMenu"));
+        Assert.True(Active("PauseMenu"));
+    }
+
+    [Fact] // job 58
+    public void PauseStopsTheRunResumeCountsDownAndQuitAsksFirst()
+    {
+        ToLevel(2);
+        Play.Do("wait 2", "click ButtonPause");
+        float z = Controller.Instance.transform.position.z;
+        Play.Do("wait 1");
+        Assert.True(Active("PauseMenu") && !Active("HUD") && !Active("ButtonReplay"));
+        Assert.Equal(z, Controller.Instance.transform.position.z);
+        Assert.False(Model.cameraController.mainCamera.enabled);
+        Play.Do("click ButtonResume");
+        Assert.Equal("3", Label("LabelTimeToResume"));
+        Play.Do("wait 4");
+        Assert.True(Active("HUD") && Model.cameraController.mainCamera.enabled);
+        Assert.True(Controller.Instance.transform.position.z > z);
+
+        Play.Do("click ButtonPause", "click ButtonQuit");
+        Assert.True(Active("ConfirmQuitMenu"));
+        Play.Do("click ButtonNoQuit");
+        Assert.False(Active("ConfirmQuitMenu"));
+        Play.Do("click ButtonQuit", "click ButtonConfirmQuit", "wait 3");
+        Assert.True(Logged("missionAbandoned"));
+        Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+    }
+}
