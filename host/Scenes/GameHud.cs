@@ -54,8 +54,9 @@ public static partial class Start
         chests.backgrounds = new GameObject[4];
         for (int i = 0; i < 4; i++)
         {
-            chests.backgrounds[i] = B.Image("ChestSlot" + (i + 1), chests.chestsHolder).gameObject;
-            chests.chests[i] = B.Image("Chest", chests.backgrounds[i].transform).gameObject;
+            Transform slot = B.Go("ChestSlot" + (i + 1), chests.chestsHolder).transform;
+            chests.backgrounds[i] = B.Image("Empty", slot).gameObject;
+            chests.chests[i] = B.Image("Chest", slot).gameObject;
         }
         chests.normalChest = B.Sprite("ChestNormal");
         chests.specialChest = B.Sprite("ChestSpecial");

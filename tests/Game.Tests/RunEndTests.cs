@@ -83,6 +83,21 @@ public class RunEndTests
         return false;
     }
 
+    [Fact] // job 51
+    public void AGiftChestPickedUpInARunIsSavedAndSlidesInOncePerWait()
+    {
+        ToLevel(2);
+        Assert.True(SaveManager.Data.GetChestStatus());
+        Drive(() => SaveManager.Data.chestData.availableChests.Count == 1);
+        Play.Do("wait 1");
+        Assert.Equal(ChestType.Normal, SaveManager.Data.chestData.availableChests[0].GetChestType());
+        Assert.Equal(1, SaveManager.Data.dailyChestCounter);
+        Assert.Equal(0f, GameObject.Find("ChestCollection/Chests").transform.localPosition.x);
+        Assert.Equal("ChestNormal", GameObject.Find("ChestSlot1/Chest").GetComponent<Image>().sprite.name);
+        Assert.False(Active("ChestSlot1/Empty") || Active("ChestSlot2/Chest"));
+        Assert.False(SaveManager.Data.GetChestStatus());
+    }
+
     [Fact] // job 55
     public void TheTutorialStopsTimeUntilTheAskedSwipeAndCanBeSkipped()
     {
