@@ -10,7 +10,7 @@ using Xunit;
 public class RunEndTests
 {
     /// <summary>From a fresh save with the tutorial done: the level of episode 1 at index i, loaded as the menu's Play does, then its Play button.</summary>
-    internal static string ToLevel(int i)
+    internal static string ToLevel(int i, MissionHandler.Characters hero = MissionHandler.Characters.Ladybug)
     {
         Play.Boot();
         SplashTests.ToSplash();
@@ -19,6 +19,7 @@ public class RunEndTests
         Play.Do("quit");
         Play.Boot(keepData: true);
         Play.Do("wait 2");
+        PersistentData.currentCharacter = PersistentData.selectedCharacter = hero; // the menu's hero choice (scene 2 is a placeholder here)
         MainMenuModel.LoadLevel(LevelManager.Instance.episodes[0].levels[i]);
         return Play.Do("wait 3", "click ButtonEpisodePlay", "wait 3");
     }
@@ -96,6 +97,21 @@ public class RunEndTests
         Assert.Equal("ChestNormal", GameObject.Find("ChestSlot1/Chest").GetComponent<Image>().sprite.name);
         Assert.False(Active("ChestSlot1/Empty") || Active("ChestSlot2/Chest"));
         Assert.False(SaveManager.Data.GetChestStatus());
+    }
+
+    [Fact] // job 54
+    public void NarrativeTokensTransformTheCivilianIntoTheHeroAtTheFirstGoal()
+    {
+        ToLevel(6, MissionHandler.Characters.Marinette);
+        Assert.IsType<NarrativeTokenMission>(PersistentData.CurrentLevel);
+        Drive(() => PersistentData.CurrentLevel.currentProgress >= 5);
+        Assert.True(Model.player.characterTransformationParticles.activeSelf);
+        Play.Do("wait 2");
+        Assert.Equal(MissionHandler.Characters.Ladybug, Controller.Instance.currentCharacter);
+        Assert.True(Controller.Instance.IsSuperHero);
+        MainObjRecycler recycler = MainObjRecycler.Instance;
+        Assert.Contains(recycler.yoyo, (System.Collections.Generic.List<GameObject>)typeof(MainObjRecycler)
+            .GetField("prefabList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(recycler));
     }
 
     [Fact] // job 55
