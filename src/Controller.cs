@@ -687,6 +687,7 @@ public class Controller : SingletonMono<Controller>
 
         isGameOver = true;
         isChangingLane = false;
+        Anl.LogObstacleHit(lastObstacleHit);
         onPlayerCrashed.Invoke();
         if (Game)
             Game.OnPlayerDieded();

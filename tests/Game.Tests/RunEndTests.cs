@@ -146,6 +146,34 @@ public class RunEndTests
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
     }
 
+    /// <summary>A block just ahead in the lane beside the runner's: steering now hits its side.</summary>
+    static BoxCollider SideBlock()
+    {
+        foreach (BoxCollider b in UnityEngine.Object.FindObjectsOfType<BoxCollider>())
+        {
+            Vector3 p = b.transform.position, me = Controller.Instance.transform.position;
+            if (b.enabled && b.name.StartsWith("Block") && Mathf.Abs(Mathf.Abs(p.x - me.x) - 13f) < 1f && p.z - me.z > 1f && p.z - me.z < 5f) return b;
+        }
+        return null;
+    }
+
+    [Fact] // job 52
+    public void SteeringIntoASideBlockStumblesBackAndAHeadOnHitEndsTheRun()
+    {
+        ToLevel(7);
+        Assert.IsType<HitObstaclesLeftAndRight>(PersistentData.CurrentLevel);
+        Drive(() => Controller.Instance != null && Controller.Instance.IsPlayerAlive() && SideBlock() != null);
+        int lane = Controller.Instance.trackIndex;
+        Play.Do("key " + (SideBlock().transform.position.x < Controller.Instance.transform.position.x ? "LeftArrow" : "RightArrow"), "wait 0.5");
+        Assert.Equal(lane, Controller.Instance.trackIndex);
+        Assert.True(Controller.Instance.IsPlayerAlive());
+        Assert.Equal(1, PersistentData.CurrentLevel.currentProgress);
+
+        Until(() => Active("ReviveMenu"));
+        Assert.NotEmpty(Controller.Instance.lastObstacleHit);
+        Assert.True(Logged("missionObstacles"));
+    }
+
     [Fact] // job 53
     public void TheTutorialRunsGoalsGiveStarsAndTheUnlockBanner()
     {
