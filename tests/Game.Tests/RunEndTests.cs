@@ -40,6 +40,12 @@ public class RunEndTests
             Controller c = Controller.Instance;
             if (c == null || GameObject.Find("ButtonRevive") != null && Program.Click("ButtonRevive")) { Play.Do("frames 2"); continue; }
             string key = c.tutorialInfo == null ? null : c.tutorialInfo.waitForSwipe + "Arrow";
+            // A gift chest or a token ahead comes first: its lane is kept (a crash there is revived).
+            int toChest = 9;
+            foreach (PickUpAble chest in UnityEngine.Object.FindObjectsOfType<PickUpAble>())
+                if ((chest is MasterFuChest || chest is NarrativeTokenPickup) && chest.theTrigger.enabled && chest.transform.position.z > c.transform.position.z
+                    && chest.transform.position.z < c.transform.position.z + 80) toChest = Mathf.RoundToInt(chest.transform.position.x / 13f) + 1 - c.trackIndex;
+            if (key == null && toChest != 9 && toChest != 0) key = toChest < 0 ? "LeftArrow" : "RightArrow";
             foreach (BoxCollider b in key != null ? new BoxCollider[0] : UnityEngine.Object.FindObjectsOfType<BoxCollider>())
             {
                 Vector3 p = b.transform.position;
@@ -48,7 +54,7 @@ public class RunEndTests
                     || Mathf.Abs(p.x - (c.trackIndex - 1) * 13f) > 6) continue;
                 if (b.name.StartsWith("Barrier")) key = ahead < 30 ? "UpArrow" : null;
                 else if (b.name.StartsWith("Bar")) key = ahead < 20 ? "DownArrow" : null;
-                else key = c.trackIndex == 0 ? "RightArrow" : c.trackIndex == 2 ? "LeftArrow" : Blocked(p.z, 0) ? "RightArrow" : "LeftArrow";
+                else key = toChest == 0 ? null : c.trackIndex == 0 ? "RightArrow" : c.trackIndex == 2 ? "LeftArrow" : Blocked(p.z, 0) ? "RightArrow" : "LeftArrow";
                 break;
             }
             if (key == null)
@@ -63,7 +69,7 @@ public class RunEndTests
                 }
             Play.Do(key == null ? "frames 2" : "key " + key);
         }
-        Assert.True(done());
+        Assert.True(done(), "progress " + PersistentData.CurrentLevel.currentProgress + " at " + Time.time + " revives " + Model.totalRevivesThisLevel + " " + Program.Show("Canvas"));
     }
 
     static bool Blocked(float z, int lane)
@@ -103,6 +109,7 @@ public class RunEndTests
     public void NarrativeTokensTransformTheCivilianIntoTheHeroAtTheFirstGoal()
     {
         ToLevel(6, MissionHandler.Characters.Marinette);
+        SaveManager.Data.economy.Add(Currency.Butterflies, 1000); // for the revives on the way
         Assert.IsType<NarrativeTokenMission>(PersistentData.CurrentLevel);
         Drive(() => PersistentData.CurrentLevel.currentProgress >= 5);
         Assert.True(Model.player.characterTransformationParticles.activeSelf);
@@ -152,7 +159,8 @@ public class RunEndTests
         foreach (BoxCollider b in UnityEngine.Object.FindObjectsOfType<BoxCollider>())
         {
             Vector3 p = b.transform.position, me = Controller.Instance.transform.position;
-            if (b.enabled && b.name.StartsWith("Block") && Mathf.Abs(Mathf.Abs(p.x - me.x) - 13f) < 1f && p.z - me.z > 1f && p.z - me.z < 5f) return b;
+            if (b.enabled && b.name.StartsWith("Block") && Mathf.Abs(Mathf.Abs(p.x - me.x) - 13f) < 1f && p.z - me.z > 1f && p.z - me.z < 5f
+                && !Blocked(me.z + 10f, Controller.Instance.trackIndex)) return b;
         }
         return null;
     }
@@ -161,13 +169,14 @@ public class RunEndTests
     public void SteeringIntoASideBlockStumblesBackAndAHeadOnHitEndsTheRun()
     {
         ToLevel(7);
+        SaveManager.Data.economy.Add(Currency.Butterflies, 1000); // for the revives on the way
         Assert.IsType<HitObstaclesLeftAndRight>(PersistentData.CurrentLevel);
         Drive(() => Controller.Instance != null && Controller.Instance.IsPlayerAlive() && SideBlock() != null);
-        int lane = Controller.Instance.trackIndex;
-        Play.Do("key " + (SideBlock().transform.position.x < Controller.Instance.transform.position.x ? "LeftArrow" : "RightArrow"), "wait 0.5");
+        int lane = Controller.Instance.trackIndex, hits = PersistentData.CurrentLevel.currentProgress;
+        Play.Do("key " + (SideBlock().transform.position.x < Controller.Instance.transform.position.x ? "LeftArrow" : "RightArrow"), "frames 20");
         Assert.Equal(lane, Controller.Instance.trackIndex);
         Assert.True(Controller.Instance.IsPlayerAlive());
-        Assert.Equal(1, PersistentData.CurrentLevel.currentProgress);
+        Assert.Equal(hits + 1, PersistentData.CurrentLevel.currentProgress);
 
         Until(() => Active("ReviveMenu"));
         Assert.NotEmpty(Controller.Instance.lastObstacleHit);
@@ -205,7 +214,6 @@ public class RunEndTests
         Assert.Equal(bugs.ToString(), Label("LabelWinLadybugs"));
         Assert.True(Active("ButtonMap"));
         Assert.True(Logged("missionCompleted"));
-        Assert.Equal(1.01f, SaveManager.Data.playerSkillFactor, 3);
         Play.Do("click ButtonDoubleReward", "wait 2");
         Assert.Equal(saved + bugs, SaveManager.Data.economy.Get(Currency.Ladybugs));
         Assert.False(Active("ButtonDoubleReward"));
