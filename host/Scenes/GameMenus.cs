@@ -233,13 +233,8 @@ public static partial class Start
         GameObject confirm = B.Inactive(B.Go("SkipTutorialPanel", canvas));
         GameObject skip = B.Inactive(GameButton("ButtonSkipTutorial", canvas, "Skip tutorial", () => { view.SkipTutorialButtonPushed(); confirm.SetActive(true); }).gameObject);
         view.skipTutorialButton = skip;
-        B.Text("LabelSkipTutorial", confirm.transform, "Skip the tutorial and go to the map?");
-        GameButton("ButtonConfirmSkipTutorial", confirm.transform, "Skip", () =>
-        {
-            confirm.SetActive(false);
-            view.SkipTutorialApproved();
-            game.OnButtonConfirmQuit();
-        });
+        B.Text("LabelSkipTutorial", confirm.transform, "Skip the tutorial?");
+        GameButton("ButtonConfirmSkipTutorial", confirm.transform, "Skip", () => { confirm.SetActive(false); view.SkipTutorialApproved(); });
         GameButton("ButtonCancelSkipTutorial", confirm.transform, "Keep playing", () => { confirm.SetActive(false); view.SkipTutorialButtonUnPushed(); });
     }
 }

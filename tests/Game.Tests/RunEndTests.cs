@@ -146,11 +146,13 @@ public class RunEndTests
 
         Play.Do("click ButtonSkipTutorial");
         Assert.Equal(0.0001f, Time.timeScale);
-        Play.Do("click ButtonConfirmSkipTutorial", "wait 3");
+        Play.Do("click ButtonConfirmSkipTutorial", "wait 6");
         Assert.True(SaveManager.Data.isGameplayTutorialSkipped && SaveManager.Data.isMainMenuTutorialDone);
         Assert.Equal(5, SaveManager.Data.lastTutorialInstruction);
         Assert.Equal(1f, Time.timeScale);
-        Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(1f, TimeManager.CustomTimeScale);
+        Assert.False(Active("ButtonSkipTutorial") || Active("TutorialSwipeRight"));
+        Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
     }
 
     /// <summary>A block just ahead in the lane beside the runner's: steering now hits its side.</summary>
