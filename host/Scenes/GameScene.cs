@@ -44,6 +44,7 @@ public static partial class Start
         OscilateRotation sway = camera.gameObject.AddComponent<OscilateRotation>();
         sway.Amplitude = 1f;
         rig.mainCamera = camera;
+        B.Set(camera.gameObject.AddComponent<SpeedBlurMaterials>(), "controller", runner, "mats", new[] { new Material((Shader)null) { name = "SpeedBlur" } });
         B.Set(rig, "controller", runner, "oscilateRotation", sway);
         iTweenPath intro = B.New<iTweenPath>("IntroPath");
         intro.pathName = "IntroPath";

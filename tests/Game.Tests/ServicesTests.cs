@@ -475,5 +475,9 @@ public class ServicesTests
         Assert.Same(Camera.main.gameObject, sky.target);
         Vector3 expected = sky.target.transform.position + sky.offset - new Vector3(sky.player.transform.position.x, 0f, 0f);
         Assert.True((sky.transform.position - expected).magnitude < 0.01f);
+
+        Play.Do("wait 6");
+        Material[] blurred = (Material[])B.Get(Object.FindObjectOfType<SpeedBlurMaterials>(), "mats");
+        Assert.InRange(blurred[0].GetFloat("_Blend"), 0.01f, Controller.Instance.SpeedProgress());
     }
 }
