@@ -1,0 +1,109 @@
+// Jobs 20-27: the map's popups and panels: the hero bundle, the hero ability upgrades, the map tutorial, the map's
+// badges, the daily reward streak, the starter pack, rate us, the Facebook panel.
+using System;
+using System.Linq;
+using TabTale.Plugins.PSDK;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class MenuPopupTests
+{
+    /// <summary>A game whose tutorial level is won (and, unless told otherwise, the map tutorial done) restarts at the
+    /// map; the save can be changed before the restart.</summary>
+    internal static void ToMap(bool menuTutorialDone = true, Action beforeRestart = null)
+    {
+        Play.Boot();
+        SplashTests.ToSplash();
+        SaveManager.Data.SetStarsForLevel(1, LevelManager.Instance.episodes[0].levels[0]);
+        SaveManager.Data.isMainMenuTutorialDone = menuTutorialDone;
+        SaveManager.Data.lastTutorialInstruction = menuTutorialDone ? 5 : 0;
+        if (beforeRestart != null) beforeRestart();
+        Restart();
+    }
+
+    internal static void Restart()
+    {
+        SaveManager.Instance.SaveLocally();
+        Play.Do("quit");
+        Play.Boot(keepData: true);
+        Play.Do("wait 3");
+    }
+
+    /// <summary>Presses a button that must be there.</summary>
+    internal static string Click(string name)
+    {
+        string output = Play.Do("click " + name);
+        Assert.DoesNotContain("no active", output);
+        return output;
+    }
+
+    static GameObject Active(string name) { return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy); }
+
+    static int Bf { get { return SaveManager.Data.economy.Get(Currency.Butterflies); } }
+    static int Lb { get { return SaveManager.Data.economy.Get(Currency.Ladybugs); } }
+
+    [Fact]
+    public void TheHeroBundleIsRefusedUnpaidAndWhenPaidGivesItsHeroesCurrenciesAndChests()
+    {
+        ToMap();
+        Click("ButtonCollectDailyReward");
+        Click("ButtonHeroBundle");
+        Assert.Contains("LabelTimeLeft: \"Ends in ", Play.Do("show HeroBundle"));
+        int bf = Bf, lb = Lb, chests = SaveManager.Data.chestData.availableChests.Count;
+        Click("ButtonBuyHeroBundle");
+        Assert.Contains("The purchase didn't go through.", Play.Do("frames 3", "show PanelMessage"));
+        Assert.NotNull(Active("HeroBundle"));
+        Assert.Equal(bf, Bf);
+        Assert.DoesNotContain("CatNoir", SaveManager.Data.unlockedCharacters);
+        Assert.False(SaveManager.Data.bundleInfo.isBought);
+
+        PsdkBilling.SetPaidForTests(true);
+        Click("ButtonBuyHeroBundle");
+        Play.Do("frames 3");
+        Assert.Null(Active("HeroBundle"));
+        Assert.Contains("Adrien", SaveManager.Data.unlockedCharacters);
+        Assert.Contains("CatNoir", SaveManager.Data.unlockedCharacters);
+        Assert.Equal(bf + Constants.Config.heroBundleInfo.bfAmount, Bf);
+        Assert.Equal(lb + Constants.Config.heroBundleInfo.lbAmount, Lb);
+        Assert.Equal(Math.Min(4, chests + Constants.Config.heroBundleInfo.chestsAmount), SaveManager.Data.chestData.availableChests.Count);
+        Assert.True(SaveManager.Data.bundleInfo.isBought);
+        Assert.Contains("com.norsano.ladybug.catbundlepack", PSDKMgr.Instance.billing.purchased);
+    }
+
+    [Fact]
+    public void AnAbilityUpgradeRaisesTheHerosLevelUpToThreeWithoutCharging()
+    {
+        ToMap();
+        Click("ButtonCollectDailyReward");
+        int bf = Bf, lb = Lb;
+        Click("ButtonHeroUpgrades");
+        string panel = Play.Do("show HeroUpgrades");
+        Assert.Contains("LabelHeroName: \"Marinette\"", panel);
+        Assert.Contains("Magnet lasts 1 s longer", panel);
+        Assert.Contains("Level1", panel);
+        Click("ButtonUpgradeAbility");
+        Assert.Equal(1, PlayerPrefs.GetInt("MarinetteAbilityLevel"));
+        Assert.Contains("Level2", Play.Do("show Abilities"));
+        Click("ButtonUpgradeAbility");
+        Click("ButtonUpgradeAbility");
+        Assert.Equal(3, PlayerPrefs.GetInt("MarinetteAbilityLevel"));
+        Assert.Contains("no active", Play.Do("click ButtonUpgradeAbility"));
+        Assert.Equal(3, PlayerPrefs.GetInt("MarinetteAbilityLevel"));
+        Assert.Equal(bf, Bf);
+        Assert.Equal(lb, Lb);
+
+        // The next hero has its own level; the first arrow press to the left of the first hero does nothing.
+        Click("ButtonPreviousUpgradeHero");
+        Assert.Contains("LabelHeroName: \"Marinette\"", Play.Do("show HeroSelector"));
+        Click("ButtonNextUpgradeHero");
+        Click("ButtonNextUpgradeHero");
+        panel = Play.Do("wait 1", "show HeroUpgrades");
+        Assert.Contains("LabelHeroName: \"Adrien\"", panel);
+        Assert.Contains("Multiplier", panel);
+        Assert.Contains("Level1", panel);
+        Click("ButtonUpgradeAbility");
+        Assert.Equal(1, PlayerPrefs.GetInt("AdrienAbilityLevel"));
+    }
+}
