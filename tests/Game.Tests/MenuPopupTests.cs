@@ -39,7 +39,15 @@ public class MenuPopupTests
         return output;
     }
 
-    static GameObject Active(string name) { return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy); }
+    static GameObject Active(string name) { return GameObject.Find(name); }
+
+    /// <summary>Taps the map pin of the level where the screen shows it.</summary>
+    static void TapPin(int levelIndex)
+    {
+        PanelLevel pin = Object.FindObjectsOfType<PanelLevel>().First(p => p.levelInfo.levelIndex == levelIndex && !(p.levelInfo is InfiniteLevel));
+        Vector3 s = Camera.main.WorldToScreenPoint(pin.buttonLevelPanel.transform.position);
+        Play.Do(FormattableString.Invariant($"tap {s.x} {s.y}"), "wait 1");
+    }
 
     static int Bf { get { return SaveManager.Data.economy.Get(Currency.Butterflies); } }
     static int Lb { get { return SaveManager.Data.economy.Get(Currency.Ladybugs); } }
@@ -105,5 +113,54 @@ public class MenuPopupTests
         Assert.Contains("Level1", panel);
         Click("ButtonUpgradeAbility");
         Assert.Equal(1, PlayerPrefs.GetInt("AdrienAbilityLevel"));
+    }
+
+    [Fact]
+    public void TheMapTutorialLeadsToTheNextPinThenToPlayAndEndsOnTheNextVisit()
+    {
+        ToMap(menuTutorialDone: false);
+        Assert.Contains("Tap the next level!", Play.Do("show MenuTutorial"));
+        Assert.NotNull(Active("TutorialBlockInput"));
+        Assert.Equal(0, SaveManager.Data.lastTutorialInstruction);
+        Assert.Null(Active("DailyReward"));
+        Play.Do("click ButtonCloseSubscriptionPromo");
+        TapPin(1);
+        Assert.NotNull(Active("LevelDetails"));
+        Assert.Contains("Tap Play!", Play.Do("show MenuTutorial"));
+        Assert.Null(Active("TutorialBlockInput"));
+        Assert.Equal(1, SaveManager.Data.lastTutorialInstruction);
+        Assert.Contains(PSDKMgr.Instance.analytics.events, e => e.name == "tutorialStepStarted" && e.parameters.Values.Contains(101));
+
+        Click("ButtonPlay_Tutorial");
+        Play.Do("wait 5");
+        Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+        Assert.Same(LevelManager.Instance.episodes[0].levels[1], PersistentData.CurrentLevel);
+        Assert.False(SaveManager.Data.isMainMenuTutorialDone);
+        Play.Do("quit");
+        Play.Boot(keepData: true);
+        Play.Do("wait 3");
+        Assert.True(SaveManager.Data.isMainMenuTutorialDone);
+        Assert.Equal(5, SaveManager.Data.lastTutorialInstruction);
+        Assert.Null(Active("TutorialBlockInput"));
+    }
+
+    [Fact]
+    public void TheMapShowsItsBadgesAndTheChestTagTurnsOnWhenTheChestIsReady()
+    {
+        ToMap(beforeRestart: () =>
+        {
+            SaveManager.Data.economy.Set(Currency.Ladybugs, 600);
+            SaveManager.Data.hasReceivedFirstChest = SaveManager.Data.firstChestAutoRewarded = true;
+            SaveManager.Data.chestData.AddChest(ChestType.Normal);
+            SaveManager.Data.lastGivenSticker = 3;
+            SaveManager.Data.chestData.timeChestStartedOpening = DateTime.Now.AddSeconds(5 - Constants.Config.chestData.normalChestSecondsToOpen).ToString();
+        });
+        string map = Play.Do("show PanelMap");
+        Assert.Contains("ButtonFreeButterfly", map);
+        Assert.Contains("ButtonSubscribe ", map);
+        Assert.Contains("LabelUpgrades: \"4\"", map);
+        Assert.DoesNotContain("ReadyToOpenTag", map);
+        Assert.Null(Active("HeroPopup"));
+        Assert.Contains("ReadyToOpenTag", Play.Do("wait 6", "show PanelMap"));
     }
 }
