@@ -163,4 +163,63 @@ public class MenuPopupTests
         Assert.Null(Active("HeroPopup"));
         Assert.Contains("ReadyToOpenTag", Play.Do("wait 6", "show PanelMap"));
     }
+
+    [Fact]
+    public void TheDailyRewardIsGivenOncePerDayAndItsRewardedAdDoublesIt()
+    {
+        ToMap();
+        string popup = Play.Do("show DailyReward");
+        Assert.Contains("LabelDay: \"Today\"\n    AmountBanner\n      LabelAmount: \"500x\"", popup.Replace("\r", ""));
+        int lb = Lb;
+        Click("ButtonDoubleDailyReward");
+        Assert.Contains("LabelAmount: \"1000x\"", Play.Do("wait 2", "show Day1"));
+        Assert.DoesNotContain("ButtonDoubleDailyReward", Play.Do("show DailyReward"));
+        Click("ButtonCollectDailyReward");
+        Assert.Equal(lb + 1000, Lb);
+        Assert.Null(Active("DailyReward"));
+        Assert.Equal(1, SaveManager.Data.dailyReward.streak);
+        Assert.Equal(DateTime.Now.Date, Convert.ToDateTime(SaveManager.Data.dailyReward.lastCheckin).Date);
+
+        Restart();
+        Assert.Null(Active("DailyReward"));
+        Assert.Equal(1, SaveManager.Data.dailyReward.streak);
+    }
+
+    [Fact]
+    public void TheStreakGoesOnAfterADayResetsAfterAGapWrapsAtTheEndAndGivesChestsAndSubscriberRewards()
+    {
+        ToMap();
+        Click("ButtonCollectDailyReward");
+        MainMenuController controller = Object.FindObjectOfType<MainMenuController>();
+        string yesterday = DateTime.Now.AddDays(-1).ToString();
+
+        // Yesterday's check-in: day 4 (a normal chest) is today's.
+        SaveManager.Data.dailyReward.streak = 3;
+        SaveManager.Data.dailyReward.lastCheckin = yesterday;
+        int chests = SaveManager.Data.chestData.availableChests.Count;
+        controller.CheckAndShowDailyRewardOrPromo();
+        Assert.Contains("LabelDay: \"Today\"", Play.Do("show Day4"));
+        Click("ButtonCollectDailyReward");
+        Assert.Equal(chests + 1, SaveManager.Data.chestData.availableChests.Count);
+        Assert.Equal("Normal", SaveManager.Data.chestData.availableChests.Last().chestType);
+        Assert.Equal(4, SaveManager.Data.dailyReward.streak);
+
+        // A day skipped: back to day 1.
+        SaveManager.Data.dailyReward.lastCheckin = DateTime.Now.AddDays(-2).ToString();
+        controller.CheckAndShowDailyRewardOrPromo();
+        Assert.Equal(0, SaveManager.Data.dailyReward.streak);
+        Assert.Contains("LabelDay: \"Today\"", Play.Do("show Day1"));
+
+        // The last day, then day 1 again; a subscriber also gets the subscription's daily rewards and a day more.
+        SaveManager.Data.SubscriptionExpirationDate = DateTime.UtcNow.AddDays(3);
+        SaveManager.Data.dailyReward.streak = Constants.Config.dailyRewardStreak.Length - 1;
+        SaveManager.Data.dailyReward.lastCheckin = yesterday;
+        int lb = Lb, days = SaveManager.Data.SubscriptionDays;
+        controller.CheckAndShowDailyRewardOrPromo();
+        Assert.Equal(lb + 2000, Lb);
+        Assert.Equal(days + 1, SaveManager.Data.SubscriptionDays);
+        Click("ButtonCollectDailyReward");
+        Assert.Equal(0, SaveManager.Data.dailyReward.streak);
+        Assert.Equal("Special", SaveManager.Data.chestData.availableChests.Last().chestType);
+    }
 }
