@@ -41,6 +41,7 @@ public static partial class Start
         pack.chestsAmount = B.Tmp("LabelChests", pack.transform);
         pack.packCost = B.Tmp("LabelPrice", MenuButton("ButtonBuyStarterPack", pack.transform, null, pack.PurchasePack).transform);
         MenuButton("ButtonCloseStarterPack", pack.transform, "No, thanks", pack.ClosePanel);
+        MenuButton("ButtonStarterPack", m.map.transform, "Starter pack", view.ShowStarterPack);
 
         RatePopUp rate = MenuPopup(m, "RatePopup").AddComponent<RatePopUp>();
         view.ratePopUp = rate;
