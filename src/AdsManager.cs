@@ -216,6 +216,8 @@ public class AdsManager : PersistentSelfGeneratingSingleton<AdsManager>
 
 	public void DisableAds(double days)
 	{
+		areInterstitialsEnabled = false;
+		SaveManager.Data.adsDisabledUntilThisDate = DateTime.Now.AddDays(days);
 	}
 
 	public void RemoveAdsForever()
