@@ -222,4 +222,47 @@ public class MenuPopupTests
         Assert.Equal(0, SaveManager.Data.dailyReward.streak);
         Assert.Equal("Special", SaveManager.Data.chestData.availableChests.Last().chestType);
     }
+
+    [Fact]
+    public void TheStarterPackIsRefusedUnpaidAndWhenPaidGivesItsRewardsStopsAdsAndClosesToTheDailyReward()
+    {
+        ToMap();
+        Click("ButtonCollectDailyReward");
+        Click("ButtonStarterPack");
+        string pack = Play.Do("show StarterPack");
+        Assert.Contains("LabelButterflies: \"100\"", pack);
+        Assert.Contains("LabelLadybugs: \"10000\"", pack);
+        Assert.Contains("LabelChests: \"3\"", pack);
+        int bf = Bf, lb = Lb, chests = SaveManager.Data.chestData.availableChests.Count;
+        Click("ButtonBuyStarterPack");
+        Assert.Contains("The purchase didn't go through.", Play.Do("frames 3", "show PanelMessage"));
+        Assert.NotNull(Active("StarterPack"));
+        Assert.Equal(bf, Bf);
+        Assert.Equal(chests, SaveManager.Data.chestData.availableChests.Count);
+        Click("ButtonCloseStarterPack");
+        Assert.Null(Active("StarterPack"));
+        Assert.Null(Active("DailyReward"));
+
+        // Paid, on a new day: the rewards (the chests past the four slots too), a week without interstitials, then the day's reward.
+        SaveManager.Data.dailyReward.lastCheckin = DateTime.Now.AddDays(-1).ToString();
+        Click("ButtonStarterPack");
+        PsdkBilling.SetPaidForTests(true);
+        Click("ButtonBuyStarterPack");
+        Play.Do("frames 3");
+        Assert.Contains("com.norsano.ladybug.pack", PSDKMgr.Instance.billing.purchased);
+        Assert.Equal(bf + 100, Bf);
+        Assert.Equal(lb + 10000, Lb);
+        Assert.Equal(chests + 3, SaveManager.Data.chestData.availableChests.Count);
+        Assert.Equal("Special", SaveManager.Data.chestData.availableChests.Last().chestType);
+        Assert.False(AdsManager.Instance.areInterstitialsEnabled);
+        Assert.Equal(DateTime.Now.AddDays(7).Date, SaveManager.Data.adsDisabledUntilThisDate.Date);
+        Assert.Null(Active("StarterPack"));
+        Assert.NotNull(Active("DailyReward"));
+
+        // A pack whose info lacks the chests is not offered.
+        Constants.Config.shopData.iaps.First(i => i.itemDisplayName == "STARTER_PACK").itemInfo = "pack 100 10000";
+        Click("ButtonCollectDailyReward");
+        Assert.Contains("COULD NOT INITIALIZE STARTER PACK", Click("ButtonStarterPack"));
+        Assert.Null(Active("StarterPack"));
+    }
 }
