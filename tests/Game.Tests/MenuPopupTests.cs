@@ -265,4 +265,58 @@ public class MenuPopupTests
         Assert.Contains("COULD NOT INITIALIZE STARTER PACK", Click("ButtonStarterPack"));
         Assert.Null(Active("StarterPack"));
     }
+
+    [Fact]
+    public void AfterTheTenthLevelsUnlockRateUsAsksOnceAndRatingStopsIt()
+    {
+        ToMap(beforeRestart: () =>
+        {
+            foreach (MissionHandler level in LevelManager.Instance.episodes.SelectMany(e => e.levels).Where(l => l.levelIndex <= 10))
+                SaveManager.Data.SetStarsForLevel(3, level);
+            SaveManager.Data.newLevelUnlocked = true;
+            SaveManager.Data.lastPlayedLevel = 10;
+        });
+        Click("ButtonCollectDailyReward");
+        Play.Do("wait 5");
+        Assert.NotNull(Active("RatePopup"));
+        Assert.Equal(10, SaveManager.Data.lastLevelRated);
+        Click("ButtonRateLater");
+        Assert.Null(Active("RatePopup"));
+        Assert.False(SaveManager.Data.neverShowRate);
+
+        // The same level does not ask again.
+        SaveManager.Data.newLevelUnlocked = true;
+        Restart();
+        Play.Do("wait 5");
+        Assert.Null(Active("RatePopup"));
+
+        Object.FindObjectOfType<MainMenuView>().ratePopUp.gameObject.SetActive(true);
+        Click("ButtonRate");
+        Assert.Equal(1, ((PsdkRateUs)PSDKMgr.Instance.GetRateUs()).shownCount);
+        Assert.True(SaveManager.Data.neverShowRate);
+        Assert.Null(Active("RatePopup"));
+    }
+
+    [Fact]
+    public void TheFacebookLoginIsRefusedAndItsButtonComesBack()
+    {
+        ToMap();
+        Click("ButtonCollectDailyReward");
+        Click("ButtonSettings");
+        Click("ButtonFacebook");
+        Assert.Contains("ButtonFacebookLogin", Play.Do("show FacebookHolder"));
+        Click("ButtonFacebookLogin");
+        string panel = Play.Do("show FacebookHolder");
+        Assert.Contains("ButtonFacebookLogin", panel);
+        Assert.DoesNotContain("Loading", panel);
+        Assert.Empty(Object.FindObjectsOfType<LeaderboardFbPanel>());
+        Click("ButtonFacebookBack");
+        Assert.Null(Active("FacebookHolder"));
+
+        // Switched off, the settings have no Facebook button.
+        FacebookManager.Instance.isDisabled = true;
+        Play.Do("click ButtonCloseSettings");
+        Click("ButtonSettings");
+        Assert.DoesNotContain("ButtonFacebook", Play.Do("show Settings"));
+    }
 }
