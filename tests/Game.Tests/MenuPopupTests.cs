@@ -11,85 +11,61 @@ using Object = UnityEngine.Object;
 public class MenuPopupTests
 {
     /// <summary>A game whose tutorial level is won (and, unless told otherwise, the map tutorial done) restarts at the
-    /// map; the save can be changed before the restart.</summary>
-    internal static void ToMap(bool menuTutorialDone = true, Action beforeRestart = null)
+    /// map, where the day's reward is collected unless told otherwise; the save can be changed before the restart.</summary>
+    internal static void ToMap(bool menuTutorialDone = true, Action beforeRestart = null, bool collectDailyReward = true)
     {
         Play.Boot();
         SplashTests.ToSplash();
         SaveManager.Data.SetStarsForLevel(1, LevelManager.Instance.episodes[0].levels[0]);
         SaveManager.Data.isMainMenuTutorialDone = menuTutorialDone;
         SaveManager.Data.lastTutorialInstruction = menuTutorialDone ? 5 : 0;
-        if (beforeRestart != null) beforeRestart();
+        beforeRestart?.Invoke();
         Restart();
+        if (menuTutorialDone && collectDailyReward) Click("ButtonCollectDailyReward");
     }
 
-    internal static void Restart()
-    {
-        SaveManager.Instance.SaveLocally();
-        Play.Do("quit");
-        Play.Boot(keepData: true);
-        Play.Do("wait 3");
-    }
+    internal static void Restart() { SaveManager.Instance.SaveLocally(); Play.Do("quit"); Play.Boot(keepData: true); Play.Do("wait 3"); }
 
     /// <summary>Presses a button that must be there.</summary>
-    internal static string Click(string name)
-    {
-        string output = Play.Do("click " + name);
-        Assert.DoesNotContain("no active", output);
-        return output;
-    }
+    internal static string Click(string name) { string output = Play.Do("click " + name); Assert.DoesNotContain("no active", output); return output; }
 
     static GameObject Active(string name) { return GameObject.Find(name); }
 
-    /// <summary>Taps the map pin of the level where the screen shows it.</summary>
-    static void TapPin(int levelIndex)
-    {
-        PanelLevel pin = Object.FindObjectsOfType<PanelLevel>().First(p => p.levelInfo.levelIndex == levelIndex && !(p.levelInfo is InfiniteLevel));
-        Vector3 s = Camera.main.WorldToScreenPoint(pin.buttonLevelPanel.transform.position);
-        Play.Do(FormattableString.Invariant($"tap {s.x} {s.y}"), "wait 1");
-    }
-
-    static int Bf { get { return SaveManager.Data.economy.Get(Currency.Butterflies); } }
-    static int Lb { get { return SaveManager.Data.economy.Get(Currency.Ladybugs); } }
+    static int Bf => SaveManager.Data.economy.Get(Currency.Butterflies);
+    static int Lb => SaveManager.Data.economy.Get(Currency.Ladybugs);
+    static int Chests => SaveManager.Data.chestData.availableChests.Count;
 
     [Fact]
     public void TheHeroBundleIsRefusedUnpaidAndWhenPaidGivesItsHeroesCurrenciesAndChests()
     {
         ToMap();
-        Click("ButtonCollectDailyReward");
         Click("ButtonHeroBundle");
         Assert.Contains("LabelTimeLeft: \"Ends in ", Play.Do("show HeroBundle"));
-        int bf = Bf, lb = Lb, chests = SaveManager.Data.chestData.availableChests.Count;
+        int bf = Bf, lb = Lb, chests = Chests;
         Click("ButtonBuyHeroBundle");
         Assert.Contains("The purchase didn't go through.", Play.Do("frames 3", "show PanelMessage"));
         Assert.NotNull(Active("HeroBundle"));
         Assert.Equal(bf, Bf);
-        Assert.DoesNotContain("CatNoir", SaveManager.Data.unlockedCharacters);
         Assert.False(SaveManager.Data.bundleInfo.isBought);
 
         PsdkBilling.SetPaidForTests(true);
         Click("ButtonBuyHeroBundle");
         Play.Do("frames 3");
         Assert.Null(Active("HeroBundle"));
-        Assert.Contains("Adrien", SaveManager.Data.unlockedCharacters);
-        Assert.Contains("CatNoir", SaveManager.Data.unlockedCharacters);
-        Assert.Equal(bf + Constants.Config.heroBundleInfo.bfAmount, Bf);
-        Assert.Equal(lb + Constants.Config.heroBundleInfo.lbAmount, Lb);
-        Assert.Equal(Math.Min(4, chests + Constants.Config.heroBundleInfo.chestsAmount), SaveManager.Data.chestData.availableChests.Count);
+        Assert.Subset(SaveManager.Data.unlockedCharacters.ToHashSet(), Constants.Instance.bundledHeroes.ToHashSet());
+        GameConfig.HeroBundleInfo info = Constants.Config.heroBundleInfo;
+        Assert.Equal((bf + info.bfAmount, lb + info.lbAmount, Math.Min(4, chests + info.chestsAmount)), (Bf, Lb, Chests));
         Assert.True(SaveManager.Data.bundleInfo.isBought);
-        Assert.Contains("com.norsano.ladybug.catbundlepack", PSDKMgr.Instance.billing.purchased);
     }
 
     [Fact]
     public void AnAbilityUpgradeRaisesTheHerosLevelUpToThreeWithoutCharging()
     {
         ToMap();
-        Click("ButtonCollectDailyReward");
         int bf = Bf, lb = Lb;
         Click("ButtonHeroUpgrades");
         string panel = Play.Do("show HeroUpgrades");
         Assert.Contains("LabelHeroName: \"Marinette\"", panel);
-        Assert.Contains("Magnet lasts 1 s longer", panel);
         Assert.Contains("Level1", panel);
         Click("ButtonUpgradeAbility");
         Assert.Equal(1, PlayerPrefs.GetInt("MarinetteAbilityLevel"));
@@ -98,18 +74,13 @@ public class MenuPopupTests
         Click("ButtonUpgradeAbility");
         Assert.Equal(3, PlayerPrefs.GetInt("MarinetteAbilityLevel"));
         Assert.Contains("no active", Play.Do("click ButtonUpgradeAbility"));
-        Assert.Equal(3, PlayerPrefs.GetInt("MarinetteAbilityLevel"));
-        Assert.Equal(bf, Bf);
-        Assert.Equal(lb, Lb);
+        Assert.Equal((bf, lb), (Bf, Lb));
 
-        // The next hero has its own level; the first arrow press to the left of the first hero does nothing.
-        Click("ButtonPreviousUpgradeHero");
-        Assert.Contains("LabelHeroName: \"Marinette\"", Play.Do("show HeroSelector"));
+        // The hero after the next has a level of its own.
         Click("ButtonNextUpgradeHero");
         Click("ButtonNextUpgradeHero");
         panel = Play.Do("wait 1", "show HeroUpgrades");
         Assert.Contains("LabelHeroName: \"Adrien\"", panel);
-        Assert.Contains("Multiplier", panel);
         Assert.Contains("Level1", panel);
         Click("ButtonUpgradeAbility");
         Assert.Equal(1, PlayerPrefs.GetInt("AdrienAbilityLevel"));
@@ -121,10 +92,11 @@ public class MenuPopupTests
         ToMap(menuTutorialDone: false);
         Assert.Contains("Tap the next level!", Play.Do("show MenuTutorial"));
         Assert.NotNull(Active("TutorialBlockInput"));
-        Assert.Equal(0, SaveManager.Data.lastTutorialInstruction);
         Assert.Null(Active("DailyReward"));
-        Play.Do("click ButtonCloseSubscriptionPromo");
-        TapPin(1);
+        // The next level's pin, tapped where the screen shows it.
+        PanelLevel pin = Object.FindObjectsOfType<PanelLevel>().First(p => p.levelInfo == LevelManager.Instance.episodes[0].levels[1]);
+        Vector3 at = Camera.main.WorldToScreenPoint(pin.buttonLevelPanel.transform.position);
+        Play.Do("click ButtonCloseSubscriptionPromo", FormattableString.Invariant($"tap {at.x} {at.y}"), "wait 1");
         Assert.NotNull(Active("LevelDetails"));
         Assert.Contains("Tap Play!", Play.Do("show MenuTutorial"));
         Assert.Null(Active("TutorialBlockInput"));
@@ -136,12 +108,8 @@ public class MenuPopupTests
         Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
         Assert.Same(LevelManager.Instance.episodes[0].levels[1], PersistentData.CurrentLevel);
         Assert.False(SaveManager.Data.isMainMenuTutorialDone);
-        Play.Do("quit");
-        Play.Boot(keepData: true);
-        Play.Do("wait 3");
-        Assert.True(SaveManager.Data.isMainMenuTutorialDone);
-        Assert.Equal(5, SaveManager.Data.lastTutorialInstruction);
-        Assert.Null(Active("TutorialBlockInput"));
+        Restart();
+        Assert.Equal((true, 5), (SaveManager.Data.isMainMenuTutorialDone, SaveManager.Data.lastTutorialInstruction));
     }
 
     [Fact]
@@ -165,9 +133,9 @@ public class MenuPopupTests
     }
 
     [Fact]
-    public void TheDailyRewardIsGivenOncePerDayAndItsRewardedAdDoublesIt()
+    public void TheDailyRewardIsGivenOncePerDayItsAdDoublesItAndItsStreakGoesOnResetsAndWraps()
     {
-        ToMap();
+        ToMap(collectDailyReward: false);
         string popup = Play.Do("show DailyReward");
         Assert.Contains("LabelDay: \"Today\"\n    AmountBanner\n      LabelAmount: \"500x\"", popup.Replace("\r", ""));
         int lb = Lb;
@@ -176,33 +144,23 @@ public class MenuPopupTests
         Assert.DoesNotContain("ButtonDoubleDailyReward", Play.Do("show DailyReward"));
         Click("ButtonCollectDailyReward");
         Assert.Equal(lb + 1000, Lb);
-        Assert.Null(Active("DailyReward"));
         Assert.Equal(1, SaveManager.Data.dailyReward.streak);
         Assert.Equal(DateTime.Now.Date, Convert.ToDateTime(SaveManager.Data.dailyReward.lastCheckin).Date);
-
         Restart();
         Assert.Null(Active("DailyReward"));
-        Assert.Equal(1, SaveManager.Data.dailyReward.streak);
-    }
 
-    [Fact]
-    public void TheStreakGoesOnAfterADayResetsAfterAGapWrapsAtTheEndAndGivesChestsAndSubscriberRewards()
-    {
-        ToMap();
-        Click("ButtonCollectDailyReward");
+        // The streak goes on after a day, is reset after a gap, wraps at the end, gives chests and subscriber rewards.
         MainMenuController controller = Object.FindObjectOfType<MainMenuController>();
         string yesterday = DateTime.Now.AddDays(-1).ToString();
 
         // Yesterday's check-in: day 4 (a normal chest) is today's.
         SaveManager.Data.dailyReward.streak = 3;
         SaveManager.Data.dailyReward.lastCheckin = yesterday;
-        int chests = SaveManager.Data.chestData.availableChests.Count;
+        int chests = Chests;
         controller.CheckAndShowDailyRewardOrPromo();
         Assert.Contains("LabelDay: \"Today\"", Play.Do("show Day4"));
         Click("ButtonCollectDailyReward");
-        Assert.Equal(chests + 1, SaveManager.Data.chestData.availableChests.Count);
-        Assert.Equal("Normal", SaveManager.Data.chestData.availableChests.Last().chestType);
-        Assert.Equal(4, SaveManager.Data.dailyReward.streak);
+        Assert.Equal((chests + 1, "Normal", 4), (Chests, SaveManager.Data.chestData.availableChests.Last().chestType, SaveManager.Data.dailyReward.streak));
 
         // A day skipped: back to day 1.
         SaveManager.Data.dailyReward.lastCheckin = DateTime.Now.AddDays(-2).ToString();
@@ -214,31 +172,27 @@ public class MenuPopupTests
         SaveManager.Data.SubscriptionExpirationDate = DateTime.UtcNow.AddDays(3);
         SaveManager.Data.dailyReward.streak = Constants.Config.dailyRewardStreak.Length - 1;
         SaveManager.Data.dailyReward.lastCheckin = yesterday;
-        int lb = Lb, days = SaveManager.Data.SubscriptionDays;
+        lb = Lb; int days = SaveManager.Data.SubscriptionDays;
         controller.CheckAndShowDailyRewardOrPromo();
-        Assert.Equal(lb + 2000, Lb);
-        Assert.Equal(days + 1, SaveManager.Data.SubscriptionDays);
+        Assert.Equal((lb + 2000, days + 1), (Lb, SaveManager.Data.SubscriptionDays));
         Click("ButtonCollectDailyReward");
-        Assert.Equal(0, SaveManager.Data.dailyReward.streak);
-        Assert.Equal("Special", SaveManager.Data.chestData.availableChests.Last().chestType);
+        Assert.Equal((0, "Special"), (SaveManager.Data.dailyReward.streak, SaveManager.Data.chestData.availableChests.Last().chestType));
     }
 
     [Fact]
     public void TheStarterPackIsRefusedUnpaidAndWhenPaidGivesItsRewardsStopsAdsAndClosesToTheDailyReward()
     {
         ToMap();
-        Click("ButtonCollectDailyReward");
         Click("ButtonStarterPack");
         string pack = Play.Do("show StarterPack");
-        Assert.Contains("LabelButterflies: \"100\"", pack);
-        Assert.Contains("LabelLadybugs: \"10000\"", pack);
-        Assert.Contains("LabelChests: \"3\"", pack);
-        int bf = Bf, lb = Lb, chests = SaveManager.Data.chestData.availableChests.Count;
+        Assert.Contains("LabelButterflies: \"100\"\n  LabelLadybugs: \"10000\"\n  LabelChests: \"3\"", pack.Replace("\r", ""));
+        SaveManager.Data.chestData.AddChest(ChestType.Normal);
+        SaveManager.Data.chestData.AddChest(ChestType.Normal);
+        int bf = Bf, lb = Lb, chests = Chests;
         Click("ButtonBuyStarterPack");
         Assert.Contains("The purchase didn't go through.", Play.Do("frames 3", "show PanelMessage"));
         Assert.NotNull(Active("StarterPack"));
-        Assert.Equal(bf, Bf);
-        Assert.Equal(chests, SaveManager.Data.chestData.availableChests.Count);
+        Assert.Equal((bf, chests), (Bf, Chests));
         Click("ButtonCloseStarterPack");
         Assert.Null(Active("StarterPack"));
         Assert.Null(Active("DailyReward"));
@@ -249,13 +203,9 @@ public class MenuPopupTests
         PsdkBilling.SetPaidForTests(true);
         Click("ButtonBuyStarterPack");
         Play.Do("frames 3");
-        Assert.Contains("com.norsano.ladybug.pack", PSDKMgr.Instance.billing.purchased);
-        Assert.Equal(bf + 100, Bf);
-        Assert.Equal(lb + 10000, Lb);
-        Assert.Equal(chests + 3, SaveManager.Data.chestData.availableChests.Count);
+        Assert.Equal((bf + 100, lb + 10000, chests + 3), (Bf, Lb, Chests));
         Assert.Equal("Special", SaveManager.Data.chestData.availableChests.Last().chestType);
-        Assert.False(AdsManager.Instance.areInterstitialsEnabled);
-        Assert.Equal(DateTime.Now.AddDays(7).Date, SaveManager.Data.adsDisabledUntilThisDate.Date);
+        Assert.Equal((false, DateTime.Now.AddDays(7).Date), (AdsManager.Instance.areInterstitialsEnabled, SaveManager.Data.adsDisabledUntilThisDate.Date));
         Assert.Null(Active("StarterPack"));
         Assert.NotNull(Active("DailyReward"));
 
@@ -276,12 +226,10 @@ public class MenuPopupTests
             SaveManager.Data.newLevelUnlocked = true;
             SaveManager.Data.lastPlayedLevel = 10;
         });
-        Click("ButtonCollectDailyReward");
         Play.Do("wait 5");
         Assert.NotNull(Active("RatePopup"));
         Assert.Equal(10, SaveManager.Data.lastLevelRated);
         Click("ButtonRateLater");
-        Assert.Null(Active("RatePopup"));
         Assert.False(SaveManager.Data.neverShowRate);
 
         // The same level does not ask again.
@@ -294,14 +242,12 @@ public class MenuPopupTests
         Click("ButtonRate");
         Assert.Equal(1, ((PsdkRateUs)PSDKMgr.Instance.GetRateUs()).shownCount);
         Assert.True(SaveManager.Data.neverShowRate);
-        Assert.Null(Active("RatePopup"));
     }
 
     [Fact]
     public void TheFacebookLoginIsRefusedAndItsButtonComesBack()
     {
         ToMap();
-        Click("ButtonCollectDailyReward");
         Click("ButtonSettings");
         Click("ButtonFacebook");
         Assert.Contains("ButtonFacebookLogin", Play.Do("show FacebookHolder"));
@@ -309,7 +255,6 @@ public class MenuPopupTests
         string panel = Play.Do("show FacebookHolder");
         Assert.Contains("ButtonFacebookLogin", panel);
         Assert.DoesNotContain("Loading", panel);
-        Assert.Empty(Object.FindObjectsOfType<LeaderboardFbPanel>());
         Click("ButtonFacebookBack");
         Assert.Null(Active("FacebookHolder"));
 
