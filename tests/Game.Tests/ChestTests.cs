@@ -1,0 +1,113 @@
+// Jobs 42-45, chests and stickers on the main menu (scene 2): the chest menu (start opening, countdown, open now for
+// butterflies, rush with an ad, collect), the first chest after the first won level, the sticker album, gifting
+// duplicates (which ends in the game's own switched-off social manager).
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class ChestTests
+{
+    /// <summary>The clock the game reads through TimeKeeper (UnbiasedTime), moved on by the test.</summary>
+    class Clock : UnbiasedTime
+    {
+        public DateTime at = DateTime.Now;
+        public override DateTime Now() { return at; }
+    }
+
+    /// <summary>A game whose tutorial level is won, restarted at the map (map tutorial done); `before` changes the save
+    /// before the restart.</summary>
+    internal static void ToMap(Action before = null)
+    {
+        Play.Boot();
+        SplashTests.ToSplash();
+        SaveManager.Data.SetStarsForLevel(1, LevelManager.Instance.episodes[0].levels[0]);
+        SaveManager.Data.isMainMenuTutorialDone = true;
+        SaveManager.Data.lastTutorialInstruction = 5;
+        if (before != null) before();
+        SaveManager.Instance.SaveLocally();
+        Play.Do("quit");
+        Play.Boot(keepData: true);
+        Play.Do("wait 3", "click ButtonCloseSubscriptionPromo");
+    }
+
+    /// <summary>The save as written (the JSON under its PlayerPrefs key).</summary>
+    static JObject Saved() { return JObject.Parse(PlayerPrefs.GetString("GameSave")); }
+
+    static int Money(Currency c) { return SaveManager.Data.economy.Get(c); }
+
+    static int StickersOwned()
+    {
+        return LevelManager.Instance.episodes.Select((e, i) => Enumerable.Range(0, 3).Sum(s => SaveManager.Data.stickerData.GetStickerCount("EP_" + i + "_PIC_0_" + s))).Sum();
+    }
+
+    static string Label(string name) { return Object.FindObjectsOfType<TMPro.TextMeshProUGUI>().First(t => t.name == name).text; }
+
+    static void AfterFirstChest()
+    {
+        SaveManager.Data.hasReceivedFirstChest = true;
+        SaveManager.Data.firstChestAutoRewarded = true;
+        SaveManager.Data.firstChestAutoRewardCompleted = true;
+    }
+
+    // Job 42
+    [Fact]
+    public void AChestIsBoughtThenOpenedOnItsClockForButterfliesWithAnAdOrWhenReady()
+    {
+        ToMap(AfterFirstChest);
+        Clock clock = new Clock();
+        UnbiasedTime.Instance = clock;
+        Play.Do("click ButtonChests", "frames 2");
+        Assert.Equal("0", Label("LabelAvailableChests"));
+
+        // No chest: "Get chests" goes to the shop's chest tab, where three are bought.
+        Play.Do("click ButtonBuyChests", "wait 1");
+        SaveManager.Data.economy.Set(Currency.Butterflies, 70);
+        PanelShopItem normal = Object.FindObjectsOfType<PanelShopItem>().First(i => i.configInfo.itemID == "ChestNormal");
+        for (int i = 0; i < 3; i++) normal.buttonBuy.onClick.Invoke();
+        Assert.Equal(10, Money(Currency.Butterflies));
+        Play.Do("click ButtonCloseShop", "click ButtonChests", "wait 1");
+        Assert.Equal("3", Label("LabelAvailableChests"));
+
+        Play.Do("wait 1", "click ButtonStartOpeningChest");
+        Assert.Equal(clock.at.ToString(), (string)Saved()["chestData"]["timeChestStartedOpening"]);
+        Assert.Equal("20:00", Label("LabelTimeRemaining"));
+        clock.at = clock.at.AddSeconds(200);
+        string menu = Play.Do("wait 1", "show Chests");
+        Assert.Contains("LabelTimeRemaining: \"16:40\"", menu);
+        Assert.Contains("17<sprite name=\"Butterflies\">", menu);
+
+        // Ten butterflies are not enough for 17: the shop opens again and nothing is spent.
+        Play.Do("click ButtonOpenNow", "wait 1");
+        Assert.Equal(10, Money(Currency.Butterflies));
+        Assert.Equal(3, SaveManager.Data.chestData.availableChests.Count);
+        Play.Do("click ButtonCloseShop", "click ButtonChests", "frames 2");
+
+        SaveManager.Data.economy.Set(Currency.Butterflies, 30);
+        int ladybugs = Money(Currency.Ladybugs);
+        Play.Do("click ButtonOpenNow", "frames 2");
+        Assert.Contains(Money(Currency.Butterflies), new[] { 13, 15 }); // 17 spent; a normal chest holds 0 or 2
+        Assert.True(Money(Currency.Ladybugs) > ladybugs);
+        Assert.Equal(1, StickersOwned());
+        Assert.Equal("Chest Normal", SaveManager.Data.stickerData.GetNewStickers()[0].sender);
+        Assert.Equal(2, ((JArray)Saved()["chestData"]["availableChests"]).Count);
+        Assert.Equal(JTokenType.Null, Saved()["chestData"]["timeChestStartedOpening"].Type);
+        Assert.Contains(TabTale.Plugins.PSDK.PSDKMgr.Instance.analytics.events, e => e.name == "rewardCollected");
+        Assert.Contains("Chest3DNormal", Play.Do("show ChestOpening"));
+        Play.Do("click ButtonCollect");
+
+        // The next one is rushed with a rewarded ad, the last one waits until its time is over.
+        Play.Do("click ButtonStartOpeningChest", "click ButtonRushWithAd", "wait 2");
+        Assert.Single(SaveManager.Data.chestData.availableChests);
+        Assert.Equal(2, StickersOwned());
+        Play.Do("click ButtonCollect", "click ButtonStartOpeningChest");
+        clock.at = clock.at.AddSeconds(1200);
+        Assert.Contains("LabelTimeRemaining: \"Chest ready!\"", Play.Do("wait 1", "show Chests"));
+        Play.Do("click ButtonGetChestReward", "click ButtonCollect", "frames 2");
+        Assert.Empty(SaveManager.Data.chestData.availableChests);
+        Assert.Equal(3, StickersOwned());
+        Assert.Contains("ButtonBuyChests", Play.Do("show Chests"));
+    }
+}
