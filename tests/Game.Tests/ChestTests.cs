@@ -110,4 +110,45 @@ public class ChestTests
         Assert.Equal(3, StickersOwned());
         Assert.Contains("ButtonBuyChests", Play.Do("show Chests"));
     }
+
+    // Job 43
+    [Fact]
+    public void AfterTheFirstWonLevelTheMapGivesAndOpensTheFirstChestOnce()
+    {
+        ToMap();
+        Assert.True(SaveManager.Data.hasReceivedFirstChest && SaveManager.Data.firstChestAutoRewarded);
+        Assert.False(SaveManager.Data.firstChestAutoRewardCompleted);
+        string opened = Play.Do("show Chests");
+        Assert.Contains("Chest3DFirst", opened);
+        Assert.Contains("Amount: \"100\"", opened);
+        Assert.Empty(SaveManager.Data.chestData.availableChests);
+        Assert.Equal(1, StickersOwned());
+        Assert.Equal("Chest First", SaveManager.Data.stickerData.GetNewStickers()[0].sender);
+        int ladybugs = Money(Currency.Ladybugs);
+        Assert.True((bool)Saved()["hasReceivedFirstChest"]);
+
+        // Collect closes the chest menu once and marks the first chest done; the next start gives none.
+        Play.Do("click ButtonCollect", "frames 2");
+        Assert.True(SaveManager.Data.firstChestAutoRewardCompleted);
+        Assert.DoesNotContain("ChestTicker", Play.Do("show Chests"));
+        Play.Do("quit");
+        Play.Boot(keepData: true);
+        Play.Do("wait 3");
+        Assert.Empty(SaveManager.Data.chestData.availableChests);
+        Assert.Equal(ladybugs, Money(Currency.Ladybugs));
+        Assert.DoesNotContain("ChestTicker", Play.Do("show Chests"));
+    }
+
+    [Fact]
+    public void AFirstChestLeftUncollectedIsMarkedDoneOnTheNextVisit()
+    {
+        ToMap();
+        Play.Do("quit");
+        Play.Boot(keepData: true);
+        Play.Do("wait 3");
+        Assert.True(SaveManager.Data.firstChestAutoRewardCompleted);
+        Assert.True((bool)Saved()["firstChestAutoRewardCompleted"]);
+        Assert.Equal(1, StickersOwned());
+        Assert.DoesNotContain("ChestTicker", Play.Do("show Chests"));
+    }
 }
