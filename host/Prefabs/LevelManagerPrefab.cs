@@ -52,7 +52,8 @@ public static partial class Start
     static void Episode(GameObject parent, string name, string art, MissionHandler vip, Characters[] characters, Type boss, Bosses.BossCharacter bossChar)
     {
         EpisodeInfo episode = B.New<EpisodeInfo>(name, parent);
-        episode.stickers.pictures = new[] { Picture(art + "_Picture1", StickerCount.Three), Picture(art + "_Picture2", StickerCount.Two) };
+        // One picture of three stickers: the album shows three per page and the chests give EP_e_PIC_0_0..2.
+        episode.stickers.pictures = new[] { Picture(art + "_Picture1", StickerCount.Three) };
         for (int i = 0; i < 10; i++)
         {
             Type kind = i < EpisodeLevelKinds.Length ? EpisodeLevelKinds[i] : boss;

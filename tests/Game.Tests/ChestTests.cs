@@ -151,4 +151,52 @@ public class ChestTests
         Assert.Equal(1, StickersOwned());
         Assert.DoesNotContain("ChestTicker", Play.Do("show Chests"));
     }
+
+    /// <summary>Buys the shop's three-sticker pack (30 butterflies) the given number of times, with the shop open.</summary>
+    static void BuyStickerPacks(int packs)
+    {
+        Play.Do("click ButtonShop", "wait 1");
+        PanelShopItem pack = Object.FindObjectsOfType<PanelShopItem>().First(i => i.configInfo.itemID == "StickersForButterflies");
+        SaveManager.Data.economy.Set(Currency.Butterflies, 30 * packs);
+        for (int i = 0; i < packs; i++) pack.buttonBuy.onClick.Invoke();
+        Play.Do("click ButtonCloseShop");
+    }
+
+    // Job 44
+    [Fact]
+    public void TheAlbumShowsAPagePerEpisodeWithOwnedStickersDuplicatesAndTheNewOnesWithTheirSource()
+    {
+        ToMap();
+        Play.Do("click ButtonCollect");
+        BuyStickerPacks(4);
+        // The first chest's sticker and twelve from the shop: each of episode 1's and 2's three stickers twice.
+        string shown = Play.Do("click ButtonStickers", "wait 1", "show Album");
+        Assert.Contains("LabelNewStickers: \"13\"", shown);
+        Assert.Equal(13, shown.Split("NewStickerFrame(Clone)").Length - 1);
+        Assert.Equal(1, shown.Split("ImageFrom <ChestFirst>").Length - 1);
+        Assert.Equal(12, shown.Split("ImageFrom <FromShop>").Length - 1);
+        Assert.DoesNotContain("Book", shown);
+
+        Play.Do("click ButtonOkNewStickers", "wait 1");
+        Assert.Empty(SaveManager.Data.stickerData.GetNewStickers());
+        Assert.Empty((JArray)Saved()["stickerData"]["newAvailableStickers"]);
+        string page1 = Play.Do("show Pages");
+        Assert.Contains("LabelTitle: \"Stormy Weather\"", page1);
+        Assert.Contains("LabelAvailable: \"3/3\"", page1);
+        Assert.Contains("LabelMultiplier: \"x2\"", page1);
+        Assert.DoesNotContain("ButtonPreviousPage", page1);
+        for (int s = 0; s < 3; s++) Assert.Matches("Duplicate\\s+EP_0_PIC_0_" + s + "\\(Clone\\)", page1);
+        Assert.Equal(3, page1.Split("LabelCount: \"1\"").Length - 1);
+
+        string page2 = Play.Do("click ButtonNextPage", "show Pages");
+        Assert.Contains("LabelTitle: \"Dark Cupid\"", page2);
+        Assert.Contains("LabelMultiplier: \"x3\"", page2);
+        for (int s = 0; s < 3; s++) Assert.Matches("Duplicate\\s+EP_1_PIC_0_" + s + "\\(Clone\\)", page2);
+        Assert.DoesNotContain("ButtonNextPage", page2);
+
+        // Opened again with nothing new, the album goes straight to the book.
+        string again = Play.Do("click ButtonCloseStickers", "click ButtonStickers", "wait 1", "show Album");
+        Assert.Contains("Book", again);
+        Assert.DoesNotContain("NewStickers\n", again.Replace("\r", ""));
+    }
 }
