@@ -199,4 +199,24 @@ public class ChestTests
         Assert.Contains("Book", again);
         Assert.DoesNotContain("NewStickers\n", again.Replace("\r", ""));
     }
+
+    // Job 45
+    [Fact]
+    public void ADuplicateStickerOffersASendWhichTheSwitchedOffSocialManagerEnds()
+    {
+        ToMap();
+        Play.Do("click ButtonCollect");
+        BuyStickerPacks(4);
+        Play.Do("click ButtonStickers", "wait 1", "click ButtonOkNewStickers", "wait 1");
+        StickerHolder first = Object.FindObjectsOfType<StickerHolder>().First(h => h.stickerID == "EP_0_PIC_0_0");
+        Assert.True(first.buttonSendSticker.gameObject.activeInHierarchy);
+        string save = PlayerPrefs.GetString("GameSave");
+
+        string sent = Play.Do("click ButtonSendSticker", "wait 1");
+        Assert.DoesNotContain("no active", sent);
+        Assert.False(FacebookManager.Instance.IsLoggedIn());
+        Assert.Equal(2, SaveManager.Data.stickerData.GetStickerCount("EP_0_PIC_0_0"));
+        Assert.Equal("1", first.labelCount.text);
+        Assert.Equal(save, PlayerPrefs.GetString("GameSave"));
+    }
 }
