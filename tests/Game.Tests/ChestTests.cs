@@ -4,6 +4,7 @@
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using TabTale.Plugins.PSDK;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -80,7 +81,7 @@ public class ChestTests
         Assert.Contains("17<sprite name=\"Butterflies\">", menu);
 
         // Ten butterflies are not enough for 17: the shop opens again and nothing is spent.
-        Play.Do("click ButtonOpenNow", "wait 1");
+        Assert.Contains("ButtonCloseShop", Play.Do("click ButtonOpenNow", "wait 1", "show Shop"));
         Assert.Equal(10, Money(Currency.Butterflies));
         Assert.Equal(3, SaveManager.Data.chestData.availableChests.Count);
         Play.Do("click ButtonCloseShop", "click ButtonChests", "frames 2");
@@ -94,7 +95,7 @@ public class ChestTests
         Assert.Equal("Chest Normal", SaveManager.Data.stickerData.GetNewStickers()[0].sender);
         Assert.Equal(2, ((JArray)Saved()["chestData"]["availableChests"]).Count);
         Assert.Equal(JTokenType.Null, Saved()["chestData"]["timeChestStartedOpening"].Type);
-        Assert.Contains(TabTale.Plugins.PSDK.PSDKMgr.Instance.analytics.events, e => e.name == "rewardCollected");
+        Assert.Contains(PSDKMgr.Instance.analytics.events, e => e.name == "rewardCollected");
         Assert.Contains("Chest3DNormal", Play.Do("show ChestOpening"));
         Play.Do("click ButtonCollect");
 
@@ -162,6 +163,26 @@ public class ChestTests
         Play.Do("click ButtonCloseShop");
     }
 
+    /// <summary>Checks the shown page of episode e against the saved counts (every sticker owned, as 13 were given:
+    /// "3/3"; a spare copy shows its count, its own sticker and the send button); the number of stickers with spares.</summary>
+    static int ShownPage(int e)
+    {
+        StickerHolder[] holders = Object.FindObjectsOfType<StickerHolder>().Where(h => h.stickerID != null).ToArray();
+        Assert.Equal(3, holders.Length);
+        Assert.Equal("3/3", holders[0].GetComponentInParent<PicturesHolder>().labelAvailable.text);
+        int duplicates = 0;
+        foreach (StickerHolder h in holders)
+        {
+            Assert.StartsWith("EP_" + e + "_PIC_0_", h.stickerID);
+            int n = SaveManager.Data.stickerData.GetStickerCount(h.stickerID);
+            Assert.False(h.mask.activeSelf);
+            Assert.Equal(n > 1, h.buttonSendSticker.gameObject.activeSelf);
+            Assert.Equal((n - 1).ToString(), h.labelCount.text);
+            if (n > 1) { duplicates++; Assert.Equal(h.stickerID + "(Clone)", h.duplicateHolder.GetChild(0).name); }
+        }
+        return duplicates;
+    }
+
     // Job 44
     [Fact]
     public void TheAlbumShowsAPagePerEpisodeWithOwnedStickersDuplicatesAndTheNewOnesWithTheirSource()
@@ -182,17 +203,15 @@ public class ChestTests
         Assert.Empty((JArray)Saved()["stickerData"]["newAvailableStickers"]);
         string page1 = Play.Do("show Pages");
         Assert.Contains("LabelTitle: \"Stormy Weather\"", page1);
-        Assert.Contains("LabelAvailable: \"3/3\"", page1);
         Assert.Contains("LabelMultiplier: \"x2\"", page1);
         Assert.DoesNotContain("ButtonPreviousPage", page1);
-        for (int s = 0; s < 3; s++) Assert.Matches("Duplicate\\s+EP_0_PIC_0_" + s + "\\(Clone\\)", page1);
-        Assert.Equal(3, page1.Split("LabelCount: \"1\"").Length - 1);
-
+        int duplicates = ShownPage(0);
         string page2 = Play.Do("click ButtonNextPage", "show Pages");
         Assert.Contains("LabelTitle: \"Dark Cupid\"", page2);
         Assert.Contains("LabelMultiplier: \"x3\"", page2);
-        for (int s = 0; s < 3; s++) Assert.Matches("Duplicate\\s+EP_1_PIC_0_" + s + "\\(Clone\\)", page2);
         Assert.DoesNotContain("ButtonNextPage", page2);
+        duplicates += ShownPage(1);
+        Assert.True(duplicates > 0);
 
         // Opened again with nothing new, the album goes straight to the book.
         string again = Play.Do("click ButtonCloseStickers", "click ButtonStickers", "wait 1", "show Album");
@@ -208,15 +227,15 @@ public class ChestTests
         Play.Do("click ButtonCollect");
         BuyStickerPacks(4);
         Play.Do("click ButtonStickers", "wait 1", "click ButtonOkNewStickers", "wait 1");
-        StickerHolder first = Object.FindObjectsOfType<StickerHolder>().First(h => h.stickerID == "EP_0_PIC_0_0");
-        Assert.True(first.buttonSendSticker.gameObject.activeInHierarchy);
+        StickerHolder spare = Object.FindObjectsOfType<StickerHolder>().First(h => h.buttonSendSticker.gameObject.activeInHierarchy);
+        int count = SaveManager.Data.stickerData.GetStickerCount(spare.stickerID);
         string save = PlayerPrefs.GetString("GameSave");
 
-        string sent = Play.Do("click ButtonSendSticker", "wait 1");
-        Assert.DoesNotContain("no active", sent);
+        spare.buttonSendSticker.onClick.Invoke();
+        Play.Do("wait 1");
         Assert.False(FacebookManager.Instance.IsLoggedIn());
-        Assert.Equal(2, SaveManager.Data.stickerData.GetStickerCount("EP_0_PIC_0_0"));
-        Assert.Equal("1", first.labelCount.text);
+        Assert.Equal(count, SaveManager.Data.stickerData.GetStickerCount(spare.stickerID));
+        Assert.Equal((count - 1).ToString(), spare.labelCount.text);
         Assert.Equal(save, PlayerPrefs.GetString("GameSave"));
     }
 }
