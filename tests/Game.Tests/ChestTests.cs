@@ -190,7 +190,7 @@ public class ChestTests
         ToMap();
         Play.Do("click ButtonCollect");
         BuyStickerPacks(4);
-        // The first chest's sticker and twelve from the shop: each of episode 1's and 2's three stickers twice.
+        // The first chest's sticker and twelve from the shop (the sticker list holds every sticker of both episodes).
         string shown = Play.Do("click ButtonStickers", "wait 1", "show Album");
         Assert.Contains("LabelNewStickers: \"13\"", shown);
         Assert.Equal(13, shown.Split("NewStickerFrame(Clone)").Length - 1);
