@@ -284,7 +284,8 @@ namespace UnityEngine.StandIn
             }
             foreach (MonoBehaviour mb in Running()) if (mb.started) Call(mb, "FixedUpdate", null);
             Physics.Step();
-            foreach (MonoBehaviour mb in Running()) if (mb.started) Call(mb, "Update", null);
+            // Update goes to the behaviours running when the pass begins: one switched on during it waits for the next frame, as in Unity.
+            foreach (MonoBehaviour mb in Running().ToList()) if (mb.started && mb.Alive && mb.isEnabled && mb.go.activeInHierarchy) Call(mb, "Update", null);
             Scheduler.Step(false);
             foreach (var a in later.Where(p => p.Key <= Time.realtimeSinceStartup).ToList()) { later.Remove(a); a.Value(); }
             if (EachFrame != null) EachFrame();
