@@ -63,9 +63,11 @@ public static class Program
                 Input.Swipe(new Vector2(s[0], s[1]), new Vector2(s[2], s[3]));
                 Engine.Frames(3);
                 break;
+            case "background": Engine.Broadcast("OnApplicationFocus", false); Engine.Broadcast("OnApplicationPause", true); break;
+            case "foreground": Engine.Broadcast("OnApplicationPause", false); Engine.Broadcast("OnApplicationFocus", true); Engine.Frame(); break;
             case "show": Console.Write(Show(arg)); break;
             case "quit": Engine.Quit(); return false;
-            default: Console.WriteLine("unknown command: " + w[0] + " (frames N, wait S, click NAME, key NAME, tap X Y, swipe X1 Y1 X2 Y2, show [NAME], quit)"); break;
+            default: Console.WriteLine("unknown command: " + w[0] + " (frames N, wait S, click NAME, key NAME, tap X Y, swipe X1 Y1 X2 Y2, background, foreground, show [NAME], quit)"); break;
         }
         return true;
     }
