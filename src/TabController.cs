@@ -55,6 +55,12 @@ public class TabController : MenuDrag
         minPixelsForScreen = Screen.width * 0.02f;
     }
 
+    private void OnDisable()
+    {
+        // The scroll-to-top tween targets the parent and finds no ScrollRect once the shop is closed.
+        LeanTween.cancel(gameObject.transform.parent.gameObject);
+    }
+
     public void SetupScrollHolders(RectTransform shopRect)
     {
         // Tab i is offset by i times the shop width. With a width of 800, tab 2 sits at x = 1600.
