@@ -96,6 +96,7 @@ public class MainMenuController : MonoBehaviour
     public void OnButtonLanguage(LanguageButton aLanguageButton)
     {
         SingletonMonoPersistent<Loc>.Instance.CurrentLanguage = aLanguageButton.language.ToString();
+        SaveManager.Instance.SaveLocally();
     }
 
     public void OnButtonLink(string aURL)
@@ -139,7 +140,14 @@ public class MainMenuController : MonoBehaviour
 
     public void OnButtonRestorePurchases()
     {
-        
+        BillingManager.Instance.RestorePurchases((resBool) =>
+        {
+            if (resBool && (BillingManager.Instance.IsPurchased("com.norsano.ladybug.removeads") ||
+                BillingManager.Instance.IsPurchased("com.norsano.ladybug.bundlepack")))
+            {
+                AdsManager.Instance.RemoveAdsForever();
+            }
+        });
     }
 
     public void BuySubscription(Action OnPurchaseSuccesfull)
