@@ -142,8 +142,8 @@ public class MainMenuController : MonoBehaviour
     {
         BillingManager.Instance.RestorePurchases((resBool) =>
         {
-            if (resBool && (BillingManager.Instance.IsPurchased("com.norsano.ladybug.removeads") ||
-                BillingManager.Instance.IsPurchased("com.norsano.ladybug.bundlepack")))
+            if (resBool && (BillingManager.Instance.IsPurchased(BuyStuffForRealMoney.GetIAPId("removeads")) ||
+                BillingManager.Instance.IsPurchased(BuyStuffForRealMoney.GetIAPId("bundlepack"))))
             {
                 AdsManager.Instance.RemoveAdsForever();
             }
