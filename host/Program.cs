@@ -67,19 +67,22 @@ public static class Program
             case "foreground": Engine.Broadcast("OnApplicationPause", false); Engine.Broadcast("OnApplicationFocus", true); Engine.Frame(); break;
             case "show": Console.Write(Show(arg)); break;
             case "quit": Engine.Quit(); return false;
-            default: Console.WriteLine("unknown command: " + w[0] + " (frames N, wait S, click NAME, key NAME, tap X Y, swipe X1 Y1 X2 Y2, background, foreground, show [NAME], quit)"); break;
+            default: Console.WriteLine("unknown command: " + w[0] + " (frames N, wait S, click NAME [N], key NAME, tap X Y, swipe X1 Y1 X2 Y2, background, foreground, show [NAME], quit)"); break;
         }
         return true;
     }
 
-    /// <summary>Presses the active, interactable button or toggle whose GameObject is named so, as a tap on it would.</summary>
+    /// <summary>Presses the active, interactable button or toggle whose GameObject is named so (the Nth of that name), as a tap on it would.</summary>
     public static bool Click(string name)
     {
+        string[] nth = name.Split(' ');
+        int skip = nth.Length == 2 ? int.Parse(nth[1]) - 1 : 0;
+        name = nth[0];
         foreach (SceneData s in Engine.LoadedScenes.ToList())
             foreach (GameObject root in Engine.Roots(s).ToList())
                 foreach (Selectable b in root.GetComponentsInChildren<Selectable>())
                 {
-                    if (b.gameObject.name != name || !b.IsActive() || !b.IsInteractable()) continue;
+                    if (b.gameObject.name != name || !b.IsActive() || !b.IsInteractable() || skip-- > 0) continue;
                     PointerEventData e = new PointerEventData(null) { position = b.transform.position };
                     foreach (IPointerDownHandler h in b.GetComponents<IPointerDownHandler>()) h.OnPointerDown(e);
                     foreach (IPointerUpHandler h in b.GetComponents<IPointerUpHandler>()) h.OnPointerUp(e);
