@@ -411,7 +411,6 @@ public class CharacterSelector : MonoBehaviour
                 else
                 {
                     parentUnlockCharacters.SetActive(true);
-                    view.buttonPlay.gameObject.SetActive(false);
 
                     imageUnlock1.sprite = unlockableCharacter.sprite1;
                     image1text.text = unlockableCharacter.sprite1Name;
@@ -424,6 +423,7 @@ public class CharacterSelector : MonoBehaviour
 
                     string heroesPairName = SingletonMonoPrefab<Constants>.Instance.GetHeroPariKey(unlockableCharacter.charName);
                     bool showFreeRun = GetFreeRunStatus(heroesPairName);
+                    view.buttonPlay.gameObject.SetActive(false);
                     buyCharactersButtonHolder.SetActive(!showFreeRun);
                     freeRunButtonHolder.SetActive(showFreeRun);
 

@@ -1,0 +1,169 @@
+// Jobs 12-19: the menu's routing, the map (pins, stars, locks, the unlock animation), a pin's level details, the
+// heroes, Play, the endless levels, a hero's unlock with currency and the free run through a rewarded ad.
+using System;
+using System.IO;
+using System.Linq;
+using TabTale.Plugins.PSDK;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class MapTests
+{
+    static MissionHandler Level(int index) { return LevelManager.Instance.episodes[index / 10].levels[index % 10]; }
+
+    /// <summary>A game past both tutorials, with stars on the levels before `reached`, restarts at the map (the
+    /// popups of a session start closed) with what setup adds to its save.</summary>
+    internal static MainMenuView ToMap(int reached, Action setup = null, bool unlockAnimation = false)
+    {
+        Play.Boot();
+        SplashTests.ToSplash();
+        for (int i = 0; i < reached; i++) SaveManager.Data.SetStarsForLevel(i == 0 ? 1 : 3, Level(i));
+        SaveManager.Data.isMainMenuTutorialDone = true;
+        SaveManager.Data.lastTutorialInstruction = 5;
+        SaveManager.Data.lastPlayedLevel = reached - 1;
+        SaveManager.Data.newLevelUnlocked = unlockAnimation;
+        if (setup != null) setup();
+        SaveManager.Instance.SaveLocally();
+        Play.Do("quit");
+        Play.Boot(keepData: true);
+        Play.Do("wait 3");
+        if (!unlockAnimation) Play.Do("click ButtonCloseSubscriptionPromo", "click ButtonCollectDailyReward");
+        return Object.FindObjectOfType<MainMenuView>();
+    }
+
+    static PanelLevel Pin(MissionHandler level) { return Object.FindObjectsOfType<PanelLevel>().First(p => p.levelInfo == level); }
+
+    /// <summary>Taps a level's map pin where the screen shows it, and waits for the details (after an interstitial).</summary>
+    static string TapPin(MissionHandler level)
+    {
+        Vector3 s = Camera.main.WorldToScreenPoint(Pin(level).buttonLevelPanel.GetComponent<Collider>().bounds.center);
+        return Play.Do(FormattableString.Invariant($"tap {s.x} {s.y}"), "wait 2");
+    }
+
+    /// <summary>The details of the first level that lets every hero play, and the hero shown after `next` presses of ">".</summary>
+    static string ToHero(int next)
+    {
+        TapPin(Level(5));
+        Play.Do("wait 1");
+        for (int i = 0; i < next; i++) Play.Do("click ButtonNextHero", "wait 1");
+        return Play.Do("show LevelDetails");
+    }
+
+    static void FreeRunUsed(string pair) { SaveManager.Data.nextAvailableFreeRunDate.Set(pair + Constants.nextFreeRunDatePrefKey, DateTime.Now.AddHours(24)); }
+
+    [Fact]
+    public void AFinishedTutorialOpensTheMapWithItsMusicPromoAndDailyReward()
+    {
+        MainMenuView view = ToMap(1, unlockAnimation: false);
+        Assert.Equal(22, Object.FindObjectsOfType<PanelLevel>().Length);
+        Assert.True(LoadingScreen.Instance.IsHidden);
+        SoundFader music = (SoundFader)B.Get(AudioManager.Instance, "musicFader");
+        Assert.Equal("MainMenuMusic", music.currentSource.clip.name);
+        Assert.True(music.currentSource.isPlaying);
+        Assert.True(view.mainMenuTut == null);
+        Assert.Contains(PSDKMgr.Instance.analytics.events, e => e.name == "mainScreen" && e.parameters.Values.Contains("notActive"));
+        Assert.True(Constants.Instance.showedSubscriptionPromoOnSessionStart);
+        Assert.Equal(1, SaveManager.Data.dailyReward.streak);
+        Assert.False(Constants.Instance.playerIsInLevel);
+    }
+
+    [Fact]
+    public void TheMenuSendsAPlayerWhoseTutorialLevelIsNotPassedBackToIt()
+    {
+        // A developer build's cheat wipes the save and reloads the map.
+        ToMap(1);
+        B.New<CheatController>("Cheats").OnButtonClearAllSaveData();
+        Play.Do("wait 3");
+        Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+        Assert.IsType<Tutorial>(PersistentData.CurrentLevel);
+        Assert.Equal(0, SaveManager.Data.lastPlayedLevel);
+    }
+
+    [Fact]
+    public void AfterANewUnlockTheStarsPopThenTheMapPansToTheNewPinThatTurnsGreen()
+    {
+        MainMenuView view = ToMap(2, unlockAnimation: true);
+        PanelLevel done = Pin(Level(1)), next = Pin(Level(2));
+        Assert.False(SaveManager.Data.newLevelUnlocked);
+        // Mid-way: the map is blocked while it pans from the passed pin to the new one, still headless.
+        Assert.True(((GameObject)B.Get(view, "input2DBlocker")).activeSelf);
+        Assert.False(next.pinHead.activeSelf);
+        Play.Do("wait 2");
+        Assert.NotNull(next.transform.Find("LevelCompleteEffect(Clone)"));
+        Play.Do("wait 4");
+        Assert.All(done.starsCompleted, s => Assert.True(s.activeSelf));
+        Assert.True(next.pinHead.activeSelf);
+        Assert.Equal(next.colorLevelPassed, next.pinWithStars.GetComponent<Renderer>().materials[0].GetColor("_Color"));
+        Vector3 screen = Camera.main.WorldToScreenPoint(next.transform.position);
+        Assert.Equal(960f, screen.y, 1);
+        Assert.False(((GameObject)B.Get(view, "input2DBlocker")).activeSelf);
+
+        // The pins ahead are red and headless, the last boss of the episode shows the stars it needs, the second
+        // episode's area is dimmed.
+        PanelLevel locked = Pin(Level(3)), boss = Pin(Level(9));
+        Assert.False(locked.pinHead.activeSelf);
+        Assert.Equal(locked.colorLevelNotReached, locked.pinWithStars.GetComponent<Renderer>().materials[0].GetColor("_Color"));
+        Assert.True(((TextMesh)B.Get(boss, "labelRequiredStars")).gameObject.activeSelf);
+        Assert.False(boss.levelText.gameObject.activeSelf);
+        MaterialPropertyBlock block = new MaterialPropertyBlock();
+        view.mapUnlocker.mapAreas[1].GetComponentInChildren<Renderer>().GetPropertyBlock(block);
+        Assert.Equal(0.1f, block.GetFloat("_ColorIntensity"));
+        view.mapUnlocker.mapAreas[0].GetComponentInChildren<Renderer>().GetPropertyBlock(block);
+        Assert.Equal(0f, block.GetFloat("_ColorIntensity"));
+    }
+
+    [Fact]
+    public void APinOpensItsLevelDetailsAndALockedOneCannotBePlayed()
+    {
+        ToMap(3);
+        string details = TapPin(Level(1)) + Play.Do("show LevelDetails");
+        Assert.Equal(1, SaveManager.Data.lastSelectedLevel);
+        Assert.Equal("regular", SaveManager.Data.lastSelectedLevelType);
+        Assert.Contains("LabelMissionLevel: \"Level 1\"", details);
+        foreach (int goal in Level(1).goals) Assert.Contains("LabelGoal: \"" + goal + "\"", details);
+        Assert.Contains("ButtonPlay [button]\n", details);
+
+        details = Play.Do("click ButtonCloseDetails") + TapPin(Level(4)) + Play.Do("show LevelDetails");
+        Assert.Contains("LabelMissionDescription: \"This level is locked\"", details);
+        Assert.Contains("ButtonPlay [button] (disabled)", details);
+    }
+
+    [Fact]
+    public void TheArrowsAndASwipeChooseTheHeroOfALevelThatLetsAnyHeroPlay()
+    {
+        ToMap(6);
+        ToHero(1);
+        Assert.Equal(MissionHandler.Characters.Ladybug, PersistentData.selectedCharacter);
+        Play.Do("swipe 800 900 300 900", "wait 1");
+        Assert.Equal(MissionHandler.Characters.Adrien, PersistentData.currentCharacter);
+        Assert.Contains(PSDKMgr.Instance.analytics.events, e => e.parameters.Values.Contains("Adrien"));
+        Assert.Contains("ButtonUnlockHero [button]", Play.Do("show LevelDetails"));
+        Play.Do("click ButtonPreviousHero", "wait 1", "swipe 300 900 800 900", "wait 1");
+        Assert.Equal(MissionHandler.Characters.Marinette, PersistentData.selectedCharacter);
+        Assert.DoesNotContain("ButtonUnlockHero", Play.Do("show LevelDetails"));
+
+        // While the map tutorial has not passed its first step, the heroes stay put.
+        SaveManager.Data.lastTutorialInstruction = 1;
+        Play.Do("click ButtonNextHero", "wait 1", "swipe 800 900 300 900", "wait 1");
+        Assert.Equal(MissionHandler.Characters.Marinette, PersistentData.selectedCharacter);
+    }
+
+    [Fact]
+    public void PlayStartsTheSelectedLevelWithTheSelectedHero()
+    {
+        ToMap(6);
+        ToHero(1);
+        Play.Do("click ButtonPlay");
+        Assert.True(Constants.Instance.playerIsInLevel);
+        Assert.True(SaveManager.Data.skipSchedulingThisTime);
+        Play.Do("wait 5");
+        Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+        Assert.Same(Level(5), PersistentData.CurrentLevel);
+        Assert.Equal(5, SaveManager.Data.lastPlayedLevel);
+        Assert.Equal(MissionHandler.Characters.Ladybug, PersistentData.currentCharacter);
+        Assert.Contains("sceneTransitions", PSDKMgr.Instance.locationManager.shown);
+    }
+}
