@@ -52,6 +52,15 @@ public class MapTests
         return Play.Do("show LevelDetails");
     }
 
+    /// <summary>Every sticker of the episode's pictures, the key to its endless level.</summary>
+    static void AllStickers(int episode)
+    {
+        EpisodeInfo.StickerData.StickerPictureInfo[] pictures = LevelManager.Instance.episodes[episode].stickers.pictures;
+        for (int j = 0; j < pictures.Length; j++)
+            for (int i = 0; i < (int)pictures[j].stickerCount + 2; i++)
+                SaveManager.Data.stickerData.AddSticker(string.Format("EP_{0}_PIC_{1}_{2}", episode, j, i), 1, "test");
+    }
+
     static void FreeRunUsed(string pair) { SaveManager.Data.nextAvailableFreeRunDate.Set(pair + Constants.nextFreeRunDatePrefKey, DateTime.Now.AddHours(24)); }
 
     [Fact]
@@ -165,5 +174,71 @@ public class MapTests
         Assert.Equal(5, SaveManager.Data.lastPlayedLevel);
         Assert.Equal(MissionHandler.Characters.Ladybug, PersistentData.currentCharacter);
         Assert.Contains("sceneTransitions", PSDKMgr.Instance.locationManager.shown);
+    }
+
+    [Fact]
+    public void AllTheEpisodesStickersUnlockItsEndlessLevelWhoseFirstRunIsFree()
+    {
+        ToMap(10, () => AllStickers(0));
+        MissionHandler endless = LevelManager.Instance.infiniteLevels[0];
+        PanelLevel pin = Pin(endless);
+        Assert.True(pin.arrow.activeSelf);
+        string details = TapPin(endless) + Play.Do("show LevelDetails");
+        Assert.True(SaveManager.Data.hasTappedFirstInfinite);
+        Assert.False(pin.arrow.activeSelf);
+        Assert.Contains("LabelMissionLevel: \"2X\"", details);
+        Assert.Contains("Highscore", details);
+        Assert.Contains("ButtonPlay [button]\n    Label: \"Play\"", details);
+        Play.Do("click ButtonPlay", "wait 5");
+        Assert.Same(endless, PersistentData.CurrentLevel);
+        Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(9, SaveManager.Data.lastPlayedLevel);
+        Assert.NotNull(SaveManager.Data.infiniteLevelsPlayedDates.Get(endless.UniqueID, null));
+    }
+
+    [Fact]
+    public void DuringTheCooldownAnEndlessRunCostsButterfliesOrSendsToTheShop()
+    {
+        ToMap(10, () =>
+        {
+            AllStickers(0);
+            SaveManager.Data.infiniteLevelsPlayedDates.Set(LevelManager.Instance.infiniteLevels[0].UniqueID, TimeKeeper.Instance.GetLegitServerNowTime().ToString());
+            SaveManager.Data.economy.Set(Currency.Butterflies, 10);
+        });
+        MissionHandler endless = LevelManager.Instance.infiniteLevels[0];
+        // A config whose skip costs 20 a play (the shipped 1 rounds down to nothing within the 5 minutes).
+        Constants.Config.costForInfiniteLevelPlay = 20;
+        string played = SaveManager.Data.infiniteLevelsPlayedDates.Get(endless.UniqueID, null);
+        Assert.Equal("EndlessLocked", Pin(endless).pinWithStars.GetComponent<Renderer>().materials[0].GetTexture("_MainTex").name);
+        string details = TapPin(endless) + Play.Do("show LevelDetails");
+        Assert.Matches("LabelMissionDescription: \"Available again in 0?4:5\\d\"", details);
+        Assert.Matches("ButtonPlay \\[button\\]\n    Label: \"(19|20)<sprite", details);
+
+        Play.Do("click ButtonPlay", "wait 2");
+        Assert.Equal(10, SaveManager.Data.economy.Get(Currency.Butterflies));
+        Assert.Equal(played, SaveManager.Data.infiniteLevelsPlayedDates.Get(endless.UniqueID, null));
+        Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+        Assert.Contains("ButtonCloseShop", Play.Do("show Shop"));
+
+        SaveManager.Data.economy.Add(Currency.Butterflies, 100);
+        Play.Do("click ButtonCloseShop");
+        TapPin(endless);
+        Play.Do("click ButtonPlay", "wait 5");
+        Assert.InRange(SaveManager.Data.economy.Get(Currency.Butterflies), 90, 91);
+        Assert.Same(endless, PersistentData.CurrentLevel);
+        Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+    }
+
+    [Fact]
+    public void WithEveryLevelReachedTheComingSoonPopupLeadsToTheEndlessLevelAndOneWithoutItsStickersStaysLocked()
+    {
+        ToMap(20);
+        string details = TapPin(LevelManager.Instance.infiniteLevels[1]) + Play.Do("show LevelDetails");
+        Assert.Contains("LabelMissionDescription: \"Collect 5 stickers to unlock it\"", details);
+        Assert.Contains("ButtonPlay [button] (disabled)", details);
+        Assert.True(SaveManager.Data.wasShownComingSoonPopup);
+        Play.Do("click ButtonCloseDetails", "click ButtonGoToEndless", "wait 5");
+        Assert.Same(LevelManager.Instance.infiniteLevels[0], PersistentData.CurrentLevel);
+        Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
     }
 }
