@@ -1,7 +1,6 @@
 // Jobs 12-19: the menu's routing, the map (pins, stars, locks, the unlock animation), a pin's level details, the
 // heroes, Play, the endless levels, a hero's unlock with currency and the free run through a rewarded ad.
 using System;
-using System.IO;
 using System.Linq;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
@@ -240,5 +239,92 @@ public class MapTests
         Play.Do("click ButtonCloseDetails", "click ButtonGoToEndless", "wait 5");
         Assert.Same(LevelManager.Instance.infiniteLevels[0], PersistentData.CurrentLevel);
         Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+    }
+
+    [Fact]
+    public void AHeroUnlockedWithButterfliesOnceThereAreEnoughAndTheShopOfferedWhenThereAreNot()
+    {
+        ToMap(6, () => { FreeRunUsed("AdrienCatNoir"); SaveManager.Data.economy.Set(Currency.Butterflies, 20); });
+        string details = ToHero(2);
+        Assert.Contains("LabelPrice: \"60<sprite name=\"Butterflies\">\"", details);
+        Assert.Contains("FreeRunTimer\n        Label: \"Free run in: 23h 59m\"", details);
+        Assert.DoesNotContain("ButtonPlay", details);
+
+        string panel = Play.Do("click ButtonUnlockHero", "show NotEnoughCurrency");
+        Assert.Contains("LabelNeeded: \"You need 40 more <sprite name=\"Butterflies\">\"", panel);
+        Assert.DoesNotContain("Heroes3D", Play.Do("show LevelDetails"));
+        Play.Do("click ButtonMorePackages");
+        Assert.Contains("ButtonCloseShop", Play.Do("show Shop"));
+        Assert.Equal(20, SaveManager.Data.economy.Get(Currency.Butterflies));
+        Assert.DoesNotContain("CatNoir", SaveManager.Data.unlockedCharacters);
+
+        SaveManager.Data.economy.Add(Currency.Butterflies, 100);
+        Play.Do("click ButtonCloseShop");
+        ToHero(2);
+        details = Play.Do("click ButtonUnlockHero", "show LevelDetails");
+        Assert.Equal(60, SaveManager.Data.economy.Get(Currency.Butterflies));
+        Assert.Contains("\"CatNoir\"", PlayerPrefs.GetString("GameSave"));
+        Assert.Contains("ButtonPlay [button]", details);
+        Assert.DoesNotContain("ButtonUnlockHero", details);
+        Assert.Contains(PSDKMgr.Instance.analytics.events, e => e.parameters.Values.Contains("UnlockCharacter"));
+        Play.Do("click ButtonNextHero", "wait 1");
+        Assert.DoesNotContain("ButtonUnlockHero", Play.Do("show LevelDetails"));
+    }
+
+    [Fact]
+    public void ALadybugHeroTakesTheLadybugPackBoughtWithButterfliesOrSendsToTheShopWithoutThem()
+    {
+        ToMap(6, () => { FreeRunUsed("AlyaRenaRouge"); SaveManager.Data.economy.Set(Currency.Butterflies, 20); });
+        int ladybugs = SaveManager.Data.economy.Get(Currency.Ladybugs);
+        ToHero(4);
+        string panel = Play.Do("click ButtonUnlockHero", "show NotEnoughCurrency");
+        Assert.Contains("LabelAmount: \"8000<sprite name=\"Ladybugs\">\"", panel);
+        Assert.Contains("LabelPrice: \"60<sprite name=\"Butterflies\">\"", panel);
+        Play.Do("click ButtonBuyPack");
+        Assert.Contains("ButtonCloseShop", Play.Do("show Shop"));
+        Assert.Equal(ladybugs, SaveManager.Data.economy.Get(Currency.Ladybugs));
+
+        SaveManager.Data.economy.Add(Currency.Butterflies, 100);
+        Play.Do("click ButtonCloseShop");
+        ToHero(4);
+        Play.Do("click ButtonUnlockHero", "click ButtonBuyPack");
+        Assert.Equal(60, SaveManager.Data.economy.Get(Currency.Butterflies));
+        Assert.Equal(ladybugs + 8000, SaveManager.Data.economy.Get(Currency.Ladybugs));
+        Play.Do("click ButtonUnlockHero");
+        Assert.Equal(ladybugs + 3000, SaveManager.Data.economy.Get(Currency.Ladybugs));
+        Assert.Contains("Alya", SaveManager.Data.unlockedCharacters);
+    }
+
+    [Fact]
+    public void ALockedHeroRunsOnceForFreeAfterARewardedAdThenWaitsADay()
+    {
+        ToMap(6);
+        string details = ToHero(2);
+        Assert.Contains("FreeRun\n          Label: \"Free\"", details);
+        Assert.DoesNotContain("ButtonPlay", details);
+        Play.Do("click ButtonUnlockHero", "wait 3");
+        Assert.Equal(1, PSDKMgr.Instance.rewardedAds.shownCount);
+        Assert.Equal(1, SaveManager.Data.singleFreeRunsUsedPerChar.Get("AdrienCatNoir" + Constants.singleFreeRunPrefKey, 0));
+        DateTime next = SaveManager.Data.nextAvailableFreeRunDate.Get("AdrienCatNoir" + Constants.nextFreeRunDatePrefKey, DateTime.MinValue);
+        Assert.InRange((next - DateTime.Now).TotalHours, 23.9, 24);
+        Assert.True(PersistentData.WasFreeRun);
+        Play.Do("wait 3");
+        Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+        Assert.Same(Level(5), PersistentData.CurrentLevel);
+        Assert.Equal(MissionHandler.Characters.Adrien, PersistentData.currentCharacter);
+        Assert.DoesNotContain("CatNoir", SaveManager.Data.unlockedCharacters);
+    }
+
+    [Fact]
+    public void AnAdClosedBeforeItsEndGivesNoFreeRun()
+    {
+        ToMap(6);
+        ToHero(2);
+        PSDKMgr.Instance.rewardedAds.watched = false;
+        string details = Play.Do("click ButtonUnlockHero", "wait 3", "show LevelDetails");
+        Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+        Assert.Contains("ButtonUnlockHero [button]", details);
+        Assert.Equal(0, SaveManager.Data.singleFreeRunsUsedPerChar.Get("AdrienCatNoir" + Constants.singleFreeRunPrefKey, 0));
+        Assert.False(PersistentData.WasFreeRun);
     }
 }
