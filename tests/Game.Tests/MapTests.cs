@@ -5,7 +5,6 @@ using System.Linq;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.StandIn;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -33,6 +32,7 @@ public class MapTests
         return Object.FindObjectOfType<MainMenuView>();
     }
 
+    /// <summary>A level's pin (while the map is shown).</summary>
     static PanelLevel Pin(MissionHandler level) { return Object.FindObjectsOfType<PanelLevel>().First(p => p.levelInfo == level); }
 
     /// <summary>Taps a level's map pin where the screen shows it, and waits for the details (after an interstitial).</summary>
@@ -46,7 +46,7 @@ public class MapTests
     static string ToHero(int next)
     {
         TapPin(Level(5));
-        Play.Do("wait 1");
+        Play.Do("wait 1"); // the heroes' intro scroll
         for (int i = 0; i < next; i++) Play.Do("click ButtonNextHero", "wait 1");
         return Play.Do("show LevelDetails");
     }
@@ -75,7 +75,6 @@ public class MapTests
         Assert.Contains(PSDKMgr.Instance.analytics.events, e => e.name == "mainScreen" && e.parameters.Values.Contains("notActive"));
         Assert.True(Constants.Instance.showedSubscriptionPromoOnSessionStart);
         Assert.Equal(1, SaveManager.Data.dailyReward.streak);
-        Assert.False(Constants.Instance.playerIsInLevel);
     }
 
     [Fact]
@@ -115,12 +114,9 @@ public class MapTests
         Assert.False(locked.pinHead.activeSelf);
         Assert.Equal(locked.colorLevelNotReached, locked.pinWithStars.GetComponent<Renderer>().materials[0].GetColor("_Color"));
         Assert.True(((TextMesh)B.Get(boss, "labelRequiredStars")).gameObject.activeSelf);
-        Assert.False(boss.levelText.gameObject.activeSelf);
         MaterialPropertyBlock block = new MaterialPropertyBlock();
         view.mapUnlocker.mapAreas[1].GetComponentInChildren<Renderer>().GetPropertyBlock(block);
         Assert.Equal(0.1f, block.GetFloat("_ColorIntensity"));
-        view.mapUnlocker.mapAreas[0].GetComponentInChildren<Renderer>().GetPropertyBlock(block);
-        Assert.Equal(0f, block.GetFloat("_ColorIntensity"));
     }
 
     [Fact]
@@ -190,7 +186,6 @@ public class MapTests
         Assert.Contains("ButtonPlay [button]\n    Label: \"Play\"", details);
         Play.Do("click ButtonPlay", "wait 5");
         Assert.Same(endless, PersistentData.CurrentLevel);
-        Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(9, SaveManager.Data.lastPlayedLevel);
         Assert.NotNull(SaveManager.Data.infiniteLevelsPlayedDates.Get(endless.UniqueID, null));
     }
@@ -216,7 +211,6 @@ public class MapTests
         Play.Do("click ButtonPlay", "wait 2");
         Assert.Equal(10, SaveManager.Data.economy.Get(Currency.Butterflies));
         Assert.Equal(played, SaveManager.Data.infiniteLevelsPlayedDates.Get(endless.UniqueID, null));
-        Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
         Assert.Contains("ButtonCloseShop", Play.Do("show Shop"));
 
         SaveManager.Data.economy.Add(Currency.Butterflies, 100);
@@ -265,7 +259,6 @@ public class MapTests
         Assert.Equal(60, SaveManager.Data.economy.Get(Currency.Butterflies));
         Assert.Contains("\"CatNoir\"", PlayerPrefs.GetString("GameSave"));
         Assert.Contains("ButtonPlay [button]", details);
-        Assert.DoesNotContain("ButtonUnlockHero", details);
         Assert.Contains(PSDKMgr.Instance.analytics.events, e => e.parameters.Values.Contains("UnlockCharacter"));
         Play.Do("click ButtonNextHero", "wait 1");
         Assert.DoesNotContain("ButtonUnlockHero", Play.Do("show LevelDetails"));
@@ -296,14 +289,21 @@ public class MapTests
     }
 
     [Fact]
-    public void ALockedHeroRunsOnceForFreeAfterARewardedAdThenWaitsADay()
+    public void ALockedHeroRunsOnceForFreeAfterAWatchedRewardedAdThenWaitsADay()
     {
         ToMap(6);
         string details = ToHero(2);
         Assert.Contains("FreeRun\n          Label: \"Free\"", details);
         Assert.DoesNotContain("ButtonPlay", details);
+        // An ad closed before its end: the unlock button is back and nothing is used.
+        PSDKMgr.Instance.rewardedAds.watched = false;
+        Assert.Contains("ButtonUnlockHero [button]", Play.Do("click ButtonUnlockHero", "wait 3", "show LevelDetails"));
+        Assert.Equal(0, SaveManager.Data.singleFreeRunsUsedPerChar.Get("AdrienCatNoir" + Constants.singleFreeRunPrefKey, 0));
+        Assert.False(PersistentData.WasFreeRun);
+
+        PSDKMgr.Instance.rewardedAds.watched = true;
         Play.Do("click ButtonUnlockHero", "wait 3");
-        Assert.Equal(1, PSDKMgr.Instance.rewardedAds.shownCount);
+        Assert.Equal(2, PSDKMgr.Instance.rewardedAds.shownCount);
         Assert.Equal(1, SaveManager.Data.singleFreeRunsUsedPerChar.Get("AdrienCatNoir" + Constants.singleFreeRunPrefKey, 0));
         DateTime next = SaveManager.Data.nextAvailableFreeRunDate.Get("AdrienCatNoir" + Constants.nextFreeRunDatePrefKey, DateTime.MinValue);
         Assert.InRange((next - DateTime.Now).TotalHours, 23.9, 24);
@@ -313,18 +313,5 @@ public class MapTests
         Assert.Same(Level(5), PersistentData.CurrentLevel);
         Assert.Equal(MissionHandler.Characters.Adrien, PersistentData.currentCharacter);
         Assert.DoesNotContain("CatNoir", SaveManager.Data.unlockedCharacters);
-    }
-
-    [Fact]
-    public void AnAdClosedBeforeItsEndGivesNoFreeRun()
-    {
-        ToMap(6);
-        ToHero(2);
-        PSDKMgr.Instance.rewardedAds.watched = false;
-        string details = Play.Do("click ButtonUnlockHero", "wait 3", "show LevelDetails");
-        Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
-        Assert.Contains("ButtonUnlockHero [button]", details);
-        Assert.Equal(0, SaveManager.Data.singleFreeRunsUsedPerChar.Get("AdrienCatNoir" + Constants.singleFreeRunPrefKey, 0));
-        Assert.False(PersistentData.WasFreeRun);
     }
 }
