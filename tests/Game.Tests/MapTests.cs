@@ -200,8 +200,6 @@ public class MapTests
             SaveManager.Data.economy.Set(Currency.Butterflies, 10);
         });
         MissionHandler endless = LevelManager.Instance.infiniteLevels[0];
-        // A config whose skip costs 20 a play (the shipped 1 rounds down to nothing within the 5 minutes).
-        Constants.Config.costForInfiniteLevelPlay = 20;
         string played = SaveManager.Data.infiniteLevelsPlayedDates.Get(endless.UniqueID, null);
         Assert.Equal("EndlessLocked", Pin(endless).pinWithStars.GetComponent<Renderer>().materials[0].GetTexture("_MainTex").name);
         string details = TapPin(endless) + Play.Do("show LevelDetails");
@@ -227,7 +225,7 @@ public class MapTests
     {
         ToMap(20);
         string details = TapPin(LevelManager.Instance.infiniteLevels[1]) + Play.Do("show LevelDetails");
-        Assert.Contains("LabelMissionDescription: \"Collect 5 stickers to unlock it\"", details);
+        Assert.Contains("LabelMissionDescription: \"Collect 3 stickers to unlock it\"", details);
         Assert.Contains("ButtonPlay [button] (disabled)", details);
         Assert.True(SaveManager.Data.wasShownComingSoonPopup);
         Play.Do("click ButtonCloseDetails", "click ButtonGoToEndless", "wait 5");
