@@ -95,6 +95,7 @@ public static partial class Start
 
         TrackSidewaysTrigger("SidewaysStart", SidewaysStartTrigger.Type.Start);
         TrackSidewaysTrigger("SidewaysEnd", SidewaysStartTrigger.Type.End);
+        RegisterTrackHazards();
     }
 
     /// <summary>A solid box standing on the ground (or from aBottom up), tagged and layered as an obstacle.</summary>
@@ -107,6 +108,27 @@ public static partial class Start
         box.size = size;
         box.center = new Vector3(0f, aBottom + size.y / 2f, 0f);
         return g;
+    }
+
+    /// <summary>A solid part of a hazard: a box tagged and layered as an obstacle (what the runner crashes into).</summary>
+    static BoxCollider TrackSolid(string name, Transform parent, Vector3 center, Vector3 size)
+    {
+        BoxCollider box = B.New<BoxCollider>(name, parent);
+        box.tag = "obstacle";
+        box.gameObject.layer = LayerMask.NameToLayer("Obstacle");
+        box.center = center;
+        box.size = size;
+        return box;
+    }
+
+    /// <summary>The range in which a hazard notices the runner: a trigger sphere on the hazard's root.</summary>
+    static SphereCollider TrackRange(GameObject g, float radius, float height)
+    {
+        SphereCollider range = g.AddComponent<SphereCollider>();
+        range.isTrigger = true;
+        range.radius = radius;
+        range.center = new Vector3(0f, height, 0f);
+        return range;
     }
 
     static GameObject TrackCoins(string name, CoinLineComputer.CoinLineRefraction shape, float length, float height)
@@ -201,6 +223,136 @@ public static partial class Start
             EffetcController effect = B.New<EffetcController>(path.Substring(path.IndexOf('/') + 1));
             effect.gameObject.AddComponent<ParticleSystem>().duration = lifeTime;
             return effect.gameObject;
+        });
+    }
+
+    // ---- hazards that react to the runner (map Hazards_Street): what the classes move, show or hide, with solid boxes
+    // where the runner can crash. "Up" forms are jumped over (0..4 high), "down" forms slid under (from 5 or more up).
+    static void RegisterTrackHazards()
+    {
+        Resources.Register("TrackObjects/TeslaCoil", () =>
+        {
+            TeslaCoil coil = B.New<TeslaCoil>("TeslaCoil");
+            coil.rangeCollider = TrackRange(coil.gameObject, 20f, 5f);
+            coil.current1 = TrackSolid("CurrentOverhead", coil.transform, new Vector3(0f, 17.5f, 0f), new Vector3(10f, 25f, 2f)).gameObject;
+            coil.current2 = TrackSolid("CurrentLow", coil.transform, new Vector3(0f, 2f, 0f), new Vector3(10f, 4f, 2f)).gameObject;
+            return coil.gameObject;
+        });
+        // A boom on a pivot 5.5 high (the recycler spawns the root unturned): raised (z 270), it drops across the lane
+        // (0) and then tips down to a low bar (x 90) or up to a high one (x 270).
+        Resources.Register("TrackObjects/InstantBarrier", () =>
+        {
+            GameObject root = B.Go("InstantBarrier");
+            InstantBarrier barrier = B.New<InstantBarrier>("Pivot", root.transform);
+            barrier.col = TrackRange(barrier.gameObject, 50f, 0f);
+            barrier.dropTime = 0.4f;
+            barrier.transform.localPosition = new Vector3(0f, 5.5f, 0f);
+            barrier.transform.localEulerAngles = new Vector3(0f, 0f, 270f);
+            TrackSolid("Boom", barrier.transform, new Vector3(0f, 0f, 3.5f), new Vector3(10f, 1f, 4f));
+            return root;
+        });
+        // Two gates on posts near the lane's edges (z 90: upright); the wind swings each across its half of the lane
+        // or out of it (short of the next lane's runner).
+        Resources.Register("TrackObjects/WindRooster", () =>
+        {
+            WindRooster wind = B.New<WindRooster>("WindRooster");
+            wind.rangeCollider = TrackRange(wind.gameObject, 30f, 5f);
+            wind.rooster = B.Go("Rooster", wind.transform).transform;
+            wind.rooster.localPosition = new Vector3(0f, 20f, 0f);
+            wind.gates = new Transform[2];
+            for (int i = 0; i < 2; i++)
+            {
+                wind.gates[i] = B.Go("Gate" + i, wind.transform).transform;
+                wind.gates[i].localPosition = new Vector3(i == 0 ? -6f : 6f, 3f, 0f);
+                TrackSolid("GateBar", wind.gates[i], new Vector3(2.25f, 0f, 0f), new Vector3(4.5f, 1f, 1f));
+            }
+            wind.roosterTurnDuration = 0.5f;
+            wind.gateTurnDuration = 0.5f;
+            wind.gateTurnDelay = 0.2f;
+            return wind.gameObject;
+        });
+        // Doors in the walls on both sides of the street, shut flat along them; one swings open into its side lane.
+        Resources.Register("TrackObjects/Doors", () =>
+        {
+            DoorsBehaviour doors = B.New<DoorsBehaviour>("Doors");
+            doors.col = TrackRange(doors.gameObject, 40f, 5f);
+            doors.dropTime = 0.5f;
+            GameObject[] wings = new GameObject[2];
+            for (int i = 0; i < 2; i++)
+            {
+                wings[i] = B.Go("Door" + i, doors.transform);
+                wings[i].transform.localPosition = new Vector3(i == 0 ? -19.5f : 19.5f, 0f, 0f);
+                TrackSolid("Wing", wings[i].transform, new Vector3(0f, 6f, -5f), new Vector3(0.5f, 12f, 10f));
+            }
+            B.Set(doors, "doors", wings);
+            return doors.gameObject;
+        });
+        Resources.Register("TrackObjects/Chameleon", () =>
+        {
+            ChameleonObstacle chameleon = B.New<ChameleonObstacle>("Chameleon");
+            chameleon.up = TrackSolid("ChameleonUp", chameleon.transform, new Vector3(0f, 2f, 0f), new Vector3(10f, 4f, 2f)).gameObject;
+            chameleon.down = TrackSolid("ChameleonDown", chameleon.transform, new Vector3(0f, 17.5f, 0f), new Vector3(10f, 25f, 2f)).gameObject;
+            return chameleon.gameObject;
+        });
+        // A street lamp's light cone: what drives through it is lit (LightLayerChanger) until it leaves.
+        Resources.Register("TrackObjects/StreetLamp", () =>
+        {
+            LightCollider lamp = B.New<LightCollider>("StreetLamp");
+            BoxCollider cone = lamp.gameObject.AddComponent<BoxCollider>();
+            cone.isTrigger = true;
+            cone.size = new Vector3(10f, 10f, 6f);
+            cone.center = new Vector3(0f, 5f, 0f);
+            return lamp.gameObject;
+        });
+        // A car driving towards the runner in its lane until its front meets an obstacle.
+        Resources.Register("TrackObjects/MovingCar", () =>
+        {
+            MovingObject mover = B.New<MovingObject>("MovingCar");
+            mover.speed = 0.5f;
+            Transform start = B.Go("Start", mover.transform).transform;
+            BoxCollider car = TrackSolid("Car", mover.transform, new Vector3(0f, 3f, 0f), new Vector3(10f, 6f, 20f));
+            car.gameObject.AddComponent<Animator>();
+            B.Inactive(car.gameObject);
+            car.gameObject.AddComponent<LightLayerChanger>().rend = car.gameObject.AddComponent<MeshRenderer>();
+            ColliderTrigger front = B.New<ColliderTrigger>("Front", car.transform);
+            BoxCollider bumper = front.gameObject.AddComponent<BoxCollider>();
+            bumper.isTrigger = true;
+            bumper.size = new Vector3(8f, 4f, 2f);
+            bumper.center = new Vector3(0f, 2f, -12f);
+            B.Set(mover, "audioSrc", mover.gameObject.AddComponent<AudioSource>(), "objectToMove", car.transform, "originalPosition", start,
+                "animator", car.GetComponent<Animator>(), "clipForSource", TrackSound(mover.gameObject, "CarEngine"), "colliderTrigger", front);
+            return mover.gameObject;
+        });
+        // The marker where a dynamic car meets the runner: the car ahead (a collider named "Dynamic...") mirrors his run.
+        Resources.Register("TrackObjects/DynamicMarker", () =>
+        {
+            DynamicObstacleController marker = B.New<DynamicObstacleController>("DynamicMarker");
+            marker.myTrans = marker.transform;
+            marker.myRenderer = marker.gameObject.AddComponent<MeshRenderer>();
+            return marker.gameObject;
+        });
+        // The car: its body (crash), its roof (FallOnCarDetector: a runner on it vaults) and its headlights' reach
+        // (CarLightsFlash: flash and honk at what comes in front while it drives).
+        Resources.Register("TrackObjects/DynamicCar", () =>
+        {
+            GameObject car = B.Go("DynamicCar");
+            BoxCollider body = TrackSolid("DynamicCarBody", car.transform, new Vector3(0f, 3f, 0f), new Vector3(10f, 6f, 20f));
+            DynamicObstacleInfo info = body.gameObject.AddComponent<DynamicObstacleInfo>();
+            info.audioSource = body.gameObject.AddComponent<AudioSource>();
+            BoxCollider roof = B.New<FallOnCarDetector>("Roof", car.transform).gameObject.AddComponent<BoxCollider>();
+            roof.isTrigger = true;
+            roof.size = new Vector3(10f, 4f, 14f);
+            roof.center = new Vector3(0f, 7f, 0f);
+            CarLightsFlash flash = B.New<CarLightsFlash>("Headlights", car.transform);
+            BoxCollider beam = flash.gameObject.AddComponent<BoxCollider>();
+            beam.isTrigger = true;
+            beam.size = new Vector3(10f, 6f, 14f);
+            beam.center = new Vector3(0f, 3f, -18f);
+            flash.lightsHolder = B.Inactive(B.Go("Lights", flash.transform));
+            flash.lights = new[] { B.Go("LightLeft", flash.lightsHolder).transform, B.Go("LightRight", flash.lightsHolder).transform };
+            flash.dynamicInfo = info;
+            B.Set(flash, "honkSource", flash.gameObject.AddComponent<AudioSource>(), "clipHonk", TrackSound(car, "CarHonk"));
+            return car;
         });
     }
 

@@ -1,6 +1,7 @@
 // Scene 4 "City" (the level scene that every MissionHandler.scene names), added on top of the game scene: the
 // environment that reports to GameController, the track generator with its layer (chunks, start chunks, the sideways
-// section), lights and fog. The tutorial starts on the chunks that hold its steps, a boss level holds its boss.
+// section), lights and fog. The tutorial starts on the chunks that hold its steps, a boss level holds its boss; the
+// jump and slide levels of episode 2 run the street of hazards after the start.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -33,6 +34,8 @@ public static partial class Start
         layer.startTracksAndTheirMaps = level is Tutorial
             ? new List<ObstacleFiles.MapChunkPair> { TrackMap("Tutorial_Steps1", "Tutorial"), TrackMap("Tutorial_Steps2", "Tutorial") }
             : new List<ObstacleFiles.MapChunkPair> { TrackMap("Start_Run", "Start") };
+        if (level.Episode.Number == 2 && (level is JumpOverObstacles || level is SlideUnderObstacles))
+            layer.startTracksAndTheirMaps.Add(TrackMap("Hazards_Street", "Start")); // the street of hazards that react to the runner
         layer.sidewaysTrackConfig = LevelSideways();
         generator.layers = new[] { layer };
         if (level is BossMission)
