@@ -386,43 +386,48 @@ public class ServicesTests
     }
 
     /// <summary>The cheat menu as a developer build's settings panel holds it (its builder belongs to the main menu).</summary>
-    static CheatController CheatMenu()
+    /// <summary>The map of a developer build (the OperationalManager prefab's isDebug set), with settings and the cheat panel open.</summary>
+    static void ToCheatsInADeveloperBuild()
     {
-        CheatController cheats = B.New<CheatController>("Cheats");
-        GameObject panel = B.Inactive(B.Go("PanelCheatMenu", cheats.gameObject));
-        CheatPanel info = panel.AddComponent<CheatPanel>();
-        info.ageText = B.Tmp("LabelAge", panel.transform);
-        info.adsCountdownText = B.Tmp("LabelAds", panel.transform);
-        info.loadedConfig = B.Tmp("LabelConfig", panel.transform);
-        return B.Set(cheats, "panelCheatMenu", panel);
+        Play.Boot();
+        ((GameObject)Resources.Load("OperationalManager")).GetComponent<OperationalManager>().isDebug = true;
+        SplashTests.ToSplash();
+        SaveManager.Data.SetStarsForLevel(1, LevelManager.Instance.episodes[0].levels[0]);
+        SaveManager.Data.isMainMenuTutorialDone = true;
+        SaveManager.Data.lastTutorialInstruction = 5;
+        SaveManager.Instance.SaveLocally();
+        Play.Do("quit");
+        Play.Boot(keepData: true);
+        ((GameObject)Resources.Load("OperationalManager")).GetComponent<OperationalManager>().isDebug = true;
+        Play.Do("wait 3", "click ButtonCollectDailyReward", "click ButtonCloseSubscriptionPromo", "click ButtonCloseChests", "frames 2");
+        OpenCheats();
     }
+
+    static void OpenCheats() { Play.Do("click ButtonCloseSubscriptionPromo", "click ButtonSettings", "click ButtonCheats"); }
+
+    static void Reloaded(MainMenuController before) { WaitFor(() => Object.FindObjectOfType<MainMenuController>() != before, 5f); Play.Do("wait 1"); }
 
     [Fact]
     public void InADeveloperBuildEachCheatWorks()
     {
-        Play.Boot();
-        SplashTests.ToSplash();
-        Play.Do("wait 2");
-        OperationalManager.Instance.isDebug = true;
-        CheatController cheats = CheatMenu();
-        cheats.OnDoubleTappedCheatMenu();
+        ToCheatsInADeveloperBuild();
         CheatPanel panel = Object.FindObjectOfType<CheatPanel>();
         Assert.Equal("GLD_A", panel.loadedConfig.text);
         Assert.Equal("Ads are on!", panel.adsCountdownText.text);
-        cheats.ToggleAds();
+        Play.Do("click ButtonToggleAds");
         Assert.False(AdsManager.Instance.areInterstitialsEnabled);
-        cheats.ReEnableAds();
+        Play.Do("click ButtonReEnableAds");
         Assert.True(AdsManager.Instance.areInterstitialsEnabled);
         int butterflies = SaveManager.Data.economy.Get(Currency.Butterflies);
-        cheats.OnAddABillionButterflies();
+        Play.Do("click ButtonAddButterflies");
         Assert.Equal(butterflies + 1000, SaveManager.Data.economy.Get(Currency.Butterflies));
         UnbiasedTime.Instance = new Clock { at = new DateTime(2001, 1, 1) };
-        cheats.OnButtonSubscribe();
+        Play.Do("click ButtonCheatSubscribe");
         Assert.True(Constants.Instance.IsSubscribed);
         Play.Do("wait 1.1");
         Assert.Equal("Ads disabled 5ever", panel.adsCountdownText.text);
         SaveManager.Data.shouldShowStarterPack = false;
-        cheats.ResetStarterPack();
+        Play.Do("click ButtonResetStarterPack");
         Assert.True(SaveManager.Data.shouldShowStarterPack);
         Constants.ConstantsResource.useTestSpeed = true;
         Constants.ConstantsResource.testSpeed = 3f;
@@ -432,25 +437,26 @@ public class ServicesTests
         B.New<TimeSlowDown>("TimeSlowDown");
         Play.Do("key Z");
         Assert.Equal(0.3f, TimeManager.CustomTimeScale);
-        cheats.OnButtonCloseCheatMenu();
-        Assert.Null(Object.FindObjectOfType<CheatPanel>());
+        Play.Do("click ButtonCloseCheats");
+        Assert.False(panel.gameObject.activeSelf);
 
         EpisodeInfo[] episodes = LevelManager.Instance.episodes;
-        GameController run = Object.FindObjectOfType<GameController>();
-        cheats.OnUnlockLeveXl(5);
-        Replayed(run);
+        MainMenuController menu = Object.FindObjectOfType<MainMenuController>();
+        Play.Do("click ButtonCheats", "click ButtonUnlockLevels5");
+        Reloaded(menu);
         Assert.Equal(3, SaveManager.Data.GetStarsForLevel(episodes[0].levels[4]));
         Assert.Equal(0, SaveManager.Data.GetStarsForLevel(episodes[0].levels[5]));
-        Assert.True(SaveManager.Data.isMainMenuTutorialDone);
-        run = Object.FindObjectOfType<GameController>();
-        CheatMenu().OnButtonUnlockAllLevels();
-        Replayed(run);
+        menu = Object.FindObjectOfType<MainMenuController>();
+        OpenCheats();
+        Play.Do("click ButtonUnlockAllLevels");
+        Reloaded(menu);
         Assert.Equal(3, SaveManager.Data.GetStarsForLevel(episodes[1].levels.Last()));
-        run = Object.FindObjectOfType<GameController>();
-        CheatMenu().OnButtonClearAllSaveData();
-        Replayed(run);
+        menu = Object.FindObjectOfType<MainMenuController>();
+        OpenCheats();
+        Play.Do("click ButtonClearSaveData", "wait 5");
         Assert.Equal(0, SaveManager.Data.GetStarsForLevel(episodes[0].levels[0]));
         Assert.Contains("\"lastUnlockedLevel\": -1", PlayerPrefs.GetString("GameSave"));
+        Assert.IsType<Tutorial>(PersistentData.CurrentLevel);
     }
 
     // Job 73
