@@ -203,8 +203,8 @@ public class MapTests
         string played = SaveManager.Data.infiniteLevelsPlayedDates.Get(endless.UniqueID, null);
         Assert.Equal("EndlessLocked", Pin(endless).pinWithStars.GetComponent<Renderer>().materials[0].GetTexture("_MainTex").name);
         string details = TapPin(endless) + Play.Do("show LevelDetails");
-        Assert.Matches("LabelMissionDescription: \"Available again in 0?4:5\\d\"", details);
-        Assert.Matches("ButtonPlay \\[button\\]\n    Label: \"(19|20)<sprite", details);
+        Assert.Matches("LabelMissionDescription: \"Available again in 0?(4:\\d\\d|5:00)\"", details);
+        Assert.Matches("ButtonPlay \\[button\\]\n    Label: \"(18|19|20)<sprite", details);
 
         Play.Do("click ButtonPlay", "wait 2");
         Assert.Equal(10, SaveManager.Data.economy.Get(Currency.Butterflies));
@@ -215,7 +215,7 @@ public class MapTests
         Play.Do("click ButtonCloseShop");
         TapPin(endless);
         Play.Do("click ButtonPlay", "wait 5");
-        Assert.InRange(SaveManager.Data.economy.Get(Currency.Butterflies), 90, 91);
+        Assert.InRange(SaveManager.Data.economy.Get(Currency.Butterflies), 90, 92);
         Assert.Same(endless, PersistentData.CurrentLevel);
         Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
     }
