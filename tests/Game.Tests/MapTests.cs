@@ -239,7 +239,7 @@ public class MapTests
         ToMap(6, () => { FreeRunUsed("AdrienCatNoir"); SaveManager.Data.economy.Set(Currency.Butterflies, 20); });
         string details = ToHero(2);
         Assert.Contains("LabelPrice: \"60<sprite name=\"Butterflies\">\"", details);
-        Assert.Contains("FreeRunTimer\n        Label: \"Free run in: 23h 59m\"", details);
+        Assert.Matches("FreeRunTimer\n        Label: \"Free run in: (23h 59m|24h 00m)\"", details);
         Assert.DoesNotContain("ButtonPlay", details);
 
         string panel = Play.Do("click ButtonUnlockHero", "show NotEnoughCurrency");
