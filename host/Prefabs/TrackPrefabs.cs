@@ -294,6 +294,16 @@ public static partial class Start
             chameleon.down = TrackSolid("ChameleonDown", chameleon.transform, new Vector3(0f, 17.5f, 0f), new Vector3(10f, 25f, 2f)).gameObject;
             return chameleon.gameObject;
         });
+        // A street piece whose trigger drops it out of the way (StreetRoofTransitionBehaviour) once the runner reaches it.
+        Resources.Register("TrackObjects/RoofTransition", () =>
+        {
+            GameObject piece = B.Go("RoofTransition");
+            BoxCollider trigger = B.New<BoxCollider>("Trigger", piece.transform);
+            trigger.isTrigger = true;
+            trigger.size = new Vector3(30f, 10f, 4f);
+            trigger.gameObject.AddComponent<StreetRoofTransitionBehaviour>();
+            return piece;
+        });
         // A street lamp's light cone: what drives through it is lit (LightLayerChanger) until it leaves.
         Resources.Register("TrackObjects/StreetLamp", () =>
         {

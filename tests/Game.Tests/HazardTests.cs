@@ -1,4 +1,4 @@
-// Job 52 (issue 11): the hazards of the street that react to the runner (map Hazards_Street after the start chunk
+// Job 52: the hazards of the street that react to the runner (map Hazards_Street after the start chunk
 // of episode 2's jump and slide levels), reached through the run's frames and trigger overlaps, and the mission's
 // bias of their forms.
 using System;
@@ -51,6 +51,8 @@ public class HazardTests
         Transform car = mover.transform.Find("Car"), dynamicCar = GameObject.Find("DynamicCarBody").transform;
         CarLightsFlash headlights = Find<CarLightsFlash>();
         float dynamicStart = dynamicCar.position.z;
+        StreetRoofTransitionBehaviour drop = Find<StreetRoofTransitionBehaviour>();
+        Assert.Equal(0f, drop.transform.parent.position.y);
         Assert.False(coil.current1.activeSelf || coil.current2.activeSelf);
         Assert.Equal(270f, barrier.transform.localEulerAngles.z);
         Assert.Equal(90f, wind.gates[0].localEulerAngles.z);
@@ -74,11 +76,13 @@ public class HazardTests
         Assert.Equal(1, PersistentData.CurrentLevel.currentProgress);
         Assert.Equal(stopped, car.position.z);
 
-        // Passing them in the middle lane: one current of the coil is live, the boom dropped and tipped low or high,
-        // the wind swung the gates across the lane and turned the rooster, one door opened into its side lane.
+        // Passing them in the middle lane: one current of the coil is live, the boom dropped and tipped low or high, the
+        // street piece drops out of the way, the wind swung the gates across the lane and turned the rooster, one door
+        // opened into its side lane.
         Until(() => Ahead(door0.transform) < 0f);
         Assert.True(coil.current1.activeSelf != coil.current2.activeSelf);
         Assert.False(coil.rangeCollider.enabled || barrier.col.enabled || wind.rangeCollider.enabled);
+        Assert.True(drop.transform.parent.position.y < 0f);
         Assert.Contains(Mathf.Round(barrier.transform.localEulerAngles.x), new[] { 90f, 270f });
         foreach (Transform gate in wind.gates) Assert.Contains(Mathf.Round(gate.localEulerAngles.z) % 360f, new[] { 0f, 180f });
         Assert.Equal(180f, Mathf.Round(wind.rooster.localEulerAngles.z));
@@ -94,6 +98,7 @@ public class HazardTests
         Assert.True(dynamicCar.position.z < dynamicStart - 50f);
         Until(() => GameObject.Find("ReviveMenu") != null);
         Assert.Equal("DynamicCar", Runner.lastObstacleHit);
+        Assert.Equal(drop.newPrefabPosition, drop.transform.parent.position.y, 1);
         Assert.False(Runner.IsPlayerAlive());
     }
 
