@@ -8,7 +8,7 @@ using StickerCount = EpisodeInfo.StickerData.StickerCount;
 
 public static partial class Start
 {
-    const string LevelSceneName = "City";
+    const string LevelSceneName = "City", NightLevelSceneName = "CityNight";
 
     static void RegisterLevelManagerPrefab()
     {
@@ -83,7 +83,7 @@ public static partial class Start
         GameObject g = B.Go(name, parent);
         MissionHandler level = (MissionHandler)g.AddComponent(kind);
         level.character = character;
-        level.scene.name = LevelSceneName;
+        level.scene.name = parent.name == "Episode_2" ? NightLevelSceneName : LevelSceneName;
         level.missionNarrativeSprite.name = narrative;
         level.progressIcon = B.Sprite("Goal" + kind.Name);
         level.vipMission = vip;

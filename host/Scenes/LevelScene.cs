@@ -1,13 +1,13 @@
-// Scene 4 "City" (the level scene that every MissionHandler.scene names), added on top of the game scene: the
-// environment that reports to GameController, the track generator with its layer (chunks, start chunks, the sideways
-// section), lights and fog. The tutorial starts on the chunks that hold its steps, a boss level holds its boss; the
+// Scenes 4 "City" and 5 "CityNight" (the level scenes that MissionHandler.scene names; episode 2 plays at night),
+// added on top of the game scene: the environment that reports to GameController, the track generator with its layer
+// (chunks, start chunks, the sideways section), lights and fog. The tutorial starts on the chunks that hold its steps, a boss level holds its boss; the
 // jump and slide levels of episode 2 run the street of hazards after the start.
 using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class Start
 {
-    static void BuildLevelScene()
+    static void BuildLevelScene(TimeOfDayManager.TimeOfDay time)
     {
         MissionHandler level = PersistentData.CurrentLevel;
 
@@ -42,7 +42,7 @@ public static partial class Start
             LevelBoss(presets, layer);
 
         EnvironmentManager environment = B.New<EnvironmentManager>("EnvironmentManager");
-        environment.timeOfDay = TimeOfDayManager.TimeOfDay.Day;
+        environment.timeOfDay = time;
         environment.envrionmentType = EnvironmentType.Street;
         environment.trackGenerator = generator;
         environment.skyBox = B.New<SkyScript>("Sky", environment.transform);

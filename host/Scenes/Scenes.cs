@@ -17,6 +17,7 @@ public static partial class Start
         Engine.RegisterScene(1, "Splash", BuildSplashScene);
         Engine.RegisterScene(2, "MainMenu", BuildMainMenuScene);
         Engine.RegisterScene(3, "Game", BuildGameScene);
-        Engine.RegisterScene(4, "City", BuildLevelScene);
+        Engine.RegisterScene(4, "City", () => BuildLevelScene(TimeOfDayManager.TimeOfDay.Day));
+        Engine.RegisterScene(5, "CityNight", () => BuildLevelScene(TimeOfDayManager.TimeOfDay.Night));
     }
 }

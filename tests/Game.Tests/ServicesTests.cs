@@ -461,7 +461,7 @@ public class ServicesTests
 
     // Job 73
     [Fact]
-    public void TheLevelSetsItsLightsFogTimeOfDayAndSky()
+    public void TheLevelSetsItsLightsFogTimeOfDayAndSkyByDayAndAtNight()
     {
         ToLevel(1);
         Play.Do("wait 1");
@@ -485,5 +485,15 @@ public class ServicesTests
         Play.Do("wait 6");
         Material[] blurred = (Material[])B.Get(Object.FindObjectOfType<SpeedBlurMaterials>(), "mats");
         Assert.InRange(blurred[0].GetFloat("_Blend"), 0.01f, Controller.Instance.SpeedProgress());
+
+        Play.Do("click ButtonPause", "click ButtonQuit", "click ButtonConfirmQuit", "wait 3");
+        MainMenuModel.LoadLevel(LevelManager.Instance.episodes[1].levels[1]);
+        Play.Do("wait 3");
+        day = Object.FindObjectOfType<TimeOfDayManager>();
+        Assert.Equal(day.presets[1].LightIntensity, day.light.intensity);
+        Assert.Equal(day.presets[1].FogColor, RenderSettings.fogColor);
+        Assert.True(Object.FindObjectOfType<NightLightsActivator>().objectsToActivate[0].activeSelf);
+        Play.Do("click ButtonEpisodePlay", "wait 1");
+        Assert.True(Object.FindObjectOfType<ShadowColorizer>().isNightLevel);
     }
 }
