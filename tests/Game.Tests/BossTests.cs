@@ -14,12 +14,7 @@ public class BossTests
     /// (episode 1, level index given) and its Play button starts the run.</summary>
     internal static MissionHandler ToLevel(int index, Action atTheMap = null)
     {
-        Play.Boot();
-        SplashTests.ToSplash();
-        SaveManager.Data.SetStarsForLevel(1, LevelManager.Instance.episodes[0].levels[0]);
-        SaveManager.Instance.SaveLocally();
-        Play.Do("quit");
-        Play.Boot(keepData: true);
+        Play.RestartPastTheTutorial();
         Play.Do("wait 2");
         if (atTheMap != null) atTheMap();
         MainMenuModel.LoadLevel(LevelManager.Instance.episodes[0].levels[index]);

@@ -22,15 +22,7 @@ public class ChestTests
     /// before the restart.</summary>
     internal static void ToMap(Action before = null)
     {
-        Play.Boot();
-        SplashTests.ToSplash();
-        SaveManager.Data.SetStarsForLevel(1, LevelManager.Instance.episodes[0].levels[0]);
-        SaveManager.Data.isMainMenuTutorialDone = true;
-        SaveManager.Data.lastTutorialInstruction = 5;
-        if (before != null) before();
-        SaveManager.Instance.SaveLocally();
-        Play.Do("quit");
-        Play.Boot(keepData: true);
+        Play.RestartPastTheTutorial(mapTutorialDone: true, beforeRestart: before);
         Play.Do("wait 3", "click ButtonCloseSubscriptionPromo");
     }
 

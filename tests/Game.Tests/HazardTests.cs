@@ -10,12 +10,7 @@ public class HazardTests
     /// <summary>From a fresh save with the tutorial done: the level of episode 2 at index i with its hero, loaded as the menu's Play does, then its Play button.</summary>
     static void ToLevel(int i)
     {
-        Play.Boot();
-        SplashTests.ToSplash();
-        SaveManager.Data.SetStarsForLevel(1, LevelManager.Instance.episodes[0].levels[0]);
-        SaveManager.Instance.SaveLocally();
-        Play.Do("quit");
-        Play.Boot(keepData: true);
+        Play.RestartPastTheTutorial();
         Play.Do("wait 2");
         MissionHandler level = LevelManager.Instance.episodes[1].levels[i];
         PersistentData.currentCharacter = PersistentData.selectedCharacter = level.character;

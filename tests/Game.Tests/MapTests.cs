@@ -16,17 +16,13 @@ public class MapTests
     /// popups of a session start closed) with what setup adds to its save.</summary>
     internal static MainMenuView ToMap(int reached, Action setup = null, bool unlockAnimation = false)
     {
-        Play.Boot();
-        SplashTests.ToSplash();
-        for (int i = 0; i < reached; i++) SaveManager.Data.SetStarsForLevel(i == 0 ? 1 : 3, Level(i));
-        SaveManager.Data.isMainMenuTutorialDone = true;
-        SaveManager.Data.lastTutorialInstruction = 5;
-        SaveManager.Data.lastPlayedLevel = reached - 1;
-        SaveManager.Data.newLevelUnlocked = unlockAnimation;
-        if (setup != null) setup();
-        SaveManager.Instance.SaveLocally();
-        Play.Do("quit");
-        Play.Boot(keepData: true);
+        Play.RestartPastTheTutorial(true, () =>
+        {
+            for (int i = 1; i < reached; i++) SaveManager.Data.SetStarsForLevel(3, Level(i));
+            SaveManager.Data.lastPlayedLevel = reached - 1;
+            SaveManager.Data.newLevelUnlocked = unlockAnimation;
+            if (setup != null) setup();
+        });
         Play.Do("wait 3");
         if (!unlockAnimation) Play.Do("click ButtonCloseSubscriptionPromo", "click ButtonCollectDailyReward");
         return Object.FindObjectOfType<MainMenuView>();

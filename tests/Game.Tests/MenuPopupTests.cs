@@ -14,13 +14,8 @@ public class MenuPopupTests
     /// map, where the day's reward is collected unless told otherwise; the save can be changed before the restart.</summary>
     internal static void ToMap(bool menuTutorialDone = true, Action beforeRestart = null, bool collectDailyReward = true)
     {
-        Play.Boot();
-        SplashTests.ToSplash();
-        SaveManager.Data.SetStarsForLevel(1, LevelManager.Instance.episodes[0].levels[0]);
-        SaveManager.Data.isMainMenuTutorialDone = menuTutorialDone;
-        SaveManager.Data.lastTutorialInstruction = menuTutorialDone ? 5 : 0;
-        beforeRestart?.Invoke();
-        Restart();
+        Play.RestartPastTheTutorial(menuTutorialDone, beforeRestart);
+        Play.Do("wait 3");
         if (menuTutorialDone && collectDailyReward) Click("ButtonCollectDailyReward");
     }
 

@@ -28,6 +28,24 @@ public static class Play
         Capture(() => Program.Boot());
     }
 
+    /// <summary>A fresh game past the age gate whose tutorial level is won (and the map tutorial too, if asked), restarted
+    /// on that save; `beforeRestart` may change the save first.</summary>
+    public static void RestartPastTheTutorial(bool mapTutorialDone = false, Action beforeRestart = null)
+    {
+        Boot();
+        SplashTests.ToSplash();
+        SaveManager.Data.SetStarsForLevel(1, LevelManager.Instance.episodes[0].levels[0]);
+        if (mapTutorialDone)
+        {
+            SaveManager.Data.isMainMenuTutorialDone = true;
+            SaveManager.Data.lastTutorialInstruction = 5;
+        }
+        if (beforeRestart != null) beforeRestart();
+        SaveManager.Instance.SaveLocally();
+        Do("quit");
+        Boot(keepData: true);
+    }
+
     /// <summary>Runs the host's commands and returns what the game printed.</summary>
     public static string Do(params string[] commands)
     {

@@ -12,12 +12,7 @@ public class RunEndTests
     /// <summary>From a fresh save with the tutorial done: the level of episode 1 at index i, loaded as the menu's Play does, then its Play button.</summary>
     internal static string ToLevel(int i, MissionHandler.Characters hero = MissionHandler.Characters.Ladybug)
     {
-        Play.Boot();
-        SplashTests.ToSplash();
-        SaveManager.Data.SetStarsForLevel(1, LevelManager.Instance.episodes[0].levels[0]);
-        SaveManager.Instance.SaveLocally();
-        Play.Do("quit");
-        Play.Boot(keepData: true);
+        Play.RestartPastTheTutorial();
         Play.Do("wait 2");
         PersistentData.currentCharacter = PersistentData.selectedCharacter = hero; // the menu's hero choice (scene 2 is a placeholder here)
         MainMenuModel.LoadLevel(LevelManager.Instance.episodes[0].levels[i]);

@@ -20,13 +20,7 @@ public class ServicesTests
     /// <summary>A game past the tutorial (restarted, so at the map), then level i of episode 1 loaded as the menu's Play does and started.</summary>
     internal static void ToLevel(int i)
     {
-        Play.Boot();
-        SplashTests.ToSplash();
-        Play.Do("wait 1");
-        SaveManager.Data.SetStarsForLevel(1, LevelManager.Instance.episodes[0].levels[0]);
-        SaveManager.Instance.SaveLocally();
-        Play.Do("quit");
-        Play.Boot(keepData: true);
+        Play.RestartPastTheTutorial();
         UnityEngine.Random.InitState(7);
         Play.Do("wait 2");
         MainMenuModel.LoadLevel(LevelManager.Instance.episodes[0].levels[i]);
@@ -389,15 +383,7 @@ public class ServicesTests
     /// <summary>The map of a developer build (the OperationalManager prefab's isDebug set), with settings and the cheat panel open.</summary>
     static void ToCheatsInADeveloperBuild()
     {
-        Play.Boot();
-        ((GameObject)Resources.Load("OperationalManager")).GetComponent<OperationalManager>().isDebug = true;
-        SplashTests.ToSplash();
-        SaveManager.Data.SetStarsForLevel(1, LevelManager.Instance.episodes[0].levels[0]);
-        SaveManager.Data.isMainMenuTutorialDone = true;
-        SaveManager.Data.lastTutorialInstruction = 5;
-        SaveManager.Instance.SaveLocally();
-        Play.Do("quit");
-        Play.Boot(keepData: true);
+        Play.RestartPastTheTutorial(mapTutorialDone: true);
         ((GameObject)Resources.Load("OperationalManager")).GetComponent<OperationalManager>().isDebug = true;
         Play.Do("wait 3", "click ButtonCollectDailyReward", "click ButtonCloseSubscriptionPromo", "click ButtonCloseChests", "frames 2");
         OpenCheats();

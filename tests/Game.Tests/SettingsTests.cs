@@ -16,14 +16,7 @@ public class SettingsTests
     /// <summary>A game past both tutorials, restarted at the map with its popups closed.</summary>
     internal static void ToMap()
     {
-        Play.Boot();
-        SplashTests.ToSplash();
-        SaveManager.Data.SetStarsForLevel(1, LevelManager.Instance.episodes[0].levels[0]);
-        SaveManager.Data.isMainMenuTutorialDone = true;
-        SaveManager.Data.lastTutorialInstruction = 5;
-        SaveManager.Instance.SaveLocally();
-        Play.Do("quit");
-        Play.Boot(keepData: true);
+        Play.RestartPastTheTutorial(mapTutorialDone: true);
         Play.Do("wait 3", "click ButtonCollectDailyReward", "click ButtonCloseSubscriptionPromo", "click ButtonCloseChests", "frames 2");
     }
 
