@@ -41,6 +41,7 @@ namespace TabTale.Plugins.PSDK
         {
             Debug.Log("PSDK: consent " + consent);
             PlayerPrefs.SetInt(Key, (int)consent);
+            PsdkEventSystem.Later(PSDKMgr.Instance.ReadyWhenKnown);
         }
 
         public ConsentType GetConsent() { return (ConsentType)PlayerPrefs.GetInt(Key, (int)ConsentType.Unknown); }
@@ -63,6 +64,7 @@ namespace TabTale.Plugins.PSDK
         {
             Debug.Log("PSDK: birth year " + birthYear);
             PlayerPrefs.SetInt(Key, birthYear);
+            PsdkEventSystem.Later(PSDKMgr.Instance.ReadyWhenKnown);
         }
 
         /// <summary>-1 until a birth year is set.</summary>

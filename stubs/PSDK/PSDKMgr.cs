@@ -1,4 +1,4 @@
-// Stand-in for the publisher SDK's manager (PSDK): a plain stand-in that sets up its services, reports itself ready on the frame after Setup and hands out the services.
+// Stand-in for the publisher SDK's manager (PSDK): a plain stand-in that sets up its services, reports itself ready once the audience's age and the consent its form asks for are known, and hands out the services.
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -25,7 +25,8 @@ namespace TabTale.Plugins.PSDK
         public PsdkRateUs rateUs = new PsdkRateUs();
         public PsdkRewardedAds rewardedAds = new PsdkRewardedAds();
 
-        /// <summary>Starts the SDK. On the next frame it reports the remote consent mode, its configuration and then that it is ready.</summary>
+        /// <summary>Starts the SDK. On the next frame it reports the remote consent mode, its configuration and then that it is
+        /// ready, if the age and the consent are known by then (ReadyWhenKnown).</summary>
         public bool Setup(string configJson, string language)
         {
             if (isSetUp) return true;
@@ -33,17 +34,27 @@ namespace TabTale.Plugins.PSDK
             Debug.Log("PSDK: setup");
             PsdkEventSystem.Later(() =>
             {
-                isReady = true;
                 ConsentFormType form = consent.GetConsentFormType();
-                Debug.Log("PSDK: ready (consent form " + form + ")");
+                Debug.Log("PSDK: configured (consent form " + form + ")");
                 PsdkEventSystem ev = PsdkEventSystem.Instance;
                 if (ev.OnRemoteConsentModeReadyEvent != null) ev.OnRemoteConsentModeReadyEvent(form);
                 if (ev.onConfigurationLoaded != null) ev.onConfigurationLoaded();
                 if (ev.onConfigurationLoadedEvent != null) ev.onConfigurationLoadedEvent();
                 if (ev.onConfigurationReady != null) ev.onConfigurationReady();
-                if (ev.onPsdkReady != null) ev.onPsdkReady();
+                ReadyWhenKnown();
             });
             return true;
+        }
+
+        /// <summary>Reports ready, once, when a birth year is known and, where a consent form applies, its consent is answered
+        /// (both kept across runs); setting either calls it again on the next frame.</summary>
+        internal void ReadyWhenKnown()
+        {
+            if (!isSetUp || isReady || audience.GetAge() < 0) return;
+            if (consent.GetConsentFormType() != ConsentFormType.Unknown && consent.GetConsent() == ConsentType.Unknown) return;
+            isReady = true;
+            Debug.Log("PSDK: ready");
+            if (PsdkEventSystem.Instance.onPsdkReady != null) PsdkEventSystem.Instance.onPsdkReady();
         }
 
         /// <summary>The game tells the SDK that it is ready (after setup and on each resume).</summary>

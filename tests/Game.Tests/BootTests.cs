@@ -11,11 +11,10 @@ public class BootTests
     static string[] AgeUp(int times) { return Enumerable.Repeat("click ButtonAgeUp", times).ToArray(); }
 
     [Fact]
-    public void EachStartCountsASessionAndTheSdkBecomesReady()
+    public void EachStartCountsASession()
     {
         Play.Boot();
-        string log = Play.Do("wait 1");
-        Assert.Contains("PSDKREADYHANDLER", log);
+        Play.Do("wait 1");
         Assert.Equal(1, SaveManager.Data.sessionCount);
         Assert.Equal("Init", SceneManager.GetActiveScene().name);
         Play.Do("quit");
@@ -27,13 +26,13 @@ public class BootTests
     }
 
     [Fact]
-    public void TheAgeGateAcceptsOnlyANumberThenSavesTheAgeAndGoesOn()
+    public void TheAgeGateHoldsTheSdkAcceptsOnlyANumberThenSavesTheAgeAndGoesOn()
     {
         Play.Boot();
-        Play.Do("wait 1");
+        Assert.DoesNotContain("PSDKREADYHANDLER", Play.Do("wait 5"));
         Assert.Contains("ButtonAccept [button] (disabled)", Play.Do("show CoppaMenu"));
         Play.Do(AgeUp(9));
-        Play.Do("click ButtonAccept", "frames 2");
+        Assert.Contains("PSDKREADYHANDLER", Play.Do("click ButtonAccept", "frames 2"));
         Assert.Equal(9, SaveManager.Data.age);
         Assert.True(SaveManager.Data.isCoppaSet);
         Assert.Equal(9, PSDKMgr.Instance.GetAudience().GetAge());
@@ -41,17 +40,24 @@ public class BootTests
     }
 
     [Fact]
-    public void TheConsentPanelShowsForAFormTypeAndEachButtonSetsItsConsent()
+    public void TheConsentPanelShowsForAFormTypeAndHoldsTheSdkUntilAButtonSetsItsConsent()
     {
         Environment.SetEnvironmentVariable("PSDK_CONSENT_FORM", "Gdpr");
         try
         {
             Play.Boot();
-            Play.Do("wait 1");
+            Play.Do("wait 1", "click ButtonAgeUp", "click ButtonAccept", "wait 5");
             Assert.Contains("ConsentPanel", Play.Do("show"));
-            Play.Do("click ButtonNoThanksGDPR");
+            Assert.Equal("Init", SceneManager.GetActiveScene().name);
+            Play.Do("click ButtonNoThanksGDPR", "frames 2");
             Assert.Equal(ConsentType.NPA, PSDKMgr.Instance.GetConsentService().GetConsent());
-            Assert.DoesNotContain("ConsentPanel", Play.Do("show"));
+            Assert.Equal("Splash", SceneManager.GetActiveScene().name);
+
+            // The consent is kept: a later start goes straight on.
+            Play.Do("quit");
+            Play.Boot(keepData: true);
+            Play.Do("frames 3");
+            Assert.Equal("Splash", SceneManager.GetActiveScene().name);
         }
         finally { Environment.SetEnvironmentVariable("PSDK_CONSENT_FORM", null); }
 

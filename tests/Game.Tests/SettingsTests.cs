@@ -121,8 +121,9 @@ public class SettingsTests
         string form = Environment.GetEnvironmentVariable("PSDK_CONSENT_FORM");
         try
         {
-            Environment.SetEnvironmentVariable("PSDK_CONSENT_FORM", "Gdpr");
+            // The form is set at the map: from the start it would hold the game at the consent panel.
             ToMap();
+            Environment.SetEnvironmentVariable("PSDK_CONSENT_FORM", "Gdpr");
             IPsdkConsent consent = PSDKMgr.Instance.GetConsentService();
             Play.Do("click ButtonSettings", "click ButtonPrivacySettings", "click ButtonPrivacyOff");
             Assert.Equal(ConsentType.PA, consent.GetConsent());
