@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.StandIn;
 
 namespace TabTale.Plugins.PSDK
 {
@@ -49,8 +50,8 @@ namespace TabTale.Plugins.PSDK
     {
         public List<PsdkLoggedEvent> events = new List<PsdkLoggedEvent>();
         public List<KeyValuePair<string, IDictionary<string, object>>> engagements = new List<KeyValuePair<string, IDictionary<string, object>>>();
-        /// <summary>Whether a decision point answers at all (a test sets false: the request is sent, no answer comes).</summary>
-        public bool answersEngagement = true;
+        /// <summary>The SDK's decision-point server, answered from the web root as the engine's web requests are.</summary>
+        const string EngageUrl = "https://psdk.example/";
 
         public void LogEvent(long targets, string eventName, IDictionary<string, object> eventParams, bool timed)
         {
@@ -65,12 +66,13 @@ namespace TabTale.Plugins.PSDK
         }
 
         /// <summary>Answers on the next frame with the request's parameters under "parameters"; they name a config
-        /// ("gldVersion") only when the setting PSDK_ENGAGEMENT_GLD gives one.</summary>
+        /// ("gldVersion") only when the setting PSDK_ENGAGEMENT_GLD gives one. Offline (the web root does not answer the
+        /// SDK's server, EngageUrl) no answer comes.</summary>
         public bool RequestEngagement(string decisionPoint, IDictionary<string, object> parameters)
         {
             Debug.Log("PSDK engagement: " + decisionPoint);
             engagements.Add(new KeyValuePair<string, IDictionary<string, object>>(decisionPoint, parameters));
-            if (!answersEngagement) return true;
+            if (WebFetch.Get(EngageUrl).error != null) return true;
             Dictionary<string, object> answer = new Dictionary<string, object>();
             if (parameters != null) foreach (KeyValuePair<string, object> p in parameters) answer[p.Key] = p.Value;
             string gld = Environment.GetEnvironmentVariable("PSDK_ENGAGEMENT_GLD");

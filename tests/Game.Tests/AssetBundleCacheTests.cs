@@ -3,7 +3,6 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
-using TabTale.Plugins.PSDK;
 using UnityEngine;
 using Xunit;
 
@@ -40,7 +39,6 @@ public class AssetBundleCacheTests
         {
             Environment.SetEnvironmentVariable("GAME_WEB_ROOT", EmptyFolder());
             Play.Boot();
-            PSDKMgr.Instance.analytics.answersEngagement = false;
             SplashTests.ToSplash();
             Play.Do("wait 1.2");
             Assert.Equal("No internet connection. Retrying...", Screen().LoadMessage.text);

@@ -50,7 +50,7 @@ public class LoadingScreenTests
             Environment.SetEnvironmentVariable("GAME_WEB_ROOT", AssetBundleCacheTests.EmptyFolder());
             Play.Boot();
             SplashTests.ToSplash();
-            Play.Do("wait 2");
+            Play.Do("wait 11");
             MainMenuModel.LoadLevel(LevelManager.Instance.episodes[0].levels[1]);
             Assert.False(Panel().gameObject.activeSelf);
         }

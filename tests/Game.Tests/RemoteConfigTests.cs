@@ -1,5 +1,5 @@
 // Job 6: the game config that the decision point names (GLD_A by default), the forced local one of a debug build and
-// the default when no answer comes; the chosen name is saved.
+// the default when no answer comes (offline); the chosen name is saved.
 using System;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
@@ -50,20 +50,25 @@ public class RemoteConfigTests
     }
 
     [Fact]
-    public void WithoutAnAnswerTheSplashWaitsThenLoadsTheDefaultAndExcludesTheUser()
+    public void OfflineNoAnswerComesAndTheSplashSaysSoWaitsThenLoadsTheDefaultAndExcludesTheUser()
     {
-        Play.Boot();
-        PSDKMgr.Instance.analytics.answersEngagement = false;
-        SplashTests.ToSplash();
-        Play.Do("wait 5");
-        Assert.False(OperationalManager.Instance.initReady);
-        Assert.Equal("Splash", SceneManager.GetActiveScene().name);
+        string web = Environment.GetEnvironmentVariable("GAME_WEB_ROOT");
+        try
+        {
+            Environment.SetEnvironmentVariable("GAME_WEB_ROOT", AssetBundleCacheTests.EmptyFolder());
+            Play.Boot();
+            SplashTests.ToSplash();
+            Assert.Contains("LabelLoadMessage: \"No internet connection. Retrying...\"", Play.Do("wait 9", "show LoadingAssetbundlesScreen"));
+            Assert.False(OperationalManager.Instance.initReady);
+            Assert.Equal("Splash", SceneManager.GetActiveScene().name);
 
-        Play.Do("wait 6");
-        Assert.Equal(50, FirstGoal());
-        Assert.True(SaveManager.Data.excludeUser);
-        Assert.Contains("\"excludeUser\": true", Save());
-        Assert.Equal("Game", SceneManager.GetActiveScene().name);
+            Play.Do("wait 2");
+            Assert.Equal(50, FirstGoal());
+            Assert.True(SaveManager.Data.excludeUser);
+            Assert.Contains("\"excludeUser\": true", Save());
+            Assert.Equal("Game", SceneManager.GetActiveScene().name);
+        }
+        finally { Environment.SetEnvironmentVariable("GAME_WEB_ROOT", web); }
     }
 
     [Fact]
