@@ -32,7 +32,8 @@ public class BillingManager : PersistentSelfGeneratingSingleton<BillingManager>
 	}
 
 	/// <summary>
-	/// Returns false, leaving price and currency as the caller set them, while billing is not ready.
+	/// Returns false, leaving price and currency as the caller set them, while billing is not ready,
+	/// and false when the store gives no price for the product (no currency).
 	/// </summary>
 	public bool GetPriceAndCurrency(ref decimal price, ref string currency, string productId)
 	{
@@ -40,7 +41,7 @@ public class BillingManager : PersistentSelfGeneratingSingleton<BillingManager>
 			return false;
 
 		TabTaleManager.Instance.GetBillingItems(productId, ref price, ref currency);
-		return true;
+		return !string.IsNullOrEmpty(currency);
 	}
 
 	public void PurchaseItem(string productId, Action<PurchaseDetails> onSuccess, Action onCancel = null, Action onFail = null)

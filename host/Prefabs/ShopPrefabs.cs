@@ -21,7 +21,9 @@ public static partial class Start
             item.buttonBuy = B.Button("ButtonBuy", item.transform);
             item.labelCost = B.Tmp("LabelCost", item.buttonBuy.transform);
             item.buttonBuyGolden = B.Inactive(B.Button("ButtonBuyGolden", item.transform));
-            item.labelCostGolden = B.Tmp("LabelCost", item.buttonBuyGolden.transform);
+            // The real-money price is on the row, not in ButtonBuyGolden: without a store price it reads "not available"
+            // beside the switched-off ButtonBuy (BuyStuffForRealMoney.Setup).
+            item.labelCostGolden = B.Tmp("LabelCostGolden", item.transform);
             return item.gameObject;
         });
 

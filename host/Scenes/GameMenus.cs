@@ -120,7 +120,7 @@ public static partial class Start
         B.Tmp("LabelPromo", item.promotionalBanner.transform);
         item.checkMark = B.Inactive(B.Go("Bought", item.gameObject));
         item.labelCost = B.Tmp("LabelCost", item.buttonBuy.transform);
-        item.labelCostGolden = B.Tmp("LabelCost", item.buttonBuyGolden.transform);
+        item.labelCostGolden = B.Tmp("LabelCostGolden", item.transform);
         item.labelDescription = B.Tmp("LabelDescription", item.transform);
         item.labelItemName = B.Tmp("LabelName", item.transform);
         return item.gameObject;

@@ -1,4 +1,4 @@
-// Stand-in for the publisher SDK's billing service (PSDK): a plain stand-in that answers unpaid; every purchase fails as not paid, restore finds nothing, prices are unknown. Only a test's own call to SetPaidForTests makes it answer paid.
+// Stand-in for the publisher SDK's billing service (PSDK): a plain stand-in that answers unpaid; every purchase fails as not paid, restore finds nothing, prices are unknown. Only a test's own call to SetPaidForTests makes it answer paid, and to SetPriceForTests gives its products a price.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -41,9 +41,14 @@ namespace TabTale.Plugins.PSDK
         public bool paid;
         public List<string> requested = new List<string>();
         public List<string> purchased = new List<string>();
+        public decimal price;
+        public string currency = "";
 
         /// <summary>For tests only: makes the current SDK's store answer paid (true) or unpaid (false).</summary>
         public static void SetPaidForTests(bool paid) { PSDKMgr.Instance.billing.paid = paid; }
+
+        /// <summary>For tests only: gives every product of the current SDK's store this price and currency.</summary>
+        public static void SetPriceForTests(decimal price, string currency) { PSDKMgr.Instance.billing.price = price; PSDKMgr.Instance.billing.currency = currency; }
 
         public void InitBilling()
         {
@@ -55,9 +60,9 @@ namespace TabTale.Plugins.PSDK
             });
         }
 
-        /// <summary>Unknown: no store answers here.</summary>
-        public decimal GetPriceInLocalCurrency(string itemId) { return 0m; }
-        public string GetISOCurrencySymbol(string itemId) { return ""; }
+        /// <summary>Unknown (0 and ""): no store answers here, unless a test gave a price.</summary>
+        public decimal GetPriceInLocalCurrency(string itemId) { return price; }
+        public string GetISOCurrencySymbol(string itemId) { return currency; }
 
         public void PurchaseItem(string itemId)
         {

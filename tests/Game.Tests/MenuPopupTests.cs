@@ -181,6 +181,7 @@ public class MenuPopupTests
         Click("ButtonStarterPack");
         string pack = Play.Do("show StarterPack");
         Assert.Contains("LabelButterflies: \"100\"\n  LabelLadybugs: \"10000\"\n  LabelChests: \"3\"", pack.Replace("\r", ""));
+        Assert.Contains("LabelPrice: \"Unavailable\"", pack);
         SaveManager.Data.chestData.AddChest(ChestType.Normal);
         SaveManager.Data.chestData.AddChest(ChestType.Normal);
         int bf = Bf, lb = Lb, chests = Chests;

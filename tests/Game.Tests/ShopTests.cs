@@ -1,6 +1,7 @@
 // Jobs 34-41: the shop's lists and tabs, butterflies for real money, ladybugs for butterflies, chests, sticker packs,
 // remove ads and restore purchases, the rewarded ad for butterflies, the powerup upgrades.
 using System.Linq;
+using System.Text.RegularExpressions;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -10,9 +11,11 @@ using Object = UnityEngine.Object;
 
 public class ShopTests
 {
-    static ShopController ToShop()
+    /// <summary>The map, then the shop; `priced`: the store (still unpaid) gives its products a price first.</summary>
+    static ShopController ToShop(bool priced = false)
     {
         SettingsTests.ToMap();
+        if (priced) PsdkBilling.SetPriceForTests(0.99m, "$");
         Play.Do("click ButtonShop", "wait 1");
         return Object.FindObjectOfType<ShopController>();
     }
@@ -51,6 +54,10 @@ public class ShopTests
         Assert.Equal(3, shop.panelScrollViewGifts.GetComponentsInChildren<PanelShopItem>().Length);
         Assert.Equal(4, shop.panelScrollViewPowerUps.GetComponentsInChildren<PanelShopUpgrade>().Length);
         Assert.Equal("+40%", Row("ButterfliesForMoney2").promotionalBanner.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+        // The store gives no price: the real-money rows say so, their button off (the remove-ads row shows its own again).
+        string rows = Play.Do("show HolderButterflies");
+        Assert.Equal(7, Regex.Matches(rows, "LabelCostGolden: \"Unavailable\"").Count);
+        Assert.Equal(6, Regex.Matches(rows, "ButtonBuy \\[button\\] \\(disabled\\)").Count);
 
         TabController tabs = (TabController)B.Get(shop, "tabController");
         Play.Do("click ButtonTabGifts", "wait 1");
@@ -69,7 +76,8 @@ public class ShopTests
     [Fact]
     public void RealMoneyItemsAreRefusedUnpaid()
     {
-        ShopController shop = ToShop();
+        ShopController shop = ToShop(priced: true);
+        Assert.Equal("$0.99", Row("ButterfliesForMoney1").labelCostGolden.text);
         int butterflies = Get(Currency.Butterflies), stickers = Stickers();
         foreach (string id in new[] { "ButterfliesForMoney1", "StickersForMoney", "RemoveAds" })
         {
@@ -92,7 +100,7 @@ public class ShopTests
     [Fact]
     public void PaidItemsGiveButterfliesStickersAndRemoveTheAdsWhichARestoreBringsBack()
     {
-        ToShop();
+        ToShop(priced: true);
         PsdkBilling.SetPaidForTests(true);
         int butterflies = Get(Currency.Butterflies), stickers = Stickers();
         Press(Row("ButterfliesForMoney3").buttonBuyGolden);
