@@ -466,16 +466,22 @@ public static partial class Start
         B.Set(m.mapPanel, "uiTutorial", tutorial);
         GameObject blockInput = B.Inactive(B.Go("TutorialBlockInput", tutorial.gameObject));
         GameObject blockView = B.Inactive(B.Go("TutorialBlockView", tutorial.gameObject));
+        GameObject blockDetails = B.Inactive(B.Go("TutorialBlockDetails", tutorial.gameObject));
         PopUpMessager messager = B.Inactive(B.New<PopUpMessager>("TutorialMessage", tutorial.transform));
         B.Set(messager, "menu", messager.gameObject.AddComponent<SlidingMenu>(), "text", B.Tmp("Label", messager.transform));
 
-        MainMenuTutorialInstruction play = MenuTutorialStep("TutorialPlay", tutorial.transform, 1, "TUT_MAP_PLAY", null, messager, blockInput, blockView);
+        // The level details start the Play step, once (TutorialArrowActivator); it is saved when Play is pressed.
+        MainMenuTutorialInstruction play = MenuTutorialStep("TutorialPlay", tutorial.transform, 1, "TUT_MAP_PLAY", null, messager, blockInput, blockDetails);
+        B.Set(play, "recordPostPress", true);
         play.buttonThatMustBePressed = m.view.buttonPlay;
         MenuOnClick(m.view.buttonPlay, play.OnButtonPressed);
-        MainMenuTutorialInstruction pin = MenuTutorialStep("TutorialPin", tutorial.transform, 0, "TUT_MAP_LEVEL", play, messager, blockInput, blockView);
+        MainMenuTutorialInstruction pin = MenuTutorialStep("TutorialPin", tutorial.transform, 0, "TUT_MAP_LEVEL", null, messager, blockInput, blockView);
         // The pin is a 3D button: nothing to copy over the blocked map.
         pin.buttonThatMustBePressed = MenuNone<Button>();
         B.Set(tutorial, "playInstruction", play, "pinInstruction", pin, "panelBlockInput", blockInput, "view", m.view);
+        TutorialArrowActivator forcePlay = m.levelDetails.gameObject.AddComponent<TutorialArrowActivator>();
+        forcePlay.tutInstruction = play;
+        forcePlay.customViewBlocker = blockDetails;
     }
 
     static MainMenuTutorialInstruction MenuTutorialStep(string name, Transform parent, int index, string text, MainMenuTutorialInstruction next,

@@ -95,11 +95,13 @@ public class MenuPopupTests
         Assert.NotNull(Active("LevelDetails"));
         Assert.Contains("Tap Play!", Play.Do("show MenuTutorial"));
         Assert.Null(Active("TutorialBlockInput"));
-        Assert.Equal(1, SaveManager.Data.lastTutorialInstruction);
+        Assert.True(SaveManager.Data.hasForceShowedPlay);
         Assert.Contains(PSDKMgr.Instance.analytics.events, e => e.name == "tutorialStepStarted" && e.parameters.Values.Contains(101));
 
         Click("ButtonPlay_Tutorial");
         Play.Do("wait 5");
+        Assert.Contains("\"lastTutorialInstruction\": 1", SettingsTests.Saved());
+        Assert.Contains("\"hasForceShowedPlay\": true", SettingsTests.Saved());
         Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
         Assert.Same(LevelManager.Instance.episodes[0].levels[1], PersistentData.CurrentLevel);
         Assert.False(SaveManager.Data.isMainMenuTutorialDone);
