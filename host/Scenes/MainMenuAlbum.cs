@@ -69,7 +69,10 @@ public static partial class Start
         FacebookGiftFrame frame = B.Inactive(B.New<FacebookGiftFrame>("NewStickerFrame", list));
         frame.imageFriend = B.Image("ImageFrom", frame.transform);
         frame.labelPlayerName = B.Tmp("LabelFrom", frame.transform);
-        frame.parentForSticker = (RectTransform)B.Go("Sticker", frame.gameObject).transform;
+        // The new sticker is pressed to open it.
+        PanelOpenStickers opener = frame.gameObject.AddComponent<PanelOpenStickers>();
+        opener.aniController = frame.gameObject.AddComponent<Animator>();
+        frame.parentForSticker = (RectTransform)B.Button("ButtonOpenSticker", frame.transform, opener.OnPressedSticker).transform;
 
         PageFlipper book = B.Inactive(B.New<PageFlipper>("Book", panel));
         MenuButton("ButtonOkNewStickers", newStickers.transform, "OK", album.OnClickOkSawNewStickers, newStickers.Deactivate);

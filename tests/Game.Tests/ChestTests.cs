@@ -189,6 +189,7 @@ public class ChestTests
         Assert.Equal(1, shown.Split("ImageFrom <ChestFirst>").Length - 1);
         Assert.Equal(12, shown.Split("ImageFrom <FromShop>").Length - 1);
         Assert.DoesNotContain("Book", shown);
+        Assert.Contains("setting trigger", Play.Do("click ButtonOpenSticker"));
 
         Play.Do("click ButtonOkNewStickers", "wait 1");
         Assert.Empty(SaveManager.Data.stickerData.GetNewStickers());
