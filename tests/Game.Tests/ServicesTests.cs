@@ -305,7 +305,10 @@ public class ServicesTests
         AudioManager.Instance.MuteAudio();
         Play.Do("wait 2");
         Assert.Equal(0f, music.currentSource.volume);
-        Assert.Equal(0f, AudioManager.Instance.PlaySound2D(coin).volume);
+        // The sound's source is off while the sound setting is (SoundFXChecker).
+        AudioSource muted = AudioManager.Instance.PlaySound2D(coin);
+        Assert.Equal(0f, muted.volume);
+        Assert.False(muted.isPlaying);
         AudioManager.Instance.RestoreAudio();
         Play.Do("wait 2");
         Assert.Equal(0.3f, music.currentSource.volume);
