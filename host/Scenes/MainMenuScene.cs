@@ -514,10 +514,11 @@ public static partial class Start
         return sound;
     }
 
-    /// <summary>A button whose onClick calls the handlers in turn; with a label unless it is null.</summary>
+    /// <summary>A button whose onClick calls the handlers in turn (its taps logged); with a label unless it is null.</summary>
     static Button MenuButton(string name, Transform parent, string label, params UnityAction[] onClick)
     {
         Button button = B.Button(name, parent);
+        button.gameObject.AddComponent<AnalButtonUI>();
         foreach (UnityAction action in onClick) MenuOnClick(button, action);
         if (label != null) B.Tmp("Label", button.transform, label);
         return button;

@@ -54,6 +54,9 @@ public class SettingsTests
         ToMap();
         Play.Do("click ButtonSettings", "click ButtonLanguageSpanish");
         Assert.Equal("Ajustes", Active("LabelSettings").GetComponent<TMPro.TextMeshProUGUI>().text);
+        // Job 70: the tap on a menu button is logged with its name and panel.
+        Assert.Contains(PSDKMgr.Instance.analytics.events, e => e.name == "uiInteraction" && e.parameters["UIName"] as string == "ButtonLanguageSpanish"
+            && e.parameters["UILocation"] as string == "Settings");
         Assert.Equal("Tienda", Active("ButtonShop").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
         ShopController shop = (ShopController)B.Get(Object.FindObjectOfType<MainMenuView>(), "shopController");
         Assert.Equal("Imán", shop.panelScrollViewPowerUps.GetComponentInChildren<PanelShopUpgrade>(true).labelName.text);
