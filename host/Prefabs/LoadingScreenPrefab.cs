@@ -21,7 +21,7 @@ public static partial class Start
             panel.labelTitle = B.Tmp("LabelEpisodeTitle", panel.transform);
             panel.labelMissionText = B.Tmp("LabelMissionText", panel.transform);
             panel.playButton = B.Inactive(B.Button("ButtonEpisodePlay", panel.transform));
-            B.Text("Label", panel.playButton.transform, "Play");
+            GameLocalized(panel.playButton.transform, "play");
             SimulatedLoading loading = B.New<SimulatedLoading>("LoadingText", panel.transform);
             loading.fillImage = B.Image("LoadingFill", loading.transform);
             panel.loadingText = loading.gameObject;

@@ -37,7 +37,7 @@ public static partial class Start
         B.Set(view, "progressMenuHud", GameProgress("ProgressHud", hud.transform, icons));
 
         UseSubMagnetButton magnets = B.New<UseSubMagnetButton>("SubscriptionMagnets", hud.transform);
-        Button use = GameButton("ButtonUseSubMagnet", magnets.transform, "Magnet", magnets.UseSubMagnet);
+        Button use = GameLocalizedButton("ButtonUseSubMagnet", magnets.transform, "MAIN_POWERUP_MAGNET", magnets.UseSubMagnet);
         magnets.availableMagnetsButton = B.Inactive(use.gameObject);
         magnets.magnetsCount = B.Tmp("LabelMagnetsCount", use.transform);
         magnets.unavailableMagnetsButton = B.Inactive(B.Go("MagnetsRefill", magnets.gameObject));

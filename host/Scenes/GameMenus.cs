@@ -15,7 +15,7 @@ public static partial class Start
 
         GameObject confirm = B.Inactive(B.Go("ConfirmQuitMenu", canvas));
         B.Text("LabelConfirmQuit", confirm.transform, "Quit the level? The run is lost.");
-        GameButton("ButtonConfirmQuit", confirm.transform, "Quit", game.OnButtonConfirmQuit);
+        GameLocalizedButton("ButtonConfirmQuit", confirm.transform, "QUIT", game.OnButtonConfirmQuit);
         GameButton("ButtonNoQuit", confirm.transform, "Keep playing", game.OnButtonNoQuit);
         B.Set(view, "parentConfirmQuitMenu", confirm);
 
@@ -27,8 +27,8 @@ public static partial class Start
         view.parentReviveMenu = revive;
         B.Text("LabelRevive", revive.transform, "Revive?");
         B.Set(view, "labelsReviveCost", B.Tmp("LabelReviveCost", revive.transform), "sliderReviveTime", B.Image("ReviveTime", revive.transform),
-            "buttonRevive", GameButton("ButtonRevive", revive.transform, "Revive", game.OnButtonRevive),
-            "buttonWatchAd", GameButton("ButtonWatchAd", revive.transform, "Watch an ad", game.OnButtonWatchAd));
+            "buttonRevive", GameLocalizedButton("ButtonRevive", revive.transform, "REVIVE", game.OnButtonRevive),
+            "buttonWatchAd", GameLocalizedButton("ButtonWatchAd", revive.transform, "GAME_WATCH_AD", game.OnButtonWatchAd));
         GameButton("ButtonNoThanksRevive", revive.transform, "No, thanks", view.OnReviveTimerExpired);
 
         GameShops(canvas, game, view);
@@ -67,12 +67,12 @@ public static partial class Start
         view.labelPauseLadybug = B.Tmp("LabelPauseLadybugs", pause.transform);
         B.Set(view, "pauseProgress", GameProgress("ProgressPause", pause.transform, view.parentMenuHud.GetComponentInChildren<IconManager>()),
             "normalLevelMsg", B.Go("NormalLevelMessage", pause), "infiniteLevelMsg", B.Inactive(B.Go("InfiniteLevelMessage", pause)));
-        view.buttonResume = GameButton("ButtonResume", pause.transform, "Resume", game.OnButtonResume).gameObject;
-        view.buttonQuit = GameButton("ButtonQuit", pause.transform, "Quit", game.OnButtonQuit).gameObject;
+        view.buttonResume = GameLocalizedButton("ButtonResume", pause.transform, "RESUME", game.OnButtonResume).gameObject;
+        view.buttonQuit = GameLocalizedButton("ButtonQuit", pause.transform, "QUIT", game.OnButtonQuit).gameObject;
         Button replay = GameButton("ButtonReplay", pause.transform, "Replay", game.OnButtonReplay);
         view.buttonReplay = replay.gameObject;
         B.Set(view, "replayButton", replay, "defaultCharacterReplayText", GameWithCharacterLabel(replay.transform));
-        view.buttonContinue = B.Inactive(GameButton("ButtonContinue", pause.transform, "Continue", game.OnButtonConfirmQuit).gameObject);
+        view.buttonContinue = B.Inactive(GameLocalizedButton("ButtonContinue", pause.transform, "CONTINUE", game.OnButtonConfirmQuit).gameObject);
     }
 
     /// <summary>"With <hero>" under a replay button, shown after a free run.</summary>
@@ -93,18 +93,18 @@ public static partial class Start
             item.itemDisplayName = B.Tmp("LabelName", item.transform);
             item.itemDisplayDesc = B.Tmp("LabelDescription", item.transform);
             item.itemPrice = B.Tmp("LabelPrice", item.transform);
-            GameButton("ButtonBuy_" + pack, item.transform, "Buy", item.Purchase);
+            GameLocalizedButton("ButtonBuy_" + pack, item.transform, "BUY", item.Purchase);
             mini.panels.Add(item);
         }
         mini.buttonHackFix = GameButton("ButtonMoreOffers", mini.transform, "More", mini.EnterBiggerShop);
-        GameButton("ButtonCloseShop", mini.transform, "Close", () => { mini.ExitShop(); game.OnCloseShop(); });
+        GameLocalizedButton("ButtonCloseShop", mini.transform, "CLOSE", () => { mini.ExitShop(); game.OnCloseShop(); });
 
         ShopController shop = B.Inactive(B.New<ShopController>("BigShop", canvas));
         shop.skipInitializationForGameplayScene = true;
         shop.prefabPanelShopItem = Engine.BuildAsset(GameShopItem);
         shop.panelScrollViewButterflies = (RectTransform)B.Go("Butterflies", shop.gameObject).transform;
         B.Set(shop, "shopItems", new[] { "ButterfliesForMoney1", "ButterfliesForMoney2", "ButterfliesForMoney3", "ButterfliesForMoney4", "ButterfliesForMoney5" });
-        GameButton("ButtonCloseBigShop", shop.transform, "Close", () => { shop.gameObject.SetActive(false); game.OnCloseShop(); });
+        GameLocalizedButton("ButtonCloseBigShop", shop.transform, "CLOSE", () => { shop.gameObject.SetActive(false); game.OnCloseShop(); });
         mini.bigInGameShop = shop;
         view.shopController = mini;
         view.bigOlShop = shop.transform;
@@ -114,8 +114,8 @@ public static partial class Start
     static GameObject GameShopItem()
     {
         PanelShopItem item = B.New<PanelShopItem>("PanelShopItem");
-        item.buttonBuy = GameButton("ButtonBuy", item.transform, "Buy", null);
-        item.buttonBuyGolden = B.Inactive(GameButton("ButtonBuyGolden", item.transform, "Buy", null));
+        item.buttonBuy = GameLocalizedButton("ButtonBuy", item.transform, "BUY", null);
+        item.buttonBuyGolden = B.Inactive(GameLocalizedButton("ButtonBuyGolden", item.transform, "BUY", null));
         item.promotionalBanner = B.Image("PromoBanner", item.transform);
         B.Tmp("LabelPromo", item.promotionalBanner.transform);
         item.checkMark = B.Inactive(B.Go("Bought", item.gameObject));
@@ -149,7 +149,7 @@ public static partial class Start
         B.Set(view, "winScreenButtonsHolder", buttons, "buttonPlayVipMission", vip, "vipButtonText", B.Tmp("LabelPlayVip", vip.transform),
             "winScreenMapButton", GameButton("ButtonMap", buttons.transform, "Map", game.OnButtonConfirmQuit).gameObject,
             "winScreenButtonReplay", replay.gameObject, "defaultCharacterReplayBlueText", GameWithCharacterLabel(replay.transform),
-            "winScreenContinueButton", GameButton("ButtonWinContinue", buttons.transform, "Continue", game.OnButtonConfirmQuit).gameObject,
+            "winScreenContinueButton", GameLocalizedButton("ButtonWinContinue", buttons.transform, "CONTINUE", game.OnButtonConfirmQuit).gameObject,
             "buttonRV2xLadybugs", GameButton("ButtonDoubleReward", buttons.transform, "x2 (watch an ad)", game.OnButtonRVForDoubleLB));
 
         GameObject subscribe = B.Inactive(B.Go("SubscribePage", canvas));
@@ -161,7 +161,7 @@ public static partial class Start
         B.Set(subscription, "scrollView", B.Inactive(B.Go("Details", subscribe)), "localizePriceText", true);
         subscription.HandleMenusAfterPurchase.AddPersistentListener(new UnityAction(() => subscribe.SetActive(false)));
         subscription.HandleMenusAfterPurchase.AddPersistentListener(new UnityAction(game.OnPurchasedSubscriptionForVipLevel));
-        GameButton("ButtonCloseSubscribe", subscribe.transform, "Close", () => { subscribe.SetActive(false); view.EnableWinScreenAndElements(true); });
+        GameLocalizedButton("ButtonCloseSubscribe", subscribe.transform, "CLOSE", () => { subscribe.SetActive(false); view.EnableWinScreenAndElements(true); });
         B.Set(view, "subscriptionPanel", subscribe);
     }
 
@@ -191,11 +191,11 @@ public static partial class Start
         }
         B.Set(loot, "currenciesToDisplay", new[] { Currency.Ladybugs, Currency.Butterflies }, "lootItems", items, "autoDetectChanges", false);
         B.Set(menu, "chestImages", slots, "chests3D", models, "rewardText", loot, "buttonGetChestReward", get, "buttonBuyChestReward", rush,
-            "buttonStartOpeningChest", B.Inactive(GameButton("ButtonStartOpeningChest", menu.transform, "Open", menu.OnButtonStartOpeningChest)),
+            "buttonStartOpeningChest", B.Inactive(GameLocalizedButton("ButtonStartOpeningChest", menu.transform, "OPEN", menu.OnButtonStartOpeningChest)),
             "buttonBuyChests", B.Inactive(GameButton("ButtonBuyChests", menu.transform, "Get chests", null)),
             "labelAvailableChests", B.Tmp("LabelAvailableChests", menu.transform), "labelTimeRemaining", B.Tmp("LabelTimeRemaining", menu.transform),
             "parent3DChestOpenning", B.Inactive(B.Go("ChestOpening", menu.gameObject)));
-        menu.buttonExit = GameButton("ButtonCollectChestReward", menu.transform, "Collect", () => { menu.gameObject.SetActive(false); game.OnButtonCollectChestReward(); });
+        menu.buttonExit = GameLocalizedButton("ButtonCollectChestReward", menu.transform, "COLLECT", () => { menu.gameObject.SetActive(false); game.OnButtonCollectChestReward(); });
         view.chestRewardMenu = menu;
     }
 

@@ -142,4 +142,19 @@ public static partial class Start
         B.Text("Label", button.transform, label);
         return button;
     }
+
+    /// <summary>A button whose label follows the language: its key's text in the language table.</summary>
+    static Button GameLocalizedButton(string name, Transform parent, string key, UnityAction onClick)
+    {
+        Button button = B.Button(name, parent, onClick);
+        GameLocalized(button.transform, key);
+        return button;
+    }
+
+    static Text GameLocalized(Transform parent, string key)
+    {
+        Text label = B.Text("Label", parent);
+        B.Set(label.gameObject.AddComponent<LocalizedLabel>(), "textID", key, "label", MenuNone<TMPro.TextMeshProUGUI>(), "labelOld", label);
+        return label;
+    }
 }

@@ -35,7 +35,7 @@ public static partial class Start
         Button rush = MenuButton("ButtonRushWithAd", openNow.transform, "Open with an ad", chests.OnButtonRushWithAd);
         rush.gameObject.AddComponent<RVAdImpression>().rvOrigin = "RushChest";
         Button buyChests = B.Inactive(MenuButton("ButtonBuyChests", panel, "Get chests", chests.OnButtonBuyChests));
-        Button close = MenuBackKey(m, MenuButton("ButtonCloseChests", panel, "Back", m.chests.Deactivate));
+        Button close = MenuBackKey(m, MenuLocalizedButton("ButtonCloseChests", panel, "BACK", m.chests.Deactivate));
 
         EconomyUpdater loot = B.New<EconomyUpdater>("Loot", opening.transform);
         loot.label = B.Tmp("LabelLoot", loot.transform);
@@ -47,7 +47,7 @@ public static partial class Start
             items[i].amount = B.Tmp("Amount", items[i].transform);
         }
         B.Set(loot, "currenciesToDisplay", new[] { Currency.Ladybugs, Currency.Butterflies, Currency.Stickers }, "lootItems", items, "autoDetectChanges", false);
-        MenuButton("ButtonCollect", opening.transform, "Collect", chests.OnButtonCollect, () => opening.SetActive(false));
+        MenuLocalizedButton("ButtonCollect", opening.transform, "COLLECT", chests.OnButtonCollect, () => opening.SetActive(false));
 
         B.Set(chests, "buttonBuyChestReward", openNow, "buttonBuyChests", buyChests, "buttonCloseChestMenu", close, "buttonOpenShop", m.buttonShop,
             "buttonGetChestReward", get, "buttonStartOpeningChest", start, "chestImages", slots, "chests3D", chests3D,
@@ -61,7 +61,7 @@ public static partial class Start
         Transform panel = m.album.transform;
         EpisodeStickerMenu album = panel.gameObject.AddComponent<EpisodeStickerMenu>();
         StickerScreenSelector selector = panel.gameObject.AddComponent<StickerScreenSelector>();
-        Button close = MenuBackKey(m, MenuButton("ButtonCloseStickers", panel, "Back", m.album.Deactivate));
+        Button close = MenuBackKey(m, MenuLocalizedButton("ButtonCloseStickers", panel, "BACK", m.album.Deactivate));
         GameObject badge = B.Inactive(B.Go("NewStickersBadge", panel));
 
         MenuActivator newStickers = B.Inactive(B.New<MenuActivator>("NewStickers", panel));
@@ -75,7 +75,7 @@ public static partial class Start
         frame.parentForSticker = (RectTransform)B.Button("ButtonOpenSticker", frame.transform, opener.OnPressedSticker).transform;
 
         PageFlipper book = B.Inactive(B.New<PageFlipper>("Book", panel));
-        MenuButton("ButtonOkNewStickers", newStickers.transform, "OK", album.OnClickOkSawNewStickers, newStickers.Deactivate);
+        MenuLocalizedButton("ButtonOkNewStickers", newStickers.transform, "OK", album.OnClickOkSawNewStickers, newStickers.Deactivate);
         GameObject hint = B.Go("StickerHint", book.gameObject);
         B.Tmp("Label", hint.transform, "Open chests to find stickers");
         B.Set(book, "stickerMessage", hint, "useFlippingEffect", false);

@@ -41,7 +41,7 @@ public static partial class Start
         pack.chestsAmount = B.Tmp("LabelChests", pack.transform);
         pack.packCost = B.Tmp("LabelPrice", MenuButton("ButtonBuyStarterPack", pack.transform, null, pack.PurchasePack).transform);
         MenuButton("ButtonCloseStarterPack", pack.transform, "No, thanks", pack.ClosePanel);
-        MenuButton("ButtonStarterPack", m.map.transform, "Starter pack", view.ShowStarterPack);
+        MenuLocalizedButton("ButtonStarterPack", m.map.transform, "STARTER_PACK", view.ShowStarterPack);
 
         RatePopUp rate = MenuPopup(m, "RatePopup").AddComponent<RatePopUp>();
         view.ratePopUp = rate;
@@ -54,7 +54,7 @@ public static partial class Start
         HeroBundle bundle = MenuPopup(m, "HeroBundle").AddComponent<HeroBundle>();
         bundle.timerLabel = B.Tmp("LabelTimeLeft", bundle.transform);
         bundle.priceLabel = B.Tmp("LabelPrice", MenuButton("ButtonBuyHeroBundle", bundle.transform, null, bundle.PurchaseBundle).transform);
-        bundle.mainMenuButton = MenuButton("ButtonCloseHeroBundle", bundle.transform, "Back", () => bundle.gameObject.SetActive(false));
+        bundle.mainMenuButton = MenuLocalizedButton("ButtonCloseHeroBundle", bundle.transform, "BACK", () => bundle.gameObject.SetActive(false));
         Button bundleButton = MenuButton("ButtonHeroBundle", m.map.transform, "Hero bundle", () => bundle.gameObject.SetActive(true));
         GameObject bundleTag = B.Inactive(B.Go("BundlePromoTag", bundleButton.gameObject));
         B.Set(m.mapPanel, "heroBundleButton", bundleButton.gameObject, "bundleElements", new[] { bundleTag }, "discountText", "-50%",
@@ -80,7 +80,7 @@ public static partial class Start
         B.Tmp("Label", message.error.transform, "The purchase didn't go through.");
         message.okSign = B.Go("Ok", message.holderPanel);
         B.Tmp("Label", message.okSign.transform, "Thank you!");
-        MenuButton("ButtonPanelMessage", message.holderPanel.transform, "OK", message.PressPanel);
+        MenuLocalizedButton("ButtonPanelMessage", message.holderPanel.transform, "OK", message.PressPanel);
 
         PanelComingSoon comingSoon = B.New<PanelComingSoon>("ComingSoon", m.map.transform);
         GameObject comingSoonPopup = B.Inactive(B.Go("ComingSoonPopup", comingSoon.gameObject, typeof(Animator)));

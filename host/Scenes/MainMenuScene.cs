@@ -261,7 +261,7 @@ public static partial class Start
 
         GameObject heroPopup = MenuPopup(m, "HeroPopup");
         B.Tmp("Label", heroPopup.transform, "New heroes are waiting for you in the shop!");
-        MenuButton("ButtonCloseHeroPopup", heroPopup.transform, "OK", () => heroPopup.SetActive(false));
+        MenuLocalizedButton("ButtonCloseHeroPopup", heroPopup.transform, "OK", () => heroPopup.SetActive(false));
 
         m.mapPanel.mainMenuView = m.view;
         m.mapPanel.renaRougePopup = heroPopup;
@@ -521,6 +521,14 @@ public static partial class Start
         button.gameObject.AddComponent<AnalButtonUI>();
         foreach (UnityAction action in onClick) MenuOnClick(button, action);
         if (label != null) B.Tmp("Label", button.transform, label);
+        return button;
+    }
+
+    /// <summary>A button whose label follows the language: its key's text in the language table.</summary>
+    static Button MenuLocalizedButton(string name, Transform parent, string key, params UnityAction[] onClick)
+    {
+        Button button = MenuButton(name, parent, null, onClick);
+        MenuLocalized("Label", button.transform, key);
         return button;
     }
 

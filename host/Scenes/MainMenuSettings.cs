@@ -29,15 +29,15 @@ public static partial class Start
         MenuButton("ButtonReplayTutorial", panel, "Replay tutorial", settings.StartTutorial);
         MenuButton("ButtonMoreGames", panel, "More games", settings.OnButtonMoreGames);
         MenuButton("ButtonWebsite", panel, "Our website", () => controller.OnButtonLink("https://studio.example/"));
-        MenuButton("ButtonPrivacyPolicy", panel, "Privacy policy", links.GoToPrivacyPolicy);
+        MenuLocalizedButton("ButtonPrivacyPolicy", panel, "PRIVACY_POLICY", links.GoToPrivacyPolicy);
         MenuButton("ButtonTermsOfUse", panel, "Terms of use", links.GoToTermsOfUse);
-        MenuButton("ButtonRestorePurchases", panel, "Restore purchases", controller.OnButtonRestorePurchases);
+        MenuLocalizedButton("ButtonRestorePurchases", panel, "RESTORE_PURCHASES", controller.OnButtonRestorePurchases);
         Button facebook = MenuButton("ButtonFacebook", panel, "Facebook", controller.OnFacebookPressed);
 
         CheatController cheats = B.New<CheatController>("Cheats", m.ui);
         Button cheatsButton = B.Inactive(MenuButton("ButtonCheats", panel, "Cheats", cheats.OnDoubleTappedCheatMenu));
         B.Set(settings, "FacebookButton", (RectTransform)facebook.transform, "CheatsButton", (RectTransform)cheatsButton.transform);
-        Button close = MenuBackKey(m, MenuButton("ButtonCloseSettings", panel, "Back", m.settings.Deactivate));
+        Button close = MenuBackKey(m, MenuLocalizedButton("ButtonCloseSettings", panel, "BACK", m.settings.Deactivate));
 
         GameObject privacy = MenuPrivacy(panel);
         GameObject facebookHolder = MenuFacebook(m);
@@ -46,8 +46,8 @@ public static partial class Start
 
         exit.confirmExitAppPanel = B.Inactive(B.Go("ExitPanel", m.ui));
         B.Tmp("Label", exit.confirmExitAppPanel.transform, "Leave the game?");
-        MenuButton("ButtonConfirmExit", exit.confirmExitAppPanel.transform, "Yes", exit.QuitApp);
-        MenuBackKey(m, MenuButton("ButtonCancelExit", exit.confirmExitAppPanel.transform, "No", () => exit.confirmExitAppPanel.SetActive(false)));
+        MenuLocalizedButton("ButtonConfirmExit", exit.confirmExitAppPanel.transform, "YES", exit.QuitApp);
+        MenuBackKey(m, MenuLocalizedButton("ButtonCancelExit", exit.confirmExitAppPanel.transform, "NO", () => exit.confirmExitAppPanel.SetActive(false)));
     }
 
     static GameObject MenuPrivacy(Transform settings)
@@ -59,12 +59,12 @@ public static partial class Start
         B.Tmp("Label", toggle.transform, "Personalised ads");
         B.Set(toggle, "buttonOn", MenuButton("ButtonPrivacyOn", toggle.transform, "On"), "buttonOff", B.Inactive(MenuButton("ButtonPrivacyOff", toggle.transform, "Off")));
         GameObject termsNea = B.Go("TermsNEA", privacy.gameObject);
-        B.Set(privacy, "buttonPrivacySettings", MenuButton("ButtonPrivacySettings", privacy.transform, "Privacy settings"),
+        B.Set(privacy, "buttonPrivacySettings", MenuLocalizedButton("ButtonPrivacySettings", privacy.transform, "PRIVACY_SETTINGS"),
             "parentPrivacySettings", parent, "parentConfirm", confirm, "togglePrivacy", toggle, "PPText", B.Tmp("LabelPrivacy", parent.transform),
             "buttonForgetMe", MenuButton("ButtonForgetMe", parent.transform, "Forget me"),
-            "buttonPrivacyPolicy", MenuButton("ButtonPrivacyPolicyPrivacy", parent.transform, "Privacy policy"),
+            "buttonPrivacyPolicy", MenuLocalizedButton("ButtonPrivacyPolicyPrivacy", parent.transform, "PRIVACY_POLICY"),
             "buttonTermsOfUse", MenuButton("ButtonTermsOfUsePrivacy", parent.transform, "Terms of use"),
-            "buttonExit", MenuButton("ButtonClosePrivacy", parent.transform, "Back"),
+            "buttonExit", MenuLocalizedButton("ButtonClosePrivacy", parent.transform, "BACK"),
             "buttonConfirm", MenuButton("ButtonConfirmForgetMe", confirm.transform, "Yes, forget me"),
             "buttonCancel", MenuButton("ButtonCancelForgetMe", confirm.transform, "Cancel"),
             "buttonTermsOfUseNEA", MenuButton("ButtonTermsOfUseNEA", termsNea.transform, "Terms of use"));
@@ -82,7 +82,7 @@ public static partial class Start
             "loadingIndicator", B.Inactive(B.Go("Loading", holder)), "panelScrollViewFriends", friends,
             "sharePanel", (RectTransform)B.Go("SharePanel", holder).transform);
         MenuButton("ButtonShareFacebook", B.Get(facebook, "sharePanel") as Transform, "Share", facebook.ShareToFacebook);
-        MenuBackKey(m, MenuButton("ButtonFacebookBack", holder.transform, "Back", m.controller.OnFacebookBack));
+        MenuBackKey(m, MenuLocalizedButton("ButtonFacebookBack", holder.transform, "BACK", m.controller.OnFacebookBack));
         return holder;
     }
 
@@ -103,6 +103,6 @@ public static partial class Start
         MenuButton("ButtonToggleAds", t, "Toggle ads", cheats.ToggleAds);
         MenuButton("ButtonReEnableAds", t, "Re-enable ads", cheats.ReEnableAds);
         MenuButton("ButtonResetStarterPack", t, "Reset starter pack", cheats.ResetStarterPack);
-        MenuBackKey(m, MenuButton("ButtonCloseCheats", t, "Close", cheats.OnButtonCloseCheatMenu));
+        MenuBackKey(m, MenuLocalizedButton("ButtonCloseCheats", t, "CLOSE", cheats.OnButtonCloseCheatMenu));
     }
 }

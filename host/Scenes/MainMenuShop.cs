@@ -14,7 +14,7 @@ public static partial class Start
         ((RectTransform)panel).sizeDelta = new Vector2(1080f, 1920f);
         ShopController shop = panel.gameObject.AddComponent<ShopController>();
         B.Set(m.view, "shopController", shop, "panelShop", shop);
-        MenuBackKey(m, MenuButton("ButtonCloseShop", panel, "Back", m.shop.Deactivate, m.map.Activate));
+        MenuBackKey(m, MenuLocalizedButton("ButtonCloseShop", panel, "BACK", m.shop.Deactivate, m.map.Activate));
 
         TabController tabs = B.New<TabController>("TabSwipe", panel);
         tabs.minimumScreenPercentageDistanceToStartDrag = 2f;
@@ -29,7 +29,7 @@ public static partial class Start
         for (int i = 0; i < count; i++)
         {
             int tab = i;
-            Button button = MenuButton("ButtonTab" + MenuShopTabs[i], panel, MenuShopTabs[i], () => shop.ShowTab(tab));
+            Button button = MenuLocalizedButton("ButtonTab" + MenuShopTabs[i], panel, MenuShopTabs[i].ToUpperInvariant(), () => shop.ShowTab(tab));
             tabs.Tabs[i] = button.gameObject.AddComponent<TabInfo>();
             tabs.Tabs[i].activeIcon = B.Inactive(B.Go("Active", button.gameObject));
             tabs.scrollHolders[i] = B.Go("Holder" + MenuShopTabs[i], tabs.topScrollsHolder);

@@ -54,6 +54,9 @@ public class SettingsTests
         ToMap();
         Play.Do("click ButtonSettings", "click ButtonLanguageSpanish");
         Assert.Equal("Ajustes", Active("LabelSettings").GetComponent<TMPro.TextMeshProUGUI>().text);
+        string settings = Play.Do("show Settings");
+        Assert.Contains("Label: \"Política de privacidad\"", settings);
+        Assert.Contains("Label: \"Restaurar compras\"", settings);
         // Job 70: the tap on a menu button is logged with its name and panel.
         Assert.Contains(PSDKMgr.Instance.analytics.events, e => e.name == "uiInteraction" && e.parameters["UIName"] as string == "ButtonLanguageSpanish"
             && e.parameters["UILocation"] as string == "Settings");
