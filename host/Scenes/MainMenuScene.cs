@@ -261,7 +261,7 @@ public static partial class Start
 
         GameObject heroPopup = MenuPopup(m, "HeroPopup");
         B.Tmp("Label", heroPopup.transform, "New heroes are waiting for you in the shop!");
-        MenuButton("ButtonCloseHeroPopup", heroPopup.transform, "OK", () => heroPopup.SetActive(false));
+        MenuLocalizedButton("ButtonCloseHeroPopup", heroPopup.transform, "OK", () => heroPopup.SetActive(false));
 
         m.mapPanel.mainMenuView = m.view;
         m.mapPanel.renaRougePopup = heroPopup;
@@ -466,16 +466,22 @@ public static partial class Start
         B.Set(m.mapPanel, "uiTutorial", tutorial);
         GameObject blockInput = B.Inactive(B.Go("TutorialBlockInput", tutorial.gameObject));
         GameObject blockView = B.Inactive(B.Go("TutorialBlockView", tutorial.gameObject));
+        GameObject blockDetails = B.Inactive(B.Go("TutorialBlockDetails", tutorial.gameObject));
         PopUpMessager messager = B.Inactive(B.New<PopUpMessager>("TutorialMessage", tutorial.transform));
         B.Set(messager, "menu", messager.gameObject.AddComponent<SlidingMenu>(), "text", B.Tmp("Label", messager.transform));
 
-        MainMenuTutorialInstruction play = MenuTutorialStep("TutorialPlay", tutorial.transform, 1, "TUT_MAP_PLAY", null, messager, blockInput, blockView);
+        // The level details start the Play step, once (TutorialArrowActivator); it is saved when Play is pressed.
+        MainMenuTutorialInstruction play = MenuTutorialStep("TutorialPlay", tutorial.transform, 1, "TUT_MAP_PLAY", null, messager, blockInput, blockDetails);
+        B.Set(play, "recordPostPress", true);
         play.buttonThatMustBePressed = m.view.buttonPlay;
         MenuOnClick(m.view.buttonPlay, play.OnButtonPressed);
-        MainMenuTutorialInstruction pin = MenuTutorialStep("TutorialPin", tutorial.transform, 0, "TUT_MAP_LEVEL", play, messager, blockInput, blockView);
+        MainMenuTutorialInstruction pin = MenuTutorialStep("TutorialPin", tutorial.transform, 0, "TUT_MAP_LEVEL", null, messager, blockInput, blockView);
         // The pin is a 3D button: nothing to copy over the blocked map.
         pin.buttonThatMustBePressed = MenuNone<Button>();
         B.Set(tutorial, "playInstruction", play, "pinInstruction", pin, "panelBlockInput", blockInput, "view", m.view);
+        TutorialArrowActivator forcePlay = m.levelDetails.gameObject.AddComponent<TutorialArrowActivator>();
+        forcePlay.tutInstruction = play;
+        forcePlay.customViewBlocker = blockDetails;
     }
 
     static MainMenuTutorialInstruction MenuTutorialStep(string name, Transform parent, int index, string text, MainMenuTutorialInstruction next,
@@ -508,12 +514,21 @@ public static partial class Start
         return sound;
     }
 
-    /// <summary>A button whose onClick calls the handlers in turn; with a label unless it is null.</summary>
+    /// <summary>A button whose onClick calls the handlers in turn (its taps logged); with a label unless it is null.</summary>
     static Button MenuButton(string name, Transform parent, string label, params UnityAction[] onClick)
     {
         Button button = B.Button(name, parent);
+        button.gameObject.AddComponent<AnalButtonUI>();
         foreach (UnityAction action in onClick) MenuOnClick(button, action);
         if (label != null) B.Tmp("Label", button.transform, label);
+        return button;
+    }
+
+    /// <summary>A button whose label follows the language: its key's text in the language table.</summary>
+    static Button MenuLocalizedButton(string name, Transform parent, string key, params UnityAction[] onClick)
+    {
+        Button button = MenuButton(name, parent, null, onClick);
+        MenuLocalized("Label", button.transform, key);
         return button;
     }
 
