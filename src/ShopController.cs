@@ -81,7 +81,7 @@ public class ShopController : MonoBehaviour
 
     public void ScrollToPowerups()
     {
-        tabController.ShowTab(0);
+        tabController.ShowTab(4);
     }
 
     public void OpenShopToBF()

@@ -61,8 +61,10 @@ public class ShopTests
 
         // Closed right after a tab click, the shop throws nothing.
         Assert.DoesNotContain("Exception", Play.Do("click ButtonTabLadybugs", "click ButtonCloseShop", "wait 1"));
+        // The day's ladybugs pay for the four upgrades: with the map's tag showing, the shop opens on the powerups.
+        Assert.Contains("LabelUpgrades: \"4\"", Play.Do("show UpgradeTag"));
         Play.Do("click ButtonShop", "wait 1");
-        Assert.Equal(0, tabs.currentTab);
+        Assert.Equal(4, tabs.currentTab);
     }
 
     // Jobs 35, 38, 39: without payment the store refuses and the shop says so.
