@@ -165,7 +165,7 @@ public class NotEnoughButterfliesPanel : MonoBehaviour
 		}
 		else if (currencyToAdd == Currency.Ladybugs)
 		{
-			if (cost >= SaveManager.Data.economy.Get(Currency.Butterflies))
+			if (cost > SaveManager.Data.economy.Get(Currency.Butterflies))
 			{
 				buttonExit.onClick.Invoke();
 				charSelector.NavigateToShop(Currency.Butterflies);

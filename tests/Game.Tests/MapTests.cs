@@ -271,11 +271,12 @@ public class MapTests
         Assert.Contains("ButtonCloseShop", Play.Do("show Shop"));
         Assert.Equal(ladybugs, SaveManager.Data.economy.Get(Currency.Ladybugs));
 
-        SaveManager.Data.economy.Add(Currency.Butterflies, 100);
+        // Exactly the pack's price buys it.
+        SaveManager.Data.economy.Add(Currency.Butterflies, 40);
         Play.Do("click ButtonCloseShop");
         ToHero(4);
         Play.Do("click ButtonUnlockHero", "click ButtonBuyPack");
-        Assert.Equal(60, SaveManager.Data.economy.Get(Currency.Butterflies));
+        Assert.Equal(0, SaveManager.Data.economy.Get(Currency.Butterflies));
         Assert.Equal(ladybugs + 8000, SaveManager.Data.economy.Get(Currency.Ladybugs));
         Play.Do("click ButtonUnlockHero");
         Assert.Equal(ladybugs + 3000, SaveManager.Data.economy.Get(Currency.Ladybugs));
