@@ -287,6 +287,7 @@ public class MainMenuController : MonoBehaviour
                 {
                     // When the player can't afford the cost, nothing is charged, no time is
                     // recorded and the shop opens instead.
+                    Constants.Instance.playerIsInLevel = false;
                     view.SendToShop();
                 }
             }

@@ -206,9 +206,13 @@ public class MapTests
         Assert.Equal(10, SaveManager.Data.economy.Get(Currency.Butterflies));
         Assert.Equal(played, SaveManager.Data.infiniteLevelsPlayedDates.Get(endless.UniqueID, null));
         Assert.Contains("ButtonCloseShop", Play.Do("show Shop"));
+        // Back on the map, the arrows still choose the hero.
+        Play.Do("click ButtonCloseShop");
+        ToHero(1);
+        Assert.Equal(MissionHandler.Characters.Ladybug, PersistentData.selectedCharacter);
 
         SaveManager.Data.economy.Add(Currency.Butterflies, 100);
-        Play.Do("click ButtonCloseShop");
+        Play.Do("click ButtonCloseDetails");
         TapPin(endless);
         Play.Do("click ButtonPlay", "wait 5");
         Assert.InRange(SaveManager.Data.economy.Get(Currency.Butterflies), 90, 92);
