@@ -12,6 +12,9 @@ public static partial class Start
             Constants c = B.New<Constants>("Constants");
             c.isTutorialDisabled = false;
             c.release = true;
+            // The pools are on (the switch is deprecated; the track and the boss fill them): a bubble burst in its flight is
+            // recycled, not destroyed, so the flight's tween ends and the boss throws again.
+            c.dontRecycle = false;
             c.obstacleGridCellSize = new Vector2(13f, 13f);
             c.resetMathDistance = 1000f;
             string[] characters = Enum.GetNames(typeof(MissionHandler.Characters));

@@ -22,14 +22,14 @@ public class BossTests
         return PersistentData.CurrentLevel;
     }
 
-    /// <summary>Taps the boss's grown projectile that can still be tapped, where the screen shows it; its lane (-1, 0, 1), or
-    /// null when there is none.</summary>
+    /// <summary>Taps the boss's projectile that can still be tapped as soon as it shows (in its flight to the ground), where
+    /// the screen shows it; the lane it flies to (-1, 0, 1), or null when there is none.</summary>
     static int? TapBubble()
     {
-        BossProjectileBehaviour bubble = Object.FindObjectsOfType<BossProjectileBehaviour>().FirstOrDefault(p => p.clickableCollider.activeInHierarchy && p.transform.localScale.x >= 1f);
+        BossProjectileBehaviour bubble = Object.FindObjectsOfType<BossProjectileBehaviour>().FirstOrDefault(p => p.clickableCollider.activeInHierarchy && p.transform.localScale.x > 0f);
         if (bubble == null) return null;
         Vector3 s = Camera.main.WorldToScreenPoint(bubble.projectileCollider.bounds.center);
-        int lane = Mathf.RoundToInt(bubble.transform.position.x / 13f);
+        int lane = Math.Sign(bubble.transform.position.x);
         Play.Do(FormattableString.Invariant($"tap {s.x} {s.y}"), "frames 2");
         return lane;
     }
@@ -53,6 +53,8 @@ public class BossTests
     public void TappedBubblesHitTheStormyBossUntilItDiesAndTheLevelIsWon()
     {
         MissionHandler level = ToLevel(9);
+        // Seeded so that a second bubble comes before the last hit: burst in its flight, the boss still throws again.
+        UnityEngine.Random.InitState(2);
         Assert.IsType<StormyWeatherMission>(level);
         BossBehaviourStormyWeather boss = Object.FindObjectOfType<BossBehaviourStormyWeather>();
         Assert.NotNull(Object.FindObjectOfType<SidekickBehaviour>());
@@ -78,7 +80,7 @@ public class BossTests
         MissionHandler level = ToLevel(9);
         Controller runner = Object.FindObjectOfType<Controller>();
         for (int i = 0; i < 150 && runner.IsPlayerAlive(); i++) Play.Do("wait 0.1");
-        Assert.Equal("Bubble", runner.lastObstacleHit);
+        Assert.StartsWith("Bubble", runner.lastObstacleHit);
         Assert.Equal(0, level.currentProgress);
         Assert.Contains("ReviveMenu", Play.Do("wait 3", "show Canvas"));
     }

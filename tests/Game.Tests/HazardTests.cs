@@ -92,7 +92,7 @@ public class HazardTests
         Assert.True(headlights.GetComponent<AudioSource>().isPlaying);
         Assert.True(dynamicCar.position.z < dynamicStart - 50f);
         Until(() => GameObject.Find("ReviveMenu") != null);
-        Assert.Equal("DynamicCar", Runner.lastObstacleHit);
+        Assert.StartsWith("DynamicCar", Runner.lastObstacleHit);
         Assert.Equal(drop.newPrefabPosition, drop.transform.parent.position.y, 1);
         Assert.False(Runner.IsPlayerAlive());
     }

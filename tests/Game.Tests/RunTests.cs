@@ -112,8 +112,8 @@ public class RunTests
             foreach (Track t in layer.activeTracks)
             {
                 Transform[] o = t.obstacleParent.Cast<Transform>().ToArray();
-                if (o.Count(b => b.name == "Block(Clone)") == 3 && o.Length == 8)
-                    blocks.Add(string.Join(" ", o.Where(b => b.name == "Block(Clone)").OrderBy(b => b.position.z).Select(b => Mathf.RoundToInt(b.localPosition.x))));
+                if (o.Count(b => b.name.StartsWith("Block")) == 3 && o.Length == 8)
+                    blocks.Add(string.Join(" ", o.Where(b => b.name.StartsWith("Block")).OrderBy(b => b.position.z).Select(b => Mathf.RoundToInt(b.localPosition.x))));
             }
         }
         Assert.Superset(new System.Collections.Generic.HashSet<string> { "Easy_Blocks", "Medium_Mixed", "Sideways_Middle" }, maps);
@@ -154,7 +154,7 @@ public class RunTests
     {
         ToLevel(1);
         Play.Do("click ButtonEpisodePlay", "wait 1");
-        Transform arch = UnityEngine.Object.FindObjectsOfType<CoinLineComputer>().First(l => l.name == "CoinsArch(Clone)" && l.transform.childCount > 2).transform;
+        Transform arch = UnityEngine.Object.FindObjectsOfType<CoinLineComputer>().First(l => l.name.StartsWith("CoinsArch") && l.transform.childCount > 2).transform;
         float[] heights = arch.Cast<Transform>().OrderBy(t => t.position.z).Select(t => t.localPosition.y).ToArray();
         Assert.True(heights.Max() > heights.First() + 5f && heights.Max() > heights.Last() + 5f);
         int saved = SaveManager.Data.economy.Get(Currency.Ladybugs);

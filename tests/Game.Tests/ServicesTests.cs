@@ -300,7 +300,7 @@ public class ServicesTests
         Assert.True(sound.isPlaying);
         Assert.Equal(0.4f, sound.volume);
         Play.Do("wait 1");
-        Assert.True(sound == null);
+        Assert.False(sound.gameObject.activeSelf);
 
         AudioManager.Instance.MuteAudio();
         Play.Do("wait 2");
