@@ -206,9 +206,13 @@ public class MapTests
         Assert.Equal(10, SaveManager.Data.economy.Get(Currency.Butterflies));
         Assert.Equal(played, SaveManager.Data.infiniteLevelsPlayedDates.Get(endless.UniqueID, null));
         Assert.Contains("ButtonCloseShop", Play.Do("show Shop"));
+        // Back on the map, the arrows still choose the hero.
+        Play.Do("click ButtonCloseShop");
+        ToHero(1);
+        Assert.Equal(MissionHandler.Characters.Ladybug, PersistentData.selectedCharacter);
 
         SaveManager.Data.economy.Add(Currency.Butterflies, 100);
-        Play.Do("click ButtonCloseShop");
+        Play.Do("click ButtonCloseDetails");
         TapPin(endless);
         Play.Do("click ButtonPlay", "wait 5");
         Assert.InRange(SaveManager.Data.economy.Get(Currency.Butterflies), 90, 92);
@@ -271,11 +275,12 @@ public class MapTests
         Assert.Contains("ButtonCloseShop", Play.Do("show Shop"));
         Assert.Equal(ladybugs, SaveManager.Data.economy.Get(Currency.Ladybugs));
 
-        SaveManager.Data.economy.Add(Currency.Butterflies, 100);
+        // Exactly the pack's price buys it.
+        SaveManager.Data.economy.Add(Currency.Butterflies, 40);
         Play.Do("click ButtonCloseShop");
         ToHero(4);
         Play.Do("click ButtonUnlockHero", "click ButtonBuyPack");
-        Assert.Equal(60, SaveManager.Data.economy.Get(Currency.Butterflies));
+        Assert.Equal(0, SaveManager.Data.economy.Get(Currency.Butterflies));
         Assert.Equal(ladybugs + 8000, SaveManager.Data.economy.Get(Currency.Ladybugs));
         Play.Do("click ButtonUnlockHero");
         Assert.Equal(ladybugs + 3000, SaveManager.Data.economy.Get(Currency.Ladybugs));
