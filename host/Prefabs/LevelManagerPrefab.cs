@@ -1,5 +1,6 @@
-// The level catalogue (Resources "LevelManager"): two episodes of ten levels, an infinite level per episode, the VIP
-// levels and the A/B variant of Episode_1/Level_03. The object names are the keys of missionData in the config.
+// The level catalogue (Resources "LevelManager"): the gameplay tutorial, two episodes of ten levels, an infinite level
+// per episode, the VIP levels and the A/B variant of Episode_1/Level_03. The object names are the keys of missionData
+// in the config.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -26,11 +27,11 @@ public static partial class Start
             vip2.goals = new[] { 2, 4, 6 };
 
             Episode(manager.parentForEpisodes, "Episode_1", "Ep1", vip1, new[] { Characters.Marinette, Characters.Ladybug, Characters.Ladybug,
-                Characters.Civilian, Characters.Hero, Characters.All, Characters.Marinette, Characters.Ladybug, Characters.Hero, Characters.Ladybug },
-                typeof(StormyWeatherMission), Bosses.BossCharacter.StormyWeather);
-            Episode(manager.parentForEpisodes, "Episode_2", "Ep2", vip2, new[] { Characters.Adrien, Characters.CatNoir, Characters.CatNoir,
-                Characters.Alya, Characters.RenaRouge, Characters.Chloe, Characters.Adrien, Characters.QueenBee, Characters.Nino, Characters.CatNoir },
-                typeof(DarkCupidMission), Bosses.BossCharacter.DarkCupid);
+                Characters.Civilian, Characters.Hero, Characters.All, Characters.Marinette, Characters.Ladybug, Characters.Hero, Characters.Ladybug,
+                Characters.Ladybug }, typeof(StormyWeatherMission), Bosses.BossCharacter.StormyWeather);
+            Episode(manager.parentForEpisodes, "Episode_2", "Ep2", vip2, new[] { Characters.CatNoir, Characters.CatNoir,
+                Characters.Alya, Characters.RenaRouge, Characters.Chloe, Characters.Adrien, Characters.QueenBee, Characters.Nino, Characters.CatNoir,
+                Characters.CatNoir }, typeof(DarkCupidMission), Bosses.BossCharacter.DarkCupid);
             manager.parentForEpisodes.transform.Find("Episode_1/Level_03").GetComponent<MissionHandler>().abTestIndex = 1;
 
             MissionHandler variant = Level<CollectLadyBugs>(manager.gameObject, "Level_03_B", Characters.Ladybug, "Ep1_Narrative", vip1);
@@ -45,8 +46,8 @@ public static partial class Start
 
     static readonly Type[] EpisodeLevelKinds =
     {
-        typeof(Tutorial), typeof(CollectLadyBugs), typeof(JumpOverObstacles), typeof(SlideUnderObstacles), typeof(CollectShields),
-        typeof(Survive), typeof(NarrativeTokenMission), typeof(HitObstaclesLeftAndRight), typeof(CollectLadyBugsWithMagnet)
+        typeof(CollectLadyBugs), typeof(JumpOverObstacles), typeof(SlideUnderObstacles), typeof(CollectShields), typeof(Survive),
+        typeof(NarrativeTokenMission), typeof(HitObstaclesLeftAndRight), typeof(CollectLadyBugsWithMagnet), typeof(CollectLadyBugsWithMultiplier)
     };
 
     static void Episode(GameObject parent, string name, string art, MissionHandler vip, Characters[] characters, Type boss, Bosses.BossCharacter bossChar)
@@ -54,9 +55,13 @@ public static partial class Start
         EpisodeInfo episode = B.New<EpisodeInfo>(name, parent);
         // One picture of three stickers: the album shows three per page and the chests give EP_e_PIC_0_0..2.
         episode.stickers.pictures = new[] { Picture(art + "_Picture1", StickerCount.Three) };
-        for (int i = 0; i < 10; i++)
+        // Ten levels with the boss last, at a level index that is a multiple of 10 (10, 20), as the level details, the
+        // boss's level name and the loading screen's strip count them; the gameplay tutorial (level index 0) comes
+        // before the first episode's ten.
+        int tutorial = characters.Length - 10;
+        for (int i = 0; i < characters.Length; i++)
         {
-            Type kind = i < EpisodeLevelKinds.Length ? EpisodeLevelKinds[i] : boss;
+            Type kind = i < tutorial ? typeof(Tutorial) : i - tutorial < EpisodeLevelKinds.Length ? EpisodeLevelKinds[i - tutorial] : boss;
             MissionHandler level = Level(kind, episode.gameObject, "Level_" + (i + 1).ToString("00"), characters[i], art + "_Narrative", vip);
             BossMission bossLevel = level as BossMission;
             if (bossLevel != null)

@@ -52,7 +52,7 @@ public class BossTests
     [Fact]
     public void TappedBubblesHitTheStormyBossUntilItDiesAndTheLevelIsWon()
     {
-        MissionHandler level = ToLevel(9);
+        MissionHandler level = ToLevel(10);
         Assert.IsType<StormyWeatherMission>(level);
         BossBehaviourStormyWeather boss = Object.FindObjectOfType<BossBehaviourStormyWeather>();
         Assert.NotNull(Object.FindObjectOfType<SidekickBehaviour>());
@@ -75,7 +75,7 @@ public class BossTests
     [Fact]
     public void AnUntappedBubbleRollingDownTheRunnersLaneCrashesHimBeforeAnyHit()
     {
-        MissionHandler level = ToLevel(9);
+        MissionHandler level = ToLevel(10);
         Controller runner = Object.FindObjectOfType<Controller>();
         for (int i = 0; i < 150 && runner.IsPlayerAlive(); i++) Play.Do("wait 0.1");
         Assert.Equal("Bubble", runner.lastObstacleHit);
@@ -86,7 +86,7 @@ public class BossTests
     [Fact]
     public void AfterAPassedLevelASubscriberPlaysTheVipMissionAndItsChestOpensAtOnce()
     {
-        MissionHandler boss = ToLevel(9);
+        MissionHandler boss = ToLevel(10);
         FightTheBoss(boss, null);
         Play.Do("wait 6", "click ButtonPlayVip");
         GameObject page = Object.FindObjectOfType<SubscriptionButton>().transform.parent.gameObject;

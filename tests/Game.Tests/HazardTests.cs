@@ -36,7 +36,7 @@ public class HazardTests
     [Fact] // job 52
     public void HazardsReactToTheRunnerComingAndTheOncomingCarEndsTheRun()
     {
-        ToLevel(3);
+        ToLevel(2);
         Assert.IsType<SlideUnderObstacles>(PersistentData.CurrentLevel);
         TeslaCoil coil = Find<TeslaCoil>();
         InstantBarrier barrier = Find<InstantBarrier>();
@@ -100,7 +100,7 @@ public class HazardTests
     [Fact] // job 52
     public void AJumpLevelShowsTheChameleonUpAndARunnerLandingOnTheCarVaults()
     {
-        ToLevel(2);
+        ToLevel(1);
         Assert.IsType<JumpOverObstacles>(PersistentData.CurrentLevel);
         ChameleonObstacle chameleon = Find<ChameleonObstacle>();
         Assert.True(chameleon.up.activeSelf && !chameleon.down.activeSelf);

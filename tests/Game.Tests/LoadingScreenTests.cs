@@ -22,15 +22,17 @@ public class LoadingScreenTests
         LoadingScreen.Instance.Hide();
         Assert.True(LoadingScreen.Instance.IsHidden);
 
-        MainMenuModel.LoadLevel(LevelManager.Instance.episodes[0].levels[1]);
+        // Episode 2's third level: its own picture (the third) and those before it in colour, those after it grey.
+        MainMenuModel.LoadLevel(LevelManager.Instance.episodes[1].levels[2]);
         Assert.False(LoadingScreen.Instance.IsHidden);
-        Assert.Contains("\"lastPlayedLevel\": 1", PlayerPrefs.GetString("GameSave"));
+        Assert.Contains("\"lastPlayedLevel\": 13", PlayerPrefs.GetString("GameSave"));
         Assert.True(Panel().gameObject.activeSelf);
         Assert.True(Active("RegularPanels"));
         Assert.False(Active("BossFightPanel"));
         Material gray = (Material)B.Get(Panel(), "grayscaleMaterial");
         Assert.NotSame(gray, LevelImage(1).material);
-        Assert.Same(gray, LevelImage(5).material);
+        Assert.NotSame(gray, LevelImage(3).material);
+        Assert.Same(gray, LevelImage(4).material);
         Assert.NotEqual("LevelImage", LevelImage(1).sprite.name);
     }
 

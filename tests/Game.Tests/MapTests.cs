@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 public class MapTests
 {
-    static MissionHandler Level(int index) { return LevelManager.Instance.episodes[index / 10].levels[index % 10]; }
+    static MissionHandler Level(int index) { return LevelManager.Instance.episodes.SelectMany(e => e.levels).ElementAt(index); }
 
     /// <summary>A game past both tutorials, with stars on the levels before `reached`, restarts at the map (the
     /// popups of a session start closed) with what setup adds to its save.</summary>
@@ -62,7 +62,7 @@ public class MapTests
     public void AFinishedTutorialOpensTheMapWithItsMusicPromoAndDailyReward()
     {
         MainMenuView view = ToMap(1, unlockAnimation: false);
-        Assert.Equal(22, Object.FindObjectsOfType<PanelLevel>().Length);
+        Assert.Equal(23, Object.FindObjectsOfType<PanelLevel>().Length);
         Assert.True(LoadingScreen.Instance.IsHidden);
         SoundFader music = (SoundFader)B.Get(AudioManager.Instance, "musicFader");
         Assert.Equal("MainMenuMusic", music.currentSource.clip.name);
@@ -106,7 +106,7 @@ public class MapTests
 
         // The pins ahead are red and headless, the last boss of the episode shows the stars it needs, the second
         // episode's area is dimmed.
-        PanelLevel locked = Pin(Level(3)), boss = Pin(Level(9));
+        PanelLevel locked = Pin(Level(3)), boss = Pin(Level(10));
         Assert.False(locked.pinHead.activeSelf);
         Assert.Equal(locked.colorLevelNotReached, locked.pinWithStars.GetComponent<Renderer>().materials[0].GetColor("_Color"));
         Assert.True(((TextMesh)B.Get(boss, "labelRequiredStars")).gameObject.activeSelf);
@@ -129,6 +129,26 @@ public class MapTests
         details = Play.Do("click ButtonCloseDetails") + TapPin(Level(4)) + Play.Do("show LevelDetails");
         Assert.Contains("LabelMissionDescription: \"This level is locked\"", details);
         Assert.Contains("ButtonPlay [button] (disabled)", details);
+    }
+
+    [Fact]
+    public void AnEpisodesFinalBossWaitsForItsStarsAndTheNextEpisodeOpensOnceItIsBeaten()
+    {
+        ToMap(10, () => { for (int i = 1; i < 10; i++) SaveManager.Data.SetStarsForLevel(1, Level(i)); });
+        Assert.True(Pin(Level(10)).lockIcon.activeSelf);
+        string details = TapPin(Level(10)) + Play.Do("show LevelDetails");
+        Assert.Contains("LabelMissionDescription: \"You need 10 more stars\"", details);
+        Assert.Contains("ButtonPlay [button] (disabled)", details);
+
+        for (int i = 1; i < 6; i++) SaveManager.Data.SetStarsForLevel(3, Level(i));
+        details = Play.Do("click ButtonCloseDetails") + TapPin(Level(10)) + Play.Do("show LevelDetails");
+        Assert.Contains("LabelMissionDescription: \"Defeat Stormy Weather\"", details);
+        Assert.Contains("ButtonPlay [button]\n", details);
+
+        SaveManager.Data.SetStarsForLevel(3, Level(10));
+        details = Play.Do("click ButtonCloseDetails") + TapPin(Level(11)) + Play.Do("show LevelDetails");
+        Assert.Contains("LabelMissionLevel: \"Level 11\"", details);
+        Assert.Contains("ButtonPlay [button]\n", details);
     }
 
     [Fact]
@@ -219,7 +239,7 @@ public class MapTests
     [Fact]
     public void WithEveryLevelReachedTheComingSoonPopupLeadsToTheEndlessLevelAndOneWithoutItsStickersStaysLocked()
     {
-        ToMap(20);
+        ToMap(21);
         string details = TapPin(LevelManager.Instance.infiniteLevels[1]) + Play.Do("show LevelDetails");
         Assert.Contains("LabelMissionDescription: \"Collect 3 stickers to unlock it\"", details);
         Assert.Contains("ButtonPlay [button] (disabled)", details);

@@ -21,7 +21,7 @@ public class StartTests
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         string map = Play.Do("show Pins");
         Assert.Contains("Pin Level 0", map);
-        Assert.Contains("Pin Level 19", map);
+        Assert.Contains("Pin Level 20", map);
 
         Play.Do("click ButtonCollect", "click ButtonCloseSubscriptionPromo", "tap 540 960", "wait 1");
         Assert.Contains("LabelMissionLevel: \"Level 1\"", Play.Do("show LevelDetails"));
