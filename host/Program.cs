@@ -93,7 +93,7 @@ public static class Program
         return false;
     }
 
-    /// <summary>The active objects of the loaded scenes as a tree, with the text of each label and where the runner is (in place of the screen).</summary>
+    /// <summary>The active objects of the loaded scenes as a tree, with the text of each label, the material of a picture and where the runner is (in place of the screen).</summary>
     public static string Show(string name)
     {
         StringBuilder b = new StringBuilder();
@@ -132,6 +132,7 @@ public static class Program
         if (sel != null && !sel.interactable) d.Append(" (disabled)");
         Image image = g.GetComponent<Image>();
         if (image != null && image.enabled && image.sprite != null && image.sprite.name.Length > 0) d.Append(" <").Append(image.sprite.name).Append('>');
+        if (image != null && image.enabled && image.material != null) d.Append(" [").Append(image.material.name).Append(']');
         if (g.GetComponent<CharacterController>() != null) d.Append(" at ").Append(g.transform.position.ToString("F1"));
         return d.ToString().Replace("\n", "\\n");
     }
