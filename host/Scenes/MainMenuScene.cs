@@ -115,13 +115,18 @@ public static partial class Start
         }
     }
 
-    /// <summary>The 3D map: the points where the pins go (one per level index, a column per episode area), the
-    /// scroll that holds the pins, the locks of the episodes not reached yet.</summary>
+    /// <summary>The 3D map: the scroll that holds the pins and the map, the points where the pins go (one per level
+    /// index, a column per episode area), the locks of the episodes not reached yet.</summary>
     static void MenuMap(MenuParts m, Camera camera)
     {
         MainMenuView view = m.view;
         LevelManager levels = SingletonMonoPrefab<LevelManager>.Instance;
-        GameObject map3D = B.Go("Map3D");
+        ScrollRect scroll = B.New<ScrollRect>("MapScroll", m.map.transform);
+        scroll.content = (RectTransform)B.Go("Pins", B.Go("Viewport", scroll.gameObject)).transform;
+        view.panelScrollView = scroll.content;
+        // The map scrolls with the pins: SetupInfiniteLevels places the endless pins at their points after
+        // PopulateLadyblog has moved the content.
+        GameObject map3D = B.Go("Map3D", scroll.content);
         view.parentForBulletPointsOn3DMap = B.Go("MapPoints", map3D).transform;
         view.parentForBulletPointsOn3DMapInfinite = B.Go("MapPointsEndless", map3D).transform;
         MapUnlocker unlocker = B.New<MapUnlocker>("MapUnlocker", map3D);
@@ -140,10 +145,6 @@ public static partial class Start
         }
         view.mapUnlocker = unlocker;
         B.Set(view, "mainCamera3D", camera);
-
-        ScrollRect scroll = B.New<ScrollRect>("MapScroll", m.map.transform);
-        scroll.content = (RectTransform)B.Go("Pins", B.Go("Viewport", scroll.gameObject)).transform;
-        view.panelScrollView = scroll.content;
         view.prefabPanelLevel = MenuPinPrefab("PanelLevel", false);
         view.prefabPanelLevelInfinite = MenuPinPrefab("PanelLevelEndless", true);
         GameObject effect = Engine.BuildAsset(() => B.Go("LevelCompleteEffect", (Transform)null, typeof(ParticleSystem)));

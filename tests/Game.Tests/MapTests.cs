@@ -31,10 +31,11 @@ public class MapTests
     /// <summary>A level's pin (while the map is shown).</summary>
     static PanelLevel Pin(MissionHandler level) { return Object.FindObjectsOfType<PanelLevel>().First(p => p.levelInfo == level); }
 
-    /// <summary>Taps a level's map pin where the screen shows it, and waits for the details (after an interstitial).</summary>
+    /// <summary>Taps a level's map pin where the screen shows it (on the screen), and waits for the details (after an interstitial).</summary>
     static string TapPin(MissionHandler level)
     {
         Vector3 s = Camera.main.WorldToScreenPoint(Pin(level).buttonLevelPanel.GetComponent<Collider>().bounds.center);
+        Assert.InRange(s.y, 0f, Screen.height);
         return Play.Do(FormattableString.Invariant($"tap {s.x} {s.y}"), "wait 2");
     }
 
@@ -194,6 +195,7 @@ public class MapTests
         MissionHandler endless = LevelManager.Instance.infiniteLevels[0];
         PanelLevel pin = Pin(endless);
         Assert.True(pin.arrow.activeSelf);
+        Assert.Equal(Pin(Level(10)).transform.position.y, pin.transform.position.y, 1);
         string details = TapPin(endless) + Play.Do("show LevelDetails");
         Assert.True(SaveManager.Data.hasTappedFirstInfinite);
         Assert.False(pin.arrow.activeSelf);
