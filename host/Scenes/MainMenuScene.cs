@@ -37,6 +37,8 @@ public static partial class Start
     // pins. The pin that the map centres on (the last played level) is in the middle of the screen.
     const float MenuPinSpacing = 3f;
     const float MenuCameraDistance = 10f;
+    /// <summary>What the screen shows of the map's plane (about 11 by 20 units with the field of view that MainMenuCameraScaling sets).</summary>
+    static readonly Vector2 MenuViewSize = new Vector2(12f, 20f);
 
     /// <summary>The heroes of the carousel in CharacterManager's order (each civilian beside its hero).</summary>
     static readonly Characters[] MenuHeroes =
@@ -122,7 +124,8 @@ public static partial class Start
         MainMenuView view = m.view;
         LevelManager levels = SingletonMonoPrefab<LevelManager>.Instance;
         ScrollRect scroll = B.New<ScrollRect>("MapScroll", m.map.transform);
-        scroll.content = (RectTransform)B.Go("Pins", B.Go("Viewport", scroll.gameObject)).transform;
+        scroll.viewport = (RectTransform)B.Go("Viewport", scroll.gameObject).transform;
+        scroll.content = (RectTransform)B.Go("Pins", scroll.viewport).transform;
         view.panelScrollView = scroll.content;
         // The map scrolls with the pins: SetupInfiniteLevels places the endless pins at their points after
         // PopulateLadyblog has moved the content.
@@ -145,6 +148,11 @@ public static partial class Start
         }
         view.mapUnlocker = unlocker;
         B.Set(view, "mainCamera3D", camera);
+        // The content reaches half a screen beyond the first and the last point, so that a drag stops with either in the
+        // middle of the screen; as wide as the viewport, it is not dragged sideways.
+        scroll.viewport.sizeDelta = MenuViewSize;
+        scroll.content.sizeDelta = new Vector2(MenuViewSize.x, (index - 1) * MenuPinSpacing + MenuViewSize.y);
+        scroll.content.pivot = new Vector2(0.5f, MenuViewSize.y / 2f / scroll.content.sizeDelta.y);
         view.prefabPanelLevel = MenuPinPrefab("PanelLevel", false);
         view.prefabPanelLevelInfinite = MenuPinPrefab("PanelLevelEndless", true);
         GameObject effect = Engine.BuildAsset(() => B.Go("LevelCompleteEffect", (Transform)null, typeof(ParticleSystem)));

@@ -117,19 +117,23 @@ public class MapTests
     }
 
     [Fact]
-    public void APinOpensItsLevelDetailsAndALockedOneCannotBePlayed()
+    public void APinOpensItsLevelDetailsALockedOneCannotBePlayedAndADragScrollsTheMap()
     {
-        ToMap(3);
-        string details = TapPin(Level(1)) + Play.Do("show LevelDetails");
+        ToMap(10);
+        string details = TapPin(Level(11)) + Play.Do("show LevelDetails");
+        Assert.Contains("LabelMissionDescription: \"This level is locked\"", details);
+        Assert.Contains("ButtonPlay [button] (disabled)", details);
+
+        // A finger dragged up the map (beside the pins) lifts the first pins onto the screen; the map stops with the
+        // first one in the middle.
+        Play.Do("click ButtonCloseDetails", "swipe 200 100 200 1800", "swipe 200 100 200 1800");
+        Assert.Equal(960f, Camera.main.WorldToScreenPoint(Pin(Level(0)).transform.position).y, 1);
+        details = TapPin(Level(1)) + Play.Do("show LevelDetails");
         Assert.Equal(1, SaveManager.Data.lastSelectedLevel);
         Assert.Equal("regular", SaveManager.Data.lastSelectedLevelType);
         Assert.Contains("LabelMissionLevel: \"Level 1\"", details);
         foreach (int goal in Level(1).goals) Assert.Contains("LabelGoal: \"" + goal + "\"", details);
         Assert.Contains("ButtonPlay [button]\n", details);
-
-        details = Play.Do("click ButtonCloseDetails") + TapPin(Level(4)) + Play.Do("show LevelDetails");
-        Assert.Contains("LabelMissionDescription: \"This level is locked\"", details);
-        Assert.Contains("ButtonPlay [button] (disabled)", details);
     }
 
     [Fact]
