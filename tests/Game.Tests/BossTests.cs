@@ -52,7 +52,7 @@ public class BossTests
     [Fact]
     public void TappedBubblesHitTheStormyBossUntilItDiesAndTheLevelIsWon()
     {
-        MissionHandler level = ToLevel(9);
+        MissionHandler level = ToLevel(10);
         // Seeded so that a second bubble comes before the last hit: burst in its flight, the boss still throws again.
         UnityEngine.Random.InitState(2);
         Assert.IsType<StormyWeatherMission>(level);
@@ -77,7 +77,7 @@ public class BossTests
     [Fact]
     public void AnUntappedBubbleRollingDownTheRunnersLaneCrashesHimBeforeAnyHit()
     {
-        MissionHandler level = ToLevel(9);
+        MissionHandler level = ToLevel(10);
         Controller runner = Object.FindObjectOfType<Controller>();
         for (int i = 0; i < 150 && runner.IsPlayerAlive(); i++) Play.Do("wait 0.1");
         Assert.StartsWith("Bubble", runner.lastObstacleHit);
@@ -88,7 +88,7 @@ public class BossTests
     [Fact]
     public void AfterAPassedLevelASubscriberPlaysTheVipMissionAndItsChestOpensAtOnce()
     {
-        MissionHandler boss = ToLevel(9);
+        MissionHandler boss = ToLevel(10);
         FightTheBoss(boss, null);
         Play.Do("wait 6", "click ButtonPlayVip");
         GameObject page = Object.FindObjectOfType<SubscriptionButton>().transform.parent.gameObject;

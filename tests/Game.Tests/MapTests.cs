@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 public class MapTests
 {
-    static MissionHandler Level(int index) { return LevelManager.Instance.episodes[index / 10].levels[index % 10]; }
+    static MissionHandler Level(int index) { return LevelManager.Instance.episodes.SelectMany(e => e.levels).ElementAt(index); }
 
     /// <summary>A game past both tutorials, with stars on the levels before `reached`, restarts at the map (the
     /// popups of a session start closed) with what setup adds to its save.</summary>
@@ -31,10 +31,11 @@ public class MapTests
     /// <summary>A level's pin (while the map is shown).</summary>
     static PanelLevel Pin(MissionHandler level) { return Object.FindObjectsOfType<PanelLevel>().First(p => p.levelInfo == level); }
 
-    /// <summary>Taps a level's map pin where the screen shows it, and waits for the details (after an interstitial).</summary>
+    /// <summary>Taps a level's map pin where the screen shows it (on the screen), and waits for the details (after an interstitial).</summary>
     static string TapPin(MissionHandler level)
     {
         Vector3 s = Camera.main.WorldToScreenPoint(Pin(level).buttonLevelPanel.GetComponent<Collider>().bounds.center);
+        Assert.InRange(s.y, 0f, Screen.height);
         return Play.Do(FormattableString.Invariant($"tap {s.x} {s.y}"), "wait 2");
     }
 
@@ -62,7 +63,7 @@ public class MapTests
     public void AFinishedTutorialOpensTheMapWithItsMusicPromoAndDailyReward()
     {
         MainMenuView view = ToMap(1, unlockAnimation: false);
-        Assert.Equal(22, Object.FindObjectsOfType<PanelLevel>().Length);
+        Assert.Equal(23, Object.FindObjectsOfType<PanelLevel>().Length);
         Assert.True(LoadingScreen.Instance.IsHidden);
         SoundFader music = (SoundFader)B.Get(AudioManager.Instance, "musicFader");
         Assert.Equal("MainMenuMusic", music.currentSource.clip.name);
@@ -106,7 +107,7 @@ public class MapTests
 
         // The pins ahead are red and headless, the last boss of the episode shows the stars it needs, the second
         // episode's area is dimmed.
-        PanelLevel locked = Pin(Level(3)), boss = Pin(Level(9));
+        PanelLevel locked = Pin(Level(3)), boss = Pin(Level(10));
         Assert.False(locked.pinHead.activeSelf);
         Assert.Equal(locked.colorLevelNotReached, locked.pinWithStars.GetComponent<Renderer>().materials[0].GetColor("_Color"));
         Assert.True(((TextMesh)B.Get(boss, "labelRequiredStars")).gameObject.activeSelf);
@@ -116,19 +117,43 @@ public class MapTests
     }
 
     [Fact]
-    public void APinOpensItsLevelDetailsAndALockedOneCannotBePlayed()
+    public void APinOpensItsLevelDetailsALockedOneCannotBePlayedAndADragScrollsTheMap()
     {
-        ToMap(3);
-        string details = TapPin(Level(1)) + Play.Do("show LevelDetails");
+        ToMap(10);
+        string details = TapPin(Level(11)) + Play.Do("show LevelDetails");
+        Assert.Contains("LabelMissionDescription: \"This level is locked\"", details);
+        Assert.Contains("ButtonPlay [button] (disabled)", details);
+
+        // A finger dragged up the map (beside the pins) lifts the first pins onto the screen; the map stops with the
+        // first one in the middle.
+        Play.Do("click ButtonCloseDetails", "swipe 200 100 200 1800", "swipe 200 100 200 1800");
+        Assert.Equal(960f, Camera.main.WorldToScreenPoint(Pin(Level(0)).transform.position).y, 1);
+        details = TapPin(Level(1)) + Play.Do("show LevelDetails");
         Assert.Equal(1, SaveManager.Data.lastSelectedLevel);
         Assert.Equal("regular", SaveManager.Data.lastSelectedLevelType);
         Assert.Contains("LabelMissionLevel: \"Level 1\"", details);
         foreach (int goal in Level(1).goals) Assert.Contains("LabelGoal: \"" + goal + "\"", details);
         Assert.Contains("ButtonPlay [button]\n", details);
+    }
 
-        details = Play.Do("click ButtonCloseDetails") + TapPin(Level(4)) + Play.Do("show LevelDetails");
-        Assert.Contains("LabelMissionDescription: \"This level is locked\"", details);
+    [Fact]
+    public void AnEpisodesFinalBossWaitsForItsStarsAndTheNextEpisodeOpensOnceItIsBeaten()
+    {
+        ToMap(10, () => { for (int i = 1; i < 10; i++) SaveManager.Data.SetStarsForLevel(1, Level(i)); });
+        Assert.True(Pin(Level(10)).lockIcon.activeSelf);
+        string details = TapPin(Level(10)) + Play.Do("show LevelDetails");
+        Assert.Contains("LabelMissionDescription: \"You need 10 more stars\"", details);
         Assert.Contains("ButtonPlay [button] (disabled)", details);
+
+        for (int i = 1; i < 6; i++) SaveManager.Data.SetStarsForLevel(3, Level(i));
+        details = Play.Do("click ButtonCloseDetails") + TapPin(Level(10)) + Play.Do("show LevelDetails");
+        Assert.Contains("LabelMissionDescription: \"Defeat Stormy Weather\"", details);
+        Assert.Contains("ButtonPlay [button]\n", details);
+
+        SaveManager.Data.SetStarsForLevel(3, Level(10));
+        details = Play.Do("click ButtonCloseDetails") + TapPin(Level(11)) + Play.Do("show LevelDetails");
+        Assert.Contains("LabelMissionLevel: \"Level 11\"", details);
+        Assert.Contains("ButtonPlay [button]\n", details);
     }
 
     [Fact]
@@ -174,6 +199,7 @@ public class MapTests
         MissionHandler endless = LevelManager.Instance.infiniteLevels[0];
         PanelLevel pin = Pin(endless);
         Assert.True(pin.arrow.activeSelf);
+        Assert.Equal(Pin(Level(10)).transform.position.y, pin.transform.position.y, 1);
         string details = TapPin(endless) + Play.Do("show LevelDetails");
         Assert.True(SaveManager.Data.hasTappedFirstInfinite);
         Assert.False(pin.arrow.activeSelf);
@@ -223,7 +249,7 @@ public class MapTests
     [Fact]
     public void WithEveryLevelReachedTheComingSoonPopupLeadsToTheEndlessLevelAndOneWithoutItsStickersStaysLocked()
     {
-        ToMap(20);
+        ToMap(21);
         string details = TapPin(LevelManager.Instance.infiniteLevels[1]) + Play.Do("show LevelDetails");
         Assert.Contains("LabelMissionDescription: \"Collect 3 stickers to unlock it\"", details);
         Assert.Contains("ButtonPlay [button] (disabled)", details);
