@@ -233,12 +233,12 @@ public class MapTests
         Assert.Equal(played, SaveManager.Data.infiniteLevelsPlayedDates.Get(endless.UniqueID, null));
         Assert.Contains("ButtonCloseShop", Play.Do("show Shop"));
         // Back on the map, the arrows still choose the hero.
-        Play.Do("click ButtonCloseShop");
+        Play.Do("click ButtonCloseShop", "swipe 540 300 540 1500");
         ToHero(1);
         Assert.Equal(MissionHandler.Characters.Ladybug, PersistentData.selectedCharacter);
 
         SaveManager.Data.economy.Add(Currency.Butterflies, 100);
-        Play.Do("click ButtonCloseDetails");
+        Play.Do("click ButtonCloseDetails", "swipe 540 1500 540 300");
         TapPin(endless);
         Play.Do("click ButtonPlay", "wait 5");
         Assert.InRange(SaveManager.Data.economy.Get(Currency.Butterflies), 90, 92);
