@@ -371,7 +371,7 @@ public static partial class Start
 
     static void RegisterTrackChunks()
     {
-        Resources.Register("Tracks/Street", () => TrackChunk("Street", new[] { "Easy_BarrierAndCoins", "Easy_Blocks" }, new[] { "Medium_Mixed" }, new[] { "Hard_Gauntlet" }));
+        Resources.Register("Tracks/Street", () => TrackWalls(TrackChunk("Street", new[] { "Easy_BarrierAndCoins", "Easy_Blocks" }, new[] { "Medium_Mixed" }, new[] { "Hard_Gauntlet" })));
         Resources.Register("Tracks/Plaza", () => TrackChunk("Plaza", new[] { "Easy_JumpRow" }, new[] { "Medium_Mixed" }, new string[0]));
         foreach (string name in new[] { "Start", "Tutorial", "SidewaysStart", "SidewaysMiddle", "SidewaysEnd" })
         {
@@ -393,6 +393,22 @@ public static partial class Start
         track.mapsMedium = TrackMaps(medium);
         track.mapsHard = TrackMaps(hard);
         return track.gameObject;
+    }
+
+    /// <summary>The street's walls: a trigger beside each outer lane (WallrunDetector, from its runner's side out to where he
+    /// runs on the wall) lets a runner in that lane run up the wall.</summary>
+    static GameObject TrackWalls(GameObject chunk)
+    {
+        foreach (ControllerUtils.Direction side in new[] { ControllerUtils.Direction.Left, ControllerUtils.Direction.Right })
+        {
+            WallrunDetector wall = B.New<WallrunDetector>("Wall" + side, chunk.transform);
+            wall.side = side;
+            BoxCollider box = wall.gameObject.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(12f, 20f, TrackChunkLength);
+            box.center = new Vector3(side == ControllerUtils.Direction.Left ? -20f : 20f, 10f, TrackChunkLength / 2f);
+        }
+        return chunk;
     }
 
     static List<TextAsset> TrackMaps(string[] names)

@@ -135,6 +135,12 @@ public class RunTests
         Assert.True(c.transform.position.y > 8f);
         Play.Do("frames 60", "swipe 540 1200 520 900");
         Assert.True(c.characterCollider.bounds.size.y < 5f);
+        // No wall beside the start chunk: a key past the outer lane does nothing; beside a street's wall it runs up the wall.
+        Play.Do("key LeftArrow", "frames 20", "key LeftArrow", "frames 20");
+        Assert.Equal(-13f, c.transform.position.x);
+        for (int i = 0; i < 300 && c.transform.position.y < 6f; i++) Play.Do("key LeftArrow");
+        Play.Do("frames 20");
+        Assert.Equal(new Vector3(-26f, 6f), new Vector3(c.transform.position.x, c.transform.position.y));
 
         SidewaysGameplayManager sideways = UnityEngine.Object.FindObjectOfType<SidewaysGameplayManager>();
         for (int i = 0; i < 170 && !sideways.SidewaysGameplayEnabled; i++) Steer(0.5f);
