@@ -164,7 +164,13 @@ public class RunTests
         float[] heights = arch.Cast<Transform>().OrderBy(t => t.position.z).Select(t => t.localPosition.y).ToArray();
         Assert.True(heights.Max() > heights.First() + 5f && heights.Max() > heights.Last() + 5f);
         int saved = SaveManager.Data.economy.Get(Currency.Ladybugs);
-        Steer(25);
+        // Every line and arch ahead holds its coins, on a mirrored map too.
+        for (int i = 0; i < 50; i++)
+        {
+            Steer(0.5f);
+            Assert.All(UnityEngine.Object.FindObjectsOfType<CoinLineComputer>().Where(l => l.transform.position.z > Controller.Instance.playerZ + 5f),
+                l => Assert.Equal(l.GetPositions().Length, l.transform.childCount));
+        }
         int got = SaveManager.Data.economy.Get(Currency.Ladybugs) - saved;
         Assert.True(got > 5);
         Assert.Equal(got.ToString(), Play.Do("show LabelLadybugs").Split('"')[1]);
