@@ -425,7 +425,7 @@ public static partial class Start
         return new ObstacleFiles.MapChunkPair(B.TextFile("Maps/" + map), B.Prefab("Tracks/" + chunk));
     }
 
-    // ---- the heroes' models (CharacterManager.characterPrefabs); the UI model is the model itself
+    // ---- the heroes' models (CharacterManager.characterPrefabs) with their sounds; the UI model is the model itself
     static void RegisterTrackCharacters()
     {
         foreach (Characters c in TrackCivilians) TrackCharacter(c, false);
@@ -441,6 +441,8 @@ public static partial class Start
             info.character = character;
             info.isHero = hero;
             info.customCharacterForUI = info.gameObject;
+            foreach (System.Reflection.FieldInfo sound in typeof(CharacterSounds).GetFields())
+                sound.SetValue(info.sounds, TrackSound(info.gameObject, character + "_" + sound.Name));
             return info.gameObject;
         });
     }

@@ -108,6 +108,7 @@ public class RunEndTests
         Assert.IsType<NarrativeTokenMission>(PersistentData.CurrentLevel);
         Drive(() => PersistentData.CurrentLevel.currentProgress >= 5);
         Assert.True(Model.player.characterTransformationParticles.activeSelf);
+        Assert.NotNull(GameObject.Find("Marinette_playerTransform")); // the hero's transformation sound
         Play.Do("wait 2");
         Assert.Equal(MissionHandler.Characters.Ladybug, Controller.Instance.currentCharacter);
         Assert.True(Controller.Instance.IsSuperHero);
