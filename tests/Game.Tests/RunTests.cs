@@ -44,7 +44,7 @@ public class RunTests
         Vector3 p = c.transform.position;
         Bounds[] near = UnityEngine.Object.FindObjectsOfType<Collider>().Where(o => o.enabled && o.gameObject.activeInHierarchy
             && o.CompareTag("obstacle")).Select(o => o.bounds).Where(b => b.max.z > p.z - 3f).ToArray();
-        Func<float, float> clear = x => Mathf.Abs(x) > 14f ? -1f : near.Where(b => b.max.y > 6f && Mathf.Abs(b.center.x - x) < 7f)
+        Func<float, float> clear = x => Mathf.Abs(x) > 14f ? -999f : near.Where(b => b.max.y > 6f && Mathf.Abs(b.center.x - x) < 7f)
             .Select(b => b.min.z - p.z).DefaultIfEmpty(999f).Min();
         float lane = (c.trackIndex - 1) * 13f;
         System.Collections.Generic.List<Powerup> on = c.GetComponent<PowerupController>().currentPowerups;
