@@ -8,7 +8,7 @@ public static partial class Start
 {
     static void GameHud(Transform canvas, GameController game, GameModel model, GameView view, Controller runner, PlayerScript player, PowerupController powerups)
     {
-        GameObject hud = B.Go("HUD", canvas);
+        GameObject hud = B.Inactive(B.Go("HUD", canvas)); // the game shows it when the runner's start sequence ends
         view.parentMenuHud = hud;
 
         ScoreUpdater score = hud.AddComponent<ScoreUpdater>();

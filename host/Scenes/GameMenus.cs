@@ -65,7 +65,7 @@ public static partial class Start
         view.labelPauseDescription = B.Tmp("LabelPauseDescription", pause.transform);
         view.labelPauseScore = B.Tmp("LabelPauseScore", pause.transform);
         view.labelPauseLadybug = B.Tmp("LabelPauseLadybugs", pause.transform);
-        B.Set(view, "pauseProgress", GameProgress("ProgressPause", pause.transform, view.parentMenuHud.GetComponentInChildren<IconManager>()),
+        B.Set(view, "pauseProgress", GameProgress("ProgressPause", pause.transform, view.parentMenuHud.GetComponentInChildren<IconManager>(true)),
             "normalLevelMsg", B.Go("NormalLevelMessage", pause), "infiniteLevelMsg", B.Inactive(B.Go("InfiniteLevelMessage", pause)));
         view.buttonResume = GameButton("ButtonResume", pause.transform, "Resume", game.OnButtonResume).gameObject;
         view.buttonQuit = GameButton("ButtonQuit", pause.transform, "Quit", game.OnButtonQuit).gameObject;
@@ -131,7 +131,7 @@ public static partial class Start
         GameObject win = B.Inactive(B.Go("WinScreen", canvas));
         view.parentWinScreen = win;
         B.Set(view, "winScreenlevelCompletedTitle", B.Tmp("LabelLevelComplete", win.transform),
-            "winScreenProgressMenuHud", GameProgress("ProgressWin", win.transform, view.parentMenuHud.GetComponentInChildren<IconManager>()));
+            "winScreenProgressMenuHud", GameProgress("ProgressWin", win.transform, view.parentMenuHud.GetComponentInChildren<IconManager>(true)));
         view.winScoreGO = B.Go("WinScore", win);
         view.labelWinScore = B.Tmp("LabelWinScore", view.winScoreGO.transform);
         view.winLadybugGO = B.Go("WinLadybugs", win);

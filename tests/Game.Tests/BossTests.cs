@@ -122,7 +122,8 @@ public class BossTests
     {
         // Subscribed on the map (what its subscribe button calls), then a level of the episode.
         ToLevel(1, () => { PsdkBilling.SetPaidForTests(true); Constants.Instance.BuySubscription(null); });
-        string tutorial = Play.Do("wait 1", "show PopUpMessager");
+        Assert.DoesNotContain("SubscriptionMagnets", Play.Do("show Canvas")); // the HUD waits for the end of the start sequence
+        string tutorial = Play.Do("wait 5", "show PopUpMessager");
         Assert.Contains("Tap here to use a VIP magnet!", tutorial);
         Assert.True(TimeManager.CustomTimeScale < 0.01f);
         Play.Do("wait 5");

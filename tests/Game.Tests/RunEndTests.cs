@@ -195,7 +195,7 @@ public class RunEndTests
         Assert.True(Logged("levelUp"));
         Assert.Equal("Level 1 done: new level unlocked!", Label("LabelNewLevel"));
         Assert.Equal(100f, GameObject.Find("Banner").GetComponent<RectTransform>().anchoredPosition.y);
-        Assert.True(GameObject.Find("ProgressHud/Star1/StarComplete") != null);
+        Assert.True(!Active("HUD") && UnityEngine.Object.FindObjectOfType<GameView>().parentMenuHud.transform.Find("ProgressHud/Star1/StarComplete").gameObject.activeSelf);
         Drive(() => level.currentProgress >= 20);
         Assert.Equal(2, SaveManager.Data.GetStarsForLevel(level));
     }
