@@ -52,6 +52,7 @@ public static class Program
             case "frames": Engine.Frames(int.Parse(arg)); break;
             case "wait": Engine.Seconds(float.Parse(arg, CultureInfo.InvariantCulture)); break;
             case "click": if (Click(arg)) Engine.Frame(); else Console.WriteLine("no active, interactable button or toggle named " + arg); break;
+            case "hold": Hold(arg); break;
             case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg)); Engine.Frames(2); break;
             case "tap":
                 string[] xy = arg.Split(' ');
@@ -67,7 +68,7 @@ public static class Program
             case "foreground": Engine.Broadcast("OnApplicationPause", false); Engine.Broadcast("OnApplicationFocus", true); Engine.Frame(); break;
             case "show": Console.Write(Show(arg)); break;
             case "quit": Engine.Quit(); return false;
-            default: Console.WriteLine("unknown command: " + w[0] + " (frames N, wait S, click NAME [N], key NAME, tap X Y, swipe X1 Y1 X2 Y2, background, foreground, show [NAME], quit)"); break;
+            default: Console.WriteLine("unknown command: " + w[0] + " (frames N, wait S, click NAME [N], hold NAME S, key NAME, tap X Y, swipe X1 Y1 X2 Y2, background, foreground, show [NAME], quit)"); break;
         }
         return true;
     }
@@ -91,6 +92,19 @@ public static class Program
                     return true;
                 }
         return false;
+    }
+
+    /// <summary>Holds a finger on the active object named so for S seconds, as a press there would: its pointer-down handlers,
+    /// the frames, then its pointer-up handlers.</summary>
+    static void Hold(string arg)
+    {
+        string[] w = arg.Split(' ');
+        GameObject held = GameObject.Find(w[0]);
+        if (held == null) { Console.WriteLine("no active object named " + w[0]); return; }
+        PointerEventData e = new PointerEventData(null) { position = held.transform.position };
+        ExecuteEvents.Execute(held, e, ExecuteEvents.pointerDownHandler);
+        Engine.Seconds(float.Parse(w[1], CultureInfo.InvariantCulture));
+        ExecuteEvents.Execute(held, e, ExecuteEvents.pointerUpHandler);
     }
 
     /// <summary>The active objects of the loaded scenes as a tree, with the text of each label and where the runner is (in place of the screen).</summary>

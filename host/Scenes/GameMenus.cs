@@ -4,6 +4,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
@@ -20,6 +21,12 @@ public static partial class Start
         B.Set(view, "parentConfirmQuitMenu", confirm);
 
         GameObject revive = B.Inactive(B.Go("ReviveMenu", canvas));
+        // The screen around the popup (behind it): a hold there runs the revive timer fast until the finger lifts.
+        EventTrigger outside = B.Image("OutsideRevive", revive.transform).gameObject.AddComponent<EventTrigger>();
+        outside.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerDown });
+        outside.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerUp });
+        outside.triggers[0].callback.AddPersistentListener(new UnityAction<BaseEventData>(e => game.OnPressHoldOutsideRevive()));
+        outside.triggers[1].callback.AddPersistentListener(new UnityAction<BaseEventData>(e => game.OnReleaseOutsideRevive()));
         Timer timer = revive.AddComponent<Timer>();
         timer.enabled = false;
         GameEvent(timer, "onTimerExpired").AddPersistentListener(new UnityAction(view.OnReviveTimerExpired));

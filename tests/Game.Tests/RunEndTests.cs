@@ -243,6 +243,11 @@ public class RunEndTests
         Assert.False(Active("HUD"));
         Assert.True(Logged("missionReviveImpression"));
         Assert.Equal(0.99f, SaveManager.Data.playerSkillFactor, 3);
+        Timer timer = UnityEngine.Object.FindObjectOfType<GameView>().timerRevive;
+        float left = timer.TimeRemaining;
+        Play.Do("hold OutsideRevive 1"); // a hold outside the popup runs its timer three times as fast
+        Assert.Equal(left - 3f, timer.TimeRemaining, 1);
+        Assert.Equal(1f, timer.speed);
         Play.Do("click ButtonRevive");
         Assert.Equal("3", Label("LabelTimeToResume"));
         Assert.True(TimeManager.CustomTimeScale < 0.001f);
