@@ -12,7 +12,15 @@ public static partial class Start
 {
     static void RegisterBossPrefabs()
     {
-        Resources.Register("Tracks/BossArena", () => TrackChunk("BossArena", new[] { "Boss_Arena" }, new[] { "Boss_Arena" }, new[] { "Boss_Arena" }));
+        Resources.Register("Tracks/BossArena", () =>
+        {
+            GameObject arena = TrackChunk("BossArena", new[] { "Boss_Arena" }, new[] { "Boss_Arena" }, new[] { "Boss_Arena" });
+            // At the arena's far end, the boss's demise: shown when the game allows it while the runner is still 200 away.
+            BossManager manager = B.New<BossManager>("BossManager", arena.transform);
+            manager.transform.localPosition = new Vector3(0f, 0f, TrackChunkLength);
+            B.Set(manager, "objectToActivate", B.Inactive(B.Go("BossDemise", manager.gameObject)));
+            return arena;
+        });
     }
 
     /// <summary>Kickable bubbles (a tap sends them back at the boss) and a bolt that can only be dodged.</summary>

@@ -63,8 +63,8 @@ public static partial class Start
         Ticker seconds = B.New<Ticker>("TickerSeconds", model.transform);
         seconds.enabled = false;
         GameEvent(seconds, "onTick").AddPersistentListener(new UnityAction(model.OnSecondTick));
+        // Left enabled: nothing in the game starts it, so it runs out on its first frame and lets a boss level show the boss's demise.
         Timer bossTimer = B.New<Timer>("StopBossTimer", model.transform);
-        bossTimer.enabled = false;
         GameEvent(bossTimer, "onTimerExpired").AddPersistentListener(new UnityAction(model.OnStopBossTimerExpired));
 
         model.gameController = game;

@@ -79,6 +79,7 @@ public class BossTests
         Controller runner = Object.FindObjectOfType<Controller>();
         for (int i = 0; i < 150 && runner.IsPlayerAlive(); i++) Play.Do("wait 0.1");
         Assert.Equal("Bubble", runner.lastObstacleHit);
+        Assert.NotNull(GameObject.Find("BossDemise")); // shown ahead by the arena's BossManager
         Assert.Equal(0, level.currentProgress);
         Assert.Contains("ReviveMenu", Play.Do("wait 3", "show Canvas"));
     }
