@@ -58,7 +58,9 @@ public static partial class Start
         B.Set(view, "labelTimeToResume", B.Tmp("LabelTimeToResume", canvas));
 
         GameObject heroes = B.Inactive(B.Go("Characters3D", canvas));
-        B.Set(view, "parentFor3DCharacters", heroes, "characters3DHolder", B.Go("CharacterHolder", heroes).transform,
+        Custom3DCharSize size = B.New<Custom3DCharSize>("CharacterHolder", heroes); // the heroes shrink as the pause menu's top edge moves down for a banner
+        size.rect = (RectTransform)((GameObject)B.Get(view, "parentMenuPause")).transform;
+        B.Set(view, "parentFor3DCharacters", heroes, "characters3DHolder", size.transform,
             "characterBackground", B.Image("CharacterBackground", heroes.transform));
     }
 

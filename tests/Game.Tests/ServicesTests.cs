@@ -142,6 +142,7 @@ public class ServicesTests
         Assert.Equal(-Constants.Instance.marginForBanner, ((RectTransform)View.buttonResume.transform.parent).offsetMax.y);
         Play.Do("wait 2");
         Assert.True(PSDKMgr.Instance.banners.shown);
+        Assert.Equal(0.75f, ((Transform)B.Get(View, "characters3DHolder")).localScale.x, 3); // the sad hero shrunk by the margin: 1 - 100/400
     }
 
     // Job 65
