@@ -1,6 +1,6 @@
 // Scenes 4 "City" and 5 "CityNight" (the level scenes that MissionHandler.scene names; episode 2 plays at night),
 // added on top of the game scene: the environment that reports to GameController, the track generator with its layer
-// (chunks, start chunks, the sideways section), lights and fog. The tutorial starts on the chunks that hold its steps, a boss level holds its boss; the
+// (chunks, start chunks, the sideways section), lights, fog and the shadows' tint. The tutorial starts on the chunks that hold its steps, a boss level holds its boss; the
 // jump and slide levels of episode 2 run the street of hazards after the start.
 using System.Collections.Generic;
 using UnityEngine;
@@ -25,7 +25,10 @@ public static partial class Start
             new TimeOfDayManager.TimeOfDayModel { CameraBackgroundColor = new Color(0.05f, 0.05f, 0.2f), FogColor = new Color(0.1f, 0.1f, 0.3f), LightIntensity = 0.4f }
         };
         B.New<NightLightsActivator>("NightLights").objectsToActivate = new[] { B.Inactive(B.Go("StreetLamps")) };
-        B.New<ShadowColorizer>("ShadowColorizer");
+        ShadowColorizer shadows = B.New<ShadowColorizer>("ShadowColorizer");
+        shadows.materials = new[] { new Material((Shader)null) { name = "Shadow" } };
+        shadows.dayColor = new Color(0f, 0f, 0f, 0.5f);
+        shadows.nightColor = new Color(0f, 0f, 0.2f, 0.8f);
 
         TrackGenerator generator = B.New<TrackGenerator>("TrackGenerator");
         TrackLayer layer = B.New<TrackLayer>("StreetLayer", generator.transform);

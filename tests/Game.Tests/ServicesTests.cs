@@ -462,7 +462,9 @@ public class ServicesTests
         Assert.Equal(day.presets[0].LightIntensity, day.light.intensity);
         Assert.Equal(day.presets[0].CameraBackgroundColor, day.GameplayCamera.backgroundColor);
         Assert.False(Object.FindObjectOfType<NightLightsActivator>().objectsToActivate[0].activeSelf);
-        Assert.False(Object.FindObjectOfType<ShadowColorizer>().isNightLevel);
+        ShadowColorizer shadows = Object.FindObjectOfType<ShadowColorizer>();
+        Assert.False(shadows.isNightLevel);
+        Assert.Equal(shadows.dayColor, shadows.materials[0].GetColor(shadows.colorPropertyName));
 
         SkyScript sky = EnvironmentManager.Instance.skyBox;
         Assert.Same(Camera.main.gameObject, sky.target);
@@ -481,6 +483,8 @@ public class ServicesTests
         Assert.Equal(day.presets[1].FogColor, RenderSettings.fogColor);
         Assert.True(Object.FindObjectOfType<NightLightsActivator>().objectsToActivate[0].activeSelf);
         Play.Do("click ButtonEpisodePlay", "wait 1");
-        Assert.True(Object.FindObjectOfType<ShadowColorizer>().isNightLevel);
+        shadows = Object.FindObjectOfType<ShadowColorizer>();
+        Assert.True(shadows.isNightLevel);
+        Assert.Equal(shadows.nightColor, shadows.materials[0].GetColor(shadows.colorPropertyName));
     }
 }
