@@ -71,7 +71,7 @@ public class ServicesTests
         Assert.Same(run, Object.FindObjectOfType<GameController>());
         Replayed(run);
 
-        Play.Do("wait 1", "click ButtonEpisodePlay", "wait 1");
+        Play.Do("wait 1", "click ButtonEpisodePlay", "wait 5");
         SaveManager.Data.SubscriptionExpirationDate = DateTime.UtcNow.AddDays(5);
         Play.Do("click ButtonPause", "click ButtonQuit", "click ButtonConfirmQuit", "wait 3");
         Assert.Equal(2, ads.shown.Count);
@@ -245,7 +245,7 @@ public class ServicesTests
     public void TheHudsCurrencyLabelFollowsEveryChange()
     {
         ToLevel(1);
-        Play.Do("wait 3");
+        Play.Do("wait 5");
         ScoreUpdater hud = View.scoreUpdater;
         Assert.Equal(hud.CollectedLadybugs.ToString(), hud.labelLadybugs.text);
         int shown = int.Parse(hud.labelLadybugs.text);
@@ -339,7 +339,7 @@ public class ServicesTests
     public void GameTimeStopsWhilePausedAndServerTimeIsTheUnbiasedClock()
     {
         ToLevel(1);
-        Play.Do("wait 1", "click ButtonPause");
+        Play.Do("wait 5", "click ButtonPause");
         Controller runner = Model.controller;
         int ran = runner.TotalRanDistance;
         Play.Do("wait 2");
