@@ -139,6 +139,7 @@ public static partial class Start
         line.length = length;
         line.height = height;
         line.coinSpacing = 6.5f;
+        line.cachedPositions = line.GetPositions(); // as the editor caches them in the prefab (a mirrored map keeps them)
         return line.gameObject;
     }
 
@@ -371,7 +372,7 @@ public static partial class Start
 
     static void RegisterTrackChunks()
     {
-        Resources.Register("Tracks/Street", () => TrackChunk("Street", new[] { "Easy_BarrierAndCoins", "Easy_Blocks" }, new[] { "Medium_Mixed" }, new[] { "Hard_Gauntlet" }));
+        Resources.Register("Tracks/Street", () => TrackWalls(TrackChunk("Street", new[] { "Easy_BarrierAndCoins", "Easy_Blocks" }, new[] { "Medium_Mixed" }, new[] { "Hard_Gauntlet" })));
         Resources.Register("Tracks/Plaza", () => TrackChunk("Plaza", new[] { "Easy_JumpRow" }, new[] { "Medium_Mixed" }, new string[0]));
         foreach (string name in new[] { "Start", "Tutorial", "SidewaysStart", "SidewaysMiddle", "SidewaysEnd" })
         {
@@ -395,6 +396,22 @@ public static partial class Start
         return track.gameObject;
     }
 
+    /// <summary>The street's walls: a trigger beside each outer lane (WallrunDetector, from its runner's side out to where he
+    /// runs on the wall) lets a runner in that lane run up the wall.</summary>
+    static GameObject TrackWalls(GameObject chunk)
+    {
+        foreach (ControllerUtils.Direction side in new[] { ControllerUtils.Direction.Left, ControllerUtils.Direction.Right })
+        {
+            WallrunDetector wall = B.New<WallrunDetector>("Wall" + side, chunk.transform);
+            wall.side = side;
+            BoxCollider box = wall.gameObject.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(12f, 20f, TrackChunkLength);
+            box.center = new Vector3(side == ControllerUtils.Direction.Left ? -20f : 20f, 10f, TrackChunkLength / 2f);
+        }
+        return chunk;
+    }
+
     static List<TextAsset> TrackMaps(string[] names)
     {
         List<TextAsset> maps = new List<TextAsset>();
@@ -408,7 +425,7 @@ public static partial class Start
         return new ObstacleFiles.MapChunkPair(B.TextFile("Maps/" + map), B.Prefab("Tracks/" + chunk));
     }
 
-    // ---- the heroes' models (CharacterManager.characterPrefabs); the UI model is the model itself
+    // ---- the heroes' models (CharacterManager.characterPrefabs) with their sounds; the UI model is the model itself
     static void RegisterTrackCharacters()
     {
         foreach (Characters c in TrackCivilians) TrackCharacter(c, false);
@@ -424,6 +441,8 @@ public static partial class Start
             info.character = character;
             info.isHero = hero;
             info.customCharacterForUI = info.gameObject;
+            foreach (System.Reflection.FieldInfo sound in typeof(CharacterSounds).GetFields())
+                sound.SetValue(info.sounds, TrackSound(info.gameObject, character + "_" + sound.Name));
             return info.gameObject;
         });
     }

@@ -4,6 +4,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
@@ -20,6 +21,12 @@ public static partial class Start
         B.Set(view, "parentConfirmQuitMenu", confirm);
 
         GameObject revive = B.Inactive(B.Go("ReviveMenu", canvas));
+        // The screen around the popup (behind it): a hold there runs the revive timer fast until the finger lifts.
+        EventTrigger outside = B.Image("OutsideRevive", revive.transform).gameObject.AddComponent<EventTrigger>();
+        outside.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerDown });
+        outside.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerUp });
+        outside.triggers[0].callback.AddPersistentListener(new UnityAction<BaseEventData>(e => game.OnPressHoldOutsideRevive()));
+        outside.triggers[1].callback.AddPersistentListener(new UnityAction<BaseEventData>(e => game.OnReleaseOutsideRevive()));
         Timer timer = revive.AddComponent<Timer>();
         timer.enabled = false;
         GameEvent(timer, "onTimerExpired").AddPersistentListener(new UnityAction(view.OnReviveTimerExpired));
@@ -51,7 +58,9 @@ public static partial class Start
         B.Set(view, "labelTimeToResume", B.Tmp("LabelTimeToResume", canvas));
 
         GameObject heroes = B.Inactive(B.Go("Characters3D", canvas));
-        B.Set(view, "parentFor3DCharacters", heroes, "characters3DHolder", B.Go("CharacterHolder", heroes).transform,
+        Custom3DCharSize size = B.New<Custom3DCharSize>("CharacterHolder", heroes); // the heroes shrink as the pause menu's top edge moves down for a banner
+        size.rect = (RectTransform)((GameObject)B.Get(view, "parentMenuPause")).transform;
+        B.Set(view, "parentFor3DCharacters", heroes, "characters3DHolder", size.transform,
             "characterBackground", B.Image("CharacterBackground", heroes.transform));
     }
 
@@ -65,7 +74,7 @@ public static partial class Start
         view.labelPauseDescription = B.Tmp("LabelPauseDescription", pause.transform);
         view.labelPauseScore = B.Tmp("LabelPauseScore", pause.transform);
         view.labelPauseLadybug = B.Tmp("LabelPauseLadybugs", pause.transform);
-        B.Set(view, "pauseProgress", GameProgress("ProgressPause", pause.transform, view.parentMenuHud.GetComponentInChildren<IconManager>()),
+        B.Set(view, "pauseProgress", GameProgress("ProgressPause", pause.transform, view.parentMenuHud.GetComponentInChildren<IconManager>(true)),
             "normalLevelMsg", B.Go("NormalLevelMessage", pause), "infiniteLevelMsg", B.Inactive(B.Go("InfiniteLevelMessage", pause)));
         view.buttonResume = GameLocalizedButton("ButtonResume", pause.transform, "RESUME", game.OnButtonResume).gameObject;
         view.buttonQuit = GameLocalizedButton("ButtonQuit", pause.transform, "QUIT", game.OnButtonQuit).gameObject;
@@ -131,7 +140,7 @@ public static partial class Start
         GameObject win = B.Inactive(B.Go("WinScreen", canvas));
         view.parentWinScreen = win;
         B.Set(view, "winScreenlevelCompletedTitle", B.Tmp("LabelLevelComplete", win.transform),
-            "winScreenProgressMenuHud", GameProgress("ProgressWin", win.transform, view.parentMenuHud.GetComponentInChildren<IconManager>()));
+            "winScreenProgressMenuHud", GameProgress("ProgressWin", win.transform, view.parentMenuHud.GetComponentInChildren<IconManager>(true)));
         view.winScoreGO = B.Go("WinScore", win);
         view.labelWinScore = B.Tmp("LabelWinScore", view.winScoreGO.transform);
         view.winLadybugGO = B.Go("WinLadybugs", win);

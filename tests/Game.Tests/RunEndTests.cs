@@ -108,6 +108,7 @@ public class RunEndTests
         Assert.IsType<NarrativeTokenMission>(PersistentData.CurrentLevel);
         Drive(() => PersistentData.CurrentLevel.currentProgress >= 5);
         Assert.True(Model.player.characterTransformationParticles.activeSelf);
+        Assert.NotNull(GameObject.Find("Marinette_playerTransform")); // the hero's transformation sound
         Play.Do("wait 2");
         Assert.Equal(MissionHandler.Characters.Ladybug, Controller.Instance.currentCharacter);
         Assert.True(Controller.Instance.IsSuperHero);
@@ -194,7 +195,7 @@ public class RunEndTests
         Assert.True(Logged("levelUp"));
         Assert.Equal("Level 1 done: new level unlocked!", Label("LabelNewLevel"));
         Assert.Equal(100f, GameObject.Find("Banner").GetComponent<RectTransform>().anchoredPosition.y);
-        Assert.True(GameObject.Find("ProgressHud/Star1/StarComplete") != null);
+        Assert.True(!Active("HUD") && UnityEngine.Object.FindObjectOfType<GameView>().parentMenuHud.transform.Find("ProgressHud/Star1/StarComplete").gameObject.activeSelf);
         Drive(() => level.currentProgress >= 20);
         Assert.Equal(2, SaveManager.Data.GetStarsForLevel(level));
     }
@@ -242,6 +243,11 @@ public class RunEndTests
         Assert.False(Active("HUD"));
         Assert.True(Logged("missionReviveImpression"));
         Assert.Equal(0.99f, SaveManager.Data.playerSkillFactor, 3);
+        Timer timer = UnityEngine.Object.FindObjectOfType<GameView>().timerRevive;
+        float left = timer.TimeRemaining;
+        Play.Do("hold OutsideRevive 1"); // a hold outside the popup runs its timer three times as fast
+        Assert.Equal(left - 3f, timer.TimeRemaining, 1);
+        Assert.Equal(1f, timer.speed);
         Play.Do("click ButtonRevive");
         Assert.Equal("3", Label("LabelTimeToResume"));
         Assert.True(TimeManager.CustomTimeScale < 0.001f);

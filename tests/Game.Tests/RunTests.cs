@@ -44,7 +44,7 @@ public class RunTests
         Vector3 p = c.transform.position;
         Bounds[] near = UnityEngine.Object.FindObjectsOfType<Collider>().Where(o => o.enabled && o.gameObject.activeInHierarchy
             && o.CompareTag("obstacle")).Select(o => o.bounds).Where(b => b.max.z > p.z - 3f).ToArray();
-        Func<float, float> clear = x => Mathf.Abs(x) > 14f ? -1f : near.Where(b => b.max.y > 6f && Mathf.Abs(b.center.x - x) < 7f)
+        Func<float, float> clear = x => Mathf.Abs(x) > 14f ? -999f : near.Where(b => b.max.y > 6f && Mathf.Abs(b.center.x - x) < 7f)
             .Select(b => b.min.z - p.z).DefaultIfEmpty(999f).Min();
         float lane = (c.trackIndex - 1) * 13f;
         System.Collections.Generic.List<Powerup> on = c.GetComponent<PowerupController>().currentPowerups;
@@ -135,6 +135,12 @@ public class RunTests
         Assert.True(c.transform.position.y > 8f);
         Play.Do("frames 60", "swipe 540 1200 520 900");
         Assert.True(c.characterCollider.bounds.size.y < 5f);
+        // No wall beside the start chunk: a key past the outer lane does nothing; beside a street's wall it runs up the wall.
+        Play.Do("key LeftArrow", "frames 20", "key LeftArrow", "frames 20");
+        Assert.Equal(-13f, c.transform.position.x);
+        for (int i = 0; i < 300 && c.transform.position.y < 6f; i++) Play.Do("key LeftArrow");
+        Play.Do("frames 20");
+        Assert.Equal(new Vector3(-26f, 6f), new Vector3(c.transform.position.x, c.transform.position.y));
 
         SidewaysGameplayManager sideways = UnityEngine.Object.FindObjectOfType<SidewaysGameplayManager>();
         for (int i = 0; i < 170 && !sideways.SidewaysGameplayEnabled; i++) Steer(0.5f);
@@ -158,7 +164,13 @@ public class RunTests
         float[] heights = arch.Cast<Transform>().OrderBy(t => t.position.z).Select(t => t.localPosition.y).ToArray();
         Assert.True(heights.Max() > heights.First() + 5f && heights.Max() > heights.Last() + 5f);
         int saved = SaveManager.Data.economy.Get(Currency.Ladybugs);
-        Steer(25);
+        // Every line and arch ahead holds its coins, on a mirrored map too.
+        for (int i = 0; i < 50; i++)
+        {
+            Steer(0.5f);
+            Assert.All(UnityEngine.Object.FindObjectsOfType<CoinLineComputer>().Where(l => l.transform.position.z > Controller.Instance.playerZ + 5f),
+                l => Assert.Equal(l.GetPositions().Length, l.transform.childCount));
+        }
         int got = SaveManager.Data.economy.Get(Currency.Ladybugs) - saved;
         Assert.True(got > 5);
         Assert.Equal(got.ToString(), Play.Do("show LabelLadybugs").Split('"')[1]);

@@ -71,7 +71,7 @@ public class ServicesTests
         Assert.Same(run, Object.FindObjectOfType<GameController>());
         Replayed(run);
 
-        Play.Do("wait 1", "click ButtonEpisodePlay", "wait 1");
+        Play.Do("wait 1", "click ButtonEpisodePlay", "wait 5");
         SaveManager.Data.SubscriptionExpirationDate = DateTime.UtcNow.AddDays(5);
         Play.Do("click ButtonPause", "click ButtonQuit", "click ButtonConfirmQuit", "wait 3");
         Assert.Equal(2, ads.shown.Count);
@@ -142,6 +142,7 @@ public class ServicesTests
         Assert.Equal(-Constants.Instance.marginForBanner, ((RectTransform)View.buttonResume.transform.parent).offsetMax.y);
         Play.Do("wait 2");
         Assert.True(PSDKMgr.Instance.banners.shown);
+        Assert.Equal(0.75f, ((Transform)B.Get(View, "characters3DHolder")).localScale.x, 3); // the sad hero shrunk by the margin: 1 - 100/400
     }
 
     // Job 65
@@ -244,7 +245,7 @@ public class ServicesTests
     public void TheHudsCurrencyLabelFollowsEveryChange()
     {
         ToLevel(1);
-        Play.Do("wait 3");
+        Play.Do("wait 5");
         ScoreUpdater hud = View.scoreUpdater;
         Assert.Equal(hud.CollectedLadybugs.ToString(), hud.labelLadybugs.text);
         int shown = int.Parse(hud.labelLadybugs.text);
@@ -341,7 +342,7 @@ public class ServicesTests
     public void GameTimeStopsWhilePausedAndServerTimeIsTheUnbiasedClock()
     {
         ToLevel(1);
-        Play.Do("wait 1", "click ButtonPause");
+        Play.Do("wait 5", "click ButtonPause");
         Controller runner = Model.controller;
         int ran = runner.TotalRanDistance;
         Play.Do("wait 2");
@@ -464,7 +465,9 @@ public class ServicesTests
         Assert.Equal(day.presets[0].LightIntensity, day.light.intensity);
         Assert.Equal(day.presets[0].CameraBackgroundColor, day.GameplayCamera.backgroundColor);
         Assert.False(Object.FindObjectOfType<NightLightsActivator>().objectsToActivate[0].activeSelf);
-        Assert.False(Object.FindObjectOfType<ShadowColorizer>().isNightLevel);
+        ShadowColorizer shadows = Object.FindObjectOfType<ShadowColorizer>();
+        Assert.False(shadows.isNightLevel);
+        Assert.Equal(shadows.dayColor, shadows.materials[0].GetColor(shadows.colorPropertyName));
 
         SkyScript sky = EnvironmentManager.Instance.skyBox;
         Assert.Same(Camera.main.gameObject, sky.target);
@@ -483,6 +486,8 @@ public class ServicesTests
         Assert.Equal(day.presets[1].FogColor, RenderSettings.fogColor);
         Assert.True(Object.FindObjectOfType<NightLightsActivator>().objectsToActivate[0].activeSelf);
         Play.Do("click ButtonEpisodePlay", "wait 1");
-        Assert.True(Object.FindObjectOfType<ShadowColorizer>().isNightLevel);
+        shadows = Object.FindObjectOfType<ShadowColorizer>();
+        Assert.True(shadows.isNightLevel);
+        Assert.Equal(shadows.nightColor, shadows.materials[0].GetColor(shadows.colorPropertyName));
     }
 }
