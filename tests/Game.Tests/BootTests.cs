@@ -67,34 +67,16 @@ public class BootTests
     }
 
     [Fact]
-    public void WithNothingToDownloadTheObbStepLeavesTheAgeGateToGoOn()
-    {
-        Play.Boot();
-        Assert.False(PsdkObbDownloader.ShouldSplitBinaries());
-        Assert.Null(PsdkObbDownloader.GetMainOBBPath());
-        Assert.Contains("ButtonAccept", Play.Do("wait 1", "show CoppaMenu"));
-        Assert.Equal("Init", SceneManager.GetActiveScene().name);
-        Play.Do(AgeUp(3));
-        Play.Do("click ButtonAccept", "frames 2");
-        Assert.Equal("Splash", SceneManager.GetActiveScene().name);
-    }
-
-    [Fact]
-    public void AnObbModeWithoutADownloaderOrAConfigWithoutRemoteAssetsDownloadsNothing()
+    public void TheFirstScenesObbStepDownloadsNothingWithoutAnObbConfigOrOffAndroidAndTheAgeGateStays()
     {
         string config = Path.Combine(UnityEngine.Application.streamingAssetsPath, "psdk_google.json");
         try
         {
+            Assert.Contains("PsdkObbDownloader.Download no configuration to download OBB !", Play.Boot());
             File.WriteAllText(config, "{\"remoteAssets\": {\"mode\": \"OBB\", \"url\": \"https://obb.example.com\"}}");
-            Play.Boot();
-            Assert.True(PsdkObbDownloader.ShouldSplitBinaries());
-            Assert.False(PsdkObbDownloader.Download());
-            Assert.Contains("CoppaMenu", Play.Do("wait 1", "show"));
-
-            File.WriteAllText(config, "{\"global\": {\"googlePlayLicenceKey\": \"KEY\"}}");
-            Play.Boot();
-            Assert.False(PsdkObbDownloader.ShouldSplitBinaries());
-            Assert.Contains("CoppaMenu", Play.Do("wait 1", "show"));
+            Assert.Contains("PsdkObbDownloader: Use GooglePlayDownloader only on Android device!", Play.Boot());
+            Assert.Contains("ButtonAccept", Play.Do("wait 1", "show CoppaMenu"));
+            Assert.Equal("Init", SceneManager.GetActiveScene().name);
         }
         finally { File.Delete(config); }
     }

@@ -10,18 +10,6 @@ using Object = UnityEngine.Object;
 
 public class BossTests
 {
-    /// <summary>A game whose tutorial is done starts at the map; from there the game's own load path opens the level
-    /// (episode 1, level index given) and its Play button starts the run.</summary>
-    internal static MissionHandler ToLevel(int index, Action atTheMap = null)
-    {
-        Play.RestartPastTheTutorial();
-        Play.Do("wait 2");
-        if (atTheMap != null) atTheMap();
-        MainMenuModel.LoadLevel(LevelManager.Instance.episodes[0].levels[index]);
-        Play.Do("wait 3", "click ButtonEpisodePlay");
-        return PersistentData.CurrentLevel;
-    }
-
     /// <summary>Taps the boss's projectile that can still be tapped as soon as it shows (in its flight to the ground), where
     /// the screen shows it; the lane it flies to (-1, 0, 1), or null when there is none.</summary>
     static int? TapBubble()
@@ -52,7 +40,7 @@ public class BossTests
     [Fact]
     public void TappedBubblesHitTheStormyBossUntilItDiesAndTheLevelIsWon()
     {
-        MissionHandler level = ToLevel(10);
+        MissionHandler level = Play.ToLevel(10);
         // Seeded so that a second bubble comes before the last hit: burst in its flight, the boss still throws again.
         UnityEngine.Random.InitState(2);
         Assert.IsType<StormyWeatherMission>(level);
@@ -77,7 +65,7 @@ public class BossTests
     [Fact]
     public void AnUntappedBubbleRollingDownTheRunnersLaneCrashesHimBeforeAnyHit()
     {
-        MissionHandler level = ToLevel(10);
+        MissionHandler level = Play.ToLevel(10);
         Controller runner = Object.FindObjectOfType<Controller>();
         for (int i = 0; i < 150 && runner.IsPlayerAlive(); i++) Play.Do("wait 0.1");
         Assert.StartsWith("Bubble", runner.lastObstacleHit);
@@ -89,7 +77,7 @@ public class BossTests
     [Fact]
     public void AfterAPassedLevelASubscriberPlaysTheVipMissionAndItsChestOpensAtOnce()
     {
-        MissionHandler boss = ToLevel(10);
+        MissionHandler boss = Play.ToLevel(10);
         FightTheBoss(boss, null);
         Play.Do("wait 6", "click ButtonPlayVip");
         GameObject page = Object.FindObjectOfType<SubscriptionButton>().transform.parent.gameObject;
@@ -124,7 +112,7 @@ public class BossTests
     public void ASubscribersMagnetChargeSpawnsAMagnetAndAMultiplierThenTheRefillCountdownShows()
     {
         // Subscribed on the map (what its subscribe button calls), then a level of the episode.
-        ToLevel(1, () => { PsdkBilling.SetPaidForTests(true); Constants.Instance.BuySubscription(null); });
+        Play.ToLevel(1, l => { PsdkBilling.SetPaidForTests(true); Constants.Instance.BuySubscription(null); });
         Assert.DoesNotContain("SubscriptionMagnets", Play.Do("show Canvas")); // the HUD waits for the end of the start sequence
         string tutorial = Play.Do("wait 5", "show PopUpMessager");
         Assert.Contains("Tap here to use a VIP magnet!", tutorial);

@@ -18,14 +18,6 @@ public class ChestTests
         public override DateTime Now() { return at; }
     }
 
-    /// <summary>A game whose tutorial level is won, restarted at the map (map tutorial done); `before` changes the save
-    /// before the restart.</summary>
-    internal static void ToMap(Action before = null)
-    {
-        Play.RestartPastTheTutorial(mapTutorialDone: true, beforeRestart: before);
-        Play.Do("wait 3", "click ButtonCloseSubscriptionPromo");
-    }
-
     /// <summary>The save as written (the JSON under its PlayerPrefs key).</summary>
     static JObject Saved() { return JObject.Parse(PlayerPrefs.GetString("GameSave")); }
 
@@ -49,7 +41,7 @@ public class ChestTests
     [Fact]
     public void AChestIsBoughtThenOpenedOnItsClockForButterfliesWithAnAdOrWhenReady()
     {
-        ToMap(AfterFirstChest);
+        Play.ToMap(AfterFirstChest);
         Clock clock = new Clock();
         UnbiasedTime.Instance = clock;
         Play.Do("click ButtonChests", "frames 2");
@@ -108,7 +100,7 @@ public class ChestTests
     [Fact]
     public void AfterTheFirstWonLevelTheMapGivesAndOpensTheFirstChestOnce()
     {
-        ToMap();
+        Play.ToMap(closePopups: false);
         Assert.True(SaveManager.Data.hasReceivedFirstChest && SaveManager.Data.firstChestAutoRewarded);
         Assert.False(SaveManager.Data.firstChestAutoRewardCompleted);
         string opened = Play.Do("show Chests");
@@ -135,7 +127,7 @@ public class ChestTests
     [Fact]
     public void AFirstChestLeftUncollectedIsMarkedDoneOnTheNextVisit()
     {
-        ToMap();
+        Play.ToMap();
         Play.Do("quit");
         Play.Boot(keepData: true);
         Play.Do("wait 3");
@@ -179,7 +171,7 @@ public class ChestTests
     [Fact]
     public void TheAlbumShowsAPagePerEpisodeWithOwnedStickersDuplicatesAndTheNewOnesWithTheirSource()
     {
-        ToMap();
+        Play.ToMap();
         Play.Do("click ButtonCollect");
         BuyStickerPacks(4);
         // The first chest's sticker and twelve from the shop (the sticker list holds every sticker of both episodes).
@@ -216,7 +208,7 @@ public class ChestTests
     [Fact]
     public void ADuplicateStickerOffersASendWhichTheSwitchedOffSocialManagerEnds()
     {
-        ToMap();
+        Play.ToMap();
         Play.Do("click ButtonCollect");
         BuyStickerPacks(4);
         Play.Do("click ButtonStickers", "wait 1", "click ButtonOkNewStickers", "wait 1");

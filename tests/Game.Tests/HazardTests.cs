@@ -7,17 +7,6 @@ using Xunit;
 
 public class HazardTests
 {
-    /// <summary>From a fresh save with the tutorial done: the level of episode 2 at index i with its hero, loaded as the menu's Play does, then its Play button.</summary>
-    static void ToLevel(int i)
-    {
-        Play.RestartPastTheTutorial();
-        Play.Do("wait 2");
-        MissionHandler level = LevelManager.Instance.episodes[1].levels[i];
-        PersistentData.currentCharacter = PersistentData.selectedCharacter = level.character;
-        MainMenuModel.LoadLevel(level);
-        Play.Do("wait 3", "click ButtonEpisodePlay", "wait 3");
-    }
-
     static T Find<T>() where T : Component { return UnityEngine.Object.FindObjectOfType<T>(); }
     static Controller Runner { get { return Controller.Instance; } }
     static float Ahead(Component c) { return c.transform.position.z - Runner.transform.position.z; }
@@ -36,7 +25,8 @@ public class HazardTests
     [Fact] // job 52
     public void HazardsReactToTheRunnerComingAndTheOncomingCarEndsTheRun()
     {
-        ToLevel(2);
+        Play.ToLevel(13);
+        Play.Do("wait 3");
         Assert.IsType<SlideUnderObstacles>(PersistentData.CurrentLevel);
         TeslaCoil coil = Find<TeslaCoil>();
         InstantBarrier barrier = Find<InstantBarrier>();
@@ -100,7 +90,8 @@ public class HazardTests
     [Fact] // job 52
     public void AJumpLevelShowsTheChameleonUpAndARunnerLandingOnTheCarVaults()
     {
-        ToLevel(1);
+        Play.ToLevel(12);
+        Play.Do("wait 3");
         Assert.IsType<JumpOverObstacles>(PersistentData.CurrentLevel);
         ChameleonObstacle chameleon = Find<ChameleonObstacle>();
         Assert.True(chameleon.up.activeSelf && !chameleon.down.activeSelf);

@@ -12,20 +12,17 @@ public class MapTests
 {
     static MissionHandler Level(int index) { return LevelManager.Instance.episodes.SelectMany(e => e.levels).ElementAt(index); }
 
-    /// <summary>A game past both tutorials, with stars on the levels before `reached`, restarts at the map (the
-    /// popups of a session start closed) with what setup adds to its save.</summary>
-    internal static MainMenuView ToMap(int reached, Action setup = null, bool unlockAnimation = false)
+    /// <summary>For a game restarted at the map (Play.ToMap): stars on the levels before `reached`, the last played just
+    /// before it, then what setup adds to the save.</summary>
+    static Action Reached(int reached, Action setup = null, bool unlockAnimation = false)
     {
-        Play.RestartPastTheTutorial(true, () =>
+        return () =>
         {
             for (int i = 1; i < reached; i++) SaveManager.Data.SetStarsForLevel(3, Level(i));
             SaveManager.Data.lastPlayedLevel = reached - 1;
             SaveManager.Data.newLevelUnlocked = unlockAnimation;
             if (setup != null) setup();
-        });
-        Play.Do("wait 3");
-        if (!unlockAnimation) Play.Do("click ButtonCloseSubscriptionPromo", "click ButtonCollectDailyReward");
-        return Object.FindObjectOfType<MainMenuView>();
+        };
     }
 
     /// <summary>A level's pin (while the map is shown).</summary>
@@ -62,7 +59,7 @@ public class MapTests
     [Fact]
     public void AFinishedTutorialOpensTheMapWithItsMusicPromoAndDailyReward()
     {
-        MainMenuView view = ToMap(1, unlockAnimation: false);
+        MainMenuView view = Play.ToMap(Reached(1));
         Assert.Equal(23, Object.FindObjectsOfType<PanelLevel>().Length);
         Assert.True(LoadingScreen.Instance.IsHidden);
         SoundFader music = (SoundFader)B.Get(AudioManager.Instance, "musicFader");
@@ -78,7 +75,7 @@ public class MapTests
     public void TheMenuSendsAPlayerWhoseTutorialLevelIsNotPassedBackToIt()
     {
         // A developer build's cheat wipes the save and reloads the map.
-        ToMap(1);
+        Play.ToMap(Reached(1));
         B.New<CheatController>("Cheats").OnButtonClearAllSaveData();
         Play.Do("wait 3");
         Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
@@ -89,7 +86,7 @@ public class MapTests
     [Fact]
     public void AfterANewUnlockTheStarsPopThenTheMapPansToTheNewPinThatTurnsGreen()
     {
-        MainMenuView view = ToMap(2, unlockAnimation: true);
+        MainMenuView view = Play.ToMap(Reached(2, unlockAnimation: true), closePopups: false);
         PanelLevel done = Pin(Level(1)), next = Pin(Level(2));
         Assert.False(SaveManager.Data.newLevelUnlocked);
         // Mid-way: the map is blocked while it pans from the passed pin to the new one, still headless.
@@ -119,7 +116,7 @@ public class MapTests
     [Fact]
     public void APinOpensItsLevelDetailsALockedOneCannotBePlayedAndADragScrollsTheMap()
     {
-        ToMap(10);
+        Play.ToMap(Reached(10));
         string details = TapPin(Level(11)) + Play.Do("show LevelDetails");
         Assert.Contains("LabelMissionDescription: \"This level is locked\"", details);
         Assert.Contains("ButtonPlay [button] (disabled)", details);
@@ -139,7 +136,7 @@ public class MapTests
     [Fact]
     public void AnEpisodesFinalBossWaitsForItsStarsAndTheNextEpisodeOpensOnceItIsBeaten()
     {
-        ToMap(10, () => { for (int i = 1; i < 10; i++) SaveManager.Data.SetStarsForLevel(1, Level(i)); });
+        Play.ToMap(Reached(10, () => { for (int i = 1; i < 10; i++) SaveManager.Data.SetStarsForLevel(1, Level(i)); }));
         Assert.True(Pin(Level(10)).lockIcon.activeSelf);
         string details = TapPin(Level(10)) + Play.Do("show LevelDetails");
         Assert.Contains("LabelMissionDescription: \"You need 10 more stars\"", details);
@@ -159,7 +156,7 @@ public class MapTests
     [Fact]
     public void TheArrowsAndASwipeChooseTheHeroOfALevelThatLetsAnyHeroPlay()
     {
-        ToMap(6);
+        Play.ToMap(Reached(6));
         ToHero(1);
         Assert.Equal(MissionHandler.Characters.Ladybug, PersistentData.selectedCharacter);
         Play.Do("swipe 800 900 300 900", "wait 1");
@@ -179,7 +176,7 @@ public class MapTests
     [Fact]
     public void PlayStartsTheSelectedLevelWithTheSelectedHero()
     {
-        ToMap(6);
+        Play.ToMap(Reached(6));
         ToHero(1);
         Play.Do("click ButtonPlay");
         Assert.True(Constants.Instance.playerIsInLevel);
@@ -195,7 +192,7 @@ public class MapTests
     [Fact]
     public void AllTheEpisodesStickersUnlockItsEndlessLevelWhoseFirstRunIsFree()
     {
-        ToMap(10, () => AllStickers(0));
+        Play.ToMap(Reached(10, () => AllStickers(0)));
         MissionHandler endless = LevelManager.Instance.infiniteLevels[0];
         PanelLevel pin = Pin(endless);
         Assert.True(pin.arrow.activeSelf);
@@ -215,12 +212,12 @@ public class MapTests
     [Fact]
     public void DuringTheCooldownAnEndlessRunCostsButterfliesOrSendsToTheShop()
     {
-        ToMap(10, () =>
+        Play.ToMap(Reached(10, () =>
         {
             AllStickers(0);
             SaveManager.Data.infiniteLevelsPlayedDates.Set(LevelManager.Instance.infiniteLevels[0].UniqueID, TimeKeeper.Instance.GetLegitServerNowTime().ToString());
             SaveManager.Data.economy.Set(Currency.Butterflies, 10);
-        });
+        }));
         MissionHandler endless = LevelManager.Instance.infiniteLevels[0];
         string played = SaveManager.Data.infiniteLevelsPlayedDates.Get(endless.UniqueID, null);
         Assert.Equal("EndlessLocked", Pin(endless).pinWithStars.GetComponent<Renderer>().materials[0].GetTexture("_MainTex").name);
@@ -249,7 +246,7 @@ public class MapTests
     [Fact]
     public void WithEveryLevelReachedTheComingSoonPopupLeadsToTheEndlessLevelAndOneWithoutItsStickersStaysLocked()
     {
-        ToMap(21);
+        Play.ToMap(Reached(21));
         string details = TapPin(LevelManager.Instance.infiniteLevels[1]) + Play.Do("show LevelDetails");
         Assert.Contains("LabelMissionDescription: \"Collect 3 stickers to unlock it\"", details);
         Assert.Contains("ButtonPlay [button] (disabled)", details);
@@ -262,7 +259,7 @@ public class MapTests
     [Fact]
     public void AHeroUnlockedWithButterfliesOnceThereAreEnoughAndTheShopOfferedWhenThereAreNot()
     {
-        ToMap(6, () => { FreeRunUsed("AdrienCatNoir"); SaveManager.Data.economy.Set(Currency.Butterflies, 20); });
+        Play.ToMap(Reached(6, () => { FreeRunUsed("AdrienCatNoir"); SaveManager.Data.economy.Set(Currency.Butterflies, 20); }));
         string details = ToHero(2);
         Assert.Contains("LabelPrice: \"60<sprite name=\"Butterflies\">\"", details);
         Assert.Matches("FreeRunTimer\n        Label: \"Free run in: (23h 59m|24h 00m)\"", details);
@@ -291,7 +288,7 @@ public class MapTests
     [Fact]
     public void ALadybugHeroTakesTheLadybugPackBoughtWithButterfliesOrSendsToTheShopWithoutThem()
     {
-        ToMap(6, () => { FreeRunUsed("AlyaRenaRouge"); SaveManager.Data.economy.Set(Currency.Butterflies, 20); });
+        Play.ToMap(Reached(6, () => { FreeRunUsed("AlyaRenaRouge"); SaveManager.Data.economy.Set(Currency.Butterflies, 20); }));
         int ladybugs = SaveManager.Data.economy.Get(Currency.Ladybugs);
         ToHero(4);
         string panel = Play.Do("click ButtonUnlockHero", "show NotEnoughCurrency");
@@ -316,7 +313,7 @@ public class MapTests
     [Fact]
     public void ALockedHeroRunsOnceForFreeAfterAWatchedRewardedAdThenWaitsADay()
     {
-        ToMap(6);
+        Play.ToMap(Reached(6));
         string details = ToHero(2);
         Assert.Contains("FreeRun\n          Label: \"Free\"", details);
         Assert.DoesNotContain("ButtonPlay", details);

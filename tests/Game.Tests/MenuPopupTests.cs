@@ -10,15 +10,6 @@ using Object = UnityEngine.Object;
 
 public class MenuPopupTests
 {
-    /// <summary>A game whose tutorial level is won (and, unless told otherwise, the map tutorial done) restarts at the
-    /// map, where the day's reward is collected unless told otherwise; the save can be changed before the restart.</summary>
-    internal static void ToMap(bool menuTutorialDone = true, Action beforeRestart = null, bool collectDailyReward = true)
-    {
-        Play.RestartPastTheTutorial(menuTutorialDone, beforeRestart);
-        Play.Do("wait 3");
-        if (menuTutorialDone && collectDailyReward) Click("ButtonCollectDailyReward");
-    }
-
     internal static void Restart() { SaveManager.Instance.SaveLocally(); Play.Do("quit"); Play.Boot(keepData: true); Play.Do("wait 3"); }
 
     /// <summary>Presses a button that must be there.</summary>
@@ -33,7 +24,7 @@ public class MenuPopupTests
     [Fact]
     public void TheHeroBundleIsRefusedUnpaidAndWhenPaidGivesItsHeroesCurrenciesAndChests()
     {
-        ToMap();
+        Play.ToMap();
         Click("ButtonHeroBundle");
         Assert.Contains("LabelTimeLeft: \"Ends in ", Play.Do("show HeroBundle"));
         int bf = Bf, lb = Lb, chests = Chests;
@@ -56,7 +47,7 @@ public class MenuPopupTests
     [Fact]
     public void AnAbilityUpgradeRaisesTheHerosLevelUpToThreeWithoutCharging()
     {
-        ToMap();
+        Play.ToMap();
         int bf = Bf, lb = Lb;
         Click("ButtonHeroUpgrades");
         string panel = Play.Do("show HeroUpgrades");
@@ -84,7 +75,7 @@ public class MenuPopupTests
     [Fact]
     public void TheMapTutorialLeadsToTheNextPinThenToPlayAndEndsOnTheNextVisit()
     {
-        ToMap(menuTutorialDone: false);
+        Play.ToMap(mapTutorialDone: false);
         Assert.Contains("Tap the next level!", Play.Do("show MenuTutorial"));
         Assert.NotNull(Active("TutorialBlockInput"));
         Assert.Null(Active("DailyReward"));
@@ -112,7 +103,7 @@ public class MenuPopupTests
     [Fact]
     public void TheMapShowsItsBadgesAndTheChestTagTurnsOnWhenTheChestIsReady()
     {
-        ToMap(beforeRestart: () =>
+        Play.ToMap(() =>
         {
             SaveManager.Data.economy.Set(Currency.Ladybugs, 600);
             SaveManager.Data.hasReceivedFirstChest = SaveManager.Data.firstChestAutoRewarded = true;
@@ -132,7 +123,7 @@ public class MenuPopupTests
     [Fact]
     public void TheDailyRewardIsGivenOncePerDayItsAdDoublesItAndItsStreakGoesOnResetsAndWraps()
     {
-        ToMap(collectDailyReward: false);
+        Play.ToMap(closePopups: false);
         string popup = Play.Do("show DailyReward");
         Assert.Contains("LabelDay: \"Today\"\n    AmountBanner\n      LabelAmount: \"500x\"", popup.Replace("\r", ""));
         int lb = Lb;
@@ -179,7 +170,7 @@ public class MenuPopupTests
     [Fact]
     public void TheStarterPackIsRefusedUnpaidAndWhenPaidGivesItsRewardsStopsAdsAndClosesToTheDailyReward()
     {
-        ToMap();
+        Play.ToMap();
         Click("ButtonStarterPack");
         string pack = Play.Do("show StarterPack");
         Assert.Contains("LabelButterflies: \"100\"\n  LabelLadybugs: \"10000\"\n  LabelChests: \"3\"", pack.Replace("\r", ""));
@@ -217,7 +208,7 @@ public class MenuPopupTests
     [Fact]
     public void AfterTheTenthLevelsUnlockRateUsAsksOnceAndRatingStopsIt()
     {
-        ToMap(beforeRestart: () =>
+        Play.ToMap(() =>
         {
             foreach (MissionHandler level in LevelManager.Instance.episodes.SelectMany(e => e.levels).Where(l => l.levelIndex <= 10))
                 SaveManager.Data.SetStarsForLevel(3, level);
@@ -245,7 +236,7 @@ public class MenuPopupTests
     [Fact]
     public void TheFacebookLoginIsRefusedAndItsButtonComesBack()
     {
-        ToMap();
+        Play.ToMap();
         Click("ButtonSettings");
         Click("ButtonFacebook");
         Assert.Contains("ButtonFacebookLogin", Play.Do("show FacebookHolder"));

@@ -15,8 +15,9 @@ public static class Play
 {
     public static string DataPath { get; private set; }
 
-    /// <summary>Starts the game at scene 0: a clean state and, unless the last data is kept (a restart), a new data folder.</summary>
-    public static void Boot(bool keepData = false)
+    /// <summary>Starts the game at scene 0: a clean state and, unless the last data is kept (a restart), a new data folder;
+    /// what the game printed.</summary>
+    public static string Boot(bool keepData = false)
     {
         ResetStatics();
         if (!keepData || DataPath == null)
@@ -25,7 +26,7 @@ public static class Play
             Directory.CreateDirectory(DataPath);
         }
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
-        Capture(() => Program.Boot());
+        return Capture(() => Program.Boot());
     }
 
     /// <summary>A fresh game past the age gate whose tutorial level is won (and the map tutorial too, if asked), restarted
@@ -44,6 +45,34 @@ public static class Play
         SaveManager.Instance.SaveLocally();
         Do("quit");
         Boot(keepData: true);
+    }
+
+    /// <summary>A game past the tutorial level (and the map tutorial, unless told otherwise) restarted at the map, with what
+    /// `beforeRestart` changes in its save; the session's popups (the day's reward, the subscription promo, the chests)
+    /// closed unless told otherwise.</summary>
+    public static MainMenuView ToMap(Action beforeRestart = null, bool mapTutorialDone = true, bool closePopups = true)
+    {
+        RestartPastTheTutorial(mapTutorialDone, beforeRestart);
+        Do("wait 3");
+        if (closePopups) Do("click ButtonCollectDailyReward", "click ButtonCloseSubscriptionPromo", "click ButtonCloseChests", "frames 2");
+        return UnityEngine.Object.FindObjectOfType<MainMenuView>();
+    }
+
+    /// <summary>A game past the tutorial restarted at the map, where `atTheMap` may act, then the level of that index loaded
+    /// as the menu's Play does (its random draws seeded) and, unless told otherwise, its episode panel's Play pressed.</summary>
+    public static MissionHandler ToLevel(int index, Action<MissionHandler> atTheMap = null, bool play = true)
+    {
+        RestartPastTheTutorial();
+        Do("wait 2");
+        MissionHandler level = LevelManager.Instance.episodes.SelectMany(e => e.levels).ElementAt(index);
+        if (atTheMap != null) atTheMap(level);
+        // The random draws (the engine's and the game's own) seeded with the index, so that the level's run repeats.
+        UnityEngine.Random.InitState(index);
+        typeof(Extensions).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Random(index));
+        MainMenuModel.LoadLevel(level);
+        Do("wait 3");
+        if (play) Do("click ButtonEpisodePlay");
+        return level;
     }
 
     /// <summary>Runs the host's commands and returns what the game printed.</summary>

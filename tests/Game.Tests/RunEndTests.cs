@@ -9,16 +9,6 @@ using Xunit;
 
 public class RunEndTests
 {
-    /// <summary>From a fresh save with the tutorial done: the level of episode 1 at index i, loaded as the menu's Play does, then its Play button.</summary>
-    internal static string ToLevel(int i, MissionHandler.Characters hero = MissionHandler.Characters.Ladybug)
-    {
-        Play.RestartPastTheTutorial();
-        Play.Do("wait 2");
-        PersistentData.currentCharacter = PersistentData.selectedCharacter = hero; // the menu's hero choice (scene 2 is a placeholder here)
-        MainMenuModel.LoadLevel(LevelManager.Instance.episodes[0].levels[i]);
-        return Play.Do("wait 3", "click ButtonEpisodePlay", "wait 3");
-    }
-
     /// <summary>Runs frames until the condition holds (at most a minute of game time).</summary>
     internal static void Until(Func<bool> done)
     {
@@ -88,7 +78,7 @@ public class RunEndTests
     [Fact] // job 51
     public void AGiftChestPickedUpInARunIsSavedAndSlidesInOncePerWait()
     {
-        ToLevel(2);
+        Play.ToLevel(2);
         Assert.True(SaveManager.Data.GetChestStatus());
         Drive(() => SaveManager.Data.chestData.availableChests.Count == 1);
         Play.Do("wait 1");
@@ -103,7 +93,7 @@ public class RunEndTests
     [Fact] // job 54
     public void NarrativeTokensTransformTheCivilianIntoTheHeroAtTheFirstGoal()
     {
-        ToLevel(6, MissionHandler.Characters.Marinette);
+        Play.ToLevel(6, l => PersistentData.currentCharacter = PersistentData.selectedCharacter = MissionHandler.Characters.Marinette);
         SaveManager.Data.economy.Add(Currency.Butterflies, 1000); // for the revives on the way
         Assert.IsType<NarrativeTokenMission>(PersistentData.CurrentLevel);
         Drive(() => PersistentData.CurrentLevel.currentProgress >= 5);
@@ -166,7 +156,7 @@ public class RunEndTests
     [Fact] // job 52
     public void SteeringIntoASideBlockStumblesBackAndAHeadOnHitEndsTheRun()
     {
-        ToLevel(7);
+        Play.ToLevel(7);
         SaveManager.Data.economy.Add(Currency.Butterflies, 1000); // for the revives on the way
         Assert.IsType<HitObstaclesLeftAndRight>(PersistentData.CurrentLevel);
         Drive(() => Controller.Instance != null && Controller.Instance.IsPlayerAlive() && SideBlock() != null);
@@ -221,7 +211,7 @@ public class RunEndTests
     [Fact] // job 57
     public void ADeclinedReviveEndsInTheFailScreenWithTheScoreRegisteredAndReplayReloads()
     {
-        ToLevel(2);
+        Play.ToLevel(2);
         Until(() => Active("ReviveMenu"));
         Play.Do("click ButtonNoThanksRevive", "wait 1");
         Assert.Equal("Try again", Label("LabelPauseTitle"));
@@ -237,7 +227,7 @@ public class RunEndTests
     [Fact] // job 56
     public void ACrashOpensTheRevivePopupAFreeReviveClearsTheWayAndOneAdRevivesOnce()
     {
-        ToLevel(2);
+        Play.ToLevel(2);
         Until(() => Active("ReviveMenu"));
         Assert.Equal("Free", Label("LabelReviveCost"));
         Assert.False(Active("HUD"));
@@ -269,7 +259,7 @@ public class RunEndTests
     [Fact] // job 56
     public void PaidRevivesCostMoreEachTimeThenTheMiniShopOpens()
     {
-        ToLevel(4);
+        Play.ToLevel(4);
         SaveManager.Data.economy.Add(Currency.Butterflies, 45 - SaveManager.Data.economy.Get(Currency.Butterflies));
         Until(() => Active("ReviveMenu"));
         Assert.StartsWith("20", Label("LabelReviveCost"));
@@ -288,11 +278,11 @@ public class RunEndTests
         Assert.True(Active("PauseMenu"));
     }
 
-    [Fact] // job 58
+    [Fact] // jobs 58, 71
     public void PauseStopsTheRunResumeCountsDownAndQuitAsksFirst()
     {
-        ToLevel(2);
-        Play.Do("wait 2", "click ButtonPause");
+        Play.ToLevel(2);
+        Play.Do("wait 5", "click ButtonPause");
         float z = Controller.Instance.transform.position.z;
         Play.Do("wait 1");
         Assert.True(Active("PauseMenu") && !Active("HUD") && !Active("ButtonReplay"));
@@ -300,7 +290,10 @@ public class RunEndTests
         Assert.False(Model.cameraController.mainCamera.enabled);
         Play.Do("click ButtonResume");
         Assert.Equal("3", Label("LabelTimeToResume"));
-        Play.Do("wait 4");
+        Play.Do("wait 0.9");
+        Assert.Equal("2", Label("LabelTimeToResume"));
+        Assert.Equal(z, Controller.Instance.transform.position.z);
+        Play.Do("wait 3.1");
         Assert.True(Active("HUD") && Model.cameraController.mainCamera.enabled);
         Assert.True(Controller.Instance.transform.position.z > z);
 

@@ -9,19 +9,7 @@ using Xunit;
 
 public class RunTests
 {
-    /// <summary>A fresh game past the age gate with the tutorial done, then Episode_1's level i loaded (waiting for Play).</summary>
-    internal static void ToLevel(int i)
-    {
-        trustShield = false;
-        Play.Boot();
-        SplashTests.ToSplash();
-        SaveManager.Data.SetStarsForLevel(1, LevelManager.Instance.episodes[0].levels[0]);
-        Play.Do("wait 2");
-        UnityEngine.Random.InitState(i);
-        typeof(Extensions).GetField("rng", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new System.Random(i));
-        MainMenuModel.LoadLevel(LevelManager.Instance.episodes[0].levels[i]);
-        Play.Do("frames 30");
-    }
+    public RunTests() { trustShield = false; }
 
     /// <summary>Plays for the given seconds as a player would: arrow keys to jump a low barrier, slide under a bar
     /// and change lane before a block.</summary>
@@ -73,7 +61,7 @@ public class RunTests
     [Fact]
     public void ALevelLoadsItsSceneWaitsForPlayAndStartsTheRun()
     {
-        ToLevel(1);
+        Play.ToLevel(1, play: false);
         Assert.Contains(SceneManager.GetAllScenes(), s => s.name == "City");
         Assert.Same(UnityEngine.Object.FindObjectOfType<EnvironmentManager>().trackGenerator, Model.trackGenerator);
         Assert.Equal(0f, Time.timeScale);
@@ -95,7 +83,7 @@ public class RunTests
     [Fact]
     public void TheTrackIsLaidAheadFromItsMapsFlippedAtRandomAndRecycledBehind()
     {
-        ToLevel(5);
+        Play.ToLevel(5, play: false);
         Play.Do("click ButtonEpisodePlay", "wait 4");
         Controller c = Controller.Instance;
         TrackLayer layer = UnityEngine.Object.FindObjectOfType<TrackLayer>();
@@ -124,7 +112,7 @@ public class RunTests
     [Fact]
     public void KeysAndSwipesMoveTheRunnerSidewaysSectionsLockTheLanesAndTheSpeedFollowsTheCurve()
     {
-        ToLevel(1);
+        Play.ToLevel(1, play: false);
         Play.Do("click ButtonEpisodePlay", "wait 3.5");
         Controller c = Controller.Instance;
         Play.Do("key LeftArrow", "frames 20");
@@ -158,7 +146,7 @@ public class RunTests
     [Fact]
     public void CoinsLieInTheirShapesArePickedUpByTouchAndCountInTheScoreAndBestScore()
     {
-        ToLevel(1);
+        Play.ToLevel(1, play: false);
         Play.Do("click ButtonEpisodePlay", "wait 1");
         Transform arch = UnityEngine.Object.FindObjectsOfType<CoinLineComputer>().First(l => l.name.StartsWith("CoinsArch") && l.transform.childCount > 2).transform;
         float[] heights = arch.Cast<Transform>().OrderBy(t => t.position.z).Select(t => t.localPosition.y).ToArray();
@@ -183,7 +171,7 @@ public class RunTests
     [Fact]
     public void PowerupsComeOnTheirScheduleAndEachWorksForItsUpgradedTime()
     {
-        ToLevel(5);
+        Play.ToLevel(5, play: false);
         Play.Do("click ButtonEpisodePlay", "wait 2");
         Controller c = Controller.Instance;
         PowerupController powerups = UnityEngine.Object.FindObjectOfType<PowerupController>();

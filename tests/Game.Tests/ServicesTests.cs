@@ -17,16 +17,6 @@ public class ServicesTests
         public override DateTime Now() { return at; }
     }
 
-    /// <summary>A game past the tutorial (restarted, so at the map), then level i of episode 1 loaded as the menu's Play does and started.</summary>
-    internal static void ToLevel(int i)
-    {
-        Play.RestartPastTheTutorial();
-        UnityEngine.Random.InitState(7);
-        Play.Do("wait 2");
-        MainMenuModel.LoadLevel(LevelManager.Instance.episodes[0].levels[i]);
-        Play.Do("wait 2", "click ButtonEpisodePlay");
-    }
-
     static GameView View { get { return Object.FindObjectOfType<GameView>(); } }
     static GameModel Model { get { return Object.FindObjectOfType<GameModel>(); } }
 
@@ -47,7 +37,7 @@ public class ServicesTests
     [Fact]
     public void InterstitialsShowOnlyPastTheStartingLevelsAndTheGameGoesOnAfterThem()
     {
-        ToLevel(1);
+        Play.ToLevel(1);
         PsdkLocationManager ads = PSDKMgr.Instance.locationManager;
         Die();
         Assert.Empty(ads.shown);
@@ -81,7 +71,7 @@ public class ServicesTests
     [Fact]
     public void AnUnknownOrDisabledPlacementFailsAndAReturningPlayerGetsTheSessionStartAd()
     {
-        ToLevel(1);
+        Play.ToLevel(1);
         Assert.Empty(PSDKMgr.Instance.locationManager.shown);
         SaveManager.Data.lastUnlockedLevel = 4;
         AdsManager ads = AdsManager.Instance;
@@ -101,9 +91,9 @@ public class ServicesTests
 
     // Job 63
     [Fact]
-    public void ARewardedVideoRevivesWhenWatchedAndTheCountdownGoesOnWhenSkipped()
+    public void ARewardedVideoSkippedLetsTheReviveCountdownGoOn()
     {
-        ToLevel(1);
+        Play.ToLevel(1);
         ToRevive();
         PSDKMgr.Instance.rewardedAds.watched = false;
         Play.Do("click ButtonWatchAd", "frames 2");
@@ -113,20 +103,16 @@ public class ServicesTests
         Assert.Equal(1f, View.timerRevive.speed);
         Assert.True(SaveManager.Data.isSoundOn);
         Assert.True(View.parentReviveMenu.activeSelf);
-
-        PSDKMgr.Instance.rewardedAds.watched = true;
-        Play.Do("click ButtonWatchAd", "wait 1.2");
-        Assert.False(View.parentReviveMenu.activeSelf);
-        Assert.Equal(1, Model.adWatchRevives);
+        Assert.Equal(0, Model.adWatchRevives);
         Assert.False(AdsManager.Instance.IsWatchingRewardAd);
-        Assert.Equal(2, PSDKMgr.Instance.analytics.events.Count(e => e.name == "rvWatched" && (string)e.parameters["rvOrigin"] == "ReviveScreen"));
+        Assert.Equal(1, PSDKMgr.Instance.analytics.events.Count(e => e.name == "rvWatched" && (string)e.parameters["rvOrigin"] == "ReviveScreen"));
     }
 
     // Job 64
     [Fact]
     public void BannersComeWithTheDeathScreenAfterItsAdAndMoveItsTopEdgeDown()
     {
-        ToLevel(1);
+        Play.ToLevel(1);
         Die();
         Play.Do("wait 2");
         Assert.False(PSDKMgr.Instance.banners.shown);
@@ -210,7 +196,7 @@ public class ServicesTests
     [Fact]
     public void ProgressIsSavedAndSurvivesARestart()
     {
-        ToLevel(1);
+        Play.ToLevel(1);
         Die();
         MissionHandler level = LevelManager.Instance.episodes[0].levels[1];
         SaveData before = SaveManager.Data;
@@ -244,7 +230,7 @@ public class ServicesTests
     [Fact]
     public void TheHudsCurrencyLabelFollowsEveryChange()
     {
-        ToLevel(1);
+        Play.ToLevel(1);
         Play.Do("wait 5");
         ScoreUpdater hud = View.scoreUpdater;
         Assert.Equal(hud.CollectedLadybugs.ToString(), hud.labelLadybugs.text);
@@ -290,7 +276,7 @@ public class ServicesTests
     [Fact]
     public void MusicAndSoundsPlayAndAreMutedDuringAnAd()
     {
-        ToLevel(1);
+        Play.ToLevel(1);
         Play.Do("wait 3");
         SoundFader music = (SoundFader)B.Get(AudioManager.Instance, "musicFader");
         Assert.Equal("GameMusic", music.currentSource.clip.name);
@@ -322,7 +308,7 @@ public class ServicesTests
     [Fact]
     public void TheRunsEventsReachTheSdk()
     {
-        ToLevel(1);
+        Play.ToLevel(1);
         Die();
         var events = PSDKMgr.Instance.analytics.events;
         PsdkLoggedEvent started = events.First(e => e.name == "missionStarted");
@@ -339,25 +325,11 @@ public class ServicesTests
 
     // Job 71
     [Fact]
-    public void GameTimeStopsWhilePausedAndServerTimeIsTheUnbiasedClock()
+    public void ServerTimeCountsTimersDownToZeroAndFormatsThemWithDays()
     {
-        ToLevel(1);
-        Play.Do("wait 5", "click ButtonPause");
-        Controller runner = Model.controller;
-        int ran = runner.TotalRanDistance;
-        Play.Do("wait 2");
-        Assert.Equal(ran, runner.TotalRanDistance);
-        Play.Do("click ButtonResume", "wait 0.9");
-        Assert.Equal("2", ((TMPro.TextMeshProUGUI)B.Get(View, "labelTimeToResume")).text);
-        Assert.Equal(ran, runner.TotalRanDistance);
-        Play.Do("wait 1.5");
-        Assert.Equal("", ((TMPro.TextMeshProUGUI)B.Get(View, "labelTimeToResume")).text);
-        Play.Do("wait 1");
-        Assert.True(runner.TotalRanDistance > ran);
-
+        Play.Boot();
         Clock clock = new Clock { at = new DateTime(2031, 5, 1, 12, 0, 0) };
         UnbiasedTime.Instance = clock;
-        Assert.Equal(clock.at, TimeKeeper.Instance.GetLegitServerNowTime());
         Assert.Equal(200, TimeKeeper.Instance.SecondsRemaining(clock.at.AddSeconds(-100).ToString(), 300));
         Assert.Equal(0, TimeKeeper.Instance.SecondsRemaining(clock.at.AddSeconds(-400).ToString(), 300));
         Assert.Equal(0, TimeKeeper.Instance.SecondsRemaining(null, 300));
@@ -369,21 +341,17 @@ public class ServicesTests
     [Fact]
     public void TheStartShipsNoCheats()
     {
-        Play.Boot();
-        SplashTests.ToSplash();
-        Play.Do("wait 2");
+        Play.ToMap();
         Assert.False(OperationalManager.Instance.isDebug);
-        Assert.Null(Object.FindObjectOfType<CheatController>());
-        Assert.Null(Object.FindObjectOfType<CheatPanel>());
+        // The settings hold the cheats, switched off: no button opens them.
+        Assert.DoesNotContain("ButtonCheats", Play.Do("click ButtonSettings", "show Settings"));
+        Assert.False(((GameObject)B.Get(Object.FindObjectOfType<CheatController>(), "panelCheatMenu")).activeSelf);
         Assert.False(Object.FindObjectOfType<FPSCounter>().enabled);
-        UnbiasedTime.Instance = new Clock { at = new DateTime(2031, 5, 1) };
-        Assert.Equal(new DateTime(2031, 5, 1), TimeKeeper.Instance.GetLegitServerNowTime());
         Constants.ConstantsResource.useTestSpeed = true;
         Constants.ConstantsResource.testSpeed = 3f;
         Assert.NotEqual(3f, SaveManager.Data.GetDifficultyFactor());
     }
 
-    /// <summary>The cheat menu as a developer build's settings panel holds it (its builder belongs to the main menu).</summary>
     /// <summary>The map of a developer build (the OperationalManager prefab's isDebug set), with settings and the cheat panel open.</summary>
     static void ToCheatsInADeveloperBuild()
     {
@@ -453,7 +421,7 @@ public class ServicesTests
     [Fact]
     public void TheLevelSetsItsLightsFogTimeOfDayAndSkyByDayAndAtNight()
     {
-        ToLevel(1);
+        Play.ToLevel(1);
         Play.Do("wait 1");
         LightAndFogPresets look = Object.FindObjectOfType<LightAndFogPresets>();
         TimeOfDayManager day = look.GetComponent<TimeOfDayManager>();

@@ -13,13 +13,6 @@ using Object = UnityEngine.Object;
 
 public class SettingsTests
 {
-    /// <summary>A game past both tutorials, restarted at the map with its popups closed.</summary>
-    internal static void ToMap()
-    {
-        Play.RestartPastTheTutorial(mapTutorialDone: true);
-        Play.Do("wait 3", "click ButtonCollectDailyReward", "click ButtonCloseSubscriptionPromo", "click ButtonCloseChests", "frames 2");
-    }
-
     internal static string Saved() { return PlayerPrefs.GetString("GameSave"); }
 
     static GameObject Active(string name) { return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy); }
@@ -28,7 +21,7 @@ public class SettingsTests
     [Fact]
     public void MusicAndSoundTogglesAreSavedAndTheMusicFades()
     {
-        ToMap();
+        Play.ToMap();
         SoundFader music = (SoundFader)B.Get(AudioManager.Instance, "musicFader");
         Play.Do("click ButtonSettings", "click ToggleMusic", "wait 2", "click ToggleSound");
         Assert.False(SaveManager.Data.isMusicOn);
@@ -51,7 +44,7 @@ public class SettingsTests
     [Fact]
     public void ALanguageButtonRelabelsTheMenuAndTheShopAndTheChoiceIsSaved()
     {
-        ToMap();
+        Play.ToMap();
         Play.Do("click ButtonSettings", "click ButtonLanguageSpanish");
         Assert.Equal("Ajustes", Active("LabelSettings").GetComponent<TMPro.TextMeshProUGUI>().text);
         string settings = Play.Do("show Settings");
@@ -79,7 +72,7 @@ public class SettingsTests
     [Fact]
     public void NotificationsAreScheduledInTheBackgroundAndCancelledOnReturn()
     {
-        ToMap();
+        Play.ToMap();
         Play.Do("background");
         Assert.Equal(2, NotificationManager.Scheduled.Count);
         Assert.Equal(22, NotificationManager.Scheduled[0].Time.Hour);
@@ -107,7 +100,7 @@ public class SettingsTests
     [Fact]
     public void MoreGamesLinksAndReplayTutorial()
     {
-        ToMap();
+        Play.ToMap();
         string output = Play.Do("click ButtonSettings", "click ButtonMoreGames", "wait 3", "click ButtonWebsite", "click ButtonPrivacyPolicy", "click ButtonTermsOfUse");
         Assert.Contains("PSDK: showing interstitial moreApps", output);
         Assert.Contains("OpenURL: https://studio.example/", output);
@@ -128,7 +121,7 @@ public class SettingsTests
         try
         {
             // The form is set at the map: from the start it would hold the game at the consent panel.
-            ToMap();
+            Play.ToMap();
             Environment.SetEnvironmentVariable("PSDK_CONSENT_FORM", "Gdpr");
             IPsdkConsent consent = PSDKMgr.Instance.GetConsentService();
             Play.Do("click ButtonSettings", "click ButtonPrivacySettings", "click ButtonPrivacyOff");
@@ -146,7 +139,7 @@ public class SettingsTests
 
             // Without a consent form the button opens the privacy page instead.
             Environment.SetEnvironmentVariable("PSDK_CONSENT_FORM", null);
-            ToMap();
+            Play.ToMap();
             Assert.Contains("OpenURL: http://studio.example/privacy", Play.Do("click ButtonSettings", "click ButtonPrivacySettings"));
             Assert.Null(Active("PrivacySettings"));
         }
@@ -157,7 +150,7 @@ public class SettingsTests
     [Fact]
     public void TheBackKeyAsksBeforeLeavingEachTime()
     {
-        ToMap();
+        Play.ToMap();
         Play.Do("key Escape");
         Assert.NotNull(Active("ExitPanel"));
         Play.Do("key Escape");

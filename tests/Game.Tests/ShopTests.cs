@@ -14,7 +14,7 @@ public class ShopTests
     /// <summary>The map, then the shop; `priced`: the store (still unpaid) gives its products a price first.</summary>
     static ShopController ToShop(bool priced = false)
     {
-        SettingsTests.ToMap();
+        Play.ToMap();
         if (priced) PsdkBilling.SetPriceForTests(0.99m, "$");
         Play.Do("click ButtonShop", "wait 1");
         return Object.FindObjectOfType<ShopController>();
