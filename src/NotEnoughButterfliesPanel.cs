@@ -137,6 +137,7 @@ public class NotEnoughButterfliesPanel : MonoBehaviour
 			labelButterflyPackageName.text  = Loc.Get(bestPack.itemDisplayName);
 
 			id = productId;
+			buttonBuy.interactable = true;
 		}
 	}
 

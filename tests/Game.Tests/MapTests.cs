@@ -288,9 +288,17 @@ public class MapTests
     [Fact]
     public void ALadybugHeroTakesTheLadybugPackBoughtWithButterfliesOrSendsToTheShopWithoutThem()
     {
-        Play.ToMap(Reached(6, () => { FreeRunUsed("AlyaRenaRouge"); SaveManager.Data.economy.Set(Currency.Butterflies, 20); }));
+        Play.ToMap(Reached(6, () =>
+        {
+            FreeRunUsed("AdrienCatNoir");
+            FreeRunUsed("AlyaRenaRouge");
+            SaveManager.Data.economy.Set(Currency.Butterflies, 20);
+        }));
         int ladybugs = SaveManager.Data.economy.Get(Currency.Ladybugs);
-        ToHero(4);
+        // First the butterfly pack, whose Buy the store's missing price leaves off.
+        ToHero(2);
+        Assert.Contains("ButtonBuyPack [button] (disabled)", Play.Do("click ButtonUnlockHero", "show NotEnoughCurrency"));
+        Play.Do("click ButtonCloseNotEnough", "click ButtonNextHero", "wait 1", "click ButtonNextHero", "wait 1");
         string panel = Play.Do("click ButtonUnlockHero", "show NotEnoughCurrency");
         Assert.Contains("LabelAmount: \"8000<sprite name=\"Ladybugs\">\"", panel);
         Assert.Contains("LabelPrice: \"60<sprite name=\"Butterflies\">\"", panel);
