@@ -33,9 +33,8 @@ public class Fader : MonoBehaviour
                 image.color = color;
                 image.enabled = true;
 
-                // Estimated time makes the tween ignore the time scale. The coroutine's
-                // WaitForSeconds is scaled, though, so with a paused time scale the hide and
-                // unlock never arrive.
+                // Estimated time makes the tween ignore the time scale, and the coroutine waits in
+                // real time too, so with a paused time scale the hide and unlock still arrive.
                 LeanTween.value(gameObject, ValueTo, 0, 1, duration)
                         .setOnComplete(onComplete)
                         .setEase(ease).setUseEstimatedTime(true);
@@ -58,7 +57,7 @@ public class Fader : MonoBehaviour
         /// </summary>
         private System.Collections.IEnumerator OnCompleteFadeIn(float duration, bool unlockInputOnFinish)
         {
-                yield return new WaitForSeconds(duration);
+                yield return new WaitForSecondsRealtime(duration);
 
                 if (unlockInputOnFinish) {
                         controller.controlEnabled = true;

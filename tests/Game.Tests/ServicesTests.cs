@@ -458,4 +458,15 @@ public class ServicesTests
         Assert.True(shadows.isNightLevel);
         Assert.Equal(shadows.nightColor, shadows.materials[0].GetColor(shadows.colorPropertyName));
     }
+
+    [Fact]
+    public void AFadeWhileTheLevelWaitsForPlayEndsAndGivesTheControlsBack()
+    {
+        Play.ToLevel(1, play: false);
+        Assert.Equal(0f, Time.timeScale);
+        View.FadeIn(0.5f, true, true, null);
+        Play.Do("wait 1");
+        Assert.False(View.fader.image.enabled);
+        Assert.True(Controller.Instance.controlEnabled);
+    }
 }
