@@ -23,7 +23,7 @@ public class MoviePlayer : SingletonMonoPrefab<MoviePlayer>
     private bool inSkipMode = false;
     /// <summary>
     /// Length of the skip window in seconds. It is reset to this value whenever the window times
-    /// out.
+    /// out or the movie ends.
     /// </summary>
     private float skipTimer = 4.5f; 
 
@@ -97,6 +97,10 @@ public class MoviePlayer : SingletonMonoPrefab<MoviePlayer>
         Screen.sleepTimeout = SleepTimeout.SystemSetting;
 
         isMovieRunning = false;
+        // Leaves the skip window so the next movie starts without it.
+        inSkipMode = false;
+        skipTimer = 4.5f;
+        skipGraphic.SetActive(false);
         screenMesh.SetActive(false);
         movieCamera.enabled = false;
         scrMedia.UnLoad();
