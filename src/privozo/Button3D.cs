@@ -20,7 +20,7 @@ namespace privozo {
 		
 		void Update() {
 			foreach (TouchGUI touch in InputGUI.touches) {
-				// A mouse release keeps the Stationary phase, so the button-up is read as well.
+				// A release of the first mouse button is read as well.
 				bool released = touch.phase == TouchPhase.Ended || (Input.touchCount == 0 && Input.GetMouseButtonUp(0));
 				if (released && TouchInsideButtonBounds(touch)) {
 					onButtonRelease.Invoke();

@@ -24,6 +24,8 @@ namespace privozo {
 					result.phase = TouchPhase.Began;
 				} else if (Input.GetMouseButton (aID)) {
 					result.phase = TouchPhase.Moved;
+				} else if (Input.GetMouseButtonUp (aID)) {
+					result.phase = TouchPhase.Ended;
 				}
 			}
 			
