@@ -16,7 +16,13 @@ public class BlurController : MonoBehaviour
 
         void Start()
         {
-                CreateTexture();
+                if (blurredTexture == null)
+                        CreateTexture();
+        }
+
+        void OnDestroy()
+        {
+                Destroy(blurredTexture);
         }
 
         public RenderTexture GetBlurredBackground()

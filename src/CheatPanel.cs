@@ -10,15 +10,17 @@ public class CheatPanel : MonoBehaviour
 	public TextMeshProUGUI adsCountdownText;
 	public TextMeshProUGUI loadedConfig;
 
+	private Coroutine countdown;
+
 	private void OnEnable()
 	{
-		StartCoroutine(EnableAdsDisabledCountdown());
+		countdown = StartCoroutine(EnableAdsDisabledCountdown());
 		loadedConfig.text = SaveManager.Data.lastLoadedGLD;
 	}
 
 	private void OnDisable()
 	{
-		StopCoroutine(EnableAdsDisabledCountdown());
+		StopCoroutine(countdown);
 	}
 
 	IEnumerator EnableAdsDisabledCountdown ()

@@ -22,6 +22,7 @@ public class LightAndFogPresets : MonoBehaviour
     {
         RenderSettings.fog         = isFogEnabled;
         RenderSettings.fogColor    = fogColor;
+        RenderSettings.fogMode     = fogMode;
         RenderSettings.fogStartDistance = fogStart;
         RenderSettings.fogEndDistance   = fogEnd;
     }

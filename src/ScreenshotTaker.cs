@@ -58,8 +58,9 @@ public class ScreenshotTaker : MonoBehaviour {
         // you can change camera and culling mask if needed
 
         int mask = camera.cullingMask;
+        CameraClearFlags clearFlags = camera.clearFlags;
 
-        SaveScreenshotToFile(nameOfScreenShot + "_" + counter + "_" + "All.png");
+        Destroy(SaveScreenshotToFile(nameOfScreenShot + "_" + counter + "_" + "All.png"));
         // Depth-only clear keeps earlier contents, so each layer pass draws over the previous
         // image.
         camera.clearFlags = CameraClearFlags.Depth;
@@ -68,12 +69,12 @@ public class ScreenshotTaker : MonoBehaviour {
             string layer = layers[i];
             // One bit per layer: layer 8 gives a mask of 256, showing only that layer.
             camera.cullingMask = 1 << LayerMask.NameToLayer(layer); // bits shifting
-            SaveScreenshotToFile(nameOfScreenShot + "_" + counter + "_" + layer + ".png");
+            Destroy(SaveScreenshotToFile(nameOfScreenShot + "_" + counter + "_" + layer + ".png"));
         }
 
-        // Restores the mask, but always sets Skybox clear, not the original flags.
+        // Restores the mask and the original clear flags.
         camera.cullingMask = mask;
-        camera.clearFlags = CameraClearFlags.Skybox;
+        camera.clearFlags = clearFlags;
     }
 
     private void Update() {
@@ -84,7 +85,7 @@ public class ScreenshotTaker : MonoBehaviour {
         }
 
         if (Input.GetKeyDown(KeyCode.KeypadEnter)) {
-            SaveScreenshotToFile(nameOfScreenShot + "_" + counter + ".png");
+            Destroy(SaveScreenshotToFile(nameOfScreenShot + "_" + counter + ".png"));
             counter++;
         }
 

@@ -16,6 +16,8 @@ public class SpeedTester : MonoBehaviour {
 
     public Toggle useTestSpeedToggle;
 
+    private UnityAction<bool> onToggle;
+
     void OnEnable() {
 
         value = Constants.ConstantsResource.testSpeed;
@@ -25,7 +27,12 @@ public class SpeedTester : MonoBehaviour {
         text.text = value.ToString();
 
         // The lambda reads the toggle itself, not the bool it is passed.
-        useTestSpeedToggle.onValueChanged.AddListener((bool a) => ToggleValueChanged(useTestSpeedToggle));
+        onToggle = (bool a) => ToggleValueChanged(useTestSpeedToggle);
+        useTestSpeedToggle.onValueChanged.AddListener(onToggle);
+    }
+
+    void OnDisable() {
+        useTestSpeedToggle.onValueChanged.RemoveListener(onToggle);
     }
 
     public void AddAmount() {
