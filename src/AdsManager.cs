@@ -188,10 +188,6 @@ public class AdsManager : PersistentSelfGeneratingSingleton<AdsManager>
 	public void ShowAppshelf()
 	{
 		ShowInterstitial("moreApps");
-		if(adsService!=null)
-			adsService.ShowInterstitial("moreApps");
-		else
-			OperationalManager.Log("Ads Service is null!");
 	}
 
 	public void ShowSessionStartLocation(float maxWaitTime)

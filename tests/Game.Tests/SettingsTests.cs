@@ -101,12 +101,21 @@ public class SettingsTests
     public void MoreGamesLinksAndReplayTutorial()
     {
         Play.ToMap();
-        string output = Play.Do("click ButtonSettings", "click ButtonMoreGames", "wait 3", "click ButtonWebsite", "click ButtonPrivacyPolicy", "click ButtonTermsOfUse");
+        PsdkLocationManager ads = PSDKMgr.Instance.locationManager;
+        // The more-games interstitial, like the others, waits for the starting levels and asks the SDK once.
+        Play.Do("click ButtonSettings", "click ButtonMoreGames", "wait 3");
+        Assert.DoesNotContain("moreApps", ads.shown);
+        SaveManager.Data.lastUnlockedLevel = 4;
+        string output = Play.Do("click ButtonMoreGames", "wait 3", "click ButtonWebsite", "click ButtonPrivacyPolicy", "click ButtonTermsOfUse");
         Assert.Contains("PSDK: showing interstitial moreApps", output);
+        Assert.Single(ads.reported, "moreApps");
         Assert.Contains("OpenURL: https://studio.example/", output);
         Assert.Contains("OpenURL: http://publisher.example/privacy", output);
         Assert.Contains("OpenURL: https://publisher.example/terms_of_use_none_multiview.html", output);
         Assert.Null(Active("ButtonCheats"));
+        AdsManager.Instance.RemoveAdsForever();
+        Play.Do("click ButtonMoreGames", "wait 3");
+        Assert.Single(ads.shown, "moreApps");
 
         Play.Do("click ButtonReplayTutorial", "wait 5");
         Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
