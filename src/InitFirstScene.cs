@@ -107,9 +107,10 @@ public class InitFirstScene : MonoBehaviour
         print("================= PSDKREADYHANDLER");
         PsdkEventSystem.Instance.onPsdkReady -= PsdkReadyHandler;
 
-        // Loads the next scene as soon as the SDK is ready, which sets isPsdkLoaded;
-        // OnButtonAcceptCoppa also loads it when the SDK was already ready.
-        SceneManager.LoadScene(1);
+        // Loads the next scene once the SDK is ready if the age is known; otherwise
+        // OnButtonAcceptCoppa loads it, as isPsdkLoaded is now set.
+        if (TabTaleManager.Instance.GetAge() >= 0)
+            SceneManager.LoadScene(1);
     }
 
 	public void OnButtonAcceptCoppa()

@@ -40,6 +40,20 @@ public class BootTests
     }
 
     [Fact]
+    public void AnSdkReadyBeforeTheAgeIsKnownStillWaitsForTheAgeGate()
+    {
+        Play.Boot();
+        Play.Do("wait 1");
+        PsdkEventSystem.Instance.onPsdkReady();
+        Play.Do("frames 2");
+        Assert.Equal("Init", SceneManager.GetActiveScene().name);
+        Play.Do(AgeUp(9));
+        Play.Do("click ButtonAccept", "frames 2");
+        Assert.Equal(9, SaveManager.Data.age);
+        Assert.Equal("Splash", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
     public void TheConsentPanelShowsForAFormTypeAndHoldsTheSdkUntilAButtonSetsItsConsent()
     {
         Environment.SetEnvironmentVariable("PSDK_CONSENT_FORM", "Gdpr");
