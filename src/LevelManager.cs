@@ -118,6 +118,10 @@ public class LevelManager : SingletonMonoPrefab<LevelManager>
                 {
                     previousLevel.nextLevel = level;
                 }
+                else if (previousEpisode)
+                {
+                    previousEpisode.levels[previousEpisode.levels.Length - 1].nextLevel = level;
+                }
 
                 previousLevel = level;
             }
@@ -125,8 +129,8 @@ public class LevelManager : SingletonMonoPrefab<LevelManager>
             // connecting the dots with the next episodes is handled here
             int episodeIndex = episode.transform.GetSiblingIndex();
             // The last level of each episode points at the first child of the next episode; the
-            // first child there is not passed through the A/B swap above, so it may be the parked
-            // original rather than the variant.
+            // first child there is not yet passed through the A/B swap above, so the link is set
+            // again to the level that takes its place once the next episode is processed.
             if (episodeIndex < episodes.Length - 1)
             {
                 episode.levels[episode.levels.Length - 1].nextLevel =

@@ -1,6 +1,6 @@
 // The level catalogue (Resources "LevelManager"): the gameplay tutorial, two episodes of ten levels, an infinite level
-// per episode, the VIP levels and the A/B variant of Episode_1/Level_03. The object names are the keys of missionData
-// in the config.
+// per episode, the VIP levels and the A/B variants of Episode_1/Level_03 and Episode_2/Level_01. The object names are
+// the keys of missionData in the config.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -36,7 +36,11 @@ public static partial class Start
 
             MissionHandler variant = Level<CollectLadyBugs>(manager.gameObject, "Level_03_B", Characters.Ladybug, "Ep1_Narrative", vip1);
             variant.abTestIndex = 1;
-            B.Set(manager, "ABTestLevelPairs", new List<MissionHandler> { variant });
+            manager.parentForEpisodes.transform.Find("Episode_2/Level_01").GetComponent<MissionHandler>().abTestIndex = 2;
+            MissionHandler variant2 = Level<CollectLadyBugs>(manager.gameObject, "Level_01_B", Characters.CatNoir, "Ep2_Narrative", vip2);
+            variant2.abTestIndex = 2;
+            variant2.scene.name = NightLevelSceneName;
+            B.Set(manager, "ABTestLevelPairs", new List<MissionHandler> { variant, variant2 });
 
             Level<InfiniteLevel>(manager.parentForInfiniteLevels, "Infinite_1", Characters.All, "Ep1_Narrative", vip1).goals = new[] { 1000, 2000, 3000 };
             Level<InfiniteLevel>(manager.parentForInfiniteLevels, "Infinite_2", Characters.All, "Ep2_Narrative", vip2).goals = new[] { 1000, 2000, 3000 };

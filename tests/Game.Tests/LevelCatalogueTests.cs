@@ -54,5 +54,9 @@ public class LevelCatalogueTests
         Assert.Same(ep1[3], variant.nextLevel);
         Assert.Same(manager.transform, manager.transform.Find("Level_03").parent);
         Assert.Equal(new[] { 40, 80, 120 }, ep1[1].goals);
+        // The next episode's first level swapped too: the previous episode's last level leads to the variant.
+        MissionHandler first = manager.episodes[1].levels[0];
+        Assert.Equal("Level_01_B", first.name);
+        Assert.Same(first, ep1[10].nextLevel);
     }
 }
