@@ -182,13 +182,14 @@ public class Loc : SingletonMonoPersistent<Loc> {
 
 					string textID = headerValues[0].Trim();
 	
-					// The first of several duplicate IDs wins.
+					// The first of several duplicate IDs wins; a duplicate's text still fills its
+					// row, so the indexes stay in line with the rows.
 					if (stringIDToInt.ContainsKey(textID)) {
                         Debug.LogError("key " + textID + " already present");
 					} else {
 						stringIDToInt.Add(textID, index);
-						dictionaryTmp.Add(translation);
 					}
+					dictionaryTmp.Add(translation);
 
 					index++;
 

@@ -128,9 +128,16 @@ public class SaveManager
 			//This is a first time deploy case. The player has no data.
 			return new SaveData();
 		}
-        // Malformed JSON makes this throw. A literal "null" document yields null and falls back to
-        // a fresh save.
-        SaveData data2 = JsonConvert.DeserializeObject<SaveData>(fileString);
+        // Malformed JSON, like a literal "null" document, falls back to a fresh save.
+        SaveData data2 = null;
+        try
+        {
+            data2 = JsonConvert.DeserializeObject<SaveData>(fileString);
+        }
+        catch (JsonException e)
+        {
+            Debug.LogError("Unreadable save, starting a fresh one: " + e.Message);
+        }
 
         return data2 ?? new SaveData();
     }

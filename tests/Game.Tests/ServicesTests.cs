@@ -226,6 +226,19 @@ public class ServicesTests
         Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
     }
 
+    [Fact]
+    public void AnUnreadableSaveGivesAFreshGame()
+    {
+        Play.Boot();
+        Play.Do("wait 1");
+        PlayerPrefs.SetString("GameSave", "{\"sessionCount\": 5, \"age\":");
+        Play.Do("quit");
+        Play.Boot(keepData: true);
+        Play.Do("wait 1");
+        Assert.Equal(1, SaveManager.Data.sessionCount);
+        Assert.Contains("ButtonAccept", Play.Do("show CoppaMenu"));
+    }
+
     // Job 67
     [Fact]
     public void TheHudsCurrencyLabelFollowsEveryChange()
@@ -258,6 +271,11 @@ public class ServicesTests
         Assert.Equal("Gratis", text.text);
         Assert.Equal("es_ES", SaveManager.Data.language);
         Assert.Equal("NO_SUCH_KEY", Loc.Get("NO_SUCH_KEY"));
+        // A table whose second row is repeated keeps each later ID on its own text.
+        string[] rows = Loc.Instance.LanguageData.text.Split('\n');
+        Loc.Instance.LanguageData = new TextAsset(string.Join("\n", rows.Take(2).Concat(rows.Skip(1))));
+        Loc.Instance.CurrentLanguage = "English";
+        Assert.Equal("Free", Loc.Get("FREE"));
 
         string lang = Environment.GetEnvironmentVariable("LANG");
         try
