@@ -182,7 +182,11 @@ public class AssetManager : SingletonMonoPersistent<AssetManager>
 
 	void InitializeSourceURL()
 	{
-		AssetBundleManager.SetSourceAssetBundleURL("jar:file://" + Application.dataPath + "!/assets/" + "AssetBundles");
+		string url = "file://" + Application.streamingAssetsPath + "/" + "AssetBundles";
+#if UNITY_ANDROID
+		url = "jar:file://" + Application.dataPath + "!/assets/" + "AssetBundles";
+#endif
+		AssetBundleManager.SetSourceAssetBundleURL(url);
 
 	}
 
@@ -196,12 +200,12 @@ public class AssetManager : SingletonMonoPersistent<AssetManager>
 		OperationalManager.Log("caching assetbundle: " + assetBundleName, true, debugOptions);
 		string error;
 		//load assetBundle
-		var bundle = AssetBundleManager.GetLoadedAssetBundle(assetBundleName, out error).m_AssetBundle;
+		var bundle = AssetBundleManager.GetLoadedAssetBundle(assetBundleName, out error);
 		
 		//load assets from cache
-		var tex = bundle.LoadAllAssets<Texture2D>();
+		var tex = bundle != null ? bundle.m_AssetBundle.LoadAllAssets<Texture2D>() : null;
 
-		if (error != null)
+		if (error != null || bundle == null)
 		{
 			OperationalManager.Log("Error caching assets in assetbundle: " + assetBundleName + "; err: " + error, true, debugOptions);
 			return false;
@@ -328,10 +332,10 @@ public class AssetManager : SingletonMonoPersistent<AssetManager>
 	{
 		string error;
 		//load assetBundle
-		var bundle = AssetBundleManager.GetLoadedAssetBundle(assetBundleName, out error).m_AssetBundle;
+		var bundle = AssetBundleManager.GetLoadedAssetBundle(assetBundleName, out error);
 		
 		//load assets
-		var tex = bundle.LoadAllAssets();
+		var tex = bundle != null ? bundle.m_AssetBundle.LoadAllAssets() : null;
 		
 		if (error != null)
 		{
@@ -343,9 +347,10 @@ public class AssetManager : SingletonMonoPersistent<AssetManager>
 	{
 		string error;
 		//load assetBundle  
-		var bundle = AssetBundleManager.GetLoadedAssetBundle(assetBundleName, out error).m_AssetBundle;
+		var bundle = AssetBundleManager.GetLoadedAssetBundle(assetBundleName, out error);
 
-		bundle.Unload(true);
+		if (bundle != null)
+			bundle.m_AssetBundle.Unload(true);
 		
 		if (error != null)
 		{
@@ -364,8 +369,8 @@ public class AssetManager : SingletonMonoPersistent<AssetManager>
 	public T RetrieveAsset<T>(string assetBundleName, string assetName) where T : UnityEngine.Object
 	{
 		string error;
-		var bundle = AssetBundleManager.GetLoadedAssetBundle(assetBundleName, out error).m_AssetBundle;
-		var asset = bundle.LoadAsset(assetName) as T;
+		var bundle = AssetBundleManager.GetLoadedAssetBundle(assetBundleName, out error);
+		var asset = bundle != null ? bundle.m_AssetBundle.LoadAsset(assetName) as T : null;
 
 		if (error != null)
 		{

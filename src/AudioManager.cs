@@ -39,9 +39,9 @@ public class AudioManager : SingletonMonoPrefab<AudioManager>
         // Either the fixed cap of 0.3 or 0, depending on the stored music setting.
         get { return musicOn ? maxMusicVolume : 0; }
         // Only exactly 1 turns music on; any other value, 0.5 included, turns it off. The source
-        // volume is not touched during a crossfade, because the fade coroutine sets it every
-        // frame.
-        set { musicOn = value == 1 ? true : false; if (!musicFader.IsCrossfading) musicFader.currentSource.volume = value; }
+        // takes the capped volume the getter reports, except during a crossfade, because the fade
+        // coroutine sets it every frame.
+        set { musicOn = value == 1 ? true : false; if (!musicFader.IsCrossfading) musicFader.currentSource.volume = MusicVolume; }
     }
 
 
@@ -180,7 +180,7 @@ public class AudioManager : SingletonMonoPrefab<AudioManager>
 
     /// <summary>
     /// Returns null when the recycler gives no object. The object goes back to the pool after the
-    /// clip's length in seconds.
+    /// clip's length in seconds at the given pitch.
     /// </summary>
     AudioSource PlayClipFromPrefabedSource(GameObject aPrefab, AudioClip aClip, Vector3 position, float aPitch)
     {
@@ -195,7 +195,7 @@ public class AudioManager : SingletonMonoPrefab<AudioManager>
             aSource.PlayOneShot(aClip);
 
 
-            objRecycler.Recycle(aSource.gameObject, aClip.length);
+            objRecycler.Recycle(aSource.gameObject, aClip.length / aPitch);
 
             return aSource;
         }

@@ -10,8 +10,8 @@ public abstract class CustomSingleton<T> : MonoBehaviour where T : CustomSinglet
         get {
             if (instance == null) {
                 // Resources.Load uses the full type name, so the prefab path must match it.
+                // Instantiate runs Awake, which sets the instance and calls OnCreation.
                 instance = ((GameObject)Instantiate(Resources.Load(typeof(T).ToString()))).GetComponent<T>();
-                instance.OnCreation();
                 DontDestroyOnLoad(instance);
             }
             return instance;

@@ -237,7 +237,9 @@ public class FacebookManager : PersistentSelfGeneratingSingleton<FacebookManager
             {
                 if (string.IsNullOrEmpty(profilePicCall.error))
                 {
-                    if (profilePicCall.texture == null)
+                    // Each read of texture makes a new texture, so it is read once.
+                    Texture2D picture = profilePicCall.texture;
+                    if (picture == null)
                     {
                         OperationalManager.Log("Downloaded picture failed: ", false, debugOptions);
                         if (onFail != null)
@@ -245,9 +247,9 @@ public class FacebookManager : PersistentSelfGeneratingSingleton<FacebookManager
                     }
                     else
                     {
-                        OperationalManager.Log("Downloaded picture sucksesfully: " + profilePicCall.texture, false, debugOptions);
+                        OperationalManager.Log("Downloaded picture sucksesfully: " + picture, false, debugOptions);
                         if (onTextureDownloaded != null)
-                            onTextureDownloaded(profilePicCall.texture);
+                            onTextureDownloaded(picture);
                     }
                 }
                 else

@@ -27,9 +27,8 @@ public class OperationalManager : UnitySingleton<OperationalManager>
         // so logging needs the singleton to exist.
         if(Instance.logMode == LogModeType.Off || options.logMode == LogModeType.Off)
             return;
-        // Manager in Critical mode drops every message, even critical ones; options in Critical
-        // mode keep only messages flagged isCritical.
-        if((Instance.logMode == LogModeType.Critical) || (options.logMode == LogModeType.Critical && !isCritical))
+        // Manager or options in Critical mode keep only messages flagged isCritical.
+        if((Instance.logMode == LogModeType.Critical || options.logMode == LogModeType.Critical) && !isCritical)
             return;
 
         // Builds a rich-text colour tag from the RGBA hex string, e.g. "<color=#902CC4FF>" for the

@@ -18,6 +18,7 @@ public class PersistentData : SingletonMonoPrefab<PersistentData> {
         }
         set {
             Instance.currentLevelInfo = value;
+            Instance.isBossMission = value is BossMission;
         }
     }
 
@@ -105,7 +106,7 @@ public class PersistentData : SingletonMonoPrefab<PersistentData> {
             nameToTrack.Add(i.name, i.gameObject);
         }
 
-        // Boss status is fixed once at creation; assigning CurrentLevel later does not update it.
+        // Boss status is set here at creation and again each time CurrentLevel is assigned.
         if (currentLevelInfo is BossMission) {
             isBossMission = true;
         }

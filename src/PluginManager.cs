@@ -54,9 +54,10 @@ public static class PluginManager
 /// </summary>
 public class RealServices : IPluginServices
 {
-    private IPsdkBanners bannerServices { get { return PSDKMgr.Instance.GetBannersService(); } }
+    private IPsdkBanners bannerServices { get { return PSDKMgr.Instance != null ? PSDKMgr.Instance.GetBannersService() : null; } }
     /// <summary>
-    /// Reports false while the banner service is unavailable rather than throwing.
+    /// Reports false while the SDK manager or its banner service is unavailable rather than
+    /// throwing.
     /// </summary>
     public bool AreBannersActivatedFromDashboard { get { return bannerServices != null ? bannerServices.IsActive() : false; } }
 

@@ -10,7 +10,10 @@ public class SingletonFromGameManager<T> : MonoBehaviour where T : SingletonFrom
         get {
             if (instance == null) {
                 instance = FindObjectOfType<T>();
-                if (instance == null) {
+                // A scene object read before its own Awake gets OnCreation here; Awake then skips it.
+                if (instance != null) {
+                    instance.OnCreation();
+                } else {
                     OperationalManager om = UnitySingleton<OperationalManager>.Instance;
                     instance = om.gameObject.GetComponentInChildren<T>();
                     if (instance == null) {

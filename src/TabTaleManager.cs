@@ -566,9 +566,8 @@ public class TabTaleManager : PersistentSelfGeneratingSingleton<TabTaleManager>,
         else
         {
             Debug.Log("[TabTaleManager]failed sending game start engagement. Trying again in 1 second. Number of tries left: " + engagementAttempts  );
-            // The retry coroutine is given a fixed 10 s timeout instead of this call's timeOut,
-            // and it waits 1 s between tries.
-            StartCoroutine(ReattemptEngage(defaultGld, 10f));
+            // The retry coroutine is given this call's timeOut, and it waits 1 s between tries.
+            StartCoroutine(ReattemptEngage(defaultGld, timeOut));
         }
     }
 

@@ -21,8 +21,10 @@ public class UnitySingleton<T> : MonoBehaviour where T : UnitySingleton<T> {
                         var script = go.AddComponent<T>();
                         instance = script;
                     }
-                    // A scene object found by search does not get OnCreation here; its own Awake
-                    // handles that.
+                    // Instantiate and AddComponent run Awake, which has already called OnCreation.
+                } else {
+                    // A scene object read before its own Awake gets OnCreation here; Awake then
+                    // skips it.
                     instance.OnCreation();
                 }
                 // Runs on whatever was found or made.
