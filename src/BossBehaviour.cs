@@ -283,7 +283,7 @@ public class BossBehaviour : MonoBehaviour {
 			
 			this.currentLane += this.newDirection;
 
-			LeanTween.moveLocalX(modelHolder, currentLane*0, laneChangeDuration).setEase(laneChangeEase).setOnComplete(SpawnObstacle);
+			LeanTween.moveLocalX(modelHolder, currentLane*laneWidth, laneChangeDuration).setEase(laneChangeEase).setOnComplete(SpawnObstacle);
         }
 		else {
 			StartCoroutine(ChangeLaneCoroutuine());

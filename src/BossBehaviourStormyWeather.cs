@@ -16,6 +16,7 @@ public class BossBehaviourStormyWeather : BossBehaviour
         base.CollideWith(other);
         weatherChanger.StartSunnyWeather();
         // The lightning stays on 0.75 s plus lightningDuration, 1.9 s by default, after the hit.
+        lightningEffect.SetActive(true);
         Timer.CreateAndStartTimer(0.75f, () => {
             StartCoroutine(StopLightningDelayed());
         });

@@ -223,6 +223,10 @@ public class BossProjectileBehaviour : MonoBehaviour
         {
             rotatorScript.axis = initialRotatorSpeed * speedMultiplierForRotator; 
         }
+        else if (rotatorScript != null)
+        {
+            rotatorScript.axis = initialRotatorSpeed;
+        }
     }
 
     IEnumerator Pop()

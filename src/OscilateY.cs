@@ -29,7 +29,7 @@ public class OscilateY : MonoBehaviour {
         if(canOscilate)
         {
             elapsedTimeWhileActive += Time.deltaTime;
-            transform.localPosition = new Vector3(transform.localPosition.x, initialY + Mathf.Sin((elapsedTimeWhileActive + randomOffset) * Speed), transform.localPosition.z);
+            transform.localPosition = new Vector3(transform.localPosition.x, initialY + Mathf.Sin((elapsedTimeWhileActive + randomOffset) * Speed) * Amplitude, transform.localPosition.z);
 
         }
         if(elapsedTimeWhileActive > float.MaxValue)

@@ -63,6 +63,25 @@ public class BossTests
     }
 
     [Fact]
+    public void TheStormyBossHopsToTheLaneItThrowsInAndItsLastHitFlashesLightning()
+    {
+        MissionHandler level = Play.ToLevel(10);
+        BossBehaviourStormyWeather boss = Object.FindObjectOfType<BossBehaviourStormyWeather>();
+        Transform model = boss.modelHolder.transform;
+        bool first = true;
+        for (int i = 0; i < 300 && level.currentProgress < 5; i++)
+        {
+            float at = model.localPosition.x;
+            int? lane = TapBubble();
+            if (lane == null) Play.Do("wait 0.1");
+            else if (first) { Assert.Equal(lane.Value * 13f, at, 1); first = false; }
+        }
+        Assert.True(boss.lightningEffect.activeSelf);
+        Play.Do("wait 2.5");
+        Assert.False(boss.lightningEffect.activeSelf);
+    }
+
+    [Fact]
     public void AnUntappedBubbleRollingDownTheRunnersLaneCrashesHimBeforeAnyHit()
     {
         MissionHandler level = Play.ToLevel(10);
