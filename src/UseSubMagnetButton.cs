@@ -187,9 +187,9 @@ public class UseSubMagnetButton : MonoBehaviour
 
 		TimeSpan span = endDateTime - currentTime;
 
-		// When hours, minutes and seconds are all zero, the refill UI shows, the timer stops and
-		// null is returned as the label.
-		if (span.Minutes == 0 && span.Hours == 0 && span.Seconds == 0)
+		// Once the reset time has come, the refill UI shows, the timer stops and null is returned
+		// as the label.
+		if (span <= TimeSpan.Zero)
 		{
 			MidRunRefill();
 			return null;

@@ -151,4 +151,20 @@ public class BossTests
         Assert.Matches("LabelRefillTime: \"\\d+h \\d+m\"", refill);
         Assert.DoesNotContain("ButtonUseSubMagnet", refill);
     }
+
+    [Fact]
+    public void ASubscriberWhoseMagnetsResetTimeHasPassedSeesThemReadyOnceUsedUp()
+    {
+        // Subscribed on the map, with the last daily check-in a day ago.
+        Play.ToLevel(1, l =>
+        {
+            PsdkBilling.SetPaidForTests(true);
+            Constants.Instance.BuySubscription(null);
+            SaveManager.Data.dailyReward.lastCheckin = TimeKeeper.Instance.GetLegitServerNowTime().AddDays(-1).ToString();
+        });
+        string magnets = Play.Do("wait 10", "click ButtonUseSubMagnet", "click ButtonUseSubMagnet", "click ButtonUseSubMagnet", "frames 2", "show SubscriptionMagnets");
+        Assert.Equal(0, SaveManager.Data.subscriptionMagnetsCount);
+        Assert.Contains("MagnetsReady", magnets);
+        Assert.DoesNotContain("LabelRefillTime", magnets);
+    }
 }
