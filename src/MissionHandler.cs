@@ -295,8 +295,7 @@ public abstract class MissionHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Stars come from an exact match with a goal, so progress that passes a goal without equalling
-    /// it gives 0. InfiniteLevel returns -1.
+    /// Stars come from the highest goal that progress has reached. InfiniteLevel returns -1.
     /// </summary>
     public virtual int StarsAquired
     {
@@ -307,9 +306,9 @@ public abstract class MissionHandler : MonoBehaviour
                 return -1;
             }
             
-            for (int i = 0; i < 3; i++)
+            for (int i = 2; i >= 0; i--)
             {
-                if (GetGoal(i) == currentProgress)
+                if (currentProgress >= GetGoal(i))
                 {
                     return i + 1;
                 }

@@ -190,6 +190,21 @@ public class RunEndTests
         Assert.Equal(2, SaveManager.Data.GetStarsForLevel(level));
     }
 
+    [Fact] // jobs 53, 61
+    public void ADoubledPickupThatStepsOverAGoalStillGivesItsStar()
+    {
+        // Subscribed on the map, for the magnet charge that brings a multiplier.
+        MissionHandler level = Play.ToLevel(1, l => { PsdkBilling.SetPaidForTests(true); Constants.Instance.BuySubscription(null); });
+        Play.Do("wait 10");
+        // The ladybugs through the handler that a coin's pickup calls: an odd count, then doubled past the first goal.
+        Coin coin = UnityEngine.Object.FindObjectOfType<Coin>();
+        if (level.currentProgress % 2 == 0) GameController.Instance.OnCoinPickup(coin);
+        Play.Do("click ButtonUseSubMagnet", "frames 2");
+        while (level.currentProgress < level.goals[0]) GameController.Instance.OnCoinPickup(coin);
+        Assert.Equal(level.goals[0] + 1, level.currentProgress);
+        Assert.Equal(1, SaveManager.Data.GetStarsForLevel(level));
+    }
+
     [Fact] // job 57
     public void TheThirdGoalWinsAndAnAdDoublesTheRunsLadybugs()
     {
