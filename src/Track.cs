@@ -281,7 +281,7 @@ public class Track : MonoBehaviour
 					{
 						// When mirrored, the coin line computes its positions with the other
 						// refraction and then restores its own setting, so the prefab keeps its
-						// original value.
+						// original value. A line with no other refraction keeps its own positions.
 						if (clc.OtherRefraction != CoinLineComputer.CoinLineRefraction.None)
 						{
 							CoinLineComputer.CoinLineRefraction tempValue = clc.OtherRefraction;
@@ -290,6 +290,8 @@ public class Track : MonoBehaviour
 							clc.cachedPositions = clc.GetPositions();
 							clc.coinLineRefraction = tempValueCurrent;
 						}
+						else
+							clc.cachedPositions = clc.GetPositions();
 					}
 					else
 						clc.cachedPositions = clc.GetPositions();

@@ -139,7 +139,6 @@ public static partial class Start
         line.length = length;
         line.height = height;
         line.coinSpacing = 6.5f;
-        line.cachedPositions = line.GetPositions(); // as the editor caches them in the prefab (a mirrored map keeps them)
         return line.gameObject;
     }
 
