@@ -32,11 +32,10 @@ public class BezierCurve : MonoBehaviour
             newP[i] = Vector3.Lerp(points[i].position, points[i + 1].position, aT);
         }
 
-        // Runs more passes than needed; once newP[0] has converged the extra passes leave it
-        // unchanged, since only indices below Length - 1 are rewritten.
-        for (int j = newP.Length; j >= 0; j--)
+        // Each pass reduces the points still in use by one, until newP[0] alone is left.
+        for (int j = newP.Length - 1; j > 0; j--)
         {
-            for (int i = 0; i < newP.Length - 1; i++)
+            for (int i = 0; i < j; i++)
             {
                 newP[i] = Vector3.Lerp(newP[i], newP[i + 1], aT);
             }

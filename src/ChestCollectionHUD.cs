@@ -63,8 +63,8 @@ public class ChestCollectionHUD : MonoBehaviour
 
         private void PopulateChestList()
         { 
-                // Only 4 chest slots exist; with more, nothing is filled in but the slide still
-                // plays.
+                // Only 4 chest slots exist; with more, nothing is filled in or popped but the slide
+                // still plays.
                 if (SaveManager.Data.chestData.availableChests.Count > 4) {
                         Debug.Log("User has more than 4 chests. Not cool.");
                         return;
@@ -120,7 +120,8 @@ public class ChestCollectionHUD : MonoBehaviour
         /// </summary>
         void IntroTransitionCompleted()
         {
-                PopNewChest();
+                if (SaveManager.Data.chestData.availableChests.Count <= 4)
+                        PopNewChest();
                 HideChest();
         }
 

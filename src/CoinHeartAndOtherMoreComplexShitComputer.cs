@@ -76,13 +76,13 @@ public class CoinHeartAndOtherMoreComplexShitComputer : CoinShapeComputer
                     total_ += x;
                 }
                 retVal = new Vector3[total_ * 8 + 1];
-                for (int i = -shapeSize+1; i < shapeSize; i++)
+                for (int i = -shapeSize; i <= shapeSize; i++)
                 {                    
-                    for (int j = -shapeSize+1; j < shapeSize; j++)
+                    for (int j = -shapeSize; j <= shapeSize; j++)
                     {
-                        // Index uses a row stride of shapeSize * 2, while the grid is (2 *
-                        // shapeSize - 1) wide and tall.
-                        retVal[((i + shapeSize - 1) * shapeSize * 2) + (j + shapeSize - 1)] = new Vector3(coinSpacing * i, coinSpacing * j,0);
+                        // The grid is (2 * shapeSize + 1) wide and tall, (2 * shapeSize + 1)
+                        // squared = total_ * 8 + 1 coins, as many as the concentric circle.
+                        retVal[((i + shapeSize) * (shapeSize * 2 + 1)) + (j + shapeSize)] = new Vector3(coinSpacing * i, coinSpacing * j,0);
                     }
                 }
                 break;

@@ -14,7 +14,8 @@ public class CoinRotator : MonoBehaviour
     void OnBecameVisible()
     {
         // The start angle comes from the z position, so neighbouring coins spin out of step.
-        m_trans.eulerAngles = new Vector3(0, 0, m_trans.position.z * 1.15f);
+        finalRotation = new Vector3(0, 0, m_trans.position.z * 1.15f);
+        m_trans.eulerAngles = finalRotation;
         isVisible = true;
     }
 
@@ -30,6 +31,9 @@ public class CoinRotator : MonoBehaviour
             return;
         }
 
-        m_trans.eulerAngles += rotation * Time.deltaTime;
+        // The angles are kept here, since the engine reads them back normalised (X within
+        // -90..90), which would undo a spin past 90 degrees.
+        finalRotation += rotation * Time.deltaTime;
+        m_trans.eulerAngles = finalRotation;
     }
 }

@@ -694,7 +694,8 @@ public class GameController : SingletonMono<GameController>
                 model.SetPlayerPaused(false);
                 model.PlayGameMusic();
 
-                StartCoroutine(SlowMo(1f));
+                if (!isWaitingForGesture)
+                    StartCoroutine(SlowMo(1f));
             },
             secondsLapsed =>
             {

@@ -563,12 +563,12 @@ public class GameModel : MonoBehaviour
 
 	private IEnumerator CRSlowDownTime()
 	{
-		while (TimeManager.CustomTimeScale > 0f)
+		while (TimeManager.CustomTimeScale > 0.0001f)
 		{
 			// Each step removes a quarter-ish of the current scale (divides by 4.2), so it decays
 			// geometrically: 1 → 0.762 → 0.580 → 0.442... It never reaches zero by subtraction
-			// alone; the loop ends only once float underflow makes it 0, and the final assignment
-			// pins it at exactly 0.
+			// alone; the loop ends once the scale is below 0.0001, and the final assignment pins
+			// it at exactly 0.
 			TimeManager.CustomTimeScale = TimeManager.CustomTimeScale - TimeManager.CustomTimeScale / 4.2f;
 			// Realtime wait so the decay keeps running while the scaled clock it is slowing down
 			// approaches zero.

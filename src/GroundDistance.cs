@@ -12,7 +12,7 @@ public class GroundDistance : MonoBehaviour
 		down = transform.TransformDirection(Vector3.down);
 
 		// Casts at most 30 units onto Ground. On a miss, distance and yPos keep their last values.
-		if (Physics.Raycast(transform.localPosition, down, out hitInfo,30f,(1 << LayerMask.NameToLayer("Ground")))) 
+		if (Physics.Raycast(transform.position, down, out hitInfo,30f,(1 << LayerMask.NameToLayer("Ground")))) 
 		{
 			distance = hitInfo.distance;
 			yPos = hitInfo.point.y;

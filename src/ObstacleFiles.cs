@@ -26,15 +26,19 @@ public class ItemPickUpTextIndicator : MonoBehaviour
     private RectTransform rectTransform;
     [SerializeField] private float tweenTime;
     [SerializeField] private float yOffset;
+    private float startY;
 
     private void Awake()
     {
         rectTransform = GetComponent<RectTransform>();
+        startY = rectTransform.localPosition.y;
     }
 
     private void OnEnable()
     {
-        LeanTween.moveLocalY(gameObject, rectTransform.localPosition.y + yOffset, tweenTime).setEase(LeanTweenType.easeOutExpo);
+        // Each showing starts from the first position, not from where the last one ended.
+        rectTransform.localPosition = new Vector3(rectTransform.localPosition.x, startY, rectTransform.localPosition.z);
+        LeanTween.moveLocalY(gameObject, startY + yOffset, tweenTime).setEase(LeanTweenType.easeOutExpo);
     }
 
     private void OnDisable()

@@ -94,7 +94,8 @@ public class PowerupController : MonoBehaviour
 
     public void DeactivateCurrentPowerups()
     {
-        for (int i = 0; i < currentPowerups.Count; i++)
+        // Backwards, since each StopPowerup removes its powerup from the list.
+        for (int i = currentPowerups.Count - 1; i >= 0; i--)
         {
             currentPowerups[i].StopPowerup();
         }
@@ -154,7 +155,8 @@ public class PowerupController : MonoBehaviour
 
     void Update()
     {
-        for (int i = 0; i < currentPowerups.Count; ++i)
+        // Backwards, so a powerup that expires and leaves the list does not skip the next one.
+        for (int i = currentPowerups.Count - 1; i >= 0; --i)
         {
             if (currentPowerups[i] != null)
             {

@@ -23,9 +23,8 @@ public class RotatingWheels : MonoBehaviour
     {
         newPosition = transform.position;
         difference = newPosition - oldPosition;
-        // The axis deltas are summed before taking Abs, so opposite movements cancel. Movement of
-        // +1 on x and -1 on z gives no spin.
-        sum = -1f * Mathf.Abs(difference.x + difference.y + difference.z);
+        // The distance moved, whatever its direction.
+        sum = -1f * difference.magnitude;
         transform.Rotate(rotationSpeed * rotationVector * sum, Space.Self);
         oldPosition = newPosition;
     }

@@ -10,7 +10,8 @@ public class RunStateScript : StateMachineBehaviour
     // OnStateUpdate is called on each Update frame between OnStateEnter and OnStateExit callbacks
     override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        if (animator.GetBool("GameFinished") && PersistentData.IsCurrentLevelBossMission)
+        // Once the fade has begun it is left to run, since a new CrossFade would restart it.
+        if (animator.GetBool("GameFinished") && PersistentData.IsCurrentLevelBossMission && !animator.IsInTransition(layerIndex))
         {
 
             if(animator.GetBool("NoSkid"))

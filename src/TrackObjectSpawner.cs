@@ -41,9 +41,10 @@ public abstract class TrackObjectSpawner : MonoBehaviour
     {
         if (transform.childCount > 0)
         {
-            foreach (Transform t in transform)
+            // Backwards by index, since recycling a child moves it out of this transform.
+            for (int i = transform.childCount - 1; i >= 0; i--)
             {
-                MainObjRecycler.DestroyObj(t.gameObject);
+                MainObjRecycler.DestroyObj(transform.GetChild(i).gameObject);
             }
         }
 

@@ -27,7 +27,7 @@ public class YoyoBehaviour : MonoBehaviour {
 
     private void OnDisable()
     {
-        StopCoroutine(ShootProjectile());
+        StopAllCoroutines();
     }
 
     private IEnumerator ShootProjectile()

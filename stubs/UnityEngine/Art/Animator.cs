@@ -105,6 +105,8 @@ namespace UnityEngine
         {
             GoTo(stateNameHash, null, normalizedTime);
         }
+        /// <summary>Never: a cross-fade goes to its state at once (no blending here).</summary>
+        public bool IsInTransition(int layerIndex) { return false; }
         /// <summary>Goes to the state at once (no blending here).</summary>
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
         {
