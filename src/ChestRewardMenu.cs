@@ -479,8 +479,8 @@ public class ChestRewardMenu : MonoBehaviour
             }
             else
             {
-                // The opening duration depends on lastGivenSticker, not on the chest type.
-                int timeToOpenChest = SaveManager.Data.lastGivenSticker > 2 ? Constants.Config.chestData.normalChestSecondsToOpen : Constants.Config.chestData.specialChestSecondsToOpen;
+                // The opening duration follows the type of the chest being opened.
+                int timeToOpenChest = chests[0].chestType == ChestType.Normal.ToString() ? Constants.Config.chestData.normalChestSecondsToOpen : Constants.Config.chestData.specialChestSecondsToOpen;
 
                 secondsUntilChestOpen = TimeKeeper.Instance.SecondsRemaining(openingStartTime, timeToOpenChest);
                 if (secondsUntilChestOpen > 0)

@@ -65,11 +65,10 @@ public class MapPanel : MonoBehaviour
             {
                 string aStartTime = SaveManager.Data.chestData.timeChestStartedOpening;
 
-                // Players with more than two stickers get the normal chest timer; others get the
-                // special one.
+                // A normal chest gets the normal chest timer; others get the special one.
                 secondsUntilChestOpen = PersistentSelfGeneratingSingleton<TimeKeeper>.Instance.SecondsRemaining
                 (aStartTime,
-                    SaveManager.Data.lastGivenSticker > 2
+                    SaveManager.Data.chestData.availableChests[0].chestType == ChestType.Normal.ToString()
                         ? Constants.Config.chestData.normalChestSecondsToOpen
                         : Constants.Config.chestData.specialChestSecondsToOpen);
 

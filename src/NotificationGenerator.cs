@@ -26,11 +26,11 @@ public class NotificationGenerator : MonoBehaviour
 			}
 			
 			var timeChestStarted = SaveManager.Data.chestData.timeChestStartedOpening;
-			if (!String.IsNullOrEmpty(timeChestStarted))
+			if (!String.IsNullOrEmpty(timeChestStarted) && SaveManager.Data.chestData.availableChests.Count > 0)
 			{
 				int timeRemainingChest = TimeKeeper.Instance.SecondsRemaining(
 					timeChestStarted,
-					SaveManager.Data.lastGivenSticker > 2 ? Constants.Config.chestData.normalChestSecondsToOpen : Constants.Config.chestData.specialChestSecondsToOpen
+					SaveManager.Data.chestData.availableChests[0].chestType == ChestType.Normal.ToString() ? Constants.Config.chestData.normalChestSecondsToOpen : Constants.Config.chestData.specialChestSecondsToOpen
 				);
 				if (timeRemainingChest > 0)
 				{

@@ -49,31 +49,32 @@ public class ChestTests
 
         // No chest: "Get chests" goes to the shop's chest tab, where three are bought.
         Play.Do("click ButtonBuyChests", "wait 1");
-        SaveManager.Data.economy.Set(Currency.Butterflies, 70);
+        SaveManager.Data.economy.Set(Currency.Butterflies, 65);
         PanelShopItem normal = Object.FindObjectsOfType<PanelShopItem>().First(i => i.configInfo.itemID == "ChestNormal");
         for (int i = 0; i < 3; i++) normal.buttonBuy.onClick.Invoke();
-        Assert.Equal(10, Money(Currency.Butterflies));
+        Assert.Equal(5, Money(Currency.Butterflies));
         Play.Do("click ButtonCloseShop", "click ButtonChests", "wait 1");
         Assert.Equal("3", Label("LabelAvailableChests"));
 
         Play.Do("wait 1", "click ButtonStartOpeningChest");
         Assert.Equal(clock.at.ToString(), (string)Saved()["chestData"]["timeChestStartedOpening"]);
-        Assert.Equal("20:00", Label("LabelTimeRemaining"));
+        // A normal chest takes the normal chest's time, whatever the stickers given so far.
+        Assert.Equal("10:00", Label("LabelTimeRemaining"));
         clock.at = clock.at.AddSeconds(200);
         string menu = Play.Do("wait 1", "show Chests");
-        Assert.Contains("LabelTimeRemaining: \"16:40\"", menu);
-        Assert.Contains("17<sprite name=\"Butterflies\">", menu);
+        Assert.Contains("LabelTimeRemaining: \"06:40\"", menu);
+        Assert.Contains("for 7<sprite name=\"Butterflies\">", menu);
 
-        // Ten butterflies are not enough for 17: the shop opens again and nothing is spent.
+        // Five butterflies are not enough for 7: the shop opens again and nothing is spent.
         Assert.Contains("ButtonCloseShop", Play.Do("click ButtonOpenNow", "wait 1", "show Shop"));
-        Assert.Equal(10, Money(Currency.Butterflies));
+        Assert.Equal(5, Money(Currency.Butterflies));
         Assert.Equal(3, SaveManager.Data.chestData.availableChests.Count);
         Play.Do("click ButtonCloseShop", "click ButtonChests", "frames 2");
 
         SaveManager.Data.economy.Set(Currency.Butterflies, 30);
         int ladybugs = Money(Currency.Ladybugs);
         Play.Do("click ButtonOpenNow", "frames 2");
-        Assert.Contains(Money(Currency.Butterflies), new[] { 13, 15 }); // 17 spent; a normal chest holds 0 or 2
+        Assert.Contains(Money(Currency.Butterflies), new[] { 23, 25 }); // 7 spent; a normal chest holds 0 or 2
         Assert.True(Money(Currency.Ladybugs) > ladybugs);
         Assert.Equal(1, StickersOwned());
         Assert.Equal("Chest Normal", SaveManager.Data.stickerData.GetNewStickers()[0].sender);
@@ -88,7 +89,7 @@ public class ChestTests
         Assert.Single(SaveManager.Data.chestData.availableChests);
         Assert.Equal(2, StickersOwned());
         Play.Do("click ButtonCollect", "click ButtonStartOpeningChest");
-        clock.at = clock.at.AddSeconds(1200);
+        clock.at = clock.at.AddSeconds(600);
         Assert.Contains("LabelTimeRemaining: \"Chest ready!\"", Play.Do("wait 1", "show Chests"));
         Play.Do("click ButtonGetChestReward", "click ButtonCollect", "frames 2");
         Assert.Empty(SaveManager.Data.chestData.availableChests);

@@ -81,6 +81,7 @@ public class SettingsTests
         Assert.Empty(NotificationManager.Scheduled);
 
         // A chest being opened adds its own reminder.
+        SaveManager.Data.chestData.AddChest(ChestType.Normal);
         SaveManager.Data.chestData.timeChestStartedOpening = TimeKeeper.Instance.GetLegitServerNowTime().ToString();
         Play.Do("background");
         Assert.Equal(new[] { Loc.Get(218), Loc.Get(219), Loc.Get(220) }, NotificationManager.Scheduled.Select(n => n.Message));
