@@ -78,12 +78,14 @@ public class EpisodeStickerMenu : MonoBehaviour
         PersistentSelfGeneratingSingleton<FacebookManager>.Instance.GetPendingAppRequests(false, (List<FacebookAppRequest> fbAppRequests) =>
         {
             int finishedConsumes = 0;
+            int stickerRequests = 0;
             foreach (FacebookAppRequest appReq in fbAppRequests)
             {
                 // Only requests whose data looks like a sticker ID are consumed. The rest are left
                 // pending.
                 if (!appReq.request_data.Contains("EP_") || !appReq.request_data.Contains("_PIC_"))
                     continue;
+                ++stickerRequests;
 
                 // A per-request copy so each consume callback refers to its own request.
                 var lastAppReq = appReq;
@@ -94,14 +96,17 @@ public class EpisodeStickerMenu : MonoBehaviour
                     if (IsKnownStickerID(lastAppReq.request_data))
                         SaveManager.Data.stickerData.AddSticker(lastAppReq.request_data, 1, string.Format(FROM_FB_FORMAT, lastAppReq.from));
                     ++finishedConsumes;
-                    // Saves once for the batch rather than after each consumed request.
-                    if (finishedConsumes >= fbAppRequests.Count)
+                    // Saves once for the batch of sticker requests rather than after each consumed
+                    // request; a failed consume counts as finished too.
+                    if (finishedConsumes >= stickerRequests)
                     {
                         SaveManager.Instance.SaveLocally();
                     }
                 }, 
                 () =>
                 {
+                    if (++finishedConsumes >= stickerRequests)
+                        SaveManager.Instance.SaveLocally();
                 });
             }
         },

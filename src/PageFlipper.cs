@@ -39,6 +39,7 @@ public class PageFlipper : MonoBehaviour
     private Vector3 initialNextTrans;
     private Vector3 initialPrevTrans;
     private bool texturesCreated;
+    private bool isPressed;
     public bool useFlippingEffect;
 
     /// <summary>
@@ -53,8 +54,8 @@ public class PageFlipper : MonoBehaviour
 
         if (useFlippingEffect)
         {
-            // Two full-screen capture buffers are used, and Capture indexes them by page index, so
-            // flipping with the effect assumes at most two pages.
+            // Two full-screen capture buffers are used, taken in turn by page index: the current
+            // page's and the neighbouring page's.
             textures = new Texture2D[2];
             for (int i = 0; i < textures.Length; i++)
             {
@@ -63,6 +64,7 @@ public class PageFlipper : MonoBehaviour
 
             initialNextTrans = rawImageNext.transform.localEulerAngles;
             initialPrevTrans = rawImagePrev.transform.localEulerAngles;
+            imageToRotate = rawImageNext.gameObject;
             rawImageNext.gameObject.SetActive(false);
             rawImagePrev.gameObject.SetActive(false);
         }
@@ -197,14 +199,17 @@ public class PageFlipper : MonoBehaviour
                 if (!canFlipAgain)
                     return;
                 canFlipAgain = false;
+                isPressed = true;
                 StartCoroutine(Capture(pageIndex));
                 initialMousePos = Input.mousePosition;
             }
         }
         if (Input.GetMouseButtonUp(0))
         {
-            if (Input.mousePosition.y > Screen.height * 0.1f)
+            // Wherever the finger is lifted, a press that began a flip ends it.
+            if (isPressed)
             {
+                isPressed = false;
                 // A drag must cover more than flipnessThreshold of the screen width, for example
                 // 0.3 of 1080 is 324 pixels, or the page springs back.
                 if (Mathf.Abs(flipnessPercentage) > flipnessThreshold)
@@ -218,6 +223,10 @@ public class PageFlipper : MonoBehaviour
                     {
                         pageIndex--;
                         Flip();
+                    }
+                    else
+                    {
+                        Unflip();
                     }
                 }
                 else
@@ -265,17 +274,17 @@ public class PageFlipper : MonoBehaviour
         // wait for graphics to render
         yield return new WaitForEndOfFrame();
 
-        textures[indexToCapture].ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
-        textures[indexToCapture].Apply();
+        textures[indexToCapture % textures.Length].ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+        textures[indexToCapture % textures.Length].Apply();
 
         if (delayIndexChange)
         {
             pageIndex += direction;
         }
 
-        rawImageNext.texture = textures[indexToCapture];
+        rawImageNext.texture = textures[indexToCapture % textures.Length];
         // At page 0 both images show the same capture.
-        rawImagePrev.texture = textures[Mathf.Max(0, indexToCapture - 1)];
+        rawImagePrev.texture = textures[Mathf.Max(0, indexToCapture - 1) % textures.Length];
 
         if (indexToCapture < pages.Count - 1)
         {

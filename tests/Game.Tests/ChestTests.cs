@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 public class ChestTests
 {
     /// <summary>The clock the game reads through TimeKeeper (UnbiasedTime), moved on by the test.</summary>
-    class Clock : UnbiasedTime
+    internal class Clock : UnbiasedTime
     {
         public DateTime at = DateTime.Now;
         public override DateTime Now() { return at; }
@@ -203,6 +203,22 @@ public class ChestTests
         string again = Play.Do("click ButtonCloseStickers", "click ButtonStickers", "wait 1", "show Album");
         Assert.Contains("Book", again);
         Assert.DoesNotContain("NewStickers\n", again.Replace("\r", ""));
+    }
+
+    [Fact]
+    public void WithTheFlippingEffectADragToNoPageOrOneLiftedOverTheBottomButtonsSpringsBack()
+    {
+        Play.ToMap();
+        Play.Do("click ButtonCollect", "click ButtonStickers", "wait 1");
+        PageFlipper book = (PageFlipper)B.Get(Object.FindObjectOfType<EpisodeStickerMenu>(), "pageFlipper");
+        book.useFlippingEffect = true;
+        Play.Do("click ButtonOkNewStickers", "wait 1");
+        // A drag towards a page before the first, then a press lifted in the bottom tenth: the first page stays, and
+        // the book still flips.
+        Play.Do("swipe 100 1000 900 1000", "wait 1", "swipe 900 1000 500 100", "wait 1");
+        Assert.Contains("LabelTitle: \"Stormy Weather\"", Play.Do("show Pages"));
+        Play.Do("click ButtonNextPage", "wait 1");
+        Assert.Equal(1, book.pageIndex);
     }
 
     // Job 45
