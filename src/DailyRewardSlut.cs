@@ -52,6 +52,8 @@ public class DailyRewardSlut : MonoBehaviour
                 gameObject.transform.localScale = Vector3.one;
                 labelAmount.text = string.Format("{0}x", reward.amount);
                 icon.sprite = Resources.Load<Sprite>(reward.rewardIcon);
+                icon.color = uncollectedColor;
+                amountBanner.SetActive(true);
                 background.color = uncollectedColor;            
                 labelNumber.color = textColorFutureDays;
                 labelNumber.text = Loc.Get(222) + " " + (x+1).ToString();                

@@ -56,16 +56,17 @@ public class MainMenuModel : MonoBehaviour
         // ChestType and that many chests are added. A string that matches neither throws out of
         // the catch, and then the streak does not advance.
         GameConfig.DailyReward currentReward = Constants.Config.dailyRewardStreak[DailyRewardStreakIndex];
+        int amount = doubledReward ? currentReward.amount * 2 : currentReward.amount;
         try
         {
             Currency rewardCurrency = (Currency)System.Enum.Parse(typeof(Currency), currentReward.reward);
-            SaveManager.Data.economy.Add(rewardCurrency, currentReward.amount);
-            TrackRewardInAnalytics(rewardCurrency, currentReward.amount, ChestType.Special, isChest: false);
+            SaveManager.Data.economy.Add(rewardCurrency, amount);
+            TrackRewardInAnalytics(rewardCurrency, amount, ChestType.Special, isChest: false);
         }
         catch (System.Exception)
         {
             ChestType chestType = (ChestType)System.Enum.Parse(typeof(ChestType), currentReward.reward);
-            for (int i = 0; i < currentReward.amount; i++)
+            for (int i = 0; i < amount; i++)
             {
                 SaveManager.Data.chestData.AddChest(chestType);
             }
@@ -151,9 +152,9 @@ public class MainMenuModel : MonoBehaviour
 
         if(Constants.Instance.IsSubscribed)
         {
-            // DayOfYear gives the gap only within one year; across New Year it goes negative. For
-            // example, Dec 31 to Jan 1 gives 1 - 365 = -364.
-            var dayDiff = currentTime.DayOfYear - lastReward.DayOfYear;
+            // Calendar days since the last check-in, across New Year too: Dec 31 to Jan 1 gives 1.
+            // With no check-in yet nothing is counted.
+            var dayDiff = string.IsNullOrEmpty(SaveManager.Data.dailyReward.lastCheckin) ? 0 : (currentTime.Date - lastReward.Date).Days;
             SaveManager.Data.SubscriptionDays += dayDiff;
 
             // On the very first check-in, lastCheckin is empty and the parse above falls back to
@@ -182,11 +183,8 @@ public class MainMenuModel : MonoBehaviour
 
     public void DoubleCurrentReward()
     {
-        GameConfig.DailyReward currentReward = Constants.Config.dailyRewardStreak[DailyRewardStreakIndex];
-        // This multiplies the amount inside the shared config entry, not a copy. If DailyReward is
-        // a class, the doubled amount stays for later collections of that index. If it is a
-        // struct, only the local copy changes.
-        currentReward.amount *= 2;
+        // Only the flag is set: CollectReward doubles the amount it gives, and the shared config
+        // entry keeps its amount for later days.
         doubledReward = true;
     }
 

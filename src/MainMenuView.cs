@@ -108,14 +108,14 @@ public class MainMenuView : MonoBehaviour
 	[Header("Infinite Levels")] public List<GameObject> infiniteLevelsGameObjects = new List<GameObject>();
 
 	/// <summary>
-	/// Hides the loaded-ad button and writes the reward amount for the current streak day as an
-	/// "Nx" label.
+	/// Hides the loaded-ad button and writes the doubled reward amount for the current streak day
+	/// as an "Nx" label.
 	/// </summary>
 	public void Update2XRewardButtonAndAmount()
 	{
 		RVLoadedButton.SetActive(false);
 		var todayReward = Constants.Config.dailyRewardStreak[model.DailyRewardStreakIndex];
-		rewardSlots[model.DailyRewardStreakIndex].labelAmount.text = $"{todayReward.amount}x";
+		rewardSlots[model.DailyRewardStreakIndex].labelAmount.text = $"{todayReward.amount * 2}x";
 	}
 
 	void Start()

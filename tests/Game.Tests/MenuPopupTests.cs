@@ -134,6 +134,12 @@ public class MenuPopupTests
         Assert.Equal(lb + 1000, Lb);
         Assert.Equal(1, SaveManager.Data.dailyReward.streak);
         Assert.Equal(DateTime.Now.Date, Convert.ToDateTime(SaveManager.Data.dailyReward.lastCheckin).Date);
+        // Day 1 again in the same session (a day skipped) gives its own amount, not the doubled one.
+        SaveManager.Data.dailyReward.lastCheckin = DateTime.Now.AddDays(-2).ToString();
+        Object.FindObjectOfType<MainMenuController>().CheckAndShowDailyRewardOrPromo();
+        Assert.Contains("LabelAmount: \"500x\"", Play.Do("show Day1"));
+        Click("ButtonCollectDailyReward");
+        Assert.Equal(lb + 1500, Lb);
         Restart();
         Assert.Null(Active("DailyReward"));
 
@@ -150,11 +156,11 @@ public class MenuPopupTests
         Click("ButtonCollectDailyReward");
         Assert.Equal((chests + 1, "Normal", 4), (Chests, SaveManager.Data.chestData.availableChests.Last().chestType, SaveManager.Data.dailyReward.streak));
 
-        // A day skipped: back to day 1.
+        // A day skipped: back to day 1, whose slot, collected before, shows its amount again.
         SaveManager.Data.dailyReward.lastCheckin = DateTime.Now.AddDays(-2).ToString();
         controller.CheckAndShowDailyRewardOrPromo();
         Assert.Equal(0, SaveManager.Data.dailyReward.streak);
-        Assert.Contains("LabelDay: \"Today\"", Play.Do("show Day1"));
+        Assert.Contains("LabelDay: \"Today\"\n  AmountBanner", Play.Do("show Day1").Replace("\r", ""));
 
         // The last day, then day 1 again; a subscriber also gets the subscription's daily rewards and a day more.
         SaveManager.Data.SubscriptionExpirationDate = DateTime.UtcNow.AddDays(3);
@@ -165,6 +171,27 @@ public class MenuPopupTests
         Assert.Equal((lb + 2000, days + 1), (Lb, SaveManager.Data.SubscriptionDays));
         Click("ButtonCollectDailyReward");
         Assert.Equal((0, "Special"), (SaveManager.Data.dailyReward.streak, SaveManager.Data.chestData.availableChests.Last().chestType));
+    }
+
+    [Fact]
+    public void ASubscribersDaysCountTheCalendarDaysSinceTheLastCheckInAcrossTheNewYearAndNoneForTheFirst()
+    {
+        Play.ToMap();
+        int year = DateTime.Now.Year + 1;
+        ChestTests.Clock clock = new ChestTests.Clock { at = new DateTime(year, 1, 1, 12, 0, 0) };
+        UnbiasedTime.Instance = clock;
+        SaveManager.Data.SubscriptionExpirationDate = clock.at.AddDays(5).ToUniversalTime();
+        SaveManager.Data.dailyReward.lastCheckin = new DateTime(year - 1, 12, 31, 12, 0, 0).ToString();
+        int days = SaveManager.Data.SubscriptionDays;
+        MainMenuController controller = Object.FindObjectOfType<MainMenuController>();
+        controller.CheckAndShowDailyRewardOrPromo();
+        Assert.Equal(days + 1, SaveManager.Data.SubscriptionDays);
+        Click("ButtonCollectDailyReward");
+
+        clock.at = clock.at.AddDays(1);
+        SaveManager.Data.dailyReward.lastCheckin = null;
+        controller.CheckAndShowDailyRewardOrPromo();
+        Assert.Equal(days + 1, SaveManager.Data.SubscriptionDays);
     }
 
     [Fact]
