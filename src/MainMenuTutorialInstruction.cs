@@ -38,7 +38,7 @@ public class MainMenuTutorialInstruction : MonoBehaviour
 
         isWaitingForPush = true;
         // The view blocker appears at once; the message, arrow and cloned button appear after the
-        // delay.
+        // delay, unless the button was pressed in the meantime.
         if (buttonThatMustBePressed)
         {
             panelBlockView.SetActive(true);
@@ -46,17 +46,17 @@ public class MainMenuTutorialInstruction : MonoBehaviour
 
         Timer.CreateAndStartTimer(delay, () =>
         {
-            if (showMessager)
+            if (showMessager && isActiveInstruction)
             {
                 messager.ShowMessage(Loc.Get(instruction));
             }
 
-            if (arrowToUse)
+            if (arrowToUse && isActiveInstruction)
             {
                 arrowToUse.SetActive(true);
             }
 
-            if (buttonThatMustBePressed)
+            if (buttonThatMustBePressed && isActiveInstruction)
             {
                 // A copy of the required button is placed inside the blocker so it stays clickable
                 // above the block while the real one is covered.

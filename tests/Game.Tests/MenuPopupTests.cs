@@ -101,6 +101,18 @@ public class MenuPopupTests
     }
 
     [Fact]
+    public void APinTappedBeforeItsArrowShowsLeavesOnlyThePlayStep()
+    {
+        Play.RestartPastTheTutorial();
+        for (int i = 0; i < 600 && Active("TutorialBlockInput") == null; i++) Play.Do("frames 1");
+        PanelLevel pin = Object.FindObjectsOfType<PanelLevel>().First(p => p.levelInfo == LevelManager.Instance.episodes[0].levels[1]);
+        Vector3 at = Camera.main.WorldToScreenPoint(pin.buttonLevelPanel.transform.position);
+        string tutorial = Play.Do(FormattableString.Invariant($"tap {at.x} {at.y}"), "wait 1", "show MenuTutorial");
+        Assert.Contains("Tap Play!", tutorial);
+        Assert.DoesNotContain("Tap the next level!", tutorial);
+    }
+
+    [Fact]
     public void TheMapShowsItsBadgesAndTheChestTagTurnsOnWhenTheChestIsReady()
     {
         Play.ToMap(() =>
