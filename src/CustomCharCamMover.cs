@@ -30,10 +30,19 @@ public class CustomCharCamMover : MonoBehaviour
 
                 camTrans.localPosition = camPositionForBossScreen;
 
-                // The regular background is never turned back on here, so it stays off after a
-                // boss mission.
                 backgroundIfBoss.SetActive(true);
                 backgroundIfRegularMission.SetActive(false);
+            }
+            else
+            {
+                // A regular mission after a boss mission gets its objects and background back.
+                for (int i = 0; i < disableCustomList.Length; i++)
+                {
+                    disableCustomList[i].SetActive(true);
+                }
+
+                backgroundIfBoss.SetActive(false);
+                backgroundIfRegularMission.SetActive(true);
             }
         }
 

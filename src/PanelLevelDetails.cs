@@ -40,12 +40,12 @@ public class PanelLevelDetails : MonoBehaviour
 			}
 		}
 
-		for (int i = 0; i < friends.Count; i++)
+		for (int i = 0; i < friendsToShow.Count; i++)
 		{
 			friendTextures[i].gameObject.SetActive(true);
 
-			Rect  rect     = new Rect(0f, 0f, friends[i].user_profilePic.width, friends[i].user_profilePic.height);
-			Sprite userTexture = Sprite.Create(friends[i].user_profilePic, rect, new Vector2(0.5f, 0.5f), 100);
+			Rect  rect     = new Rect(0f, 0f, friendsToShow[i].user_profilePic.width, friendsToShow[i].user_profilePic.height);
+			Sprite userTexture = Sprite.Create(friendsToShow[i].user_profilePic, rect, new Vector2(0.5f, 0.5f), 100);
 
 			friendTextures[i].sprite = userTexture;
 

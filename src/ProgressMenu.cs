@@ -132,7 +132,10 @@ public class ProgressMenu : MonoBehaviour
 			// On VIP levels the last goal shows a chest instead of a star and label.
 			if (vipLevel && i == starsNShit.Length - 1)
 			{
-				starsNShit[i].chestReward.SetActive(true);
+				if (starsNShit[i].chestReward != null)
+				{
+					starsNShit[i].chestReward.SetActive(true);
+				}
 				starsNShit[i].defaultStarImage.enabled = false;
 				starsNShit[i].labelGoal.enabled = false;
 			}
