@@ -10,14 +10,19 @@ public class ArrowTween : MonoBehaviour
 
         private float initialY;
 
+        private bool initialYCaptured;
+
         /// <summary>
-        /// Zero doubles as "not yet captured", so an arrow whose real resting Y is 0 re-reads its
-        /// position on every enable.
+        /// The resting Y is read on the first enable only, so an arrow disabled mid-tween keeps its
+        /// rest.
         /// </summary>
         private void OnEnable()
         {
-                if (initialY == 0)
+                if (!initialYCaptured)
+                {
                         initialY = transform.localPosition.y;
+                        initialYCaptured = true;
+                }
 
                 // Starts yOffset above rest and ping-pongs down to rest; z is forced to 0.
                 transform.localPosition = new Vector3(transform.localPosition.x,

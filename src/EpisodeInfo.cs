@@ -51,9 +51,8 @@ public class EpisodeInfo : MonoBehaviour
 
 	public string StickerPictureTitleLK
     {
-        // The sibling index is appended without padding, so indexes of 10 and above give a
-        // three-digit suffix.
-        get { return "EPISODE_TITLE_0" + (this.infiniteLevel.transform.GetSiblingIndex()); }
+        // Pads to two digits, as TitleLK does.
+        get { return "EPISODE_TITLE_" + this.infiniteLevel.transform.GetSiblingIndex().ToString("00"); }
     }
 
 	public string TitleLK

@@ -12,7 +12,9 @@ public class PlayerAbilitiesManager : MonoBehaviour
     {
         get
         {
-            if (instance == null)
+            // Compared as a plain reference: a MonoBehaviour made with new has no engine object,
+            // so Unity's null check would count it as missing on every access.
+            if (ReferenceEquals(instance, null))
             {
                 instance = new PlayerAbilitiesManager();
 

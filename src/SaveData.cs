@@ -910,6 +910,7 @@ public class SaveData
         lastGivenSticker++;
         if (lastGivenSticker == stickerList.Count)
         {
+            stickerList.Clear();
             CreateShuffledStickerList();
             stickerList.Shuffle();
             this.lastGivenSticker = 0;

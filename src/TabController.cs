@@ -247,7 +247,7 @@ public class TabController : MenuDrag
             {
                 if (topScrollsHolder.anchoredPosition.x + (currentDragDelta * screenPosToUIPosRatio) > (Tabs.Length - 1) * -distanceBetweenScrolls)
                 {
-                    topScrollsHolder.anchoredPosition = new Vector2(topScrollsHolder.anchoredPosition.x + currentDragDelta, topScrollsHolder.anchoredPosition.y);
+                    topScrollsHolder.anchoredPosition = new Vector2(topScrollsHolder.anchoredPosition.x + (currentDragDelta * screenPosToUIPosRatio), topScrollsHolder.anchoredPosition.y);
                 }
             }
         }
