@@ -274,15 +274,16 @@ public class PageFlipper : MonoBehaviour
         // wait for graphics to render
         yield return new WaitForEndOfFrame();
 
-        textures[indexToCapture % textures.Length].ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
-        textures[indexToCapture % textures.Length].Apply();
+        Texture2D capture = textures[indexToCapture % textures.Length];
+        capture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+        capture.Apply();
 
         if (delayIndexChange)
         {
             pageIndex += direction;
         }
 
-        rawImageNext.texture = textures[indexToCapture % textures.Length];
+        rawImageNext.texture = capture;
         // At page 0 both images show the same capture.
         rawImagePrev.texture = textures[Mathf.Max(0, indexToCapture - 1) % textures.Length];
 
