@@ -90,8 +90,7 @@ public class AdsEditor : PersistentSelfGeneratingSingleton<AdsEditor>, IAds
     public bool IsRewardedAdReady()
     {
         // Random on each call, true about half the time.
-        float val = UnityEngine.Random.value;
-        return val > 0.5f;
+        return UnityEngine.Random.value > 0.5f;
     }
 
     public void ShowRewardedAd()

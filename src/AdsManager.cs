@@ -30,7 +30,7 @@ public class AdsManager : PersistentSelfGeneratingSingleton<AdsManager>
 	public Action OnRewAdReady;
 	private Action onRewAdShow;
 	private Action onRewAdSuccess;
-	private Action onRewAddFailed;
+	private Action onRewAdFailed;
 	private Action onInterstitialOpen;
 	private Action onInterstitialClosed;
 	private bool isSessionStartInterstitialLoaded;
@@ -61,7 +61,7 @@ public class AdsManager : PersistentSelfGeneratingSingleton<AdsManager>
 		rvOrigin = origin;
         onRewAdShow = onShow;
         onRewAdSuccess = onSuccess;
-        onRewAddFailed = onFailed;
+        onRewAdFailed = onFailed;
 
 		if (adsService != null)
 		{
@@ -93,8 +93,8 @@ public class AdsManager : PersistentSelfGeneratingSingleton<AdsManager>
 		}
 		else
 		{
-			if(onRewAddFailed != null)
-				onRewAddFailed ();
+			if(onRewAdFailed != null)
+				onRewAdFailed ();
 		}			
 
 		// Cleared only here, so if the service never reports a close the flag stays true.
@@ -158,9 +158,9 @@ public class AdsManager : PersistentSelfGeneratingSingleton<AdsManager>
 
 		if(adsService != null)
 		{
-			foreach (var x in interstitials)
+			foreach (var placement in interstitials)
 			{
-				if (x.interstitialPlacement == location && x.isEnabled)
+				if (placement.interstitialPlacement == location && placement.isEnabled)
 				{
 					// Only the close callback is kept here; show and failure callbacks go straight
 					// to the service.

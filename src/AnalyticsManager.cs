@@ -29,7 +29,7 @@ public class AnalyticsManager : PersistentSelfGeneratingSingleton<AnalyticsManag
 			OperationalManager.Log("Analytics Service is null! Event not sent: " + eventName);
 	}
 
-	public void LogEndTImedEvent(string eventName)
+	public void LogEndTimedEvent(string eventName)
 	{
 		if (analyticsService != null)
 			analyticsService.LogTimedEventEnd(eventName, null);

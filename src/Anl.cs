@@ -469,11 +469,11 @@ public static class Anl
 		{
 			// This name must match the one built in LogMissionStartedEvent so the same timed event
 			// is closed.
-			AnalyticsManager.Instance.LogEndTImedEvent("Level_" + PersistentData.CurrentLevel.levelIndex / 10 + "" + PersistentData.CurrentLevel.levelIndex % 10 + "_duration");
+			AnalyticsManager.Instance.LogEndTimedEvent("Level_" + PersistentData.CurrentLevel.levelIndex / 10 + "" + PersistentData.CurrentLevel.levelIndex % 10 + "_duration");
 		}
 		else
 		{
-			AnalyticsManager.Instance.LogEndTImedEvent("EndlessLevel_" + PersistentData.CurrentLevel.levelIndex / 10 + "" + PersistentData.CurrentLevel.levelIndex % 10 + "_duration");
+			AnalyticsManager.Instance.LogEndTimedEvent("EndlessLevel_" + PersistentData.CurrentLevel.levelIndex / 10 + "" + PersistentData.CurrentLevel.levelIndex % 10 + "_duration");
 		}
 	}
 
@@ -494,11 +494,11 @@ public static class Anl
 		}
 		if (PersistentData.CurrentLevel is InfiniteLevel == false)
 		{
-			AnalyticsManager.Instance.LogEndTImedEvent("Level_" + PersistentData.CurrentLevel.levelIndex / 10 + "" + PersistentData.CurrentLevel.levelIndex % 10 + "_duration");
+			AnalyticsManager.Instance.LogEndTimedEvent("Level_" + PersistentData.CurrentLevel.levelIndex / 10 + "" + PersistentData.CurrentLevel.levelIndex % 10 + "_duration");
 		}
 		else
 		{
-			AnalyticsManager.Instance.LogEndTImedEvent("EndlessLevel_" + PersistentData.CurrentLevel.levelIndex / 10 + "" + PersistentData.CurrentLevel.levelIndex % 10 + "_duration");
+			AnalyticsManager.Instance.LogEndTimedEvent("EndlessLevel_" + PersistentData.CurrentLevel.levelIndex / 10 + "" + PersistentData.CurrentLevel.levelIndex % 10 + "_duration");
 		}
 	}
 
@@ -522,11 +522,11 @@ public static class Anl
 		}
 		if (PersistentData.CurrentLevel is InfiniteLevel == false)
 		{
-			AnalyticsManager.Instance.LogEndTImedEvent("Level_" + PersistentData.CurrentLevel.levelIndex / 10 + "" + PersistentData.CurrentLevel.levelIndex % 10 + "_duration");
+			AnalyticsManager.Instance.LogEndTimedEvent("Level_" + PersistentData.CurrentLevel.levelIndex / 10 + "" + PersistentData.CurrentLevel.levelIndex % 10 + "_duration");
 		}
 		else
 		{
-			AnalyticsManager.Instance.LogEndTImedEvent("EndlessLevel_" + PersistentData.CurrentLevel.levelIndex / 10 + "" + PersistentData.CurrentLevel.levelIndex % 10 + "_duration");
+			AnalyticsManager.Instance.LogEndTimedEvent("EndlessLevel_" + PersistentData.CurrentLevel.levelIndex / 10 + "" + PersistentData.CurrentLevel.levelIndex % 10 + "_duration");
 		}
 	}
 	/// <summary>
