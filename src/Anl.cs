@@ -278,10 +278,10 @@ public static class Anl
 			// This builds skillLevelMagnet, skillLevelShield and skillLevelMultiplier, so these
 			// three enum members must keep these names.
 			string skillLevelName = "skillLevel" + name;
-			Params paramNameOne = (Params)Enum.Parse(typeof(Params), skillLevelName);
+			Params skillLevelParam = (Params)Enum.Parse(typeof(Params), skillLevelName);
 
 
-			objects.Add(paramNameOne);
+			objects.Add(skillLevelParam);
 			objects.Add(level);
 		}
 
@@ -603,12 +603,12 @@ public static class Anl
 		LogWithList(Event.missionObstacles, objects.ToArray());
 	}
 
-	static string revivePT;
+	static string lastRevivePopupType;
 	public static void LogReviveImpression(GameModel model, string revivePopupType)
 	{
 		// The popup type is kept in a static field so that a later LogRevive can report it. If
 		// LogRevive runs before any impression, revivePopupType is sent as null.
-		revivePT = revivePopupType;
+		lastRevivePopupType = revivePopupType;
 
 		List<object> objects = new List<object>();
 		string episodeName = PersistentData.CurrentLevel.Episode.name;
@@ -722,7 +722,7 @@ public static class Anl
 
 		objects.Add(Params.revivePopupType);
 		// This value comes from the most recent LogReviveImpression, not from this call.
-		objects.Add(revivePT);
+		objects.Add(lastRevivePopupType);
 
 		objects.Add(Params.hardCurrencySpent);
 		objects.Add(Constants.Config.costToRevive + (model.hardCurrencyRevives *
@@ -959,9 +959,9 @@ public static class Anl
 		    Params.missionType, levelType); ;
 	}
 
-	public static void LogEventForToggle(GameObject go, bool aVal)
+	public static void LogEventForToggle(GameObject go, bool isOn)
 	{
-		LogEventForUIElement(go, "CheckBox " + (aVal ? "ON" : "OFF"));
+		LogEventForUIElement(go, "CheckBox " + (isOn ? "ON" : "OFF"));
 	}
 
 	static bool loadTutorialSendLock;
