@@ -103,7 +103,7 @@ public class AssetManager : SingletonMonoPersistent<AssetManager>
 			
         OperationalManager.Log("loading textures into memory asynchronously", true, debugOptions);
 
-        var tex = localBundle.LoadAllAssets<Texture2D>();
+        var textures = localBundle.LoadAllAssets<Texture2D>();
 			
         
         try
@@ -124,14 +124,14 @@ public class AssetManager : SingletonMonoPersistent<AssetManager>
         try
         {
 	        //cache assets in assetbundle in the persistent data path
-	        foreach (var o in tex)
+	        foreach (var texture in textures)
 	        {
-		        OperationalManager.Log("caching: " + o.name, true, debugOptions);
+		        OperationalManager.Log("caching: " + texture.name, true, debugOptions);
 		        //save texture in the assetbundle 
-		        var bytes = o.EncodeToPNG();
-		        File.WriteAllBytes(Application.persistentDataPath + "/AssetBundles/" + "stickers" + "/" + o.name + ".png", bytes);
+		        var bytes = texture.EncodeToPNG();
+		        File.WriteAllBytes(Application.persistentDataPath + "/AssetBundles/" + "stickers" + "/" + texture.name + ".png", bytes);
 
-		        OperationalManager.Log("done caching: " + o.name, true, debugOptions);
+		        OperationalManager.Log("done caching: " + texture.name, true, debugOptions);
 	        }
 
 	        //save custom assets cached data 
@@ -203,7 +203,7 @@ public class AssetManager : SingletonMonoPersistent<AssetManager>
 		var bundle = AssetBundleManager.GetLoadedAssetBundle(assetBundleName, out error);
 		
 		//load assets from cache
-		var tex = bundle != null ? bundle.m_AssetBundle.LoadAllAssets<Texture2D>() : null;
+		var textures = bundle != null ? bundle.m_AssetBundle.LoadAllAssets<Texture2D>() : null;
 
 		if (error != null || bundle == null)
 		{
@@ -229,7 +229,7 @@ public class AssetManager : SingletonMonoPersistent<AssetManager>
 		try
 		{
 			//cache assets in assetbundle in the persistent data path
-			foreach (var texture2D in tex)
+			foreach (var texture2D in textures)
 			{
 				OperationalManager.Log("caching: " + texture2D.name, true, debugOptions);
 				//save texture in the assetbundle 
@@ -335,7 +335,7 @@ public class AssetManager : SingletonMonoPersistent<AssetManager>
 		var bundle = AssetBundleManager.GetLoadedAssetBundle(assetBundleName, out error);
 		
 		//load assets
-		var tex = bundle != null ? bundle.m_AssetBundle.LoadAllAssets() : null;
+		var assets = bundle != null ? bundle.m_AssetBundle.LoadAllAssets() : null;
 		
 		if (error != null)
 		{
@@ -362,8 +362,7 @@ public class AssetManager : SingletonMonoPersistent<AssetManager>
 	
 	public Texture2D RetrieveTexture(string assetBundleName, string assetName)
 	{
-		var texToReturn = RetrieveCachedTexture(assetBundleName, assetName);
-		return texToReturn;
+		return RetrieveCachedTexture(assetBundleName, assetName);
 	}
 	
 	public T RetrieveAsset<T>(string assetBundleName, string assetName) where T : UnityEngine.Object

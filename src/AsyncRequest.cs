@@ -38,8 +38,8 @@ public class AsyncRequest : MonoBehaviour {
     /// Each request gets its own new GameObject, named aName.
     /// </summary>
     public static AsyncRequest CreateRequest (AsyncRequestResponseHandler send, AsyncRequestResponseHandler success, AsyncRequestResponseHandler error, AsyncRequestResponseHandler timeout, AsyncRequestResponseHandler destroy, float aTimeout, string aName) {
-        GameObject G0 = new GameObject(aName);
-        AsyncRequest req = G0.AddComponent<AsyncRequest>();
+        GameObject requestObject = new GameObject(aName);
+        AsyncRequest req = requestObject.AddComponent<AsyncRequest>();
         req.Setup(send, success, error, timeout, destroy, aTimeout, aName);
         return req;
     }
