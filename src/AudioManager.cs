@@ -16,8 +16,8 @@ public class AudioManager : SingletonMonoPrefab<AudioManager>
     float maxMusicVolume = 0.3f;
     float maxSoundVolume = 0.4f;
 
-    bool soundState = false;
-    bool musicState = false;
+    bool soundOnBeforeMute = false;
+    bool musicOnBeforeMute = false;
     bool muteState = false;
 
     [SerializeField]
@@ -138,8 +138,8 @@ public class AudioManager : SingletonMonoPrefab<AudioManager>
         muteState = true;
 
 
-        soundState = soundOn;
-        musicState = musicOn;
+        soundOnBeforeMute = soundOn;
+        musicOnBeforeMute = musicOn;
         soundOn = !muteState;
         // Muting writes false into the stored flags. RestoreAudio puts back the values saved
         // above.
@@ -157,8 +157,8 @@ public class AudioManager : SingletonMonoPrefab<AudioManager>
             return;
 
         muteState = false;
-        soundOn = soundState;
-        musicOn = musicState;
+        soundOn = soundOnBeforeMute;
+        musicOn = musicOnBeforeMute;
 
         UpdateMusicVolume();
     }

@@ -60,7 +60,7 @@ public class Constants : SingletonMonoPrefab<Constants>
 
     public Vector2 obstacleGridNormalizedOffset = Vector2.zero;
     //cache as static class variables
-    private static Constants cnstnts;
+    private static Constants cachedResource;
 
     public bool release = true;
 
@@ -267,8 +267,7 @@ public class Constants : SingletonMonoPrefab<Constants>
         {
             if (item.name.Contains(heroName))
             {
-                Currency cur = item.currency.Equals("BF") ? Currency.Butterflies : Currency.Ladybugs;
-                return cur;
+                return item.currency.Equals("BF") ? Currency.Butterflies : Currency.Ladybugs;
             }
         }
         return Currency.Butterflies;
@@ -287,7 +286,7 @@ public class Constants : SingletonMonoPrefab<Constants>
         return remaining;
     }
 
-    public void BuySubscription(Action OnPurchaseSuccesfull)
+    public void BuySubscription(Action onPurchaseSuccessful)
     {
         Anl.LogEventForShopClick(
             Constants.subscriptionId,
@@ -301,9 +300,9 @@ public class Constants : SingletonMonoPrefab<Constants>
             SaveManager.Data.wasSubscribed = true;
             SaveManager.Data.SubscriptionDays = 0;
 			SaveManager.Data.subMagnetsTutorialShown = false;
-            if (OnPurchaseSuccesfull != null)
+            if (onPurchaseSuccessful != null)
             {
-                OnPurchaseSuccesfull.Invoke();
+                onPurchaseSuccessful.Invoke();
             }
         });
     }
@@ -314,12 +313,12 @@ public class Constants : SingletonMonoPrefab<Constants>
     {
         get
         {
-            if (cnstnts == null)
+            if (cachedResource == null)
             {
-                GameObject cnstntsPrefab = Resources.Load(typeof(Constants).ToString()) as GameObject;
-                cnstnts = cnstntsPrefab.GetComponent<Constants>();
+                GameObject prefab = Resources.Load(typeof(Constants).ToString()) as GameObject;
+                cachedResource = prefab.GetComponent<Constants>();
             }
-            return cnstnts;
+            return cachedResource;
         }
     }
 
