@@ -46,7 +46,7 @@ public class EconomyUpdater : MonoBehaviour
     /// </summary>
     public void UpdateEconomyFromLoot(PrefLikeDictionaryWithInts aEconomy)
     {
-        int c = 0;
+        int slot = 0;
         // deactive all panel items
         for (int i = 0; i < lootItems.Length; i++)
         {
@@ -61,10 +61,10 @@ public class EconomyUpdater : MonoBehaviour
             {
                 // The format string uses only {0}, so the amount is not part of the icon text. It
                 // goes into the amount label instead.
-                lootItems[c].icon.text = string.Format("{0}", SingletonMonoPrefab<Constants>.Instance.GetCurrencySymbol(currenciesToDisplay[i]), lAmount);
-                lootItems[c].amount.text = lAmount.ToString();
-                lootItems[c].gameObject.SetActive(true);
-                c++;
+                lootItems[slot].icon.text = string.Format("{0}", SingletonMonoPrefab<Constants>.Instance.GetCurrencySymbol(currenciesToDisplay[i]), lAmount);
+                lootItems[slot].amount.text = lAmount.ToString();
+                lootItems[slot].gameObject.SetActive(true);
+                slot++;
             }
         }
     }
@@ -103,7 +103,7 @@ public class EconomyUpdater : MonoBehaviour
 		}
 	}
 
-	private void OnEconomyChanged(Currency aC, int aM)
+	private void OnEconomyChanged(Currency aCurrency, int aAmount)
 	{
 		UpdateEconomy(SaveManager.Data.economy.dic);
 	}

@@ -141,11 +141,11 @@ public class FacebookManager : PersistentSelfGeneratingSingleton<FacebookManager
         for (int i = 0; i < ids.Count; i++)
         {
             // Copied to a local so each lambda keeps its own id.
-            string temp = ids[i];
+            string id = ids[i];
             StartCoroutine (
-                GetUserProfilePic (temp, 
+                GetUserProfilePic (id, 
                     (tex) => {
-                        retDict.Add(temp, tex);
+                        retDict.Add(id, tex);
                         if (retDict.Count >= ids.Count)
                         {
                             if (onPicsDownloaded != null)
@@ -153,7 +153,7 @@ public class FacebookManager : PersistentSelfGeneratingSingleton<FacebookManager
                         } 
                     }, 
                     () => {
-                        retDict.Add(temp, null);
+                        retDict.Add(id, null);
                         if (retDict.Count >= ids.Count)
                         {
                             if (onPicsDownloaded != null)
@@ -161,7 +161,7 @@ public class FacebookManager : PersistentSelfGeneratingSingleton<FacebookManager
                         } 
                     }, 
                     () => {
-                        retDict.Add(temp, null);
+                        retDict.Add(id, null);
                         if (retDict.Count >= ids.Count)
                         {
                             if (onPicsDownloaded != null)

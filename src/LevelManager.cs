@@ -81,10 +81,10 @@ public class LevelManager : SingletonMonoPrefab<LevelManager>
 
                 // Stays -1 when the config lacks this episode or level, so no swap happens; the
                 // goals lookup below still throws in that case.
-                int aBTestIndex = -1;
+                int configAbTestIndex = -1;
                 try
                 {
-                    aBTestIndex = Constants.Config.missionData.episodes[episode.name].levels[level.name].abTestIndex;
+                    configAbTestIndex = Constants.Config.missionData.episodes[episode.name].levels[level.name].abTestIndex;
                 }
                 catch
                 {
@@ -92,7 +92,7 @@ public class LevelManager : SingletonMonoPrefab<LevelManager>
 
                 // Zero means no test; the swap only happens when the config index equals the one
                 // baked into this level.
-                if (aBTestIndex != 0 && level.abTestIndex == aBTestIndex)
+                if (configAbTestIndex != 0 && level.abTestIndex == configAbTestIndex)
                 {
                     MissionHandler newLevel = GetNewLevelPair(level.abTestIndex);
                     if (newLevel != null)
@@ -148,9 +148,9 @@ public class LevelManager : SingletonMonoPrefab<LevelManager>
             // Each episode shares its sibling index with one infinite level, e.g. episode 2 uses
             // infiniteLevels[2].
             int infiniteLevelIndex = episode.transform.GetSiblingIndex();
-            InfiniteLevel il = infiniteLevels[infiniteLevelIndex].GetComponent<InfiniteLevel>();
-            il.levelIndex = infiniteLevelIndex;
-            il.scoreMultiplier = Constants.Config.missionData.episodes[episode.name].scoreMultiplier;
+            InfiniteLevel infiniteLevel = infiniteLevels[infiniteLevelIndex].GetComponent<InfiniteLevel>();
+            infiniteLevel.levelIndex = infiniteLevelIndex;
+            infiniteLevel.scoreMultiplier = Constants.Config.missionData.episodes[episode.name].scoreMultiplier;
         }
     }
 

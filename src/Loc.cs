@@ -39,12 +39,12 @@ public class Loc : SingletonMonoPersistent<Loc> {
         get { return currentLanguage; }
         set {
 
-			string tmpPrevLanguage = currentLanguage;
+			string previousLanguage = currentLanguage;
 			
 			LoadLanguage(value);
 			
 			if (onLanguageChanged != null) {
-				onLanguageChanged(tmpPrevLanguage);
+				onLanguageChanged(previousLanguage);
 			}
         }
     }
@@ -123,7 +123,7 @@ public class Loc : SingletonMonoPersistent<Loc> {
 
     private void LoadLanguage (string aLanguageName) {
 
-		List<string> dictionaryTmp = new List<string>();
+		List<string> translations = new List<string>();
 
 		stringIDToInt.Clear();
         
@@ -189,7 +189,7 @@ public class Loc : SingletonMonoPersistent<Loc> {
 					} else {
 						stringIDToInt.Add(textID, index);
 					}
-					dictionaryTmp.Add(translation);
+					translations.Add(translation);
 
 					index++;
 
@@ -200,7 +200,7 @@ public class Loc : SingletonMonoPersistent<Loc> {
 
 			reader.Close();
 
-			dictionary = dictionaryTmp.ToArray();
+			dictionary = translations.ToArray();
 		}
 	}
 
