@@ -13,8 +13,7 @@ public class PersistentSelfGeneratingSingleton<T> : MonoBehaviour where T : Pers
                 if (instance == null) {
                     GameObject go = new GameObject();
                     go.name = typeof(T).ToString();
-                    var script = go.AddComponent<T>();
-                    instance = script;
+                    instance = go.AddComponent<T>();
                 }
                 // OnCreation runs only when reached through Instance, never from Awake alone.
                 instance.OnCreation();

@@ -18,8 +18,7 @@ public class UnitySingleton<T> : MonoBehaviour where T : UnitySingleton<T> {
                     if (prefab == null || instance == null) {
                         GameObject go = new GameObject();
                         go.name = typeof(T).ToString();
-                        var script = go.AddComponent<T>();
-                        instance = script;
+                        instance = go.AddComponent<T>();
                     }
                     // Instantiate and AddComponent run Awake, which has already called OnCreation.
                 } else {
