@@ -424,17 +424,16 @@ public class SaveData
         }
 
         /// <summary>
-        /// The parameter hides the field of the same name. Every key must be a Currency name, or
-        /// Enum.Parse throws.
+        /// Every key must be a Currency name, or Enum.Parse throws.
         /// </summary>
-        public void Add(PrefLikeDictionaryWithInts dic)
+        public void Add(PrefLikeDictionaryWithInts amounts)
         {
-            Dictionary<string, int>.KeyCollection keys = dic.GetKeys();
+            Dictionary<string, int>.KeyCollection keys = amounts.GetKeys();
 
-            foreach (string c in keys)
+            foreach (string key in keys)
             {
-                Currency currency = (Currency)Enum.Parse(typeof(Currency), c);
-                int val = dic.Get(c, 0);
+                Currency currency = (Currency)Enum.Parse(typeof(Currency), key);
+                int val = amounts.Get(key, 0);
                 this.Add(currency, val);
             }
         }
@@ -485,15 +484,15 @@ public class SaveData
         }
 
         /// <summary>
-        /// Each of the v units is logged and queued as a new sticker. A v of 0 or less queues
+        /// Each unit of amount is logged and queued as a new sticker. An amount of 0 or less queues
         /// nothing but still changes the stored count.
         /// </summary>
-        public void AddSticker(string stickerID, int v, string from)
+        public void AddSticker(string stickerID, int amount, string from)
         {
             int oldVal = this.stickers.Get(stickerID, 0);
-            this.stickers.Set(stickerID, oldVal + v);
+            this.stickers.Set(stickerID, oldVal + amount);
 
-            for (int i = 0; i < v; i++)
+            for (int i = 0; i < amount; i++)
             {
                 Anl.LogStickerCollected(stickerID);
 
@@ -513,7 +512,7 @@ public class SaveData
 
             //Moved below to prevent app from crashing
             if (onStickersModified != null)
-                this.onStickersModified(stickerID, v, from);
+                this.onStickersModified(stickerID, amount, from);
         }
 
         public void ClearNewStickers()
@@ -567,12 +566,12 @@ public class SaveData
     /// </summary>
     public MissionHandler GetLastWonLevel()
     {
-        int lastWonEpisodeIndex = SingletonMonoPrefab<LevelManager>.Instance.episodes.Length;
-        for (int k = lastWonEpisodeIndex - 1; k >= 0; k--)
+        int episodeCount = SingletonMonoPrefab<LevelManager>.Instance.episodes.Length;
+        for (int k = episodeCount - 1; k >= 0; k--)
         {
             EpisodeInfo ep_backwards = SingletonMonoPrefab<LevelManager>.Instance.episodes[k];
-            int lastWonLevelInd = ep_backwards.levels.Length;
-            for (int i = lastWonLevelInd - 1; i >= 0; i--)
+            int levelCount = ep_backwards.levels.Length;
+            for (int i = levelCount - 1; i >= 0; i--)
             {
                 MissionHandler lev_backwards = ep_backwards.levels[i];
                 if (GetStarsForLevel(lev_backwards) > 0)
@@ -658,8 +657,7 @@ public class SaveData
 
         if (PersistentData.CurrentLevel.levelIndex < 5)
         {
-            float difVal = 1f + PersistentData.CurrentLevel.levelIndex / 310f;
-            return difVal;
+            return 1f + PersistentData.CurrentLevel.levelIndex / 310f;
         }
 
         return Mathf.Clamp(1f + (maxDifficultyFactor - 1f) * (1f * levelIndex) / levelWhenMaxDifficultyFactorIsReached, 1f, maxDifficultyFactor);
@@ -740,17 +738,17 @@ public class SaveData
     public int GetStickersRequiredToUnlockInfiniteLevel(int infiniteLevelIndex)
     {
         int stickersMissing = 0;
-        int j = 0;
+        int pictureIndex = 0;
 
         EpisodeInfo epInfo = SingletonMonoPrefab<LevelManager>.Instance.episodes[infiniteLevelIndex];
         foreach (EpisodeInfo.StickerData.StickerPictureInfo picInfo in epInfo.stickers.pictures)
         {
             for (int i = 0; i < ((int)picInfo.stickerCount + 2) ; i++)
             {
-                if (SaveManager.Data.stickerData.GetStickerCount(string.Format("EP_{0}_PIC_{1}_{2}", infiniteLevelIndex, j, i)) <= 0)
+                if (SaveManager.Data.stickerData.GetStickerCount(string.Format("EP_{0}_PIC_{1}_{2}", infiniteLevelIndex, pictureIndex, i)) <= 0)
                     stickersMissing++;
             }
-            j++;
+            pictureIndex++;
         }
 
         return stickersMissing;
