@@ -10,7 +10,7 @@ public class SaveManager
 {
 
 
-    private const string SAVE_CLOUD_FILE_NAME = "GameSave";
+    private const string SAVE_PREFS_KEY = "GameSave";
     
 	#region LOCAL SAVING
 	
@@ -88,8 +88,8 @@ public class SaveManager
 	{
 		if (this.saveData != null)
 		{
-		    string serializestring = JsonConvert.SerializeObject(saveData, Formatting.Indented);
-            PlayerPrefs.SetString(SAVE_CLOUD_FILE_NAME, serializestring);
+		    string json = JsonConvert.SerializeObject(saveData, Formatting.Indented);
+            PlayerPrefs.SetString(SAVE_PREFS_KEY, json);
         }
         else
 		{
@@ -116,7 +116,7 @@ public class SaveManager
     {
         string fileString = null;
 
-        string loaded = PlayerPrefs.GetString (SAVE_CLOUD_FILE_NAME, string.Empty);
+        string loaded = PlayerPrefs.GetString (SAVE_PREFS_KEY, string.Empty);
         // An empty string counts as no save at all.
         if (!string.IsNullOrEmpty(loaded))
         {
@@ -129,17 +129,17 @@ public class SaveManager
 			return new SaveData();
 		}
         // Malformed JSON, like a literal "null" document, falls back to a fresh save.
-        SaveData data2 = null;
+        SaveData data = null;
         try
         {
-            data2 = JsonConvert.DeserializeObject<SaveData>(fileString);
+            data = JsonConvert.DeserializeObject<SaveData>(fileString);
         }
         catch (JsonException e)
         {
             Debug.LogError("Unreadable save, starting a fresh one: " + e.Message);
         }
 
-        return data2 ?? new SaveData();
+        return data ?? new SaveData();
     }
 
 }
