@@ -40,9 +40,9 @@ public class TimeKeeper : PersistentSelfGeneratingSingleton<TimeKeeper> {
     /// Returns 365 or 366. Year 9999 throws because year + 1 is beyond the DateTime range.
     /// </summary>
     public static int GetDaysInYear(int year) {
-        DateTime nextNewYear = new DateTime(year, 1, 1);
-        DateTime dateTime = new DateTime(year + 1, 1, 1);
-        return (dateTime - nextNewYear).Days;
+        DateTime newYear = new DateTime(year, 1, 1);
+        DateTime nextNewYear = new DateTime(year + 1, 1, 1);
+        return (nextNewYear - newYear).Days;
     }
 
     /// <summary>
@@ -66,9 +66,9 @@ public class TimeKeeper : PersistentSelfGeneratingSingleton<TimeKeeper> {
         if(string.IsNullOrEmpty(aSavedTime))
             return 0;
 
-        DateTime currentLocalTime = GetLegitServerNowTime();
+        DateTime now = GetLegitServerNowTime();
         DateTime timeSavedLastTime = Convert.ToDateTime(aSavedTime);
-        TimeSpan timePassedSinceLastSave = currentLocalTime.Subtract(timeSavedLastTime);
+        TimeSpan timePassedSinceLastSave = now.Subtract(timeSavedLastTime);
 
         // The cast drops fractional seconds.
         int result = secondsItTakes - (int) timePassedSinceLastSave.TotalSeconds;
