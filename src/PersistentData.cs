@@ -34,7 +34,7 @@ public class PersistentData : SingletonMonoPrefab<PersistentData> {
         }
     }
 
-    private bool wasfreeRun;
+    private bool wasFreeRun;
 
     [SerializeField] private ObstacleFiles.MapChunkPair testMap;
     public static ObstacleFiles.MapChunkPair MyTestMap {
@@ -71,25 +71,25 @@ public class PersistentData : SingletonMonoPrefab<PersistentData> {
     }
 
     public static bool WasFreeRun {
-        get { return Instance.wasfreeRun; }
-        set { Instance.wasfreeRun = value; }
+        get { return Instance.wasFreeRun; }
+        set { Instance.wasFreeRun = value; }
     }
 
     private Dictionary<string, GameObject> nameToTrack = new Dictionary<string, GameObject>(); 
 
-    public static Object GetTrackObject(string aPath) {
+    public static Object GetTrackObject(string aName) {
         // In play mode names come from the cache built in OnCreation; in the editor they are
         // loaded each call.
         if (Application.isPlaying) {
-            if (!Instance.nameToTrack.ContainsKey(aPath)) {
+            if (!Instance.nameToTrack.ContainsKey(aName)) {
                 return null;
             }
-            return Instance.nameToTrack[aPath];
+            return Instance.nameToTrack[aName];
         } else {
             var all = Resources.LoadAll<Transform>("TrackObjects");
-            foreach (var i in all) {
-                if (i.name == aPath) {
-                    return i.gameObject;
+            foreach (var trackObject in all) {
+                if (trackObject.name == aName) {
+                    return trackObject.gameObject;
                 }
             }
             return null;
@@ -101,9 +101,9 @@ public class PersistentData : SingletonMonoPrefab<PersistentData> {
         // Both indexes must be in range for LevelManager's data, or creation throws.
         currentLevelInfo = LevelManager.Instance.episodes[episodeToLoad].levels[levelToLoad];
         var all = Resources.LoadAll<Transform>("TrackObjects");
-        foreach (var i in all) {
+        foreach (var trackObject in all) {
             // Dictionary.Add throws if two track objects share a name.
-            nameToTrack.Add(i.name, i.gameObject);
+            nameToTrack.Add(trackObject.name, trackObject.gameObject);
         }
 
         // Boss status is set here at creation and again each time CurrentLevel is assigned.
