@@ -5,7 +5,7 @@ public class RemoteDataLoader : SingletonFromGameManager<RemoteDataLoader>
 {
     [SerializeField]
     private OpsDebugOptions debugOptions;
-    private TextAsset saveConfig;
+    private TextAsset savedConfig;
     public List<TextAsset> configFiles;
     public float configDownloadTimeout = 10f;
     public string defaultConfig;
@@ -31,14 +31,14 @@ public class RemoteDataLoader : SingletonFromGameManager<RemoteDataLoader>
         {
             if(file.name == SaveManager.Data.lastLoadedGLD)
             {
-                saveConfig = file;
+                savedConfig = file;
                 break;
             }
         }
 
-        // If defaultConfig matches no file either, saveConfig stays null and the remote branch
-        // below throws on saveConfig.name.
-        if(saveConfig == null)
+        // If defaultConfig matches no file either, savedConfig stays null and the remote branch
+        // below throws on savedConfig.name.
+        if(savedConfig == null)
         {
             SaveManager.Data.lastLoadedGLD = defaultConfig;
             SaveManager.Instance.SaveLocally();
@@ -47,7 +47,7 @@ public class RemoteDataLoader : SingletonFromGameManager<RemoteDataLoader>
             {
                 if(file.name == SaveManager.Data.lastLoadedGLD)
                 {
-                    saveConfig = file;
+                    savedConfig = file;
                     break;
                 }
             }
@@ -80,7 +80,7 @@ public class RemoteDataLoader : SingletonFromGameManager<RemoteDataLoader>
             OperationalManager.Log("Sending DDNA Enagage");
             // Subscribe before sending so an answer that comes back at once is still caught.
             TabTaleManager.Instance.OnRetrieveCalled += LoadGLD;
-            TabTaleManager.Instance.SendDDNAEngageNeedGLD(saveConfig.name, configDownloadTimeout);
+            TabTaleManager.Instance.SendDDNAEngageNeedGLD(savedConfig.name, configDownloadTimeout);
         }
     }
 
@@ -107,7 +107,7 @@ public class RemoteDataLoader : SingletonFromGameManager<RemoteDataLoader>
         if(!isFileLoaded)
         {
             OperationalManager.Log("Failed retrieving config file: " + gldName + ". Retrieving default config file: " + SaveManager.Data.lastLoadedGLD);
-            Constants.Instance.DeserializeConfig(saveConfig.text, "Got Local Config after engagement sent invalid config file");
+            Constants.Instance.DeserializeConfig(savedConfig.text, "Got Local Config after engagement sent invalid config file");
 
         }
 
