@@ -144,9 +144,9 @@ public class OperationalManager : UnitySingleton<OperationalManager>
         TabTaleManager.Instance.SetCoppa(age);
     }
 
-    public void SetConsent(TabTale.Plugins.PSDK.ConsentType pA)
+    public void SetConsent(TabTale.Plugins.PSDK.ConsentType consent)
     {
-        TabTale.Plugins.PSDK.PSDKMgr.Instance.GetConsentService().SetConsent(pA);
+        TabTale.Plugins.PSDK.PSDKMgr.Instance.GetConsentService().SetConsent(consent);
     }
 
     public TabTale.Plugins.PSDK.ConsentType GetConsent()

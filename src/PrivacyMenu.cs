@@ -34,9 +34,9 @@ public class PrivacyMenu : MonoBehaviour
         PPText.text = PSDKMgr.Instance.GetConsentService().ShouldShowPrivacyPolicyOption() ? Loc.Get(175) : Loc.Get(147);
     }
 
-    private void OnTogglePrivacy(bool arg0)
+    private void OnTogglePrivacy(bool isOn)
     {
-        UnitySingleton<OperationalManager>.Instance.SetConsent(arg0 ? ConsentType.PA : ConsentType.NPA);
+        UnitySingleton<OperationalManager>.Instance.SetConsent(isOn ? ConsentType.PA : ConsentType.NPA);
     }
 
     private void OnExit()

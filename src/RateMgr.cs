@@ -28,9 +28,9 @@ public class RateMgr : PersistentSelfGeneratingSingleton<RateMgr>
     /// <summary>
     /// Saves to disk at once, so the level survives a crash before the next save.
     /// </summary>
-    public void SetLastLevelRated(int lvl)
+    public void SetLastLevelRated(int level)
     {
-        SaveManager.Data.lastLevelRated = lvl;
+        SaveManager.Data.lastLevelRated = level;
         SaveManager.Instance.SaveLocally();
     }
 }
