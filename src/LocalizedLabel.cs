@@ -27,8 +27,8 @@ public class LocalizedLabel : MonoBehaviour {
 	/// <summary>
 	/// This path adds the raw suffix with no space or prefix, unlike Localize.
 	/// </summary>
-	public void SetID(int aInt) {
-		textIDInt = aInt;
+	public void SetID(int aTextID) {
+		textIDInt = aTextID;
 
         this.SetText(SingletonMonoPersistent<Loc>.Instance.GetTranslation(textIDInt) + this.sufix);
 	}
@@ -75,21 +75,21 @@ public class LocalizedLabel : MonoBehaviour {
     /// </summary>
     void Localize() {
         
-        string sufix = string.Empty;
-        string prefix = string.Empty;
+        string suffixText = string.Empty;
+        string prefixText = string.Empty;
 
         string translation = string.Empty;
 
         if (localizeSuffix) {
-            sufix = " " + Loc.Get(this.sufix);
+            suffixText = " " + Loc.Get(this.sufix);
         }
 
         if (localizePrefix) {
-            prefix = Loc.Get(this.prefix) + " "; 
+            prefixText = Loc.Get(this.prefix) + " "; 
         }
 
         translation = Loc.Get(textIDInt);
 
-        SetText(string.Format("{0}{1}{2}", prefix, translation, sufix));
+        SetText(string.Format("{0}{1}{2}", prefixText, translation, suffixText));
     }
 }
