@@ -197,9 +197,9 @@ public class TabTaleManager : PersistentSelfGeneratingSingleton<TabTaleManager>,
         // The location is reported before the readiness check, so it is counted even when no ad is
         // then shown.
         PSDKMgr.Instance.GetLocationManagerService().ReportLocation(location);
-        IPsdkLocationManagerService lService = PSDKMgr.Instance.GetLocationManagerService();
+        IPsdkLocationManagerService locationService = PSDKMgr.Instance.GetLocationManagerService();
 
-        if (!lService.IsLocationReady(location))
+        if (!locationService.IsLocationReady(location))
         {
             if(onFailed != null)
             {
@@ -212,7 +212,7 @@ public class TabTaleManager : PersistentSelfGeneratingSingleton<TabTaleManager>,
         // Show returns a long, and any nonzero value counts as shown. A zero result is handled the
         // same way as a location that was not ready, so onFailed runs in both cases and onShowed
         // never does.
-        bool adShown = lService.Show(location) != 0L;
+        bool adShown = locationService.Show(location) != 0L;
         if (!adShown)
         {
             if (onFailed != null)
@@ -299,14 +299,14 @@ public class TabTaleManager : PersistentSelfGeneratingSingleton<TabTaleManager>,
     }
 
 
-    void AppShelfOnPlaySound(AudioClip obj)
+    void AppShelfOnPlaySound(AudioClip clip)
     {
         // The AudioSource is added the first time it is needed and reused after that. Every new
         // clip replaces the one playing.
         AudioSource audio = GetComponent<AudioSource>();
         if (audio == null)
             audio = gameObject.AddComponent<AudioSource>();
-        audio.clip = obj;
+        audio.clip = clip;
         audio.Play();
     }
     #endregion
