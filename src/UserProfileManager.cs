@@ -90,16 +90,16 @@ public class UserProfileManager : PersistentSelfGeneratingSingleton<UserProfileM
 
         for (int i = 0; i < activeUserProfile.fb_friends_profiles.Count; i++)
         {
-            int resultingArrayIdx = activeUserProfile.fb_friends_profiles[i].latestLevelReached;
+            int friendLevelIndex = activeUserProfile.fb_friends_profiles[i].latestLevelReached;
 
             // Friends whose level lies outside the current level count are left out.
-            if (resultingArrayIdx < 0 || resultingArrayIdx >= friendsLevelProgressionArray.Length)
+            if (friendLevelIndex < 0 || friendLevelIndex >= friendsLevelProgressionArray.Length)
                 continue;
 
-            if (friendsLevelProgressionArray[resultingArrayIdx] == null)
-                friendsLevelProgressionArray[resultingArrayIdx] = new List<FacebookUser>();
+            if (friendsLevelProgressionArray[friendLevelIndex] == null)
+                friendsLevelProgressionArray[friendLevelIndex] = new List<FacebookUser>();
 
-            friendsLevelProgressionArray[resultingArrayIdx].Add(activeUserProfile.fb_friends_profiles[i]);
+            friendsLevelProgressionArray[friendLevelIndex].Add(activeUserProfile.fb_friends_profiles[i]);
         }
 
         if (OnFacebookFriendsHasUpdated != null)
