@@ -62,7 +62,7 @@ namespace TabTale.Plugins.PSDK
                 }
 
                 String url = RemoteAssetUrlFromPsdkConfig();
-                String ObbFileName = GetMainObbFileName();
+                String obbFileName = GetMainObbFileName();
                 if (url != null)
                 {
                     Debug.Log("TabTale.Plugins.PSDK.PsdkObbDownloader:" + url);
@@ -72,9 +72,9 @@ namespace TabTale.Plugins.PSDK
                     Debug.Log("TabTale.Plugins.PSDK.PsdkObbDownloader: remoteUrl in null");
                 }
 
-                if (ObbFileName != null)
+                if (obbFileName != null)
                 {
-                    Debug.Log("TabTale.Plugins.PSDK.PsdkObbDownloader:" + ObbFileName);
+                    Debug.Log("TabTale.Plugins.PSDK.PsdkObbDownloader:" + obbFileName);
                 }
                 else
                 {
@@ -99,9 +99,9 @@ namespace TabTale.Plugins.PSDK
                 {
                     // If either part is null, TestObbFullUrl keeps its previous value and the size
                     // is read from that.
-                    if ((url != null) && (ObbFileName != null))
+                    if ((url != null) && (obbFileName != null))
                     {
-                        m_obbDownloader.TestObbFullUrl = url + "/" + ObbFileName;
+                        m_obbDownloader.TestObbFullUrl = url + "/" + obbFileName;
                     }
 
                     // we do this only if the apk was not downloaded from the play store
@@ -136,8 +136,8 @@ namespace TabTale.Plugins.PSDK
         /// </summary>
         private static bool CanReadOBBFile()
         {
-            string apkFilePath = GetMainOBBPath();
-            if (apkFilePath == null)
+            string obbFilePath = GetMainOBBPath();
+            if (obbFilePath == null)
             {
                 Debug.Log("PsdkObbDownloader: didn't find OBB file !");
                 return false;
@@ -146,9 +146,9 @@ namespace TabTale.Plugins.PSDK
             bool IsFileReadable = false;
             try
             {
-                using (var apkStream = new FileStream(apkFilePath, FileMode.Open, FileAccess.Read))
+                using (var obbStream = new FileStream(obbFilePath, FileMode.Open, FileAccess.Read))
                 {
-                    if (apkStream.CanRead)
+                    if (obbStream.CanRead)
                     {
                         IsFileReadable = true;
                     }
@@ -184,8 +184,8 @@ namespace TabTale.Plugins.PSDK
         /// </summary>
         public static void RequestReadExternalStoragePermission()
         {
-            string PACKAGE = "com.unity3d.plugin.downloader.UnityUtilityActivity";
-            RequestReadExternalStoragePermissionInNewActivity(PACKAGE);
+            string activityClassName = "com.unity3d.plugin.downloader.UnityUtilityActivity";
+            RequestReadExternalStoragePermissionInNewActivity(activityClassName);
             while (!AndroidPermissionsWrapper.Instance.CheckSelfPermission("android.permission.READ_EXTERNAL_STORAGE"))
             {
                 Debug.Log("PsdkObbDownloader: Waiting for android.permission.READ_EXTERNAL_STORAGE permission !");
@@ -443,37 +443,37 @@ namespace TabTale.Plugins.PSDK
             // -1 stands for size unknown on every failure path.
             return -1;
         }
-        private static void RequestReadExternalStoragePermissionInNewActivity(string package)
+        private static void RequestReadExternalStoragePermissionInNewActivity(string activityClassName)
         {
             try { 
-                AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-                if (jc == null)
+                AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+                if (unityPlayerClass == null)
                 {
                     Debug.LogError("PsdkObbDownloader: activity class is null !");
                
                     return;
                 }
-                AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-                if (jo == null)
+                AndroidJavaObject currentActivity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
+                if (currentActivity == null)
                 {
                     Debug.LogError("PsdkObbDownloader: activity is null !");
            
                     return;
                 }
 
-                // Explicit intent for the activity class named by package, started from the
+                // Explicit intent for the activity class named by activityClassName, started from the
                 // current Unity activity.
-                AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent", jo,new AndroidJavaClass(package));
+                AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent", currentActivity,new AndroidJavaClass(activityClassName));
          
                 intent.Call<AndroidJavaObject>("addFlags", 0x10000);  // 0x10000 is Intent.FLAG_ACTIVITY_NO_ANIMATION 
                 // Passes the current activity's class name under "unityplayer.Activity".
-                intent.Call<AndroidJavaObject>("putExtra", "unityplayer.Activity", jo.Call<AndroidJavaObject>("getClass").Call<String>("getName"));
+                intent.Call<AndroidJavaObject>("putExtra", "unityplayer.Activity", currentActivity.Call<AndroidJavaObject>("getClass").Call<String>("getName"));
 
                 // A launch failure is only logged, so the caller still goes on to wait for the
                 // permission.
                 try
                 {
-                    jo.Call("startActivity", intent);
+                    currentActivity.Call("startActivity", intent);
                 }
                 catch (Exception ex)
                 {
