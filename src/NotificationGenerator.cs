@@ -54,9 +54,9 @@ public class NotificationGenerator : MonoBehaviour
 			var serverNow   = TimeKeeper.Instance.GetLegitServerNowTime();
 			var notificationTime   = serverNow.AddDays(1);
 			notificationTime = new DateTime(notificationTime.Year, notificationTime.Month, notificationTime.Day, 22, notificationTime.Minute, notificationTime.Second);
-			var time        = notificationTime - serverNow;
+			var delay       = notificationTime - serverNow;
 			PluginManager.SendNotification(
-				time,
+				delay,
 				String.Empty,
 				Loc.Get(219),
 				new Color32(255, 68, 68, 255),
@@ -72,9 +72,9 @@ public class NotificationGenerator : MonoBehaviour
 			//72h notification - returning player
 			notificationTime   = serverNow.AddDays(3);
 			notificationTime = new DateTime(notificationTime.Year, notificationTime.Month, notificationTime.Day, 13, notificationTime.Minute, notificationTime.Second);
-			time            = notificationTime - serverNow;
+			delay           = notificationTime - serverNow;
 			PluginManager.SendNotification(
-				time,
+				delay,
 				String.Empty,
 				Loc.Get(220),
 				new Color32(255, 68, 68, 255),
