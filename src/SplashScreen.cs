@@ -5,7 +5,7 @@ using TabTale.Plugins.PSDK;
 
 public class SplashScreen : MonoBehaviour
 {
-	bool isPsdkReady;
+	bool isOpsReady;
 	bool isAssetsReady;
 
 	void Awake ()
@@ -23,7 +23,7 @@ public class SplashScreen : MonoBehaviour
 		print ("================= ASSETSREADYHANDLER");
 		isAssetsReady = true;
 		SingletonMonoPersistent<AssetManager>.Instance.OnAssetsReady -= OnAssetsReady;
-		if (isPsdkReady)
+		if (isOpsReady)
 		{
 			StartCoroutine (ProceedToGame());
 		}
@@ -39,7 +39,7 @@ public class SplashScreen : MonoBehaviour
                 Anl.Params.missionID,"N/A",
                 Anl.Params.missionType,"N/A"});
         print ("================= OPSREADY");
-        isPsdkReady = true;
+        isOpsReady = true;
         UnitySingleton<OperationalManager>.Instance.OnInitComplete -= OnOpsReady;
         if (isAssetsReady)
         {
