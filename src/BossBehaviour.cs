@@ -162,7 +162,7 @@ public class BossBehaviour : MonoBehaviour {
 		this.bossPosition = transform.position;
 		// Started before the fields below are set, but it first waits timeBetweenShots, so they
 		// are ready before it reads them.
-		this.StartCoroutine(ChangeLaneCoroutuine());
+		this.StartCoroutine(ChangeLaneCoroutine());
 		this.lights = FindObjectOfType<LightAndFogPresets>();
 
 		this.camController = FindObjectOfType<CameraController>();
@@ -261,7 +261,7 @@ public class BossBehaviour : MonoBehaviour {
 	/// Self-rescheduling loop: while attacks are off it polls every timeBetweenShots; otherwise the
 	/// lane tween ends in SpawnObstacle, which restarts the loop through ChangeLane.
 	/// </summary>
-	protected IEnumerator ChangeLaneCoroutuine() {
+	protected IEnumerator ChangeLaneCoroutine() {
 		yield return new WaitForGameplaySeconds(timeBetweenShots);
 
 		if (missionIsComplete) yield break;
@@ -286,7 +286,7 @@ public class BossBehaviour : MonoBehaviour {
 			LeanTween.moveLocalX(modelHolder, currentLane*laneWidth, laneChangeDuration).setEase(laneChangeEase).setOnComplete(SpawnObstacle);
         }
 		else {
-			StartCoroutine(ChangeLaneCoroutuine());
+			StartCoroutine(ChangeLaneCoroutine());
 		}
 	}
 
@@ -310,7 +310,7 @@ public class BossBehaviour : MonoBehaviour {
 		// Track indexes 0 and 1 move the model to X 13, one laneWidth; any other index keeps it at
 		// 0.
 		if (controller.trackIndex == 0 || controller.trackIndex == 1) {
-			moveToX = 13;
+			moveToX = laneWidth;
 		}
 		else {
 			moveToX = 0;
@@ -344,8 +344,8 @@ public class BossBehaviour : MonoBehaviour {
 
 		if (other) {
 
-			PickUpAble p = other.transform.parent.GetComponent<PickUpAble>();
-			if (p) {
+			PickUpAble pickUp = other.transform.parent.GetComponent<PickUpAble>();
+			if (pickUp) {
 				return;
 			}
 		}
@@ -418,7 +418,7 @@ public class BossBehaviour : MonoBehaviour {
 	}
 
 	public virtual void ChangeLane(){
-		StartCoroutine(ChangeLaneCoroutuine());
+		StartCoroutine(ChangeLaneCoroutine());
 	}
 
 	virtual public void SpawnObstacle() {
@@ -614,10 +614,10 @@ public class BossBehaviour : MonoBehaviour {
 		this.animator.CrossFade("Hit", 0.07f);
 
 		if (this.hitFX != null && this.hitFX_Position != null) {
-			var go = Instantiate(hitFX, hitFX_Position);
-			go.transform.localPosition = Vector3.zero;
+			var hitEffect = Instantiate(hitFX, hitFX_Position);
+			hitEffect.transform.localPosition = Vector3.zero;
 			// Each hit effect is destroyed after 3 seconds, so rapid hits can overlap.
-			Destroy(go, 3f);
+			Destroy(hitEffect, 3f);
 		}
 		else {
 			Debug.Log("Missing hitFX or hitFX_position on BossBehaviour!");
