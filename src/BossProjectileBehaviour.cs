@@ -30,9 +30,9 @@ public class BossProjectileBehaviour : MonoBehaviour
     private bool canMove = false;
     private bool endDone = false;
     private BossBehaviour boss;
-    private Coroutine crt;
+    private Coroutine delayCoroutine;
     private float shadowSize = 1;
-    private float Speed;
+    private float moveSpeed;
     private bool wasKicked;
     public float kickbackDuration = 0.7f;
     private float kickbackDelayForCompanion = 0.2f;
@@ -126,12 +126,12 @@ public class BossProjectileBehaviour : MonoBehaviour
                 {
                     // Speed is scaled by CompoundTimeScale, so a time scale of 0 stops the
                     // projectile.
-                    tr.Translate(0, 0, -1 * Speed * Time.deltaTime * TimeManager.CompoundTimeScale());
+                    tr.Translate(0, 0, -1 * moveSpeed * Time.deltaTime * TimeManager.CompoundTimeScale());
 
                 }
                 else
                 {
-                    tr.Translate(0, 0, -1 * Speed * lowSpeedMultiplier * Time.deltaTime * TimeManager.CompoundTimeScale());
+                    tr.Translate(0, 0, -1 * moveSpeed * lowSpeedMultiplier * Time.deltaTime * TimeManager.CompoundTimeScale());
 
                 }
 
@@ -203,20 +203,20 @@ public class BossProjectileBehaviour : MonoBehaviour
             projAnim.Reset();  
         }
         
-        Speed = speed;
+        moveSpeed = speed;
         canHurtBoss = false;
         boss = aBoss;
-        if (crt != null)
+        if (delayCoroutine != null)
         {
             // Stops the previous delay coroutine so it cannot set canMove early on reuse.
-            StopCoroutine(crt);
+            StopCoroutine(delayCoroutine);
         }
         projectileCollider.enabled = true;
         canMove = false;
         endDone = false;
         wasKicked = false;
 
-        crt = StartCoroutine(WaitForDelay());
+        delayCoroutine = StartCoroutine(WaitForDelay());
 
         // At speeds above 80 the rotator spins faster, by 1.7 times by default.
         if (rotatorScript != null && speed > 80)
@@ -245,7 +245,7 @@ public class BossProjectileBehaviour : MonoBehaviour
         }
         // Any contact stops forward motion, including the case that does not destroy the
         // projectile.
-        Speed = 0;
+        moveSpeed = 0;
         if (collider.tag.Equals("PlayerController") && boss.controller.isKicking && isKickable)
         {
         }
