@@ -11,7 +11,7 @@ public class ActiveRunningTime : MonoBehaviour
 
     const float maximumAllowedForUpdate = 99999;
 
-    public static float TimeUserSpentRunnning
+    public static float TimeUserSpentRunning
     {
         get => timeUserActuallyRanInGame;
     }
