@@ -8,7 +8,7 @@ public class CameraIntro : MonoBehaviour
     public GameObject CameraHolder;
     private float moveDuration;
 
-    private iTween.EaseType NormalIntroEase;
+    private iTween.EaseType introEase;
     private float delay;
 
     private string pathName;
@@ -24,7 +24,7 @@ public class CameraIntro : MonoBehaviour
    
     public void PlayIntroCamera()
     {
-        iTween.MoveTo(CameraHolder, iTween.Hash("path",iTweenPath.GetPath(pathName), "time", moveDuration, "easetype", NormalIntroEase, "delay", delay));
+        iTween.MoveTo(CameraHolder, iTween.Hash("path",iTweenPath.GetPath(pathName), "time", moveDuration, "easetype", introEase, "delay", delay));
     }
 
     public void ResetIntroCam()
@@ -32,7 +32,7 @@ public class CameraIntro : MonoBehaviour
         cameraInfo = PersistentData.CurrentLevel.cameraIntroInfo;
         pathName = cameraInfo.pathName;
         moveDuration = cameraInfo.MoveDuration;
-        NormalIntroEase = cameraInfo.IntroEase;
+        introEase = cameraInfo.IntroEase;
         delay = cameraInfo.Delay;
 
         // Snaps to the path's first node so the move starts without a jump. This must run before
