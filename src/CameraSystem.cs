@@ -86,21 +86,21 @@ public class CameraSystem : MonoBehaviour
     {
         if (direction > 0)
         {
-            Transform firstEl = cameras[cameras.Length - 1];
+            Transform lastCamera = cameras[cameras.Length - 1];
             for (int i = cameras.Length - 1; i > 0; i--)
             {
                 cameras[i] = cameras[i - 1];
             }
-            cameras[0] = firstEl;
+            cameras[0] = lastCamera;
         }
         else
         {
-            Transform lastEl = cameras[0];
+            Transform firstCamera = cameras[0];
             for (int i = 0; i < cameras.Length - 1; i++)
             {
                 cameras[i] = cameras[i + 1];
             }
-            cameras[cameras.Length - 1] = lastEl;
+            cameras[cameras.Length - 1] = firstCamera;
         }
     }
 }
