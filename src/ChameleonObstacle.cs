@@ -7,20 +7,20 @@ public class ChameleonObstacle : MonoBehaviour
 
     /// <summary>
     /// The bias decides which form appears: jump levels always pick up, since Range(-100,100) never
-    /// reaches 100; slide levels always pick down, since x is never below -100; other levels choose
+    /// reaches 100; slide levels always pick down, since roll is never below -100; other levels choose
     /// evenly.
     /// </summary>
     void OnEnable()
     {
-        int result;
+        int bias;
         if (PersistentData.CurrentLevel is JumpOverObstacles)
-            result = 100;
+            bias = 100;
         else if (PersistentData.CurrentLevel is SlideUnderObstacles)
-            result = -100;
+            bias = -100;
         else
-            result = 0;
-        var x = Random.Range(-100, 100);
-        if (x < result)
+            bias = 0;
+        var roll = Random.Range(-100, 100);
+        if (roll < bias)
         {
             up.SetActive(true);
             down.SetActive(false);
