@@ -49,9 +49,9 @@ public class DoorsBehaviour : MonoBehaviour
     {
         // Range(-100, 100) returns -100..99; values of 1..99 pick door 0, giving 99 out of 200
         // chances against 101 for door 1.
-        var factor = UnityEngine.Random.Range(-100, 100) > 0 ? 0 : 1;
+        var doorIndex = UnityEngine.Random.Range(-100, 100) > 0 ? 0 : 1;
         LeanTween.cancel(this.gameObject);
-        if (factor > 0)
+        if (doorIndex > 0)
         {
             LeanTween.rotateLocal(this.doors[1], new Vector3(0, 90, 0), dropTime).setEase(easingFall);
         }
