@@ -13,7 +13,7 @@ public class DynamicObstacleController : MonoBehaviour
 
     private float initialDistance;
 
-    private DynamicObstacleInfo doi;
+    private DynamicObstacleInfo obstacleInfo;
 
     void OnEnable()
     {
@@ -56,7 +56,7 @@ public class DynamicObstacleController : MonoBehaviour
                 {
                     currentSmallestDistance = distanceFromMe;
                     movableObj = hit.collider.transform;
-                    doi = hit.collider.GetComponent<DynamicObstacleInfo>();
+                    obstacleInfo = hit.collider.GetComponent<DynamicObstacleInfo>();
                 }
             }
         }
@@ -90,15 +90,15 @@ public class DynamicObstacleController : MonoBehaviour
             float dynamicDistanceFromMe = dynamicObj.position.z - myTrans.position.z;
             // Example: marker at z=100, player at z=70 gives 30; the platform is placed at 130,
             // mirroring the player's approach.
-            float characterDFromMe = myTrans.position.z - player.position.z;
+            float characterDistanceFromMe = myTrans.position.z - player.position.z;
 
             //Start moving when it's close and it hasn't started before
-            if (Mathf.Abs(characterDFromMe) < initialDistance)
+            if (Mathf.Abs(characterDistanceFromMe) < initialDistance)
             {
                 // Called every fixed step while in range; DynamicObstacleInfo plays the sound only
                 // the first time.
-                doi.StartedMoving();
-                dynamicObj.position = new Vector3(dynamicObj.position.x, dynamicObj.position.y, myTrans.position.z + characterDFromMe);
+                obstacleInfo.StartedMoving();
+                dynamicObj.position = new Vector3(dynamicObj.position.x, dynamicObj.position.y, myTrans.position.z + characterDistanceFromMe);
             }
         }
     }
