@@ -35,13 +35,13 @@ public class CoinLineComputer : CoinShapeComputer
     private float currentDifferenceSpeed;
     private float minSpeed = 48;
     private float maxSpeed = 110;
-    private float x;
+    private float speedFraction;
 
     public float length = 10;
 
     public float height = 5;
 
-    private float speedFactor = 1;
+    private float speedDependentLength = 1;
     private float minArchedJumperLength = 71;
     private float maxArchedJumperLength = 125;
     public enum CoinLineRefraction
@@ -156,16 +156,16 @@ public class CoinLineComputer : CoinShapeComputer
 
         // Coin count is the line length divided by spacing; length 10 and spacing 1 gives 10
         // coins.
-        int trigger = (int)Mathf.Round(length / coinSpacing);
+        int coinCount = (int)Mathf.Round(length / coinSpacing);
         if (coinLineRefraction == CoinLineRefraction.Jumper)
         {
-            trigger = (int)Mathf.Round(GetSpeedDependentLength() / coinSpacing);
+            coinCount = (int)Mathf.Round(GetSpeedDependentLength() / coinSpacing);
         }
         // A count of 1 gives a division by zero here, making the step infinite.
-        float incrementDelta = 1.0f / (trigger - 1);
+        float incrementDelta = 1.0f / (coinCount - 1);
         float currentIncrement = 0;
-        Vector3[] positions = new Vector3[trigger];
-        for (int i = 0; i < trigger; ++i)
+        Vector3[] positions = new Vector3[coinCount];
+        for (int i = 0; i < coinCount; ++i)
         {
             // Samples are evenly spaced in path parameter, from 0 to 1 inclusive.
             positions[i] = iTween.PointOnPath(myPoints, currentIncrement) + myOffset;
@@ -174,12 +174,12 @@ public class CoinLineComputer : CoinShapeComputer
         if (coinLineRefraction == CoinLineRefraction.LeftZigZag || coinLineRefraction == CoinLineRefraction.RightZigZag)
         {
             // Pins the first straightNrOfCoinsOnEachEnd coins to the centre lane and the same
-            // number at the end to the side lane; this count must not exceed trigger.
+            // number at the end to the side lane; this count must not exceed coinCount.
             for (int i = 0; i < straightNrOfCoinsOnEachEnd; i++)
             {
                 positions[i].x = 0;
             }
-            for (int i = trigger - 1; i >= trigger - straightNrOfCoinsOnEachEnd; i--)
+            for (int i = coinCount - 1; i >= coinCount - straightNrOfCoinsOnEachEnd; i--)
             {
                 if (coinLineRefraction == CoinLineRefraction.RightZigZag)
                 {
@@ -202,26 +202,26 @@ public class CoinLineComputer : CoinShapeComputer
         if (Application.isPlaying)
             currentDifferenceSpeed = SingletonMono<Controller>.Instance.CurrentLevelSpeed - minSpeed;
 
-        // Fraction of the speed range: at speed 79, x = (79 - 48) / 62 = 0.5, so the length is 98.
-        // Lerp clamps x, so speeds outside 48..110 give 71 or 125.
-        x = currentDifferenceSpeed / (difference);
-        speedFactor = Mathf.Lerp(minArchedJumperLength, maxArchedJumperLength, x);
-        return speedFactor;
+        // Fraction of the speed range: at speed 79 it is (79 - 48) / 62 = 0.5, so the length is 98.
+        // Lerp clamps speedFraction, so speeds outside 48..110 give 71 or 125.
+        speedFraction = currentDifferenceSpeed / (difference);
+        speedDependentLength = Mathf.Lerp(minArchedJumperLength, maxArchedJumperLength, speedFraction);
+        return speedDependentLength;
     }
 
-    protected override void ProcessCoin(Coin thaCoin, int aIndex)
+    protected override void ProcessCoin(Coin coin, int aIndex)
     {
-        base.ProcessCoin(thaCoin, aIndex);
+        base.ProcessCoin(coin, aIndex);
 
         if (coinLineRefraction ==  CoinLineRefraction.ArchedOverSomething)
         {
-            thaCoin.isInCurve = true;
+            coin.isInCurve = true;
 
             // Marks only the final coin of an arch so it can be told apart from the rest.
             if (aIndex == cachedPositions.Length - 1)
-                thaCoin.isLast = true;
+                coin.isLast = true;
             else
-                thaCoin.isLast = false;
+                coin.isLast = false;
         }
     }
 

@@ -19,19 +19,19 @@ public abstract class CoinShapeComputer : TrackObjectSpawnerOne
     {
         base.AddPrefabsToPreinst(allObjs);
 
-        int trigger = GetPositions().Length;
+        int positionCount = GetPositions().Length;
         // Starts at 1 because the base call has already added one prefab, giving one pooled
         // instance per coin position.
-        for (int i = 1; i < trigger; ++i)
+        for (int i = 1; i < positionCount; ++i)
         {
             Track.CachedObstacleConfig.AddToDic(prefab, allObjs);
         }
     }
 
-    protected virtual void ProcessCoin(Coin thaCoin, int aIndex)
+    protected virtual void ProcessCoin(Coin coin, int aIndex)
     {
-        thaCoin.magnetStrength = 150;
-        thaCoin.isInCurve = false;
+        coin.magnetStrength = 150;
+        coin.isInCurve = false;
     }
 
     protected override void Spawn()

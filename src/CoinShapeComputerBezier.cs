@@ -63,10 +63,10 @@ public class CoinShapeComputerBezier : TrackObjectSpawnerOne
         return allPoints.ToArray();
     }
 
-    protected virtual void ProcessCoin(Coin thaCoin, int aIndex)
+    protected virtual void ProcessCoin(Coin coin, int aIndex)
     {
-        thaCoin.magnetStrength = 150;
-        thaCoin.isInCurve = false;
+        coin.magnetStrength = 150;
+        coin.isInCurve = false;
     }
 
     protected override void Spawn()
