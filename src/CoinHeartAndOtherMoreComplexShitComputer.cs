@@ -12,7 +12,7 @@ public class CoinHeartAndOtherMoreComplexShitComputer : CoinShapeComputer
 
     public override Vector3[] GetPositions()
     {
-        Vector3 meShape = new Vector3(0, offsetY, 0);
+        Vector3 verticalOffset = new Vector3(0, offsetY, 0);
         Vector3[] retVal;
         switch (shape)
         {
@@ -34,11 +34,11 @@ public class CoinHeartAndOtherMoreComplexShitComputer : CoinShapeComputer
                 for (int i = 1; i <= shapeSize; i++)
                 {
                     // Sum of 0..i-1, the number of eighth-slices used by inner rings; ring i
-                    // starts at index i1 * 8 + 1, leaving index 0 as the centre at the origin.
-                    int i1 = 0;
+                    // starts at index innerSlices * 8 + 1, leaving index 0 as the centre at the origin.
+                    int innerSlices = 0;
                     for (int j = 0; j < i; j++)
                     {
-                        i1 += j;
+                        innerSlices += j;
                     }
                     // Compute 8 directions
                     for (int j = 0; j < 8 * i; j++)
@@ -47,7 +47,7 @@ public class CoinHeartAndOtherMoreComplexShitComputer : CoinShapeComputer
                            new Vector3(Mathf.Cos(j * 2 * Mathf.PI / (8 * i)),
                                        Mathf.Sin(j * 2 * Mathf.PI / (8 * i)), 0);
                         coreDir[j].Normalize();
-                        retVal[i1 * 8 + j + 1] = coreDir[j] * i * coinSpacing;
+                        retVal[innerSlices * 8 + j + 1] = coreDir[j] * i * coinSpacing;
                     }
                 }
                 break;
@@ -59,7 +59,7 @@ public class CoinHeartAndOtherMoreComplexShitComputer : CoinShapeComputer
                 retVal = new Vector3[shapeSize*2];
                 for (int i = -shapeSize; i < shapeSize; i++)
                 {
-                    float t = (float)i / (float)shapeSize * Mathf.PI;
+                    float t = (float)i / shapeSize * Mathf.PI;
                     // Parametric heart: x spans about -16..16 and y about -17..12, before scaling
                     // by coinSpacing.
                     float x = 16 * Mathf.Pow(Mathf.Sin(t), 3);
@@ -102,7 +102,7 @@ public class CoinHeartAndOtherMoreComplexShitComputer : CoinShapeComputer
             // Rotation is applied before the vertical offset, so offsetY always lifts along
             // world-local y regardless of eulerRot.
             retVal[i] = Quaternion.Euler(eulerRot) * retVal[i];
-            retVal[i] += meShape;
+            retVal[i] += verticalOffset;
         }
         return retVal;
     }
