@@ -254,7 +254,7 @@ public class Controller : SingletonMono<Controller>
         {
             GameObject prefab = CharacterPrefab(aCharacter);
             if (prefab)
-                found = ((GameObject)Instantiate(prefab, characterHolder)).GetComponent<CharacterInformation>();
+                found = Instantiate(prefab, characterHolder).GetComponent<CharacterInformation>();
         }
 
         characterInfo = found;
@@ -398,8 +398,8 @@ public class Controller : SingletonMono<Controller>
     {
         if (aSwipe == TouchController.SwipeDirection.Null)
             return;
-        TutorialInfo tt = tutorialInfo;
-        if (tt != null && tt.waitForSwipe != TouchController.SwipeDirection.Any && tt.waitForSwipe != aSwipe)
+        TutorialInfo tutorial = tutorialInfo;
+        if (tutorial != null && tutorial.waitForSwipe != TouchController.SwipeDirection.Any && tutorial.waitForSwipe != aSwipe)
             return;
 
         switch (aSwipe)
@@ -410,12 +410,12 @@ public class Controller : SingletonMono<Controller>
             case TouchController.SwipeDirection.Down: Slide(); break;
         }
 
-        if (tt != null && Game)
+        if (tutorial != null && Game)
         {
-            if (tt.waitForSwipe == TouchController.SwipeDirection.Any)
+            if (tutorial.waitForSwipe == TouchController.SwipeDirection.Any)
                 Game.DeactivateAnyDirectionTutorial();
             else
-                Game.OnTutorialSwipeHappened(tt);
+                Game.OnTutorialSwipeHappened(tutorial);
         }
     }
 
