@@ -28,7 +28,7 @@ public class DissolverManager : SingletonMono<DissolverManager>
 		if (obstacle == null)
 			return;
 
-        GameObject spawnedDissolver = Instantiate(dissolverTemplate, transform) as GameObject;
+        GameObject spawnedDissolver = Instantiate(dissolverTemplate, transform);
         spawnedDissolver.GetComponent<Dissolver>().Dissolve(obstacle, dissolveShader, dissolveTexture, lineTexture, dissolveDuration, dissolveEase, lineWidth, lineTiling);
     }
 
