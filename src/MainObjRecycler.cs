@@ -20,7 +20,7 @@ public class MainObjRecycler : SingletonMono<MainObjRecycler>
     float spawnTimer;
     bool giftBoxReceived;
     bool shouldSpawnChest;
-    bool buttuerflySpawnedOnce = false;
+    bool butterflySpawnedOnce = false;
 
     int spawnCounter;
 
@@ -66,7 +66,7 @@ public class MainObjRecycler : SingletonMono<MainObjRecycler>
     {
         prefabList.Clear();
         // Resets the once-per-list butterfly limit.
-        buttuerflySpawnedOnce = false;
+        butterflySpawnedOnce = false;
         prefabList.Add(magnet);
         prefabList.Add(multiplier);
         prefabList.Add(shield);
@@ -114,9 +114,9 @@ public class MainObjRecycler : SingletonMono<MainObjRecycler>
     }
 
 
-    public void InstantiateMyPickup(Transform trans)
+    public void InstantiateMyPickup(Transform spawner)
     {
-        GameObject g;
+        GameObject pickup;
         // During the cooldown after the last powerup, a spawner gets an empty placeholder or, in a
         // narrative mission, the character's token.
         if (Time.time < spawnTimer + minSecondsBetweenSpawns)
@@ -127,15 +127,15 @@ public class MainObjRecycler : SingletonMono<MainObjRecycler>
             {
                 // Instantiate throws if no token matches the selected character, since the lookup
                 // then returns null.
-                g = Instantiate(GetNarrativeTokenForCharacter());
+                pickup = Instantiate(GetNarrativeTokenForCharacter());
             }
             else
             {
-                if(trans.name.Contains("SpawnerRandomHybrid"))
+                if(spawner.name.Contains("SpawnerRandomHybrid"))
                 {
-                    trans.Find("PointsLine").gameObject.SetActive(true);
+                    spawner.Find("PointsLine").gameObject.SetActive(true);
                 }
-                g = Instantiate(empty);
+                pickup = Instantiate(empty);
             }
             
         }
@@ -145,7 +145,7 @@ public class MainObjRecycler : SingletonMono<MainObjRecycler>
             {
                 // A pending chest takes priority over powerups and is given only once.
                 shouldSpawnChest = false;
-                g = Instantiate(giftBox);
+                pickup = Instantiate(giftBox);
                 giftBoxReceived = true;
                 
             }
@@ -163,24 +163,24 @@ public class MainObjRecycler : SingletonMono<MainObjRecycler>
                 ++spawnCounter;
                 CheckAndResetList();
                 
-                g = Instantiate(powerupToGive);
+                pickup = Instantiate(powerupToGive);
                 lastPowerupSpawned = powerupToGive;
                 // Only powerup spawns restart the cooldown; chests and empties do not.
                 spawnTimer = Time.time;
             }
             else
             {
-                if (trans.name.Contains("SpawnerRandomHybrid"))
+                if (spawner.name.Contains("SpawnerRandomHybrid"))
                 {
-                    trans.Find("PointsLine").gameObject.SetActive(true);
+                    spawner.Find("PointsLine").gameObject.SetActive(true);
                 }
-                g = Instantiate(empty);
+                pickup = Instantiate(empty);
                 
             }
         }
         // The pickup is parented to the spawner and placed at its origin.
-        g.transform.SetParent(trans);
-        g.transform.localPosition = Vector3.zero;
+        pickup.transform.SetParent(spawner);
+        pickup.transform.localPosition = Vector3.zero;
     }
 
     void CheckAndResetList()
@@ -194,9 +194,9 @@ public class MainObjRecycler : SingletonMono<MainObjRecycler>
     bool ShouldSpawnButterfly()
     {
         // Succeeds with dropChance percent probability, at most once per spawn list refresh.
-        if(UnityEngine.Random.Range(0, 100) < Constants.Config.butterflyInGameDropOptions.dropChance && buttuerflySpawnedOnce == false)
+        if(UnityEngine.Random.Range(0, 100) < Constants.Config.butterflyInGameDropOptions.dropChance && butterflySpawnedOnce == false)
         {
-            buttuerflySpawnedOnce = true;
+            butterflySpawnedOnce = true;
             return true;
         }
         return false;
