@@ -43,17 +43,17 @@ public class InstantBarrier : MonoBehaviour
     {
         // Threshold biases the fall direction: 60 makes falling to 90 degrees on x more likely in
         // jump missions, and -60 makes falling to 270 more likely in slide missions.
-        var delay = 0;
+        var threshold = 0;
         if (PersistentData.CurrentLevel is JumpOverObstacles)
         {
-            delay = 60;
+            threshold = 60;
         }
         else if (PersistentData.CurrentLevel is SlideUnderObstacles)
         {
-            delay = -60;
+            threshold = -60;
         }
 
-        int factor = UnityEngine.Random.Range(-100, 100) > delay ? 1 : 0;
+        int factor = UnityEngine.Random.Range(-100, 100) > threshold ? 1 : 0;
         LeanTween.cancel(this.gameObject);
         if (factor > 0)
         {
