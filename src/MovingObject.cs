@@ -24,7 +24,7 @@ public class MovingObject : MonoBehaviour
     [SerializeField]
     private ColliderTrigger colliderTrigger;
     private bool hitSomethingInFront;
-    private float distaceToPlayerWhereObjectCanBeDeactivated = 400;
+    private float distanceToPlayerWhereObjectCanBeDeactivated = 400;
     private float distanceFromTrackToPlayerWhereObjectMustBeActive = 350f;
 
     public void Update()
@@ -65,7 +65,7 @@ public class MovingObject : MonoBehaviour
         else
         {
             float playerObjectDistanceZ = Mathf.Abs((playerController.transform.position - objectToMove.position).z);
-            if (playerObjectDistanceZ >= distaceToPlayerWhereObjectCanBeDeactivated)
+            if (playerObjectDistanceZ >= distanceToPlayerWhereObjectCanBeDeactivated)
             {
                 if (objectToMove.gameObject.activeSelf)
                 {
