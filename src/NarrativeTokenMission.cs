@@ -90,7 +90,7 @@ public class NarrativeTokenMission : MissionHandler
         // value.
         if(currentProgress == goals[0])
         {
-            StartCoroutine(InitTransormationEffectCR());
+            StartCoroutine(InitTransformationEffectCR());
             SingletonMono<MainObjRecycler>.Instance.RefreshSpawnList(true);
             return;
         }
@@ -100,7 +100,7 @@ public class NarrativeTokenMission : MissionHandler
     /// Plays the sound and particles, waits the character's delay, then swaps to the alter ego
     /// under a short fade and restarts the run animation.
     /// </summary>
-    IEnumerator InitTransormationEffectCR()
+    IEnumerator InitTransformationEffectCR()
     {
         SingletonMonoPrefab<AudioManager>.Instance.PlaySound2D(model.player.CharInfo.sounds.playerTransform);
         model.player.characterTransformationParticles.SetActive(true);
