@@ -377,15 +377,15 @@ public abstract class MissionHandler : MonoBehaviour
 
         GetRelevantEvent().RemoveAllListeners();
 
-        UnityAction testListener = null;
+        UnityAction listener = null;
 
-        testListener = () =>
+        listener = () =>
         {
             OnEventTriggered();
         };
 
 
-        GetRelevantEvent().AddListener(testListener);
+        GetRelevantEvent().AddListener(listener);
     }
 
     protected virtual void OnEventTriggered()
@@ -497,16 +497,16 @@ public abstract class MissionHandler : MonoBehaviour
     /// </summary>
     protected virtual string GetEncoreDescriptionForNormalMission(int aKey)
     {
-        string tSufix;
+        string tSuffix;
         string tMessage = Loc.Get(aKey, (currentProgress < GetGoal(0)) ? GetGoal(0)-currentProgress : GetGoal(2) - currentProgress);
         
         bool isVIP = PersistentData.CurrentLevel.missionType == MissionType.Vip;
 
         if (currentProgress < GetGoal(0) && !isVIP) {
-            tSufix = Loc.Get(99);
+            tSuffix = Loc.Get(99);
         }
         else {
-            tSufix = Loc.Get(98);
+            tSuffix = Loc.Get(98);
         }
 
         // During VIP play the plain description is shown instead; when paused the count is always
@@ -518,22 +518,22 @@ public abstract class MissionHandler : MonoBehaviour
             tMessage = Loc.Get(aKey, GetGoal(2) - currentProgress);
         }
 
-        return tMessage + " " + tSufix;
+        return tMessage + " " + tSuffix;
     }
 
-    protected string GetSufix()
+    protected string GetSuffix()
     {
-        string tSufix;
+        string tSuffix;
         if (currentProgress < GetGoal(0))
         {
-            tSufix = Loc.Get(99);
+            tSuffix = Loc.Get(99);
         }
         else
         {
-            tSufix = Loc.Get(98);
+            tSuffix = Loc.Get(98);
         }
 
-        return tSufix;
+        return tSuffix;
     }
 
     /// <summary>

@@ -141,7 +141,7 @@ public class NarrativeTokenMission : MissionHandler
     {
         get
         {
-            return Loc.Get("MISSION_DESCR_COLLECTTOKEN_ENCORE", GetProgressLeft(), Loc.Get("TOKEN_" + PersistentData.selectedCharacter.ToString().ToUpper())) + " " + GetSufix();
+            return Loc.Get("MISSION_DESCR_COLLECTTOKEN_ENCORE", GetProgressLeft(), Loc.Get("TOKEN_" + PersistentData.selectedCharacter.ToString().ToUpper())) + " " + GetSuffix();
         }
     }
 }
