@@ -16,7 +16,7 @@ public class GameController : SingletonMono<GameController>
 
     private bool isTutorialVideoActive;
 
-    private EnvironmentManager em;
+    private EnvironmentManager environmentManager;
 
     private bool isReadyToAbandon;
 
@@ -371,10 +371,10 @@ public class GameController : SingletonMono<GameController>
 
     public void OnEnvironmentLoaded(EnvironmentManager aEnvironmentManager)
     {
-        em = aEnvironmentManager;
-        em.skyBox.player = model.Player;
-        em.skyBox.target = model.MainCamera;
-        model.trackGenerator = em.trackGenerator;
+        environmentManager = aEnvironmentManager;
+        environmentManager.skyBox.player = model.Player;
+        environmentManager.skyBox.target = model.MainCamera;
+        model.trackGenerator = environmentManager.trackGenerator;
 
         // Tutorial levels start at once; other levels freeze time and wait for the episode panel's
         // play button.
@@ -589,12 +589,12 @@ public class GameController : SingletonMono<GameController>
         }
     }
 
-    public void OnTutorialSwipeHappened(TutorialInfo tt)
+    public void OnTutorialSwipeHappened(TutorialInfo tutorialInfo)
     {
         isWaitingForGesture = false;
-        Anl.LogTutorialStepEnd(tt.tutStepName, tt.tutStepId);
-        model.RestartTime(tt);
-        view.DeactivateTutorialInstructions(tt);
+        Anl.LogTutorialStepEnd(tutorialInfo.tutStepName, tutorialInfo.tutStepId);
+        model.RestartTime(tutorialInfo);
+        view.DeactivateTutorialInstructions(tutorialInfo);
     }
 
     public void BossObstacleTapped()
@@ -626,11 +626,11 @@ public class GameController : SingletonMono<GameController>
         SetPauseFromFocusLoss(!aHasFocus);
     }
 
-    private void SetPauseFromFocusLoss(bool aValue)
+    private void SetPauseFromFocusLoss(bool aShouldPause)
     {
         // Only a focus loss pauses the game, and never while a video tutorial is playing;
         // regaining focus is left to the resume button.
-        if (aValue && view.CanPauseFromLostFocus && model.CanPauseFromLostFocus && !isTutorialVideoActive)
+        if (aShouldPause && view.CanPauseFromLostFocus && model.CanPauseFromLostFocus && !isTutorialVideoActive)
         {
             OnButtonPause();
         }
@@ -640,7 +640,7 @@ public class GameController : SingletonMono<GameController>
         if (view.parentReviveMenu.activeSelf && !view.shopController.gameObject.activeSelf
             && !view.bigOlShop.gameObject.activeSelf && !AdsManager.Instance.IsWatchingRewardAd)
         {
-            view.timerRevive.speed = aValue ? 0 : 1;
+            view.timerRevive.speed = aShouldPause ? 0 : 1;
         }
     }
 
@@ -672,8 +672,7 @@ public class GameController : SingletonMono<GameController>
         model.cameraController.mainCamera.enabled = true;
         view.SetTimeToResume(3);
 
-        // A three-second countdown runs before play resumes; the final flag is passed through as
-        // the shown code sets it.
+        // A three-second countdown runs before play resumes.
         Timer.CreateAndStartTimer(3f,
             () =>
             {
