@@ -375,15 +375,15 @@ public class GameModel : MonoBehaviour
 		SingletonMono<GameController>.Instance.RefreshUi();
 	}
 
-	public void RestartTime(TutorialInfo tt)
+	public void RestartTime(TutorialInfo tutorialInfo)
 	{
 		// Stops by string name, which only matches coroutines started by name as SlowDownTime and
 		// StopGameAndListenForSpecificSwipe do.
 		base.StopCoroutine("CRSlowDownTime");
 		TimeManager.CustomTimeScale = 1f;
-		if (tt != null)
+		if (tutorialInfo != null)
 		{
-			if (tt.enableControllerAfter)
+			if (tutorialInfo.enableControllerAfter)
 			{
 				controller.touchController.enabled = true;
 			}
@@ -449,12 +449,12 @@ public class GameModel : MonoBehaviour
 		controller.CurrentLevelSpeed = aSpeed;
 	}
 
-	public void SetPlayerPaused(bool v)
+	public void SetPlayerPaused(bool isPaused)
 	{
-		controller.LockControls(v);
-		trackGenerator.enabled = !v;
-		touchController.enabled = !v;
-		if (v)
+		controller.LockControls(isPaused);
+		trackGenerator.enabled = !isPaused;
+		touchController.enabled = !isPaused;
+		if (isPaused)
 		{
 			tickerSeconds.StopTicker();
 		}
@@ -467,7 +467,7 @@ public class GameModel : MonoBehaviour
 	public void SetupDeath()
 	{
 		isDead = true;
-		CRDeathAwaits();
+		BeginDeathWait();
 	}
 
 	public void ShowPlayerWin()
@@ -522,10 +522,10 @@ public class GameModel : MonoBehaviour
 	#region Coroutines
 
 	/// <summary>
-	/// Despite the CR prefix this is not a coroutine; it freezes input and track generation, then
+	/// Not a coroutine; it freezes input and track generation, then
 	/// schedules the revive popup.
 	/// </summary>
-	private void CRDeathAwaits()
+	private void BeginDeathWait()
 	{
 		// Reset before scheduling so the failsafe does not see a flag left over from a previous
 		// death.
@@ -548,7 +548,7 @@ public class GameModel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Backup for the Invoke in CRDeathAwaits: fires OnPlayerFinishedDying at 3 s if InvokedDeath
+	/// Backup for the Invoke in BeginDeathWait: fires OnPlayerFinishedDying at 3 s if InvokedDeath
 	/// has not set the flag by then (it is scheduled for 2.5 s).
 	/// </summary>
 	private IEnumerator FailsafeForInvoke()
