@@ -204,16 +204,16 @@ public class GameView : MonoBehaviour
         TweenValue(winLadybugGO, labelWinLadybug, newValue / 2, newValue);        
     }
 
-    public void DeactivateTutorialInstructions(TutorialInfo tt)
+    public void DeactivateTutorialInstructions(TutorialInfo tutorialInfo)
     {
         popUpMessager.Hide();
 
-        if (tt != null)
+        if (tutorialInfo != null)
         {
-            if (tt.waitForSwipe != TouchController.SwipeDirection.Null && tt.waitForSwipe != TouchController.SwipeDirection.Any)
-                parentsForTutorialInstructions[(int)tt.waitForSwipe - 1].SetActive(false);
+            if (tutorialInfo.waitForSwipe != TouchController.SwipeDirection.Null && tutorialInfo.waitForSwipe != TouchController.SwipeDirection.Any)
+                parentsForTutorialInstructions[(int)tutorialInfo.waitForSwipe - 1].SetActive(false);
 
-            if (tt.enableControllerAfter)
+            if (tutorialInfo.enableControllerAfter)
                 ShowGameHud(true);
         }
     }
@@ -251,10 +251,10 @@ public class GameView : MonoBehaviour
         progressMenuHud.UpdateCurrentMissionProgress();
     }
 
-    public void SetTimeToResume(int v)
+    public void SetTimeToResume(int seconds)
     {
         // A negative value clears the countdown label.
-        if (v < 0)
+        if (seconds < 0)
         {
             labelTimeToResume.text = string.Empty;
             return;
@@ -263,7 +263,7 @@ public class GameView : MonoBehaviour
         // Cancels the running pulse and resets scale first, so each new digit grows from 1 to 2
         // again.
         LeanTween.cancel(labelTimeToResume.gameObject);
-        labelTimeToResume.text = v.ToString();
+        labelTimeToResume.text = seconds.ToString();
         labelTimeToResume.transform.localScale = Vector3.one;
         LeanTween.scale(labelTimeToResume.gameObject, 2 * Vector3.one, 0.85f).setEase(LeanTweenType.easeOutCirc);
     }
@@ -279,12 +279,12 @@ public class GameView : MonoBehaviour
         parentConfirmQuitMenu.SetActive(aValue);
     }
 
-    public void ShowDeathMenu(bool v)
+    public void ShowDeathMenu(bool show)
     {
         // Mission time is taken from real time, so pauses and timeScale changes still count.
         model.missionTimeSeconds = Time.realtimeSinceStartup - model.missionTimerStart;
         string whyNoAdsPresented = "bothOptions";
-        if (v)
+        if (show)
         {
             // The ad button hides once the ad revives allowed per session are used, when no ad is
             // loaded, or after any revive paid with currency.
@@ -354,14 +354,14 @@ public class GameView : MonoBehaviour
         }
     }
 
-    public void ShowGameHud(bool v)
+    public void ShowGameHud(bool show)
     {
-        parentMenuHud.SetActive(v);
+        parentMenuHud.SetActive(show);
     }
 
-    public void ShowPauseMenu(bool v)
+    public void ShowPauseMenu(bool show)
     {
-        if (v)
+        if (show)
         {
             buttonQuit.gameObject.SetActive(true);
             // During the first tutorial run, before its first goal, quitting is not offered.
@@ -389,7 +389,7 @@ public class GameView : MonoBehaviour
 
         }
 
-        ShowPauseMenuWithScoreAndProgress(v);
+        ShowPauseMenuWithScoreAndProgress(show);
     }
 
     public void ShowWinMenu()
@@ -525,14 +525,14 @@ public class GameView : MonoBehaviour
             labelPauseDescription.text = PersistentData.CurrentLevel.DescriptionEncore;
             ShowPauseMenuWithScoreAndProgress(true);
             // After a free run, the replay buttons note which default character the replay uses.
-            bool tempCharacter = PersistentData.WasFreeRun;
-            if (tempCharacter)
+            bool wasFreeRun = PersistentData.WasFreeRun;
+            if (wasFreeRun)
             {
                 defaultCharacterReplayText.text = "With " + PersistentData.GetDefaultCharacterAfterFreeRun().ToString();
                 defaultCharacterReplayBlueText.text = "With " + PersistentData.GetDefaultCharacterAfterFreeRun().ToString();
             }
-            defaultCharacterReplayText.transform.parent.gameObject.SetActive(tempCharacter);
-            defaultCharacterReplayBlueText.transform.parent.gameObject.SetActive(tempCharacter);
+            defaultCharacterReplayText.transform.parent.gameObject.SetActive(wasFreeRun);
+            defaultCharacterReplayBlueText.transform.parent.gameObject.SetActive(wasFreeRun);
             // No interstitial right after a rewarded ad; banners show only after the interstitial
             // closes.
             if (!AdsManager.Instance.IsWatchingRewardAd)
@@ -552,9 +552,9 @@ public class GameView : MonoBehaviour
                               !Constants.Instance.AdsDisabledForever &&
                               SaveManager.Data.lastUnlockedLevel >= 3;
 
-    void ShowPauseMenuWithScoreAndProgress(bool aV)
+    void ShowPauseMenuWithScoreAndProgress(bool aShow)
     {
-        if (aV)
+        if (aShow)
         {
             if (!(PersistentData.CurrentLevel is InfiniteLevel))
             {
@@ -568,8 +568,8 @@ public class GameView : MonoBehaviour
 
         // The main camera is turned off while the pause menu covers the view, and back on when it
         // closes.
-        model.cameraController.mainCamera.enabled = !aV;
-        parentMenuPause.SetActive(aV);
+        model.cameraController.mainCamera.enabled = !aShow;
+        parentMenuPause.SetActive(aShow);
     }
 
     void ShowWinScreen()
