@@ -100,9 +100,7 @@ public class ObjectRecycler : MonoBehaviour
         {
             return Instantiate(aPrefab, position, rotation);
         }
-        var go = InstantiateObjectInternal(aPrefab, position, rotation, false);
-
-        return go;
+        return InstantiateObjectInternal(aPrefab, position, rotation, false);
     }
 
     /// <summary>
@@ -193,8 +191,8 @@ public class ObjectRecycler : MonoBehaviour
         if (prefabsToPreinstantiate.ContainsKey(aPrefab))
         {
             // Only raises the count: asking for 3 after 5 keeps 5, asking for 8 after 5 stores 8.
-            int cur = prefabsToPreinstantiate.Get(aPrefab);
-            if (cur < aCount)
+            int currentCount = prefabsToPreinstantiate.Get(aPrefab);
+            if (currentCount < aCount)
                 prefabsToPreinstantiate.Set(aPrefab, aCount);
         }
         else
