@@ -5,7 +5,7 @@ public class PlayerScript : MonoBehaviour
 	public Controller playerController;
 	[HideInInspector] public Animator playerControllerAnimator;
 	private GameObject playerControllerObject;
-	private Animator pieceOfShitCameraAnimator;
+	private Animator cameraAnimator;
 
 	private CharacterInformation charInfo;
 	
@@ -87,9 +87,9 @@ public class PlayerScript : MonoBehaviour
 			playerControllerAnimator.enabled = true;
 		}
 
-		pieceOfShitCameraAnimator.enabled = true;
+		cameraAnimator.enabled = true;
 		// Jumps the camera animator straight to zeroPos instead of blending.
-		SetAnimatorState (pieceOfShitCameraAnimator,"zeroPos");
+		SetAnimatorState (cameraAnimator,"zeroPos");
 
 		if (playerController) {
 			playerController.ResetRunMultiplier ();
@@ -113,7 +113,7 @@ public class PlayerScript : MonoBehaviour
 
 	void Awake()
 	{
-		pieceOfShitCameraAnimator = GetComponent<Animator> ();
+		cameraAnimator = GetComponent<Animator> ();
 		playerController = FindObjectOfType<Controller> ();
 		// Builds solid 50x50 red and green textures once. The debug view uses them as off and on
 		// markers.
@@ -121,11 +121,11 @@ public class PlayerScript : MonoBehaviour
 		texGreen = new Texture2D(50, 50); 
 		Color colRed = new Color(1, 0, 0); 
 		Color colGreen = new Color(0, 1, 0); 
-		Color[] realPix = texRed.GetPixels(); 
-		Color[] realPixGreen = texGreen.GetPixels(); 
-		for (int i = 0; i < realPix.Length; i++){ realPix[i] = colRed; realPixGreen[i] = colGreen; }
-		texRed.SetPixels(realPix); 
-		texGreen.SetPixels(realPixGreen); 
+		Color[] pixRed = texRed.GetPixels(); 
+		Color[] pixGreen = texGreen.GetPixels(); 
+		for (int i = 0; i < pixRed.Length; i++){ pixRed[i] = colRed; pixGreen[i] = colGreen; }
+		texRed.SetPixels(pixRed); 
+		texGreen.SetPixels(pixGreen); 
 		texRed.Apply(); 
 		texGreen.Apply();
 	}
@@ -256,9 +256,9 @@ public class PlayerScript : MonoBehaviour
 	/// </summary>
 	private void SetAnimatorState(Animator aAnimator,string aState)
 	{
-		int stateHash = -1;
+		int layer = -1;
 		float normalizedTime = float.NegativeInfinity;
 		
-		aAnimator.Play(aState, stateHash, normalizedTime);
+		aAnimator.Play(aState, layer, normalizedTime);
 	}
 }
