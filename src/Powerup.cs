@@ -103,23 +103,23 @@ public class Powerup : PickUpAble
 	/// Waits one frame, then increments the counter only if the key already exists, for example
 	/// "skillShownShield".
 	/// </summary>
-	IEnumerator LogAnal()
+	IEnumerator LogShownForAnalytics()
 	{
 		yield return null;
 
-		string powerupApparitionName = "skillShown" + GetType ().ToString ();
+		string analyticsKey = "skillShown" + GetType ().ToString ();
 
-		if (!powerupController.analPowerupData.ContainsKey (powerupApparitionName)) {
+		if (!powerupController.analPowerupData.ContainsKey (analyticsKey)) {
 			yield break;
 		}
 		
-		powerupController.analPowerupData [powerupApparitionName]++; 
+		powerupController.analPowerupData [analyticsKey]++; 
 
 		yield break;
 	}
 
 	void OnEnable()
 	{
-		StartCoroutine (LogAnal ());
+		StartCoroutine (LogShownForAnalytics ());
 	}
 }

@@ -26,11 +26,11 @@ public class PowerupController : MonoBehaviour
     public void ActivatePowerup(Powerup powerup)
     {
         // Only keys registered in Awake are counted; any other powerup type only logs a warning.
-        string analStr = string.Format("skillCollected{0}", powerup.GetType().ToString());
-        if (!analPowerupData.ContainsKey(analStr))
-            Debug.LogWarningFormat("No powerup {0} found for analytics", analStr);
+        string analyticsKey = string.Format("skillCollected{0}", powerup.GetType().ToString());
+        if (!analPowerupData.ContainsKey(analyticsKey))
+            Debug.LogWarningFormat("No powerup {0} found for analytics", analyticsKey);
         else
-            analPowerupData[analStr]++;
+            analPowerupData[analyticsKey]++;
 
         Anl.LogItemCollect(powerup.GetType().ToString(), PersistentData.CurrentLevel.levelIndex);
 
@@ -81,10 +81,10 @@ public class PowerupController : MonoBehaviour
     {
         for (int i = 0; i < currentPowerups.Count; i++)
         {
-            Powerup ip = currentPowerups[i];
-            if (ip && ip.CanSurviveCrash())
+            Powerup activePowerup = currentPowerups[i];
+            if (activePowerup && activePowerup.CanSurviveCrash())
             {
-                ip.StopPowerup();
+                activePowerup.StopPowerup();
                 return true;
             }
         }
@@ -112,8 +112,8 @@ public class PowerupController : MonoBehaviour
     {        
         for (int i = 0; i < currentPowerups.Count; ++i)
         {
-            Powerup ip = currentPowerups[i];
-            ip.OnCoinEnterMagnetCollider(collider);
+            Powerup activePowerup = currentPowerups[i];
+            activePowerup.OnCoinEnterMagnetCollider(collider);
         }
     }
 
@@ -121,8 +121,8 @@ public class PowerupController : MonoBehaviour
     {
         for (int i = 0; i < currentPowerups.Count; ++i)
         {
-            Powerup ip = currentPowerups[i];
-            ip.OnCoinPickup(coin);
+            Powerup activePowerup = currentPowerups[i];
+            activePowerup.OnCoinPickup(coin);
         }
     }
 
@@ -171,12 +171,12 @@ public class PowerupController : MonoBehaviour
         // LifeTime.
         if (PersistentData.currentCharacter == MissionHandler.Characters.CatNoir && (PersistentData.CurrentLevel is CollectCataclysms || PersistentData.CurrentLevel is CollectLuckyCharms))
         {
-            var powerupUIObj = catNoirCataclysm.GetComponent<EffetcController>();
-            var cataClysmInstance = MainObjRecycler.InstantiateObj(powerupUIObj.gameObject);
-            Debug.Log(cataClysmInstance);
-            cataClysmInstance.transform.SetParent(cataclysmFXLocation);
-            cataClysmInstance.transform.localPosition = powerupUIObj.posOffset;
-            MainObjRecycler.DestroyObj(cataClysmInstance, powerupUIObj.LifeTime);
+            var cataclysmEffect = catNoirCataclysm.GetComponent<EffetcController>();
+            var cataclysmInstance = MainObjRecycler.InstantiateObj(cataclysmEffect.gameObject);
+            Debug.Log(cataclysmInstance);
+            cataclysmInstance.transform.SetParent(cataclysmFXLocation);
+            cataclysmInstance.transform.localPosition = cataclysmEffect.posOffset;
+            MainObjRecycler.DestroyObj(cataclysmInstance, cataclysmEffect.LifeTime);
         }
     }
 
