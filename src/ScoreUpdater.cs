@@ -28,12 +28,12 @@ public class ScoreUpdater : MonoBehaviour
             // Score is the distance run plus ladybugs gained this run, times the multiplier. For
             // example, (500 + 20) × 2 gives 1040. The result is clamped at 0, since spending
             // ladybugs can make the sum negative.
-            int s = (controller.TotalRanDistance + currentLadybugCount - initialLadybugCount) * multiplier;
-            if (s < 0)
+            int score = (controller.TotalRanDistance + currentLadybugCount - initialLadybugCount) * multiplier;
+            if (score < 0)
             {
                 return 0;
             }
-            return s;
+            return score;
         }
     }
 
@@ -90,7 +90,7 @@ public class ScoreUpdater : MonoBehaviour
         }
     }
 
-    private void OnEconomyChanged(Currency aC, int aM)
+    private void OnEconomyChanged(Currency aCurrency, int aValue)
     {
         UpdateEconomy();
     }
@@ -101,11 +101,11 @@ public class ScoreUpdater : MonoBehaviour
     /// </summary>
     private void OnTick()
     {
-        int s = CurrentScore;
+        int score = CurrentScore;
 
-        if (s > maxScore)
+        if (score > maxScore)
         {
-            SaveManager.Data.SetScoreForLevel(s, PersistentData.CurrentLevel);
+            SaveManager.Data.SetScoreForLevel(score, PersistentData.CurrentLevel);
         }
     }
 
