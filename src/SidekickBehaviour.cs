@@ -78,12 +78,12 @@ public class SidekickBehaviour : PauseableLeanTween
 
         if(PersistentData.currentCharacter == MissionHandler.Characters.CatNoir)
         {
-            sidekick = Instantiate(ladybug, Vector3.zero, Quaternion.identity, transform) as GameObject;
+            sidekick = Instantiate(ladybug, Vector3.zero, Quaternion.identity, transform);
 
         }
         else
         {
-            sidekick = Instantiate(catNoir, Vector3.zero, Quaternion.identity, transform) as GameObject;
+            sidekick = Instantiate(catNoir, Vector3.zero, Quaternion.identity, transform);
 
         }
         // Mute sounds
