@@ -44,23 +44,23 @@ public class TeslaCoil : MonoBehaviour
 
     void Flip()
     {
-        int aH;
+        int threshold;
         if (PersistentData.CurrentLevel is JumpOverObstacles)
         {
-            aH = 50;
+            threshold = 50;
         }
         else if (PersistentData.CurrentLevel is SlideUnderObstacles)
         {
-            aH = -50;
+            threshold = -50;
         }
         else
         {
-            aH = 0;
+            threshold = 0;
         }
-        // Draws a value from -100 to 99. With aH at 50, current2 shows about 75% of the time, at
+        // Draws a value from -100 to 99. With threshold at 50, current2 shows about 75% of the time, at
         // -50 about 25%, and at 0 about half.
         flip = UnityEngine.Random.Range(-100, 100);
-        if (flip < aH)
+        if (flip < threshold)
         {
             current1.SetActive(false);
             current2.SetActive(true);
