@@ -29,15 +29,15 @@ public class TimeSlowDown : MonoBehaviour
         yield return new WaitForSecondsRealtime(1f);
 
 
-        var expKTemp = expK;
+        var step = expK;
 
         // The step itself grows each tick. With expK 0.01 the scale goes 0.3, 0.32, 0.35, 0.39 and
         // so on, with steps every 0.1 s.
         while(TimeManager.CompoundTimeScale() <= 1f)
         {
             yield return new WaitForSecondsRealtime(0.1f);
-            expKTemp += expK;
-            TimeManager.CustomTimeScale += expKTemp;
+            step += expK;
+            TimeManager.CustomTimeScale += step;
         }
 
         // Snaps to exactly 1 after any overshoot.
