@@ -83,17 +83,17 @@ public class Track : MonoBehaviour
 		}
 		public void SetPreinstValues()
 		{
-			Dictionary<GameObject, int> pp = new Dictionary<GameObject, int>();
+			Dictionary<GameObject, int> prefabCounts = new Dictionary<GameObject, int>();
 			for (int i = 0; i < array.Length; i++)
 			{
-				AddToDic(array[i].prefab, pp);
+				AddToDic(array[i].prefab, prefabCounts);
 				TrackObjectSpawner tos = array[i].prefab.GetComponent<TrackObjectSpawner>();
 				if (tos)
 				{
-					tos.AddPrefabsToPreinst(pp);
+					tos.AddPrefabsToPreinst(prefabCounts);
 				}
 			}
-			foreach (KeyValuePair<GameObject, int> kvp in pp)
+			foreach (KeyValuePair<GameObject, int> kvp in prefabCounts)
 			{
 				// Each prefab is preinstantiated four times its count in this layout, e.g. three
 				// barriers in one file give twelve pooled copies.
@@ -117,12 +117,12 @@ public class Track : MonoBehaviour
 
 	public static List<CachedObstacleConfig> CreateCachedObstacles(List<TextAsset> aObstacles)
 	{
-		List<CachedObstacleConfig> machedObstacles = new List<CachedObstacleConfig>();
+		List<CachedObstacleConfig> cachedObstacles = new List<CachedObstacleConfig>();
 		foreach(TextAsset ta in aObstacles)
 		{
-			machedObstacles.Add(CreateCachedObstacle(ta));
+			cachedObstacles.Add(CreateCachedObstacle(ta));
 		}
-		return machedObstacles;
+		return cachedObstacles;
 	}
 
 	[System.Serializable]
@@ -255,12 +255,12 @@ public class Track : MonoBehaviour
 		foreach (PrefabAndPosition pap in aObstacleFile.array)
 		{
 			GameObject prefabToInst = pap.prefab;
-			DynamicSpawningObstacle dynamicSpwanedObstacle = pap.prefab.GetComponent<DynamicSpawningObstacle>();
-			if (dynamicSpwanedObstacle != null)
+			DynamicSpawningObstacle dynamicObstacle = pap.prefab.GetComponent<DynamicSpawningObstacle>();
+			if (dynamicObstacle != null)
 			{
 				// A dynamic obstacle picks a concrete prefab for the current environment; when
 				// none exists the slot stays empty.
-				prefabToInst = dynamicSpwanedObstacle.GetRandomPrefab(environmentType);
+				prefabToInst = dynamicObstacle.GetRandomPrefab(environmentType);
 				if (prefabToInst == null)
 				{
 					continue;
@@ -284,11 +284,10 @@ public class Track : MonoBehaviour
 						// original value. A line with no other refraction keeps its own positions.
 						if (clc.OtherRefraction != CoinLineComputer.CoinLineRefraction.None)
 						{
-							CoinLineComputer.CoinLineRefraction tempValue = clc.OtherRefraction;
-							CoinLineComputer.CoinLineRefraction tempValueCurrent = clc.coinLineRefraction;
-							clc.coinLineRefraction = tempValue;
+							CoinLineComputer.CoinLineRefraction ownRefraction = clc.coinLineRefraction;
+							clc.coinLineRefraction = clc.OtherRefraction;
 							clc.cachedPositions = clc.GetPositions();
-							clc.coinLineRefraction = tempValueCurrent;
+							clc.coinLineRefraction = ownRefraction;
 						}
 						else
 							clc.cachedPositions = clc.GetPositions();
@@ -338,23 +337,23 @@ public class Track : MonoBehaviour
 		/// </summary>
 		public bool MustPlaceTracksFromHere { get { return trackIndex >= 0; } }
 
-		public Track GetTrack(out List<CachedObstacleConfig> aOstacles)
+		public Track GetTrack(out List<CachedObstacleConfig> aObstacles)
 		{
 			if(trackIndex == 0) //First track
 			{
 				trackIndex ++;
-				aOstacles = start.obstacleConfigsCached;
+				aObstacles = start.obstacleConfigsCached;
 				return start.GetRandomTrack();
 			}
 			else if(0 < trackIndex && trackIndex < randomLength + 1)
 			{
 				trackIndex ++;
-				aOstacles = middle.obstacleConfigsCached;
+				aObstacles = middle.obstacleConfigsCached;
 				return middle.GetRandomTrack();
 			}
 			else //Last track
 			{
-				aOstacles = end.obstacleConfigsCached;
+				aObstacles = end.obstacleConfigsCached;
 				// Reset runs before the end piece is returned, so the next sequence is rescheduled
 				// with new random length and rate.
 				Reset();
