@@ -59,7 +59,7 @@ public class TrackGenerator : MonoBehaviour
 	{
 		// The first active track of the first layer becomes the new origin; everything else is
 		// shifted by the same amount so relative positions do not change.
-		float TrackPosZ = layers[0].activeTracks[0].transform.position.z;
+		float shiftZ = layers[0].activeTracks[0].transform.position.z;
 		// Colliders are off during the shift so the teleport does not register as contact with
 		// obstacles.
 		SetActivePlayerCollision(false);
@@ -67,16 +67,16 @@ public class TrackGenerator : MonoBehaviour
 		{
 			foreach (Track track in tl.activeTracks)
 			{
-				track.transform.position -= new Vector3(0.0f, 0.0f, TrackPosZ);
+				track.transform.position -= new Vector3(0.0f, 0.0f, shiftZ);
 			}
-			tl.trackCurrentZ -= TrackPosZ;
+			tl.trackCurrentZ -= shiftZ;
 		}
         // The shift is added to the distance travelled so far before playerZ is shifted, so totals keep
         // growing across origin resets.
-        controller.accumulatedPlayerZ += TrackPosZ;
-		controller.playerZ -= TrackPosZ;
-		playerTransform.transform.position -= new Vector3(0.0f, 0.0f, TrackPosZ);
-		cameraHolder.position -= new Vector3(0.0f, 0.0f, TrackPosZ);
+        controller.accumulatedPlayerZ += shiftZ;
+		controller.playerZ -= shiftZ;
+		playerTransform.transform.position -= new Vector3(0.0f, 0.0f, shiftZ);
+		cameraHolder.position -= new Vector3(0.0f, 0.0f, shiftZ);
 		SetActivePlayerCollision(true);
 	}
 
