@@ -87,10 +87,10 @@ public class TrackLayer : MonoBehaviour
     public static List<Track.CachedObstacleConfig> CreateCachedObstacles(List<TextAsset> aObstacles)
     {
         var resultList = new List<Track.CachedObstacleConfig>();
-        foreach (var obj in aObstacles)
+        foreach (var file in aObstacles)
         {
-            var ocd = Newtonsoft.Json.JsonConvert.DeserializeObject<Track.ObstacleConfigData>(obj.text);
-            var newCachedObstacle = new Track.CachedObstacleConfig() {array = ocd.GetCachedObstacleConfigData(obj), ocd = ocd, textAsset = obj };
+            var ocd = Newtonsoft.Json.JsonConvert.DeserializeObject<Track.ObstacleConfigData>(file.text);
+            var newCachedObstacle = new Track.CachedObstacleConfig() {array = ocd.GetCachedObstacleConfigData(file), ocd = ocd, textAsset = file };
             resultList.Add(newCachedObstacle);
         }
 
@@ -121,7 +121,7 @@ public class TrackLayer : MonoBehaviour
         currentSidewaysConfig = sidewaysTrackConfig;
         currentSidewaysConfig.Init();
 
-        AddShitToPreinstList();
+        AddAllTracksToPreinstList();
         // Reset needs the recycler prefabs registered first, because it destroys the active pieces
         // through the recycler.
         Reset();
@@ -136,7 +136,7 @@ public class TrackLayer : MonoBehaviour
     {
         // Distances are compared as squared values to avoid a square root. For example, aDistance
         // 10 gives 100.
-        float dist = aDistance * aDistance;
+        float maxSqrDistance = aDistance * aDistance;
         // Objects are collected first and destroyed afterwards, so the obstacleParent hierarchy is
         // not changed while it is being iterated.
         List<GameObject> gos = new List<GameObject>();
@@ -167,9 +167,9 @@ public class TrackLayer : MonoBehaviour
 
                 if (origCol)
                 {
-                    float dif = (origCol.transform.position - trackGenerator.playerTransform.position)
+                    float sqrDistance = (origCol.transform.position - trackGenerator.playerTransform.position)
                         .sqrMagnitude;
-                    if (dif <= dist && !origCol.tag.Equals("ground"))
+                    if (sqrDistance <= maxSqrDistance && !origCol.tag.Equals("ground"))
                     {
                         gos.Add(t.gameObject);
                     }
@@ -199,9 +199,9 @@ public class TrackLayer : MonoBehaviour
         return MainObjRecycler.InstantiateObj(aGo).GetComponent<Track>();
     }
 
-    Track InstantiateTrack(Track aGo)
+    Track InstantiateTrack(Track aTrack)
     {
-        return MainObjRecycler.InstantiateObj(aGo.gameObject).GetComponent<Track>();
+        return MainObjRecycler.InstantiateObj(aTrack.gameObject).GetComponent<Track>();
     }
 
     /// <summary>
@@ -519,36 +519,36 @@ public class TrackLayer : MonoBehaviour
     /// Registers every piece set the layer can place, including start pieces, hybrid swap pieces
     /// and the bonus and sideways sequences, so they can be pre-instantiated.
     /// </summary>
-    void AddShitToPreinstList()
+    void AddAllTracksToPreinstList()
     {
         AddListOfTracksToPreinstList(this.tracks);
 
-        // This local list hides the tracks field. It holds only the start-track chunks.
-        List<GameObject> tracks = new List<GameObject>();
+        // Holds only the start-track chunks.
+        List<GameObject> startTracks = new List<GameObject>();
         List<Track.CachedObstacleConfig> mapCached = new List<Track.CachedObstacleConfig>();
-        foreach (var x in startTracksAndTheirMaps)
+        foreach (var pair in startTracksAndTheirMaps)
         {
-            tracks.Add(x.chunk);
-            mapCached.Add(x.Map);
+            startTracks.Add(pair.chunk);
+            mapCached.Add(pair.Map);
         }
 
         if (swapTracks.isHybrid)
         {
-            List<GameObject> swapTrcks = new List<GameObject>();
+            List<GameObject> introOutroChunks = new List<GameObject>();
             for (int i = 0; i < swapTracks.chunkIntro.Length; i++)
             {
-                swapTrcks.Add(swapTracks.chunkIntro[i].chunk);
+                introOutroChunks.Add(swapTracks.chunkIntro[i].chunk);
             }
 
             for (int i = 0; i < swapTracks.chunkOutro.Length; i++)
             {
-                swapTrcks.Add(swapTracks.chunkOutro[i].chunk);
+                introOutroChunks.Add(swapTracks.chunkOutro[i].chunk);
             }
             AddListOfTracksToPreinstList(swapTracks.chunks);
-            AddListOfTracksToPreinstList(swapTrcks);
+            AddListOfTracksToPreinstList(introOutroChunks);
         }
 
-        AddListOfTracksToPreinstList(tracks);
+        AddListOfTracksToPreinstList(startTracks);
 
         AddListOfTracksToPreinstList(bonusTracksConfig.start.tracks);
         AddListOfTracksToPreinstList(bonusTracksConfig.middle.tracks);
