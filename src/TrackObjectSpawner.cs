@@ -15,18 +15,18 @@ public abstract class TrackObjectSpawner : MonoBehaviour
     public static void AddPrefabToPreinstListWithEffects(Dictionary<GameObject, int> allObjs, GameObject aPrefab)
     {
         Track.CachedObstacleConfig.AddToDic(aPrefab, allObjs);
-        PickUpAble[] pas = aPrefab.GetComponentsInChildren<PickUpAble>(true);
-        foreach (PickUpAble p in pas)
+        PickUpAble[] pickUpAbles = aPrefab.GetComponentsInChildren<PickUpAble>(true);
+        foreach (PickUpAble p in pickUpAbles)
         {
             if (p.prefabEffect != null)
             {
                 Track.CachedObstacleConfig.AddToDic(p.prefabEffect, allObjs);
             }
 
-            Powerup poww = p as Powerup;
-            if (poww)
+            Powerup powerup = p as Powerup;
+            if (powerup)
             {
-                Track.CachedObstacleConfig.AddToDic(poww.prefabEffectOnPlayer, allObjs);
+                Track.CachedObstacleConfig.AddToDic(powerup.prefabEffectOnPlayer, allObjs);
             }
         }
     }
@@ -76,15 +76,15 @@ public abstract class TrackObjectSpawner : MonoBehaviour
     /// </summary>
     protected virtual void Awake()
     {
-        Renderer[] x = GetComponentsInChildren<Renderer>();
+        Renderer[] renderers = GetComponentsInChildren<Renderer>();
 
-        foreach (Renderer m in x)
+        foreach (Renderer m in renderers)
         {
             Destroy(m);
         }
 
-        MeshFilter[] y = GetComponentsInChildren<MeshFilter>();
-        foreach (MeshFilter m in y)
+        MeshFilter[] meshFilters = GetComponentsInChildren<MeshFilter>();
+        foreach (MeshFilter m in meshFilters)
         {
             Destroy(m);
         }
