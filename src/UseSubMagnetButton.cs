@@ -137,10 +137,10 @@ public class UseSubMagnetButton : MonoBehaviour
 		magnetScript.duration = 15f;
 		magnet.transform.position = player.transform.position;
 
-		magnet = Instantiate(SingletonMono<MainObjRecycler>.Instance.multiplier);
-		Multiplier multiplierScript = magnet.GetComponent<Multiplier>();
+		GameObject multiplier = Instantiate(SingletonMono<MainObjRecycler>.Instance.multiplier);
+		Multiplier multiplierScript = multiplier.GetComponent<Multiplier>();
 		multiplierScript.duration = 15f;
-		magnet.transform.position = player.transform.position;
+		multiplier.transform.position = player.transform.position;
 
 		// Using the last charge starts the minute tracker for the countdown.
 		if (SaveManager.Data.subscriptionMagnetsCount == 1)

@@ -54,14 +54,14 @@ public class WindRooster : MonoBehaviour {
     {
         LeanTween.rotateAroundLocal(rooster.gameObject, new Vector3(0, 0, 1), 540, roosterTurnDuration).setEase(roosterTurnEase);
 
-        int wnd = 270;
+        int gateAngle = 270;
         for (int i = 0; i < gates.Length; i++)
         {
             // Each gate gets its own 0 or 1 (the int Range upper bound is exclusive), so it turns
             // 270 or 450 degrees from the reset pose.
             flip = Random.Range(0, 2);
-            wnd = 270 + flip * 180;
-            LeanTween.rotateAroundLocal(gates[i].gameObject, new Vector3(0, 0, 1), wnd, gateTurnDuration).setEase(gateTurnEase).setDelay(gateTurnDelay);
+            gateAngle = 270 + flip * 180;
+            LeanTween.rotateAroundLocal(gates[i].gameObject, new Vector3(0, 0, 1), gateAngle, gateTurnDuration).setEase(gateTurnEase).setDelay(gateTurnDelay);
         }
     }
 }
