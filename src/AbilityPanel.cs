@@ -21,10 +21,10 @@ public class AbilityPanel : MonoBehaviour
         /// </summary>
         public void Initialize()
         {
-                List<int> prices = Constants.Config.abilityUpgradePrices.prices;
+                List<int> configPrices = Constants.Config.abilityUpgradePrices.prices;
 
                 for (int i = 0; i < this.prices.Length; i++) {
-                        this.prices[i].text = prices[i].ToString();
+                        this.prices[i].text = configPrices[i].ToString();
                 }
         }
 
