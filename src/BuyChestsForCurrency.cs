@@ -24,27 +24,27 @@ public class BuyChestsForCurrency : TransactionHandler
         {
             SaveManager.Data.economy.Add(currencyCost, -cost);
             SaveManager.Data.chestData.AddChest(chestType);
-            var anlx1 = new Dictionary<string, object>();
-            var anli = new Dictionary<string, object>();
-            var anle = new Dictionary<string, object>();
-            anle.Add("itemAmount", 1);
-            anle.Add("itemName", chestType.ToString());
-            anle.Add("itemType", "Chest");
-            anli.Add("item", anle);
-            var anlItems = new object[] { anli };
-            anlx1.Add("items", anlItems);
+            var itemValues = new Dictionary<string, object>();
+            var itemEvent = new Dictionary<string, object>();
+            var itemData = new Dictionary<string, object>();
+            itemData.Add("itemAmount", 1);
+            itemData.Add("itemName", chestType.ToString());
+            itemData.Add("itemType", "Chest");
+            itemEvent.Add("item", itemData);
+            var itemEvents = new object[] { itemEvent };
+            itemValues.Add("items", itemEvents);
 
             var currType = currencyCost == Currency.Butterflies ? "PREMIUM" : "GRIND";
-            var anli2 = new Dictionary<string, object>();
-            var anlc = new Dictionary<string, object>();
-            var anlcu = new Dictionary<string, object>();
-            anlcu.Add("virtualCurrencyAmount", cost);
-            anlcu.Add("virtualCurrencyName", currencyCost.ToString());
-            anlcu.Add("virtualCurrencyType", currType);
-            anlc.Add("virtualCurrency", anlcu);
-            var anlCurr = new object[] { anlc };
-            anli2.Add("virtualCurrencies", anlCurr);
-            Anl.LogTransactionDict("BuyChests", anlx1, anli2);
+            var gameValues = new Dictionary<string, object>();
+            var spendEvent = new Dictionary<string, object>();
+            var currencyData = new Dictionary<string, object>();
+            currencyData.Add("virtualCurrencyAmount", cost);
+            currencyData.Add("virtualCurrencyName", currencyCost.ToString());
+            currencyData.Add("virtualCurrencyType", currType);
+            spendEvent.Add("virtualCurrency", currencyData);
+            var spendEvents = new object[] { spendEvent };
+            gameValues.Add("virtualCurrencies", spendEvents);
+            Anl.LogTransactionDict("BuyChests", itemValues, gameValues);
         }
     }
 
@@ -53,8 +53,8 @@ public class BuyChestsForCurrency : TransactionHandler
         base.Setup(aItem);
         // itemInfo is space-separated and its second token is the cost, so "X 250" gives 250.
         // int.Parse throws if that token is missing or is not an integer.
-        var splitMe = aItem.configInfo.itemInfo.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
-        cost = int.Parse(splitMe[1]);
+        var tokens = aItem.configInfo.itemInfo.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
+        cost = int.Parse(tokens[1]);
         aItem.labelDescription.text = Loc.Get(aItem.configInfo.itemDescription);
         UpdateBuyButton();
     }

@@ -72,19 +72,19 @@ public class BuyInGameCurrenctyForAnotherInGameCurrency : TransactionHandler
     {
         base.Setup(aItem);
 
-        string[] tmp = aItem.configInfo.itemInfo.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        type = tmp[0];
-        cost = int.Parse(tmp[1]);
-        reward = int.Parse(tmp[2]);
+        string[] tokens = aItem.configInfo.itemInfo.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        type = tokens[0];
+        cost = int.Parse(tokens[1]);
+        reward = int.Parse(tokens[2]);
 
-        int txt = 141;
+        int currencyNameTextId = 141;
 
         if(currencyReward == Currency.Butterflies)
         {
-            txt = 140;
+            currencyNameTextId = 140;
         }
 
-        aItem.labelDescription.text = string.Format(Loc.Get(111),Loc.Get(item.configInfo.itemDisplayName+"_KEY"), reward,Loc.Get(txt));
+        aItem.labelDescription.text = string.Format(Loc.Get(111),Loc.Get(item.configInfo.itemDisplayName+"_KEY"), reward,Loc.Get(currencyNameTextId));
         aItem.labelDescription.text = reward + " " +  SingletonMonoPrefab<Constants>.Instance.GetCurrencySymbol (currencyReward);
         aItem.labelCost.SetText("" + cost + SingletonMonoPrefab<Constants>.Instance.GetCurrencySymbol (currencyCost));
     }

@@ -28,8 +28,8 @@ public class BuyInGameCurrenctyForRealMoney : BuyStuffForRealMoney
 
     protected override void SetupIAP()
     {
-        string[] tmp = item.configInfo.itemInfo.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        rewardCount = int.Parse(tmp[1]);
+        string[] tokens = item.configInfo.itemInfo.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        rewardCount = int.Parse(tokens[1]);
 
         item.labelDescription.text = rewardCount + " " + SingletonMonoPrefab<Constants>.Instance.GetCurrencySymbol (currencyReward);
     }

@@ -13,8 +13,8 @@ public class BuyLadybugsWithButterflies : TransactionHandler
     {
         base.Setup(aItem);
 
-        string[] tmp = item.configInfo.itemInfo.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
-        ladybugsAmount = int.Parse(tmp[1]);
+        string[] tokens = item.configInfo.itemInfo.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
+        ladybugsAmount = int.Parse(tokens[1]);
 
         aItem.labelCost.text = "test";
         aItem.labelDescription.text = "test";

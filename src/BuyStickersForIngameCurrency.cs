@@ -31,9 +31,9 @@ public class BuyStickersForIngameCurrency : TransactionHandler
 
         stickerBundleName = aItem.configInfo.itemDisplayName;
 
-        string[] tmp = aItem.configInfo.itemInfo.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        cost = int.Parse(tmp[0]);
-        stickerCount = int.Parse(tmp[1]);
+        string[] tokens = aItem.configInfo.itemInfo.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        cost = int.Parse(tokens[0]);
+        stickerCount = int.Parse(tokens[1]);
 
         aItem.labelDescription.text = string.Format(Loc.Get(143), stickerCount);
         aItem.labelCost.SetText("" + cost + SingletonMonoPrefab<Constants>.Instance.GetCurrencySymbol (currencyCost));
@@ -60,29 +60,29 @@ public class BuyStickersForIngameCurrency : TransactionHandler
             }
 
             //send transactions to the backend
-            var dict = new Dictionary<string, object>();
-            var ikd = new Dictionary<string, object>();
-            var nd = new Dictionary<string, object>();
-            nd.Add("itemAmount", 1);
-            nd.Add("itemName", stickerBundleName);
-            nd.Add("itemType", "StickerBundle");
-            ikd.Add("item", nd);
-            Object[] a = { ikd };
-            dict.Add("items", a);
+            var itemValues = new Dictionary<string, object>();
+            var itemEvent = new Dictionary<string, object>();
+            var itemData = new Dictionary<string, object>();
+            itemData.Add("itemAmount", 1);
+            itemData.Add("itemName", stickerBundleName);
+            itemData.Add("itemType", "StickerBundle");
+            itemEvent.Add("item", itemData);
+            Object[] itemEvents = { itemEvent };
+            itemValues.Add("items", itemEvents);
 
             var currType = currencyCost == Currency.Butterflies ? "PREMIUM" : "GRIND";
 
-            var vvdict = new Dictionary<string, object>();
-            var vvcd = new Dictionary<string, object>();
-            var vvcd2 = new Dictionary<string, object>();
-            vvcd2.Add("virtualCurrencyAmount", cost);
-            vvcd2.Add("virtualCurrencyName", currencyCost.ToString());
-            vvcd2.Add("virtualCurrencyType", currType);
-            vvcd.Add("virtualCurrency", vvcd2);
-            Object[] vvaa = { vvcd };
-            vvdict.Add("virtualCurrencies", vvaa);
+            var gameValues = new Dictionary<string, object>();
+            var spendEvent = new Dictionary<string, object>();
+            var currencyData = new Dictionary<string, object>();
+            currencyData.Add("virtualCurrencyAmount", cost);
+            currencyData.Add("virtualCurrencyName", currencyCost.ToString());
+            currencyData.Add("virtualCurrencyType", currType);
+            spendEvent.Add("virtualCurrency", currencyData);
+            Object[] spendEvents = { spendEvent };
+            gameValues.Add("virtualCurrencies", spendEvents);
 
-            Anl.LogTransactionDict("BuyStickerBundle", dict, vvdict);
+            Anl.LogTransactionDict("BuyStickerBundle", itemValues, gameValues);
 
         }
         else
