@@ -211,7 +211,7 @@ public class CharacterSelector : MonoBehaviour
             SaveManager.Instance.SaveLocally();
             SingletonMonoPrefab<Constants>.Instance.NotifySubscriptionInfoChanged();
 
-            StupidTransactionAnalyticsEvent(aCharUnlockName, price, curr);
+            LogUnlockTransaction(aCharUnlockName, price, curr);
         }
         else
         {
@@ -235,9 +235,9 @@ public class CharacterSelector : MonoBehaviour
     /// Opens the shop tab by clicking each button in the sequence, so the arrays must be ordered
     /// the way a player would tap them.
     /// </summary>
-    public void NavigateToShop(Currency shopTapToOpen)
+    public void NavigateToShop(Currency shopTabToOpen)
     {
-        if (shopTapToOpen == Currency.Ladybugs)
+        if (shopTabToOpen == Currency.Ladybugs)
         {
             foreach (var b in buttonSequenceToLadybugs)
             {
@@ -306,16 +306,16 @@ public class CharacterSelector : MonoBehaviour
     }
 
     /// <summary>
-    /// A previousChar of -99 marks the first selection, which plays the intro scroll; any other
+    /// A step of -99 marks the first selection, which plays the intro scroll; any other
     /// value is the step added to newX, so callers are expected to pass a step direction rather
     /// than an index.
     /// </summary>
-    public void SetCharacter(int i, int previousChar = -99)
+    public void SetCharacter(int i, int step = -99)
     {
         newChar = i;
         var nrOfChars = charactersForThisMission.Length;
         LeanTween.cancel(cameraHolder.gameObject);
-        if (previousChar == -99)
+        if (step == -99)
         {
             interactionHolder.transform.localScale = Vector3.zero;
             newX = i * distanceBetweenCharacters;
@@ -338,7 +338,7 @@ public class CharacterSelector : MonoBehaviour
         else
         {
             MoveCharactersBack();
-            newX = newX + previousChar * distanceBetweenCharacters;
+            newX = newX + step * distanceBetweenCharacters;
             // Once the pan goes past a whole lineup length, the camera is wrapped back after the
             // tween. With 5 heroes and spacing 2.7, newX 16.2 ends at 2.7.
             if (Mathf.Abs(newX) > distanceBetweenCharacters * nrOfChars)
@@ -482,7 +482,7 @@ public class CharacterSelector : MonoBehaviour
     /// Also hides the cooldown timer and shows it again only while the timed cooldown is running.
     /// If Play is hidden or not clickable, the free run is never offered.
     /// </summary>
-    private bool GetFreeRunStatus(string pariName)
+    private bool GetFreeRunStatus(string pairName)
     {
         freeRunTimer.transform.parent.gameObject.SetActive(false);
 
@@ -497,7 +497,7 @@ public class CharacterSelector : MonoBehaviour
                 DateTime now = PersistentSelfGeneratingSingleton<TimeKeeper>.Instance.GetLegitServerNowTime();
                 // When no date has been saved, the default is now itself, so the first free run is
                 // available at once.
-                DateTime nextRunTime = SaveManager.Data.nextAvailableFreeRunDate.Get(pariName + Constants.nextFreeRunDatePrefKey, now);
+                DateTime nextRunTime = SaveManager.Data.nextAvailableFreeRunDate.Get(pairName + Constants.nextFreeRunDatePrefKey, now);
 
                 if (now >= nextRunTime)
                 {
@@ -513,7 +513,7 @@ public class CharacterSelector : MonoBehaviour
             }
             else
             {
-                int freeRunsDone = SaveManager.Data.singleFreeRunsUsedPerChar.Get(pariName + Constants.singleFreeRunPrefKey, 0);
+                int freeRunsDone = SaveManager.Data.singleFreeRunsUsedPerChar.Get(pairName + Constants.singleFreeRunPrefKey, 0);
                 if (freeRunsDone != 1)
                 {
                     return true;
@@ -536,8 +536,8 @@ public class CharacterSelector : MonoBehaviour
     {
         DateTime now = PersistentSelfGeneratingSingleton<TimeKeeper>.Instance.GetLegitServerNowTime();
         TimeSpan remainingTime = nextRunTime - now;
-        int minutes = (int)remainingTime.Minutes;
-        int hours = (int)remainingTime.Hours;
+        int minutes = remainingTime.Minutes;
+        int hours = remainingTime.Hours;
 
         return string.Format("{0}: {1}h {2}m", Loc.Get(231), hours, minutes);
     }
@@ -594,7 +594,7 @@ public class CharacterSelector : MonoBehaviour
         }
     }
 
-    private void StupidTransactionAnalyticsEvent(string product, int price, Currency curr)
+    private void LogUnlockTransaction(string product, int price, Currency curr)
     {
         var itemValues = new Dictionary<string, object>();
         var itemEvent = new Dictionary<string, object>();
