@@ -42,10 +42,10 @@ public class DailyRewardSlut : MonoBehaviour
                 labelNumber.text = Loc.Get(224);
         }
         /// <summary>
-        /// x is zero-based; the label shows x + 1, so slot 0 reads as day 1. The icon is loaded
-        /// from Resources by path.
+        /// dayIndex is zero-based; the label shows dayIndex + 1, so slot 0 reads as day 1.
+        /// The icon is loaded from Resources by path.
         /// </summary>
-        public void SetDay(GameConfig.DailyReward reward, int x)
+        public void SetDay(GameConfig.DailyReward reward, int dayIndex)
         {                
                 // Resets the scale and colours set by the today and collected states, so slots can
                 // be reused.
@@ -56,6 +56,6 @@ public class DailyRewardSlut : MonoBehaviour
                 amountBanner.SetActive(true);
                 background.color = uncollectedColor;            
                 labelNumber.color = textColorFutureDays;
-                labelNumber.text = Loc.Get(222) + " " + (x+1).ToString();                
+                labelNumber.text = Loc.Get(222) + " " + (dayIndex+1).ToString();                
         }
 }
