@@ -143,11 +143,11 @@ public class EpisodeStickerMenu : MonoBehaviour
     /// The template is chosen by slot index. The copy is named after the sticker ID so Find can
     /// locate it later. The sprite comes from the picture image two levels above the holder.
     /// </summary>
-    void CreateSticker(StickerHolder shPrefab, int aStickerIndex)
+    void CreateSticker(StickerHolder stickerHolder, int aStickerIndex)
     {
         var go = Instantiate(stickerTemplates[aStickerIndex], parentForAllStickers);
-        go.name = shPrefab.stickerID;
-        go.transform.GetChild(0).GetComponent<Image>().sprite = shPrefab.transform.parent.parent.GetComponent<Image>().sprite;
+        go.name = stickerHolder.stickerID;
+        go.transform.GetChild(0).GetComponent<Image>().sprite = stickerHolder.transform.parent.parent.GetComponent<Image>().sprite;
     }
 
     void OnDestroy()
@@ -221,8 +221,8 @@ public class EpisodeStickerMenu : MonoBehaviour
                 OperationalManager.Log("trying to retrieve asset from bundle: " + SingletonMonoPersistent<AssetManager>.Instance.stickerAssetBundle, false, null);
                 // The bundle texture is cut with the template sprite's rect and pivot, so that
                 // rect has to fit inside the texture.
-                Sprite newresult = Sprite.Create(SingletonMonoPersistent<AssetManager>.Instance.RetrieveTexture(SingletonMonoPersistent<AssetManager>.Instance.stickerAssetBundle, pageData.picture.name), image.sprite.rect, image.sprite.pivot);
-                image.sprite = newresult;
+                Sprite stickerSprite = Sprite.Create(SingletonMonoPersistent<AssetManager>.Instance.RetrieveTexture(SingletonMonoPersistent<AssetManager>.Instance.stickerAssetBundle, pageData.picture.name), image.sprite.rect, image.sprite.pivot);
+                image.sprite = stickerSprite;
 
               
                 var stickerMask = picHolder.GetComponentInChildren<StickerMasks>(true);

@@ -21,7 +21,7 @@ public class FacebookPanel : MonoBehaviour
 	[SerializeField]
 	RectTransform										sharePanel;
 
-	Animator											ani;
+	Animator											animator;
 
 	List<LeaderboardFbPanel>							fbLeaderboardPanel = new List<LeaderboardFbPanel>();
 	[SerializeField]
@@ -29,7 +29,7 @@ public class FacebookPanel : MonoBehaviour
 
 	void Awake()
 	{
-		ani = holderObj.GetComponent<Animator>();
+		animator = holderObj.GetComponent<Animator>();
 	}
 
 	/// <summary>
@@ -108,12 +108,12 @@ public class FacebookPanel : MonoBehaviour
 
 	void ActivateShareButton()
 	{
-		ani.SetTrigger("SharePanelTrigger");
+		animator.SetTrigger("SharePanelTrigger");
 	}
 
 	void OnFacebookShared()
 	{
-		ani.SetTrigger("SharePanelTriggerAway");
+		animator.SetTrigger("SharePanelTriggerAway");
 	}
 
 	void UpdatePanels(int userScore)
@@ -156,9 +156,9 @@ public class FacebookPanel : MonoBehaviour
 			for(int i = 0; i < activeProfile.Leaderboard_fb_users.Count - prevCount; i ++)
 			{
 				GameObject newPanelObject = Instantiate(friendPanelPrefab) as GameObject;
-				LeaderboardFbPanel p = newPanelObject.GetComponent<LeaderboardFbPanel>();
-				p.transform.SetParent(panelScrollViewFriends, false);
-				fbLeaderboardPanel.Add(p);
+				LeaderboardFbPanel panel = newPanelObject.GetComponent<LeaderboardFbPanel>();
+				panel.transform.SetParent(panelScrollViewFriends, false);
+				fbLeaderboardPanel.Add(panel);
 			}
 		}
 		#endregion

@@ -59,14 +59,14 @@ public class LoadingScreen : SingletonMonoPrefab<LoadingScreen>
         episodePanel.Setup(aEpisode);
     }
 
-    private IEnumerator CRDoAfterShow(Action onDown)
+    private IEnumerator CRDoAfterShow(Action onShown)
     {
         // Waits one frame so the background is shown before the callback runs.
         yield return null;
-        if (onDown != null) onDown();
+        if (onShown != null) onShown();
     }
 
-    public void Show(Action onDown)
+    public void Show(Action onShown)
     {
         backgroundImageTransform.gameObject.SetActive(true);
 
@@ -76,7 +76,7 @@ public class LoadingScreen : SingletonMonoPrefab<LoadingScreen>
         sliderLoading.fillAmount = 0;
         StartLoadingIndicator();
 
-        StartCoroutine(CRDoAfterShow(onDown));
+        StartCoroutine(CRDoAfterShow(onShown));
 
     }
 
