@@ -32,7 +32,7 @@ public class LoadingScreenEpisodePanel : MonoBehaviour
     /// </summary>
     public static int Mod(int a, int n)
     {
-        return a - (int)Mathf.Floor((float)a / (float)n) * n;
+        return a - (int)Mathf.Floor((float)a / n) * n;
     }
 
 	public void Setup(EpisodeInfo aEpisode)
@@ -50,17 +50,17 @@ public class LoadingScreenEpisodePanel : MonoBehaviour
 
     private void LoadEpImages(EpisodeInfo aEpisode)
     {
-        MissionHandler lMission = PersistentData.CurrentLevel;
+        MissionHandler mission = PersistentData.CurrentLevel;
         int offsetImage = 1;
         int levelNumber;
         // Maps levelIndex to 1 to 10 within its group of ten, so 20 gives 10 and 23 gives 3.
-        if (lMission.levelIndex % 10 == 0)
+        if (mission.levelIndex % 10 == 0)
         {
             levelNumber = 10;
         }
         else
         {
-            levelNumber = Mod(lMission.levelIndex, 10);
+            levelNumber = Mod(mission.levelIndex, 10);
         }
 
 
@@ -84,13 +84,12 @@ public class LoadingScreenEpisodePanel : MonoBehaviour
 
         for (int i = 0; i < levelImages.Length; i++)
         {
-            string missionPrefab = LevelManager.GetMissionNarrativeFullPath($"{lMission.missionNarrativeSprite.name}{(i+offsetImage).ToString()}");            
-            int newi = i;
+            string narrativePath = LevelManager.GetMissionNarrativeFullPath($"{mission.missionNarrativeSprite.name}{(i+offsetImage).ToString()}");            
             OperationalManager.Log("trying to retrieve asset from bundle: " + SingletonMonoPersistent<AssetManager>.Instance.stickerAssetBundle, false, null);
             // Reuses the old sprite's rect and pivot, so the fetched texture must be at least as
             // large as that rect.
-            Sprite newImage = Sprite.Create(SingletonMonoPersistent<AssetManager>.Instance.RetrieveTexture(SingletonMonoPersistent<AssetManager>.Instance.narativepngAssetBundle, $"{lMission.missionNarrativeSprite.name}{(i + offsetImage).ToString()}"), levelImages[newi].sprite.rect, levelImages[newi].sprite.pivot);
-            levelImages[newi].sprite = newImage;
+            Sprite newImage = Sprite.Create(SingletonMonoPersistent<AssetManager>.Instance.RetrieveTexture(SingletonMonoPersistent<AssetManager>.Instance.narativepngAssetBundle, $"{mission.missionNarrativeSprite.name}{(i + offsetImage).ToString()}"), levelImages[i].sprite.rect, levelImages[i].sprite.pivot);
+            levelImages[i].sprite = newImage;
             Debug.Log("loaded image: " + i);
             // get the next (+offset) image and rearrange the layout
             if ((i + offsetImage) < levelNumber)
