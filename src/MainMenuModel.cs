@@ -38,10 +38,10 @@ public class MainMenuModel : MonoBehaviour
         {
             // Scene build index 3 is loaded only if it isn't already open, so a repeated call
             // never loads it twice.
-            Scene[] loadedLevel = SceneManager.GetAllScenes();
-            for (int i = 0; i < loadedLevel.Length; i++)
+            Scene[] loadedScenes = SceneManager.GetAllScenes();
+            for (int i = 0; i < loadedScenes.Length; i++)
             {
-                if (loadedLevel[i].buildIndex == 3)
+                if (loadedScenes[i].buildIndex == 3)
                 {
                     return;
                 }
@@ -171,11 +171,11 @@ public class MainMenuModel : MonoBehaviour
             return;
         }
 
-        var yesterdayReward = lastReward.AddDays(1);
+        var dayAfterLastReward = lastReward.AddDays(1);
 
         // The streak survives only when the last check-in was exactly the previous calendar day; a
         // gap of two or more days resets it to 0.
-        if(currentTime.Date != yesterdayReward.Date)
+        if(currentTime.Date != dayAfterLastReward.Date)
         {
             SaveManager.Data.dailyReward.streak = 0;
         }

@@ -21,7 +21,7 @@ public class MainMenuTutorialManager : MonoBehaviour
         // Step 0 starts with the pin instruction on the last unlocked level.
         if (lastTutorialInstruction == 0) //We skip the first level tutorial now. Must start at last completed level.	
         {
-            BlockStuff();
+            BlockMapInput();
             view.BlockMapForTutorial(true);
             view.lastUnlockedLevel.buttonLevelPanel.onButtonRelease.AddListener(() =>
             {
@@ -47,7 +47,7 @@ public class MainMenuTutorialManager : MonoBehaviour
     /// <summary>
     /// Blocks map input through the view and the input panel together.
     /// </summary>
-    private void BlockStuff()
+    private void BlockMapInput()
     {
         //Pan Protection Fix
         view.BlockMapForTutorial(false);
