@@ -139,8 +139,8 @@ public class MainMenuView : MonoBehaviour
 			// UI copies are built from the custom UI model when one exists and parented under the
 			// selector holder before setup.
 			character.transform.parent = charSelector.charHolder;
-			var ci = character.GetComponent<CharacterInformation>();
-			ci.SetCharacterForMainMenuLevelSelection();
+			var characterInfo = character.GetComponent<CharacterInformation>();
+			characterInfo.SetCharacterForMainMenuLevelSelection();
 			characters3D[i] = character;
 		}
 
@@ -170,31 +170,31 @@ public class MainMenuView : MonoBehaviour
 		if (SaveManager.Data.SubscriptionDiscountIsActive())
 		{
 			
-			foreach(var timerLabels in subDiscountTimerLabels)
+			foreach(var timerLabel in subDiscountTimerLabels)
             {
 				//Assume that all timers are synced
-				if (timerLabels != null)
+				if (timerLabel != null)
 				{
-					timerLabels.text = SaveManager.Data.GetSubscriptionDiscountTimeLeft();
+					timerLabel.text = SaveManager.Data.GetSubscriptionDiscountTimeLeft();
 				}
             }
 
-			foreach (var Objects in subDiscountObjects)
+			foreach (var discountObject in subDiscountObjects)
 			{
-				if (Objects != null)
+				if (discountObject != null)
 				{
-					Objects.SetActive(true);
+					discountObject.SetActive(true);
 				}
 			}
 
 		}
 		else
 		{
-			foreach (var Objects in subDiscountObjects)
+			foreach (var discountObject in subDiscountObjects)
 			{
-				if (Objects != null)
+				if (discountObject != null)
 				{
-					Objects.SetActive(false);
+					discountObject.SetActive(false);
 				}
 			}
 		}
@@ -281,7 +281,7 @@ public class MainMenuView : MonoBehaviour
 
 		lastUnlockedLevel = null;
 		PanelLevel penultimUnlockedLevel = null;
-		PanelLevel sceneToLoad = null;
+		PanelLevel focusedLevel = null;
 		int count = 0;
 		foreach (EpisodeInfo e in SingletonMonoPrefab<LevelManager>.Instance.episodes)
 		{
@@ -293,15 +293,15 @@ public class MainMenuView : MonoBehaviour
 				PanelLevel aPanelLevel = Instantiate(prefabPanelLevel, panelScrollView).GetComponent<PanelLevel>();
 				// Map focus goes to the pin of the last played level. The null check makes the
 				// first created pin the fallback when no level matches.
-				if (mission.levelIndex == SaveManager.Data.lastPlayedLevel || sceneToLoad == null)
+				if (mission.levelIndex == SaveManager.Data.lastPlayedLevel || focusedLevel == null)
 				{
-					sceneToLoad = aPanelLevel;
+					focusedLevel = aPanelLevel;
 				}
 
 				// The child at levelIndex of the bullet-point parent is taken as this level's
 				// anchor. The parent must have a child for every levelIndex.
-				Transform boosGo = parentForBulletPointsOn3DMap.GetChild(mission.levelIndex);
-				aPanelLevel.Setup(mission, aActionOnClick, boosGo, mainCamera3D);
+				Transform levelAnchor = parentForBulletPointsOn3DMap.GetChild(mission.levelIndex);
+				aPanelLevel.Setup(mission, aActionOnClick, levelAnchor, mainCamera3D);
 
 				// Levels are visited in episode order, so after the loop lastUnlockedLevel is the
 				// furthest unlocked pin. penultimUnlockedLevel is the one before it, which is
@@ -383,7 +383,7 @@ public class MainMenuView : MonoBehaviour
 		}
 		else
 		{
-			panelScrollView.anchoredPosition3D = GetPanelPositionForLevel(sceneToLoad, pinPositionToCameraOffsetLastPlayed);
+			panelScrollView.anchoredPosition3D = GetPanelPositionForLevel(focusedLevel, pinPositionToCameraOffsetLastPlayed);
 		}
 
 		parentForBulletPointsOn3DMapInfinite.gameObject.SetActive(false);
@@ -455,8 +455,8 @@ public class MainMenuView : MonoBehaviour
 
 		for (int i = 0; i < Constants.Config.dailyRewardStreak.Length; i++)
 		{
-			var todayReward = Constants.Config.dailyRewardStreak[i];
-			rewardSlots[i].SetDay(todayReward, i);
+			var dayReward = Constants.Config.dailyRewardStreak[i];
+			rewardSlots[i].SetDay(dayReward, i);
 
 			// Past days render as collected. The current day is marked today, or last day when it
 			// is the final entry. Future days only get SetDay.
@@ -644,8 +644,8 @@ public class MainMenuView : MonoBehaviour
 		// ticker then refreshes the countdown every second through OnTickSecond.
 		if (stickersRequired == 0)
 		{
-			string lastPlayedLevelInfo = SaveManager.Data.infiniteLevelsPlayedDates.Get(currentSelectedLevel.levelInfo.UniqueID, null);
-			int levelTimeRemaining = PersistentSelfGeneratingSingleton<TimeKeeper>.Instance.SecondsRemaining(lastPlayedLevelInfo, Constants.Config.minutesToWaitForInfiniteLevel * 60);
+			string lastPlayedDate = SaveManager.Data.infiniteLevelsPlayedDates.Get(currentSelectedLevel.levelInfo.UniqueID, null);
+			int levelTimeRemaining = PersistentSelfGeneratingSingleton<TimeKeeper>.Instance.SecondsRemaining(lastPlayedDate, Constants.Config.minutesToWaitForInfiniteLevel * 60);
 
 			if (levelTimeRemaining > 0)
 			{
@@ -691,8 +691,8 @@ public class MainMenuView : MonoBehaviour
 			PanelLevel aPanelLevel = Instantiate(prefabPanelLevelInfinite, panelScrollView).GetComponent<PanelLevel>();
 			// The infinite anchors are passed to SetupInfinite, and their parent is destroyed
 			// right after the loop. PopulateLadyblog also hides that parent before this call.
-			Transform aBossUI = parentForBulletPointsOn3DMapInfinite.GetChild(mission.levelIndex);
-			aPanelLevel.SetupInfinite(mission, aActionOnClick, aBossUI, mainCamera3D);
+			Transform levelAnchor = parentForBulletPointsOn3DMapInfinite.GetChild(mission.levelIndex);
+			aPanelLevel.SetupInfinite(mission, aActionOnClick, levelAnchor, mainCamera3D);
 			panelLevels.Add(aPanelLevel);
 			infiniteLevelsGameObjects.Add(aPanelLevel.gameObject);
 		}
@@ -705,17 +705,17 @@ public class MainMenuView : MonoBehaviour
 		foreach (GameObject level in infiniteLevelsGameObjects)
 		{
 			PanelLevel aLevel = level.GetComponent<PanelLevel>();
-			string lastPlayedLevelInfo = SaveManager.Data.infiniteLevelsPlayedDates.Get(aLevel.levelInfo.UniqueID, null);
-			Debug.Log(lastPlayedLevelInfo);
+			string lastPlayedDate = SaveManager.Data.infiniteLevelsPlayedDates.Get(aLevel.levelInfo.UniqueID, null);
+			Debug.Log(lastPlayedDate);
 
 			// A level with no recorded play falls back to a fixed past date so the wait counts as
 			// elapsed. SecondsRemaining then gets a parseable string.
-			if (lastPlayedLevelInfo == null)
+			if (lastPlayedDate == null)
 			{
-				lastPlayedLevelInfo = new DateTime(2000, 1, 1).ToString();
+				lastPlayedDate = new DateTime(2000, 1, 1).ToString();
 			}
 			
-			int levelTimeRemaining = PersistentSelfGeneratingSingleton<TimeKeeper>.Instance.SecondsRemaining(lastPlayedLevelInfo, Constants.Config.minutesToWaitForInfiniteLevel * 60);
+			int levelTimeRemaining = PersistentSelfGeneratingSingleton<TimeKeeper>.Instance.SecondsRemaining(lastPlayedDate, Constants.Config.minutesToWaitForInfiniteLevel * 60);
 
 			if (levelTimeRemaining > 0)
 			{
@@ -736,10 +736,10 @@ public class MainMenuView : MonoBehaviour
 
 	public void UpdateInfiniteLevelTime()
 	{
-		TextMeshProUGUI aButtonText = buttonPlay.GetComponentInChildren<TextMeshProUGUI>();
+		TextMeshProUGUI playButtonText = buttonPlay.GetComponentInChildren<TextMeshProUGUI>();
 
-		string lastPlayedLevelInfo = SaveManager.Data.infiniteLevelsPlayedDates.Get(currentSelectedLevel.levelInfo.UniqueID, null);
-		int levelTimeRemaining = PersistentSelfGeneratingSingleton<TimeKeeper>.Instance.SecondsRemaining(lastPlayedLevelInfo, Constants.Config.minutesToWaitForInfiniteLevel * 60);
+		string lastPlayedDate = SaveManager.Data.infiniteLevelsPlayedDates.Get(currentSelectedLevel.levelInfo.UniqueID, null);
+		int levelTimeRemaining = PersistentSelfGeneratingSingleton<TimeKeeper>.Instance.SecondsRemaining(lastPlayedDate, Constants.Config.minutesToWaitForInfiniteLevel * 60);
 
 		if (levelTimeRemaining > 0)
 		{
@@ -748,14 +748,14 @@ public class MainMenuView : MonoBehaviour
 			// costForInfiniteLevelPlay 10 and 900 seconds left, 10 * 900 / 60 / 5 = 30. The
 			// multiply comes first, so with 299 seconds left 10 * 299 = 2990, then /60 = 49, then
 			// /5 = 9; dividing first would floor to 0.
-			aButtonText.text = Constants.Config.costForInfiniteLevelPlay * levelTimeRemaining / 60 / 5 + SingletonMonoPrefab<Constants>.Instance.GetCurrencySymbol(Currency.Butterflies);
+			playButtonText.text = Constants.Config.costForInfiniteLevelPlay * levelTimeRemaining / 60 / 5 + SingletonMonoPrefab<Constants>.Instance.GetCurrencySymbol(Currency.Butterflies);
 			currentSelectedLevel.SetNewMaterial(currentSelectedLevel.infinitelevelLockedTexture, 0, 2);
 			currentSelectedLevel.animationComponent.enabled = false;
 		}
 		else
 		{
 			labelMissionDescription.text = currentSelectedLevel.levelInfo.Description;
-			aButtonText.text = Loc.Get("play");
+			playButtonText.text = Loc.Get("play");
 			currentSelectedLevel.SetNewMaterial(currentSelectedLevel.infinitelevelEnabledTexture, 0, 2);
 			 currentSelectedLevel.animationComponent.enabled = true;
 		}
@@ -831,7 +831,7 @@ public class MainMenuView : MonoBehaviour
 		return r < 0 ? r + m : r;
 	}
 	
-	public void NextCharacter(int addedCursor, bool isSwipe = false)
+	public void NextCharacter(int step, bool isSwipe = false)
 	{
 		if (charSelector.resetPostTween)
 			return;
@@ -839,9 +839,9 @@ public class MainMenuView : MonoBehaviour
 		// Indexes with mod because selectedCharacter may still point into a longer roster left
 		// over from the previous level.
 		missionCharacters[mod(selectedCharacter, missionCharacters.Length)].GetComponent<Animator>().CrossFade("Neutral", 0.03f);
-		// addedCursor may be negative (swipe left) or greater than one; mod keeps the result
+		// step may be negative (swipe left) or greater than one; mod keeps the result
 		// inside missionCharacters. An empty missionCharacters makes the modulo divide by zero.
-		selectedCharacter = mod(selectedCharacter + addedCursor, missionCharacters.Length);
+		selectedCharacter = mod(selectedCharacter + step, missionCharacters.Length);
 		
 		for (int i = 0; i < missionCharacters.Length; i++)
 		{
@@ -853,7 +853,7 @@ public class MainMenuView : MonoBehaviour
 			}
 		}
 
-		charSelector.SetCharacter(selectedCharacter, addedCursor);
+		charSelector.SetCharacter(selectedCharacter, step);
 		
 		Anl.LogEventForSelectingCharacter(isSwipe, PersistentData.selectedCharacter.ToString());
 		ShowInfoDependingOnCharAvailability();
