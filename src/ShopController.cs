@@ -30,7 +30,7 @@ public class ShopController : MonoBehaviour
 
     [SerializeField] TabController tabController;
 
-    List<PanelShopUpgrade> psus = new List<PanelShopUpgrade>();
+    List<PanelShopUpgrade> upgradePanels = new List<PanelShopUpgrade>();
     int sepCounter;
 
     void Awake()
@@ -114,18 +114,18 @@ public class ShopController : MonoBehaviour
 
         // The output follows the order of the ids in shopItems. Ids that are not found are
         // skipped, and duplicate ids add the item twice.
-        foreach (string p in shopItems)
+        foreach (string itemId in shopItems)
         {
-            foreach (GameConfig.ItemForSale i in Constants.Config.shopData.iaps)
+            foreach (GameConfig.ItemForSale item in Constants.Config.shopData.iaps)
             {
-                if (p == i.itemID)
+                if (itemId == item.itemID)
                 {
-                    sortedList.Add(i);
+                    sortedList.Add(item);
                 }
             }
         }
 
-        foreach (GameConfig.ItemForSale i in sortedList)
+        foreach (GameConfig.ItemForSale item in sortedList)
         {
             PanelShopItem panel = null;
 
@@ -134,7 +134,7 @@ public class ShopController : MonoBehaviour
             try
             {
                 panel = Instantiate(prefabPanelShopItem, panelScrollViewButterflies).GetComponent<PanelShopItem>();
-                panel.Setup(OnButtonBuy, i); 
+                panel.Setup(OnButtonBuy, item); 
             }
             catch(System.Exception ex)
             {
@@ -143,16 +143,16 @@ public class ShopController : MonoBehaviour
                     Destroy(panel.gameObject);
                 }
 
-                Debug.LogWarningFormat("Invalid info for shop item {0}:\n{1}", i.itemID, ex.Message);
+                Debug.LogWarningFormat("Invalid info for shop item {0}:\n{1}", item.itemID, ex.Message);
             }
         }
     }
 
     public void RefreshUpgradeItems()
     {
-        foreach (PanelShopUpgrade psu in psus)
+        foreach (PanelShopUpgrade upgradePanel in upgradePanels)
         {
-            psu.UpdateInfo();
+            upgradePanel.UpdateInfo();
         }
     }
 
@@ -163,25 +163,25 @@ public class ShopController : MonoBehaviour
         PopulateListWithFirstFat(Constants.Config.shopData.ladybugs, panelScrollViewLadybugs);
 
         PopulateList(Constants.Config.shopData.gifts, panelScrollViewGifts);
-        // The upgrade panels are kept in psus so that RefreshUpgradeItems can update them later.
+        // The upgrade panels are kept in upgradePanels so that RefreshUpgradeItems can update them later.
         foreach (KeyValuePair<string, GameConfig.PowerupUpgrade> entry in Constants.Config.shopData.upgradeInfo)
         {
             PanelShopUpgrade panel = Instantiate(prefabPanelUpgradeItem, panelScrollViewPowerUps).GetComponent<PanelShopUpgrade>();            
             panel.Setup(OnButtonUpgrade, entry);
-            psus.Add(panel);
+            upgradePanels.Add(panel);
         }
     }
 
     void PopulateList(List<GameConfig.ItemForSale> list, RectTransform scroll)
     {        
-        foreach (GameConfig.ItemForSale i in list)
+        foreach (GameConfig.ItemForSale item in list)
         {      
             PanelShopItem panel = null;
 
             try
             {
                 panel = Instantiate(prefabPanelShopItem, scroll).GetComponent<PanelShopItem>();
-                panel.Setup(OnButtonBuy, i);
+                panel.Setup(OnButtonBuy, item);
             }
             catch (System.Exception ex)
             {
@@ -190,7 +190,7 @@ public class ShopController : MonoBehaviour
                     Destroy(panel.gameObject);
                 }
 
-                Debug.LogWarningFormat("Invalid info for shop item {0}:\n{1}", i.itemID, ex.Message);
+                Debug.LogWarningFormat("Invalid info for shop item {0}:\n{1}", item.itemID, ex.Message);
             }
         }
     }
@@ -198,14 +198,14 @@ public class ShopController : MonoBehaviour
     void PopulateListWithFirstFat(List<GameConfig.ItemForSale> list, RectTransform scroll)
     {
         // An empty list throws here, because index 0 is read outside the try.
-        GameConfig.ItemForSale iAux = list[0];
+        GameConfig.ItemForSale firstItem = list[0];
         PanelShopItem panel = null;
 
         // create the first (fat) panel
         try
         {
             panel = Instantiate(prefabPanelShopItem, scroll).GetComponent<PanelShopItem>();
-            panel.Setup(OnButtonBuy, iAux);
+            panel.Setup(OnButtonBuy, firstItem);
         }
         catch (System.Exception ex)
         {
@@ -214,7 +214,7 @@ public class ShopController : MonoBehaviour
                 Destroy(panel.gameObject);
             }
 
-            Debug.LogWarningFormat("Invalid info for shop item {0}:\n{1}", iAux.itemID, ex.Message);
+            Debug.LogWarningFormat("Invalid info for shop item {0}:\n{1}", firstItem.itemID, ex.Message);
         }
 
         // now thin panels, gtoup them into lines of 3 elements
@@ -222,7 +222,7 @@ public class ShopController : MonoBehaviour
 
         for (int i = 1; i < list.Count; i++)
         {
-            GameConfig.ItemForSale _i = list[i];
+            GameConfig.ItemForSale item = list[i];
             panel = null;
 
             try
@@ -230,7 +230,7 @@ public class ShopController : MonoBehaviour
                 // Thin items go into the first child of the current line object, not into the line
                 // itself.
                 panel = Instantiate(prefabThinItem, lineToInstantiate.GetChild(0)).GetComponent<PanelShopItem>();
-                panel.Setup(OnButtonBuy, _i);
+                panel.Setup(OnButtonBuy, item);
 
                 // A new line starts after items 3, 6 and so on. The first line therefore holds
                 // items 1 to 3, and a list of 4 items leaves an empty trailing line. If Setup
@@ -247,7 +247,7 @@ public class ShopController : MonoBehaviour
                     Destroy(panel.gameObject);
                 }
 
-                Debug.LogWarningFormat("Invalid info for shop item {0}:\n{1}", _i.itemID, ex.Message);
+                Debug.LogWarningFormat("Invalid info for shop item {0}:\n{1}", item.itemID, ex.Message);
             }
         }
     }
