@@ -40,7 +40,7 @@ public class TabController : MenuDrag
     private bool verticalDragStarted;
     private bool horizontalDragStarted;
 
-    private float minPixelsForScreen;
+    private float minDistanceToLockAxis;
 
     [Header("Left-Right scrolling settings")]
     public float autoSwipeScrollDuration = 0.4f;
@@ -52,7 +52,7 @@ public class TabController : MenuDrag
         base.OnEnable();
         // Movement beyond 2% of the screen width decides whether a drag is vertical or horizontal;
         // on a 1080 px screen that is 21.6 px.
-        minPixelsForScreen = Screen.width * 0.02f;
+        minDistanceToLockAxis = Screen.width * 0.02f;
     }
 
     private void OnDisable()
@@ -73,7 +73,7 @@ public class TabController : MenuDrag
         }
 
         // Ratio of UI units to screen pixels; 800 units on a 1080 px screen gives about 0.74.
-        screenPosToUIPosRatio = (float)distanceBetweenScrolls / Screen.width;
+        screenPosToUIPosRatio = distanceBetweenScrolls / Screen.width;
 
         // Converts the inspector percentages to pixels; for example, 20% of 1080 is 216 px.
         minDragDistanceToSwitchTab = (minimumScreenPercentageDistanceToChangeTab / 100) * Screen.width;
@@ -169,22 +169,22 @@ public class TabController : MenuDrag
         tabCursor.position = new Vector3(Tabs[tabNo].transform.position.x - cursorOffsetFix, tabCursor.position.y, tabCursor.position.z);
     }
 
-    public void GoToTopOfTab(int i)
+    public void GoToTopOfTab(int tabNo)
     {
-        Tabs[i].tabScrollView.GetComponentInParent<ScrollRect>().verticalNormalizedPosition = 1;
+        Tabs[tabNo].tabScrollView.GetComponentInParent<ScrollRect>().verticalNormalizedPosition = 1;
     }
 
-    public void GoToTopOfTabInTime(int i)
+    public void GoToTopOfTabInTime(int tabNo)
     {
         // The tween targets the parent, so LeanTween.cancel(gameObject) in ShowTabWithParam does
         // not stop it.
-        LeanTween.value(gameObject.transform.parent.gameObject, TweenScrollPositionToTop, Tabs[i].tabScrollView.GetComponentInParent<ScrollRect>().verticalNormalizedPosition, 1, goToTopOfScrollDuration)
-            .setOnUpdateParam(Tabs[i].gameObject);
+        LeanTween.value(gameObject.transform.parent.gameObject, TweenScrollPositionToTop, Tabs[tabNo].tabScrollView.GetComponentInParent<ScrollRect>().verticalNormalizedPosition, 1, goToTopOfScrollDuration)
+            .setOnUpdateParam(Tabs[tabNo].gameObject);
     }
 
-    private void TweenScrollPositionToTop(float value, object go)
+    private void TweenScrollPositionToTop(float value, object tab)
     {
-        ((GameObject)go).GetComponent<TabInfo>().tabScrollView.GetComponentInParent<ScrollRect>().verticalNormalizedPosition = value;
+        ((GameObject)tab).GetComponent<TabInfo>().tabScrollView.GetComponentInParent<ScrollRect>().verticalNormalizedPosition = value;
     }
 
     private void Update()
@@ -199,11 +199,11 @@ public class TabController : MenuDrag
         }
     }
 
-    private void ChangeVerticalDragStatus(bool flag)
+    private void ChangeVerticalDragStatus(bool isEnabled)
     {
         for (int i = 0; i < scrollRects.Length; i++)
         {
-            scrollRects[i].enabled = flag;
+            scrollRects[i].enabled = isEnabled;
         }
     }
 
@@ -226,12 +226,12 @@ public class TabController : MenuDrag
         deltaX = Mathf.Abs(Input.mousePosition.x - initialX);
         // Vertical is tested first, so it wins when both axes pass the threshold in the same
         // event.
-        if (deltaY > minPixelsForScreen && !horizontalDragStarted)
+        if (deltaY > minDistanceToLockAxis && !horizontalDragStarted)
         {
             verticalDragStarted = true;
             return;
         }
-        if (deltaX > minPixelsForScreen && !horizontalDragStarted)
+        if (deltaX > minDistanceToLockAxis && !horizontalDragStarted)
         {
             horizontalDragStarted = true;
             // The tab ScrollRects are disabled so they do not scroll vertically during a
