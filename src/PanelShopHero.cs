@@ -74,7 +74,7 @@ public class PanelShopHero : MonoBehaviour
                 SaveManager.Data.unlockedCharacters.Add(heroConfigPairNames[1]);
                 SaveManager.Instance.SaveLocally();
                 SingletonMonoPrefab<Constants>.Instance.NotifySubscriptionInfoChanged();
-                StupidTransactionAnalyticsEvent(analyticsCharUnlockName, price, currencyType);
+                LogCharacterUnlockTransaction(analyticsCharUnlockName, price, currencyType);
                 // Running Initialize again flips the panel to the unlocked state, because
                 // IsCharacterUnlocked now finds the names.
                 Initialize();
@@ -105,29 +105,29 @@ public class PanelShopHero : MonoBehaviour
     /// The transaction event takes nested dictionaries: "items" is an array of {item: {...}} and
     /// "virtualCurrencies" is an array of {virtualCurrency: {...}}.
     /// </summary>
-    private void StupidTransactionAnalyticsEvent(string product, int price, Currency curr)
+    private void LogCharacterUnlockTransaction(string product, int price, Currency currency)
     {
-        var anlx1 = new Dictionary<string, object>();
-        var anli = new Dictionary<string, object>();
-        var anle = new Dictionary<string, object>();
-        anle.Add("itemAmount", 1);
-        anle.Add("itemName", product);
-        anle.Add("itemType", "PlayableCharacter");
-        anli.Add("item", anle);
-        var anlItems = new object[] { anli };
-        anlx1.Add("items", anlItems);
+        var receivedProducts = new Dictionary<string, object>();
+        var itemEntry = new Dictionary<string, object>();
+        var item = new Dictionary<string, object>();
+        item.Add("itemAmount", 1);
+        item.Add("itemName", product);
+        item.Add("itemType", "PlayableCharacter");
+        itemEntry.Add("item", item);
+        var items = new object[] { itemEntry };
+        receivedProducts.Add("items", items);
 
         // Butterflies are reported as the premium currency and every other currency as grind.
-        var currType = curr == Currency.Butterflies ? "PREMIUM" : "GRIND";
-        var anli2 = new Dictionary<string, object>();
-        var anlc = new Dictionary<string, object>();
-        var anlcu = new Dictionary<string, object>();
-        anlcu.Add("virtualCurrencyAmount", price);
-        anlcu.Add("virtualCurrencyName", curr.ToString());
-        anlcu.Add("virtualCurrencyType", currType);
-        anlc.Add("virtualCurrency", anlcu);
-        var anlCurr = new object[] { anlc };
-        anli2.Add("virtualCurrencies", anlCurr);
-        Anl.LogTransactionDict("UnlockCharacter", anlx1, anli2);
+        var currType = currency == Currency.Butterflies ? "PREMIUM" : "GRIND";
+        var spentProducts = new Dictionary<string, object>();
+        var currencyEntry = new Dictionary<string, object>();
+        var virtualCurrency = new Dictionary<string, object>();
+        virtualCurrency.Add("virtualCurrencyAmount", price);
+        virtualCurrency.Add("virtualCurrencyName", currency.ToString());
+        virtualCurrency.Add("virtualCurrencyType", currType);
+        currencyEntry.Add("virtualCurrency", virtualCurrency);
+        var currencies = new object[] { currencyEntry };
+        spentProducts.Add("virtualCurrencies", currencies);
+        Anl.LogTransactionDict("UnlockCharacter", receivedProducts, spentProducts);
     }
 }
