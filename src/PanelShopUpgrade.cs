@@ -67,27 +67,27 @@ public class PanelShopUpgrade : MonoBehaviour
 
             SaveManager.Instance.SaveLocally();
 
-            var anlx1 = new Dictionary<string, object>();
-            var anli = new Dictionary<string, object>();
-            var anle = new Dictionary<string, object>();
-            anle.Add("itemAmount", 1);
-            anle.Add("itemName", id);
-            anle.Add("itemType", "Upgrade");
-            anli.Add("item", anle);
-            var anlItems = new object[] { anli };
-            anlx1.Add("items", anlItems);
+            var receivedProducts = new Dictionary<string, object>();
+            var itemEntry = new Dictionary<string, object>();
+            var item = new Dictionary<string, object>();
+            item.Add("itemAmount", 1);
+            item.Add("itemName", id);
+            item.Add("itemType", "Upgrade");
+            itemEntry.Add("item", item);
+            var items = new object[] { itemEntry };
+            receivedProducts.Add("items", items);
 
             var currType = "GRIND";
-            var anli2 = new Dictionary<string, object>();
-            var anlc = new Dictionary<string, object>();
-            var anlcu = new Dictionary<string, object>();
-            anlcu.Add("virtualCurrencyAmount", cost);
-            anlcu.Add("virtualCurrencyName", "Ladybugs");
-            anlcu.Add("virtualCurrencyType", currType);
-            anlc.Add("virtualCurrency", anlcu);
-            var anlCurr = new object[] { anlc };
-            anli2.Add("virtualCurrencies", anlCurr);
-            Anl.LogTransactionDict("Upgrade_" + id, anlx1, anli2);
+            var spentProducts = new Dictionary<string, object>();
+            var currencyEntry = new Dictionary<string, object>();
+            var virtualCurrency = new Dictionary<string, object>();
+            virtualCurrency.Add("virtualCurrencyAmount", cost);
+            virtualCurrency.Add("virtualCurrencyName", "Ladybugs");
+            virtualCurrency.Add("virtualCurrencyType", currType);
+            currencyEntry.Add("virtualCurrency", virtualCurrency);
+            var currencies = new object[] { currencyEntry };
+            spentProducts.Add("virtualCurrencies", currencies);
+            Anl.LogTransactionDict("Upgrade_" + id, receivedProducts, spentProducts);
 
             Anl.LogSkillUpgraded(id, id, currentLevel, currentLevel + 1);
         } else
