@@ -51,9 +51,9 @@ public class PanelLevel : MonoBehaviour
 	{
 		Timer.CreateAndStartTimer(1f, () =>
 		{
-			int     currentStar = SaveManager.Data.GetStarsForLevel(levelInfo);
+			int     earnedStars = SaveManager.Data.GetStarsForLevel(levelInfo);
 			float delay       = 0;
-			for (int i = 0; i < currentStar; i++)
+			for (int i = 0; i < earnedStars; i++)
 			{
 				int currentStarIndex = i;
 				Timer.CreateAndStartTimer(delay, () =>
@@ -64,11 +64,11 @@ public class PanelLevel : MonoBehaviour
 					SingletonMonoPrefab<AudioManager>.Instance.PlaySound2D(starPopSound);
 					starsCompleted[currentStarIndex].transform.DOPunchScale(Vector3.forward * punchScaleForStar, punchScaleTimeForStar, 10);
 
-					var go = Instantiate(effetcForStarCompletion, starsCompleted[currentStarIndex].transform).transform;
-					go.localPosition = Vector3.zero;
-					Destroy(go.gameObject, delayBetweenStarExplosions);
+					var effect = Instantiate(effetcForStarCompletion, starsCompleted[currentStarIndex].transform).transform;
+					effect.localPosition = Vector3.zero;
+					Destroy(effect.gameObject, delayBetweenStarExplosions);
 					
-					if (currentStarIndex == currentStar - 1)
+					if (currentStarIndex == earnedStars - 1)
 					{
 						onFinished();
 					}
@@ -106,9 +106,9 @@ public class PanelLevel : MonoBehaviour
 		}
 	}
 
-	public void SetSelected(bool v)
+	public void SetSelected(bool selected)
 	{
-		if (!v)
+		if (!selected)
 		{
 			pinAnimation.enabled  = false;
 			transform.localScale = Vector3.one;
@@ -119,27 +119,27 @@ public class PanelLevel : MonoBehaviour
 		}
 	}
 
-	public void Setup(MissionHandler li, UnityAction<PanelLevel> onClick, Transform aMapPoint, Camera aCamera)
+	public void Setup(MissionHandler mission, UnityAction<PanelLevel> onClick, Transform aMapPoint, Camera aCamera)
 	{
-		levelText.text    = li.levelIndex.ToString();
+		levelText.text    = mission.levelIndex.ToString();
 		transform.localScale = Vector3.one;
 		transform.position   = aMapPoint.position;
 
 		transform.localEulerAngles = Vector3.zero;
 
-		levelInfo = li;
+		levelInfo = mission;
 		
 		var totalStars = SaveManager.Data.GetTotalStars();
 		
-		if (li is BossMission)
+		if (mission is BossMission)
 		{
 			transform.localScale = Vector3.one * 1.3f;
 			SetPinColor(colorBossLevel, 0);
 
-			var isLastBoss = li.transform.GetSiblingIndex() == li.transform.parent.childCount - 1;
-			if (isLastBoss && (!levelInfo.IsUnlocked || totalStars < li.Episode.starsNeededForCompletion))
+			var isLastBoss = mission.transform.GetSiblingIndex() == mission.transform.parent.childCount - 1;
+			if (isLastBoss && (!levelInfo.IsUnlocked || totalStars < mission.Episode.starsNeededForCompletion))
 			{
-				float barWidth = Mathf.Min((float) totalStars / li.Episode.starsNeededForCompletion, 1);
+				float barWidth = Mathf.Min((float) totalStars / mission.Episode.starsNeededForCompletion, 1);
 				starsNeededBar.localScale = new Vector3(barWidth, starsNeededBar.localScale.y, starsNeededBar.localScale.z);
 				labelRequiredStars        .gameObject.SetActive(true);
 				levelText                 .gameObject.SetActive(false);
@@ -176,8 +176,8 @@ public class PanelLevel : MonoBehaviour
 
 			if (currentStars == 0)
 			{
-				var isLastBoss    = li.transform               .GetSiblingIndex() == li.transform.parent.childCount - 1;
-				if (isLastBoss && totalStars < li.Episode.starsNeededForCompletion)
+				var isLastBoss    = mission.transform               .GetSiblingIndex() == mission.transform.parent.childCount - 1;
+				if (isLastBoss && totalStars < mission.Episode.starsNeededForCompletion)
 				{
 					lockIcon.SetActive(true);
 				}
@@ -220,16 +220,16 @@ public class PanelLevel : MonoBehaviour
 		buttonLevelPanel.name     = "Pin Level " + levelInfo.levelIndex;
 		buttonLevelPanel.m_camera = aCamera;
 
-		string missionTypeTemp = (levelInfo is BossMission) ? "boss fight" : "regular";
+		string missionType = (levelInfo is BossMission) ? "boss fight" : "regular";
 		buttonLevelPanel.onButtonRelease.AddListener(() =>
 		{
 			if (levelInfo.IsUnlocked)
 			{
-				Anl.LogEventForPin(buttonLevelPanel.gameObject, levelInfo.levelIndex, missionTypeTemp);
+				Anl.LogEventForPin(buttonLevelPanel.gameObject, levelInfo.levelIndex, missionType);
 			}
 			else
 			{
-				Anl.LogEventForButtonLockedLevel(buttonLevelPanel.gameObject, levelInfo.levelIndex, missionTypeTemp);
+				Anl.LogEventForButtonLockedLevel(buttonLevelPanel.gameObject, levelInfo.levelIndex, missionType);
 			}
 			onClick(this);
 		});
@@ -251,17 +251,17 @@ public class PanelLevel : MonoBehaviour
 		return false;
 	}
 
-	public void SetupInfinite(MissionHandler li, UnityAction<PanelLevel> onClick, Transform aMapPoint, Camera aCamera)
+	public void SetupInfinite(MissionHandler mission, UnityAction<PanelLevel> onClick, Transform aMapPoint, Camera aCamera)
 	{
-		levelText.text       = (li as InfiniteLevel).scoreMultiplier + "x";
+		levelText.text       = (mission as InfiniteLevel).scoreMultiplier + "x";
 		transform.localScale = Vector3.one;
 		transform.position   = aMapPoint.position;
 
 		transform.localEulerAngles = Vector3.zero;
 
-		levelInfo = li;
+		levelInfo = mission;
 
-		int stickersToUnlock = SaveManager.Data.GetStickersRequiredToUnlockInfiniteLevel(li.levelIndex);
+		int stickersToUnlock = SaveManager.Data.GetStickersRequiredToUnlockInfiniteLevel(mission.levelIndex);
 		bool showArrow = !SaveManager.Data.hasTappedFirstInfinite && stickersToUnlock == 0;
 		if (showArrow)
 		{
