@@ -55,17 +55,17 @@ public class NotEnoughButterfliesPanel : MonoBehaviour
 
 		imageCharacterToUnlock.sprite = aCharacterToUnlock;
 
-		int                  bestPackageCost = Int32.MaxValue;
+		int                  bestPackageAmount = Int32.MaxValue;
 		GameConfig.ItemForSale  bestPack     = null;
 		foreach (var item in Constants.Config.shopData.iaps)
 		{
 			if (item.itemID.Contains("ButterfliesForMoney"))
 			{
 				var parameters = item.itemInfo.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-				var addition   = Int32.Parse(parameters[1]);
-				if (addition >= difference && bestPackageCost > addition)
+				var packAmount   = Int32.Parse(parameters[1]);
+				if (packAmount >= difference && bestPackageAmount > packAmount)
 				{
-					bestPackageCost = addition;
+					bestPackageAmount = packAmount;
 					bestPack        = item;
 				}
 			}
@@ -108,14 +108,14 @@ public class NotEnoughButterfliesPanel : MonoBehaviour
 
 		imageCharacterToUnlock.sprite = aCharacterToUnlock;
 
-		int bestPackageCost = Int32.MaxValue;
+		int bestPackageAmount = Int32.MaxValue;
 		foreach (var item in Constants.Config.shopData.ladybugs)
 		{
 			var parameters         = item.itemInfo.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			var addition           = Int32.Parse(parameters[2]);
-			if (addition >= difference && bestPackageCost > addition)
+			var packAmount           = Int32.Parse(parameters[2]);
+			if (packAmount >= difference && bestPackageAmount > packAmount)
 			{
-				bestPackageCost = addition;
+				bestPackageAmount = packAmount;
 				bestPack        = item;
 			}
 		}
