@@ -63,11 +63,11 @@ public class MapPanel : MonoBehaviour
             }
             else
             {
-                string aStartTime = SaveManager.Data.chestData.timeChestStartedOpening;
+                string chestStartTime = SaveManager.Data.chestData.timeChestStartedOpening;
 
                 // A normal chest gets the normal chest timer; others get the special one.
                 secondsUntilChestOpen = PersistentSelfGeneratingSingleton<TimeKeeper>.Instance.SecondsRemaining
-                (aStartTime,
+                (chestStartTime,
                     SaveManager.Data.chestData.availableChests[0].chestType == ChestType.Normal.ToString()
                         ? Constants.Config.chestData.normalChestSecondsToOpen
                         : Constants.Config.chestData.specialChestSecondsToOpen);
