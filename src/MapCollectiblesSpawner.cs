@@ -43,6 +43,6 @@ public class MapCollectiblesSpawner : MonoBehaviour {
         // in 15..25.
         spawnPosition.x += Random.Range(-5f, 5f);
         spawnPosition.y += Random.Range(-5f, 5f);
-        GameObject lb = Instantiate(ladybugsPrefab, spawnPosition, Quaternion.identity, collectiblesSpawnParent);
+        Instantiate(ladybugsPrefab, spawnPosition, Quaternion.identity, collectiblesSpawnParent);
     }
 }
