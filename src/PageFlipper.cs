@@ -36,8 +36,8 @@ public class PageFlipper : MonoBehaviour
     private float initialY;
     private float mouseDistMoved;
     private bool canFlipAgain = true;
-    private Vector3 initialNextTrans;
-    private Vector3 initialPrevTrans;
+    private Vector3 initialNextAngles;
+    private Vector3 initialPrevAngles;
     private bool texturesCreated;
     private bool isPressed;
     public bool useFlippingEffect;
@@ -62,8 +62,8 @@ public class PageFlipper : MonoBehaviour
                 textures[i] = new Texture2D(Screen.width, Screen.height);
             }
 
-            initialNextTrans = rawImageNext.transform.localEulerAngles;
-            initialPrevTrans = rawImagePrev.transform.localEulerAngles;
+            initialNextAngles = rawImageNext.transform.localEulerAngles;
+            initialPrevAngles = rawImagePrev.transform.localEulerAngles;
             imageToRotate = rawImageNext.gameObject;
             rawImageNext.gameObject.SetActive(false);
             rawImagePrev.gameObject.SetActive(false);
@@ -314,8 +314,8 @@ public class PageFlipper : MonoBehaviour
     {
         rawImageNext.gameObject.SetActive(false);
         rawImagePrev.gameObject.SetActive(false);
-        rawImageNext.transform.localEulerAngles = initialNextTrans;
-        rawImagePrev.transform.localEulerAngles = initialPrevTrans;
+        rawImageNext.transform.localEulerAngles = initialNextAngles;
+        rawImagePrev.transform.localEulerAngles = initialPrevAngles;
         // The only place that re-enables input once a flip tween is done.
         canFlipAgain = true;
     }
