@@ -8,13 +8,13 @@ public class PinSelectionAnimation : MonoBehaviour
 	public float         scaleDuration;
 	public float         scaleTarget;
 
-	private LTDescr tw;
+	private LTDescr scaleTween;
 
 	private void OnDisable()
 	{
-		if (tw != null)
+		if (scaleTween != null)
 		{
-			tw.cancel();
+			scaleTween.cancel();
 		}
 	}
 
@@ -22,7 +22,7 @@ public class PinSelectionAnimation : MonoBehaviour
 	{
 		transform.localScale = Vector3.one;
 		
-		tw = LeanTween
+		scaleTween = LeanTween
 			.scale(gameObject, scaleTarget * Vector3.one, scaleDuration)
 			.setLoopPingPong()
 		;
