@@ -13,17 +13,17 @@ public class PanelComingSoon : MonoBehaviour
     {
         if (!SaveManager.Data.wasShownComingSoonPopup)
         {
-            int allLevels = 0;
+            int levelCount = 0;
             foreach (EpisodeInfo ep in SingletonMonoPrefab<LevelManager>.Instance.episodes)
             {
                 foreach (MissionHandler level in ep.levels)
                 {
-                    allLevels++;
+                    levelCount++;
                 }
             }
             // The popup shows once the last unlocked level index reaches the final level. For
             // example, with 30 levels it shows at index 29.
-            if (SaveManager.Data.lastUnlockedLevel >= allLevels - 1)
+            if (SaveManager.Data.lastUnlockedLevel >= levelCount - 1)
             {
                 ActivatePopUp();
             }

@@ -45,9 +45,9 @@ public class PanelLevelDetails : MonoBehaviour
 			friendTextures[i].gameObject.SetActive(true);
 
 			Rect  rect     = new Rect(0f, 0f, friendsToShow[i].user_profilePic.width, friendsToShow[i].user_profilePic.height);
-			Sprite userTexture = Sprite.Create(friendsToShow[i].user_profilePic, rect, new Vector2(0.5f, 0.5f), 100);
+			Sprite userSprite = Sprite.Create(friendsToShow[i].user_profilePic, rect, new Vector2(0.5f, 0.5f), 100);
 
-			friendTextures[i].sprite = userTexture;
+			friendTextures[i].sprite = userSprite;
 
 			if (i >= 2)
 			{

@@ -36,11 +36,11 @@ public class PopUpMessager : MonoBehaviour
 
         // Every image is hidden first. Then any image whose name contains the character's name is
         // shown, so none or several may show.
-        var playerName = SingletonMono<Controller>.Instance.currentCharacter.ToString();
+        var characterName = SingletonMono<Controller>.Instance.currentCharacter.ToString();
         for (int i = 0; i < kwamiImages.Length; i++)
         {
             kwamiImages[i].SetActive(false);
-            if (kwamiImages[i].name.Contains(playerName))
+            if (kwamiImages[i].name.Contains(characterName))
             {
                 kwamiImages[i].SetActive(true);
             }

@@ -28,8 +28,8 @@ public class SimulatedLoading : MonoBehaviour
             float timeRand = Random.Range(min, 3f * max);
             // Scaled wait, so progress stops while Time.timeScale is 0.
             yield return new WaitForSeconds(0.5f);
-            float rand = Random.Range(min, max);
-            progress += rand;
+            float step = Random.Range(min, max);
+            progress += step;
             fillImage.fillAmount = progress;
         }
     }
