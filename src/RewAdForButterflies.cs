@@ -49,8 +49,8 @@ public class RewAdForButterflies : TransactionHandler
 	{
 		base.Setup(aItem);
         shopItem = aItem;
-		string[] tmp = item.configInfo.itemInfo.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
-		butterfliesAmount = int.Parse(tmp[1]);
+		string[] infoParts = item.configInfo.itemInfo.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
+		butterfliesAmount = int.Parse(infoParts[1]);
 
 		aItem.labelCost.text = "Watch Ad";
 		if (aItem.labelCost.GetComponent<LocalizedLabel>() == null)

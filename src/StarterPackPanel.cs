@@ -35,11 +35,11 @@ public class StarterPackPanel : MonoBehaviour
 		GameConfig.ItemForSale starterPackIAP = null;
 		
 		// Uses the first IAP whose display name is "STARTER_PACK".
-		foreach (var ifs in SingletonMonoPrefab<Constants>.Instance.config.shopData.iaps)
+		foreach (var item in SingletonMonoPrefab<Constants>.Instance.config.shopData.iaps)
 		{
-			if (ifs.itemDisplayName == "STARTER_PACK")
+			if (item.itemDisplayName == "STARTER_PACK")
 			{
-				starterPackIAP = ifs;
+				starterPackIAP = item;
 				break;
 			}
 		}
