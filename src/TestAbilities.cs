@@ -9,16 +9,16 @@ public class TestAbilities : MonoBehaviour {
         print(" ######################################################################");
         List<GameConfig.Hero> heros = Constants.Config.heroProfiles.heros;
         
-        foreach (GameConfig.Hero h in heros)
+        foreach (GameConfig.Hero hero in heros)
         {
-            print(h.abilities.Count);
+            print(hero.abilities.Count);
             print(" -----------------");
 
-            foreach (string key in h.abilities.Keys)
+            foreach (string key in hero.abilities.Keys)
             {
-                float v;
-                h.abilities.TryGetValue(key, out v);
-                print(key + " : " + v);
+                float value;
+                hero.abilities.TryGetValue(key, out value);
+                print(key + " : " + value);
             }
             print(" -----------------");
 

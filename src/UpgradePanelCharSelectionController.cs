@@ -52,9 +52,9 @@ public class UpgradePanelCharSelectionController : MonoBehaviour {
     /// <param name="characters3Dprefabs">Characters3 dprefabs.</param>
     private void LoadCharacters(GameObject[] characters3Dprefabs) {
 
-        GameObject[] charsGO = new GameObject[characters3Dprefabs.Length];
+        GameObject[] characters = new GameObject[characters3Dprefabs.Length];
 
-        for (int i = 0; i < charsGO.Length; i++) {
+        for (int i = 0; i < characters.Length; i++) {
 
             GameObject character;
             // The UI-specific model is used when the prefab provides one; otherwise the gameplay
@@ -71,10 +71,10 @@ public class UpgradePanelCharSelectionController : MonoBehaviour {
             character.transform.parent = charSelector.charsHolder;
 			character.GetComponent<CharacterInformation>().SetCharacterForMainMenuLevelSelection();
 
-            charsGO[i] = character;
+            characters[i] = character;
         }
 
-        charSelector.SetAllCharacters(charsGO);
+        charSelector.SetAllCharacters(characters);
     }
 
     /// <summary>
