@@ -19,15 +19,15 @@ public class RotateAround : MonoBehaviour {
 
         if (randomizeRotation) {
 
-            int xvalue = UnityEngine.Random.Range(-1, 2);
-            int yvalue = UnityEngine.Random.Range(-1, 2);
+            int ySign = UnityEngine.Random.Range(-1, 2);
+            int zSign = UnityEngine.Random.Range(-1, 2);
 
-            if (yvalue == 0 && xvalue == 0) {
-                xvalue = UnityEngine.Random.Range(-100, 100) > 0 ? -1 : 1;
+            if (zSign == 0 && ySign == 0) {
+                ySign = UnityEngine.Random.Range(-100, 100) > 0 ? -1 : 1;
             }
 
-            speed.y *= xvalue;
-            speed.z *= yvalue;
+            speed.y *= ySign;
+            speed.z *= zSign;
         }
 
     }
