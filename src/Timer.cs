@@ -73,9 +73,9 @@ public class Timer : MonoBehaviour {
     void Update () {
         // Real time ignores Time.timeScale. deltaTime scales with it and is 0 while paused. speed
         // multiplies either, so at 1.5 a 10-second timer ends in about 6.7 seconds.
-        float realtimeDelta = useRealTime ? Time.realtimeSinceStartup - lastRealTime : Time.deltaTime;
+        float delta = useRealTime ? Time.realtimeSinceStartup - lastRealTime : Time.deltaTime;
 
-        timeRemaining -= realtimeDelta * speed;
+        timeRemaining -= delta * speed;
         lastRealTime = Time.realtimeSinceStartup;
         // The tick passes the previous whole second, so going from 5.2 to 4.9 passes 5. A long
         // frame that skips several seconds ticks only once.
