@@ -8,7 +8,7 @@ public class AutoDisable : MonoBehaviour
 {
     public float autoDisableAfterSeconds = 1.5f;
 
-    private Coroutine crt;
+    private Coroutine disableRoutine;
 
     IEnumerator Delay()
     {
@@ -18,12 +18,12 @@ public class AutoDisable : MonoBehaviour
 
     private void OnDisable()
     {
-        if (crt != null)
-            StopCoroutine(crt);
+        if (disableRoutine != null)
+            StopCoroutine(disableRoutine);
     }
 
     private void OnEnable()
     {
-        crt = StartCoroutine(Delay());
+        disableRoutine = StartCoroutine(Delay());
     }
 }
