@@ -7,28 +7,28 @@ public class FPSCounter : MonoBehaviour {
 	private float fps;
 	private int frameCount;
 	private float nextUpdate;
-	private readonly GUIStyle style = new GUIStyle ();
-	private readonly GUIStyle style2 = new GUIStyle ();
+	private readonly GUIStyle fpsStyle = new GUIStyle ();
+	private readonly GUIStyle buildStyle = new GUIStyle ();
 	[SerializeField] private float fontSize;
 	[SerializeField] private float height = 50;
 
 	void OnGUI () {
 		// The counter only draws when debug is on; frames are counted regardless.
 		if (UnitySingleton<OperationalManager>.Instance.isDebug) {
-			GUI.Label (new Rect (0, 0, 30, height), fps.ToString (), style);
-			GUI.Label (new Rect (0, height, 30, height), "build " + UnitySingleton<OperationalManager>.Instance.buildVersion, style2);
+			GUI.Label (new Rect (0, 0, 30, height), fps.ToString (), fpsStyle);
+			GUI.Label (new Rect (0, height, 30, height), "build " + UnitySingleton<OperationalManager>.Instance.buildVersion, buildStyle);
 		}
 	}
 
 	void Start () {
-		style.fontSize = 30;
-		style.normal.textColor = textCol;
-		style.font = fontUsed;
+		fpsStyle.fontSize = 30;
+		fpsStyle.normal.textColor = textCol;
+		fpsStyle.font = fontUsed;
 		nextUpdate = Time.time;
 
-		style2.fontSize = 20;
-		style2.normal.textColor = textCol;
-		style2.font = fontUsed;
+		buildStyle.fontSize = 20;
+		buildStyle.normal.textColor = textCol;
+		buildStyle.font = fontUsed;
 	}
 
 	void Update () {
