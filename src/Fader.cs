@@ -35,7 +35,7 @@ public class Fader : MonoBehaviour
 
                 // Estimated time makes the tween ignore the time scale, and the coroutine waits in
                 // real time too, so with a paused time scale the hide and unlock still arrive.
-                LeanTween.value(gameObject, ValueTo, 0, 1, duration)
+                LeanTween.value(gameObject, SetAlpha, 0, 1, duration)
                         .setOnComplete(onComplete)
                         .setEase(ease).setUseEstimatedTime(true);
 
@@ -67,9 +67,9 @@ public class Fader : MonoBehaviour
                 isBusy = false;
         }
 
-        private void ValueTo(float val)
+        private void SetAlpha(float alpha)
         {
-                color.a = val;
+                color.a = alpha;
                 image.color = color;
         }
 }
