@@ -8,10 +8,10 @@ public class FogApply : MonoBehaviour
     /// </summary>
     void Awake ()
     {
-        var lp = GetComponent<LightAndFogPresets>();
+        var presets = GetComponent<LightAndFogPresets>();
 
-        RenderSettings.fog = lp.isFogEnabled;
-        RenderSettings.fogStartDistance = lp.fogStart;
-        RenderSettings.fogEndDistance   = lp.fogEnd;
+        RenderSettings.fog = presets.isFogEnabled;
+        RenderSettings.fogStartDistance = presets.fogStart;
+        RenderSettings.fogEndDistance   = presets.fogEnd;
     }
 }
