@@ -23,15 +23,15 @@ public class GameConsole : SingletonMonoPrefab<GameConsole>
         Debug.Log(aMessage);
     }
 
-    public static void LogFormat(string v, params object[] objs)
+    public static void LogFormat(string format, params object[] args)
     {
         if (Instance.enableLogs)
         {
-            Instance.labelLogs.text += "\n" + string.Format(v, objs);
+            Instance.labelLogs.text += "\n" + string.Format(format, args);
             Instance.buttonClear.gameObject.SetActive(true);
         }
 
-        Debug.LogFormat(v, objs);
+        Debug.LogFormat(format, args);
     }
 
     protected override void OnCreation()
