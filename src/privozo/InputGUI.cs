@@ -6,12 +6,12 @@ namespace privozo {
 
 		private static List<TouchGUI> touchList = new List<TouchGUI>();
 		
-		private static int lastFrameTouches = -1;
+		private static int lastTouchFrame = -1;
 		public static List<TouchGUI> touches {
 			get {
 				// Rebuilt at most once per frame, so every caller in that frame shares the same
 				// list instance.
-				if (lastFrameTouches != Time.frameCount) {
+				if (lastTouchFrame != Time.frameCount) {
 					touchList.Clear();
 					
 					int count = ConditionalCompile.InputTouchCount();
@@ -19,7 +19,7 @@ namespace privozo {
 						touchList.Add(ConditionalCompile.GetTouch(id));
 					}
 					
-					lastFrameTouches = Time.frameCount;
+					lastTouchFrame = Time.frameCount;
 				}
 				
 				return touchList;
