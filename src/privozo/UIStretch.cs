@@ -21,15 +21,15 @@ namespace privozo {
 		private void SetScale () {
 			float z = transform.localPosition.z;
 			
-			Vector3 a = m_camera.ViewportToWorldPoint(new Vector3(0, 1, z));
-			Vector3 b = m_camera.ViewportToWorldPoint(new Vector3(1, 1, z));
+			Vector3 topLeft = m_camera.ViewportToWorldPoint(new Vector3(0, 1, z));
+			Vector3 topRight = m_camera.ViewportToWorldPoint(new Vector3(1, 1, z));
 			
 			Vector3 scale = transform.localScale;
-			scale.x = (a - b).magnitude;
+			scale.x = (topLeft - topRight).magnitude;
 			
-			Vector3 c = m_camera.ViewportToWorldPoint(new Vector3(0, 0, z));
+			Vector3 bottomLeft = m_camera.ViewportToWorldPoint(new Vector3(0, 0, z));
 			
-			scale.y = (c - a).magnitude;
+			scale.y = (bottomLeft - topLeft).magnitude;
 			transform.localScale = scale;
 		}
 	}
