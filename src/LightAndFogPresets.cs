@@ -38,12 +38,12 @@ public class LightAndFogPresets : MonoBehaviour
             return;
 
         var lights  = FindObjectsOfType<Light>();
-        foreach (var l in lights)
+        foreach (var sceneLight in lights)
         {
-            if (l.name.StartsWith("Main"))
-                mainLight = l;
-            if (l.name.StartsWith("Secondary"))
-                secondaryLight = l;
+            if (sceneLight.name.StartsWith("Main"))
+                mainLight = sceneLight;
+            if (sceneLight.name.StartsWith("Secondary"))
+                secondaryLight = sceneLight;
         }
     }
 
