@@ -17,7 +17,7 @@ public class NestedPrefab : MonoBehaviour {
         Debug.LogFormat("Replace old {0} with new {1}", this.name, originalPrefab.name);
         // The parent is passed in the call, and the local pose is then copied so the replacement
         // sits exactly where this object was.
-        GameObject newGo = (GameObject)Instantiate(originalPrefab, transform.parent, true);
+        GameObject newGo = Instantiate(originalPrefab, transform.parent, true);
         newGo.transform.parent = transform.parent;
         newGo.transform.localPosition = transform.localPosition;
         newGo.transform.localRotation = transform.localRotation;
@@ -31,9 +31,9 @@ public class NestedPrefab : MonoBehaviour {
             DestroyImmediate(nestedPrefab);
         }
         // The new object keeps the prefab reference, so Replace can be run on it again.
-        NestedPrefab nestedPrefab2 = newGo.AddComponent<NestedPrefab>();
-        nestedPrefab2.originalPrefab = originalPrefab;
-        return nestedPrefab2;
+        NestedPrefab freshNestedPrefab = newGo.AddComponent<NestedPrefab>();
+        freshNestedPrefab.originalPrefab = originalPrefab;
+        return freshNestedPrefab;
 	}
 
 }
