@@ -24,7 +24,7 @@ public class OrbitObject : MonoBehaviour {
                     iTween.PutOnPath(orbitedObjects[i].transform, circlePath.ToArray(), pathPercents[i]);
                     // Aims at the point 0.05 further along, so the object faces its direction of
                     // travel.
-                    orbitedObjects[i].transform.transform.LookAt(iTween.PointOnPath(circlePath.ToArray(), pathPercents[i] + 0.05f));
+                    orbitedObjects[i].transform.LookAt(iTween.PointOnPath(circlePath.ToArray(), pathPercents[i] + 0.05f));
                     // Moves by a fixed amount per physics step, so one lap takes 2000 fixed steps.
                     pathPercents[i] += 0.0005f;
                 }
@@ -45,9 +45,9 @@ public class OrbitObject : MonoBehaviour {
             placeHolders[i] = transform.GetChild(i);
         }
         // Path order follows child names, not hierarchy order.
-        Transform[] placeHoldersSorted = placeHolders.OrderBy(go => go.name).ToArray();
+        Transform[] placeHoldersSorted = placeHolders.OrderBy(placeHolder => placeHolder.name).ToArray();
         for (int i = 0; i < placeHoldersSorted.Length; i++) {
-            circlePath.Add(new Vector3(placeHoldersSorted[i].position.x, placeHoldersSorted[i].position.y, placeHoldersSorted[i].transform.position.z));
+            circlePath.Add(new Vector3(placeHoldersSorted[i].position.x, placeHoldersSorted[i].position.y, placeHoldersSorted[i].position.z));
         }        
     }
 }
