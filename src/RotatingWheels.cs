@@ -10,7 +10,7 @@ public class RotatingWheels : MonoBehaviour
     private Vector3 oldPosition;
     private Vector3 newPosition;
     private Vector3 difference;
-    private float sum;
+    private float negatedDistance;
     private float rotationSpeed = -10;
 
     void Awake()
@@ -24,8 +24,8 @@ public class RotatingWheels : MonoBehaviour
         newPosition = transform.position;
         difference = newPosition - oldPosition;
         // The distance moved, whatever its direction.
-        sum = -1f * difference.magnitude;
-        transform.Rotate(rotationSpeed * rotationVector * sum, Space.Self);
+        negatedDistance = -1f * difference.magnitude;
+        transform.Rotate(rotationSpeed * rotationVector * negatedDistance, Space.Self);
         oldPosition = newPosition;
     }
 }
