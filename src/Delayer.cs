@@ -32,21 +32,21 @@ public class Delayer : MonoBehaviour
                 // integer or this throws.
                 if (countAmount) {
 
-                        TextMeshProUGUI amount = GetComponent<TextMeshProUGUI>();
-                        float aim = int.Parse(amount.text);
-                        amount.text = string.Empty;
+                        TextMeshProUGUI amountLabel = GetComponent<TextMeshProUGUI>();
+                        float targetAmount = int.Parse(amountLabel.text);
+                        amountLabel.text = string.Empty;
 
                         // Amounts of 1 or less finish almost at once instead of using the full
                         // count time.
-                        var duration = aim > 1 ? secondsToCount : 0.1f;
+                        var duration = targetAmount > 1 ? secondsToCount : 0.1f;
 
                         LeanTween.value(gameObject,
-                                        (float x) =>
+                                        (float value) =>
                                         {
                                                 // Truncates toward zero, so the shown value only
                                                 // reaches the target on the final frame.
-                                                amount.text = ((int)x).ToString();
-                                        }, 0f, aim, duration)
+                                                amountLabel.text = ((int)value).ToString();
+                                        }, 0f, targetAmount, duration)
                                 .setEase(countEase)
                                 .setDelay(secondsToDelay)
                                 .setOnComplete(DoComplete);
