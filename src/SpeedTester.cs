@@ -27,7 +27,7 @@ public class SpeedTester : MonoBehaviour {
         text.text = value.ToString();
 
         // The lambda reads the toggle itself, not the bool it is passed.
-        onToggle = (bool a) => ToggleValueChanged(useTestSpeedToggle);
+        onToggle = (bool isOn) => ToggleValueChanged(useTestSpeedToggle);
         useTestSpeedToggle.onValueChanged.AddListener(onToggle);
     }
 
