@@ -34,14 +34,14 @@ public class CheatController : MonoBehaviour
     /// </summary>
     public void OnUnlockLeveXl(int levelIndex)
     {
-        int i = 0;
+        int levelNumber = 0;
         for (int j = 0; j < SingletonMonoPrefab<LevelManager>.Instance.episodes.Length; j++)
         {
             for (int k = 0; k < SingletonMonoPrefab<LevelManager>.Instance.episodes[j].levels.Length; k++)
             {
-                i++;
-                // i counts the current level. The check below also leaves the episode loop.
-                if (i > levelIndex)
+                levelNumber++;
+                // levelNumber counts the current level. The check below also leaves the episode loop.
+                if (levelNumber > levelIndex)
                 {
                     // break out of both
                     break;
@@ -50,7 +50,7 @@ public class CheatController : MonoBehaviour
                 SaveManager.Data.SetStarsForLevel(3, SingletonMonoPrefab<LevelManager>.Instance.episodes[j].levels[k]);
                 
             }
-            if (i > levelIndex)
+            if (levelNumber > levelIndex)
             {
                 break;
             }
