@@ -19,9 +19,9 @@ namespace privozo {
 				return;
 			}
 			
-			Vector3 p = m_camera.ViewportToWorldPoint(viewportPos);
+			Vector3 anchorPosition = m_camera.ViewportToWorldPoint(viewportPos);
 			Gizmos.color = Color.yellow; 
-			Gizmos.DrawSphere(p, 0.1f);
+			Gizmos.DrawSphere(anchorPosition, 0.1f);
 			
 			SetPosition();
 		}
@@ -29,8 +29,7 @@ namespace privozo {
 		private void SetPosition () {
 			// viewportPos x and y run from 0 to 1 across the view; z is the world distance in
 			// front of the camera.
-			Vector3 p = m_camera.ViewportToWorldPoint(viewportPos);
-			transform.position = p;
+			transform.position = m_camera.ViewportToWorldPoint(viewportPos);
 		}
 	}
 }
