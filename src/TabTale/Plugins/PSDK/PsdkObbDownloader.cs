@@ -62,7 +62,7 @@ namespace TabTale.Plugins.PSDK
                 }
 
                 String url = RemoteAssetUrlFromPsdkConfig();
-                String obbFileName = GetMainObbFileName();
+                String ObbFileName = GetMainObbFileName();
                 if (url != null)
                 {
                     Debug.Log("TabTale.Plugins.PSDK.PsdkObbDownloader:" + url);
@@ -72,9 +72,9 @@ namespace TabTale.Plugins.PSDK
                     Debug.Log("TabTale.Plugins.PSDK.PsdkObbDownloader: remoteUrl in null");
                 }
 
-                if (obbFileName != null)
+                if (ObbFileName != null)
                 {
-                    Debug.Log("TabTale.Plugins.PSDK.PsdkObbDownloader:" + obbFileName);
+                    Debug.Log("TabTale.Plugins.PSDK.PsdkObbDownloader:" + ObbFileName);
                 }
                 else
                 {
@@ -99,9 +99,9 @@ namespace TabTale.Plugins.PSDK
                 {
                     // If either part is null, TestObbFullUrl keeps its previous value and the size
                     // is read from that.
-                    if ((url != null) && (obbFileName != null))
+                    if ((url != null) && (ObbFileName != null))
                     {
-                        m_obbDownloader.TestObbFullUrl = url + "/" + obbFileName;
+                        m_obbDownloader.TestObbFullUrl = url + "/" + ObbFileName;
                     }
 
                     // we do this only if the apk was not downloaded from the play store
