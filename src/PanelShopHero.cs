@@ -74,7 +74,7 @@ public class PanelShopHero : MonoBehaviour
                 SaveManager.Data.unlockedCharacters.Add(heroConfigPairNames[1]);
                 SaveManager.Instance.SaveLocally();
                 SingletonMonoPrefab<Constants>.Instance.NotifySubscriptionInfoChanged();
-                LogCharacterUnlockTransaction(analyticsCharUnlockName, price, currencyType);
+                LogUnlockTransaction(analyticsCharUnlockName, price, currencyType);
                 // Running Initialize again flips the panel to the unlocked state, because
                 // IsCharacterUnlocked now finds the names.
                 Initialize();
@@ -105,29 +105,29 @@ public class PanelShopHero : MonoBehaviour
     /// The transaction event takes nested dictionaries: "items" is an array of {item: {...}} and
     /// "virtualCurrencies" is an array of {virtualCurrency: {...}}.
     /// </summary>
-    private void LogCharacterUnlockTransaction(string product, int price, Currency currency)
+    private void LogUnlockTransaction(string product, int price, Currency currency)
     {
-        var receivedProducts = new Dictionary<string, object>();
-        var itemEntry = new Dictionary<string, object>();
+        var itemValues = new Dictionary<string, object>();
+        var itemEvent = new Dictionary<string, object>();
         var item = new Dictionary<string, object>();
         item.Add("itemAmount", 1);
         item.Add("itemName", product);
         item.Add("itemType", "PlayableCharacter");
-        itemEntry.Add("item", item);
-        var items = new object[] { itemEntry };
-        receivedProducts.Add("items", items);
+        itemEvent.Add("item", item);
+        var itemsEvents = new object[] { itemEvent };
+        itemValues.Add("items", itemsEvents);
 
         // Butterflies are reported as the premium currency and every other currency as grind.
         var currType = currency == Currency.Butterflies ? "PREMIUM" : "GRIND";
-        var spentProducts = new Dictionary<string, object>();
-        var currencyEntry = new Dictionary<string, object>();
+        var gameValues = new Dictionary<string, object>();
+        var spendEvent = new Dictionary<string, object>();
         var virtualCurrency = new Dictionary<string, object>();
         virtualCurrency.Add("virtualCurrencyAmount", price);
         virtualCurrency.Add("virtualCurrencyName", currency.ToString());
         virtualCurrency.Add("virtualCurrencyType", currType);
-        currencyEntry.Add("virtualCurrency", virtualCurrency);
-        var currencies = new object[] { currencyEntry };
-        spentProducts.Add("virtualCurrencies", currencies);
-        Anl.LogTransactionDict("UnlockCharacter", receivedProducts, spentProducts);
+        spendEvent.Add("virtualCurrency", virtualCurrency);
+        var spendEvents = new object[] { spendEvent };
+        gameValues.Add("virtualCurrencies", spendEvents);
+        Anl.LogTransactionDict("UnlockCharacter", itemValues, gameValues);
     }
 }

@@ -67,27 +67,27 @@ public class PanelShopUpgrade : MonoBehaviour
 
             SaveManager.Instance.SaveLocally();
 
-            var receivedProducts = new Dictionary<string, object>();
-            var itemEntry = new Dictionary<string, object>();
+            var itemValues = new Dictionary<string, object>();
+            var itemEvent = new Dictionary<string, object>();
             var item = new Dictionary<string, object>();
             item.Add("itemAmount", 1);
             item.Add("itemName", id);
             item.Add("itemType", "Upgrade");
-            itemEntry.Add("item", item);
-            var items = new object[] { itemEntry };
-            receivedProducts.Add("items", items);
+            itemEvent.Add("item", item);
+            var itemsEvents = new object[] { itemEvent };
+            itemValues.Add("items", itemsEvents);
 
             var currType = "GRIND";
-            var spentProducts = new Dictionary<string, object>();
-            var currencyEntry = new Dictionary<string, object>();
+            var gameValues = new Dictionary<string, object>();
+            var spendEvent = new Dictionary<string, object>();
             var virtualCurrency = new Dictionary<string, object>();
             virtualCurrency.Add("virtualCurrencyAmount", cost);
             virtualCurrency.Add("virtualCurrencyName", "Ladybugs");
             virtualCurrency.Add("virtualCurrencyType", currType);
-            currencyEntry.Add("virtualCurrency", virtualCurrency);
-            var currencies = new object[] { currencyEntry };
-            spentProducts.Add("virtualCurrencies", currencies);
-            Anl.LogTransactionDict("Upgrade_" + id, receivedProducts, spentProducts);
+            spendEvent.Add("virtualCurrency", virtualCurrency);
+            var spendEvents = new object[] { spendEvent };
+            gameValues.Add("virtualCurrencies", spendEvents);
+            Anl.LogTransactionDict("Upgrade_" + id, itemValues, gameValues);
 
             Anl.LogSkillUpgraded(id, id, currentLevel, currentLevel + 1);
         } else
