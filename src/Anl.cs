@@ -236,7 +236,7 @@ public static class Anl
         
 
 		objects.Add(Params.currentRunStars);
-		objects.Add(model.StarsAquired);
+		objects.Add(model.StarsAcquired);
 		objects.Add(Params.objectiveScore);
 		objects.Add(progress);
 		objects.Add(Params.rvRevive);
@@ -255,13 +255,13 @@ public static class Anl
 	/// </summary>
 	static List<object> CollectParamsSkills(List<object> objects, GameModel model, GameView view)
 	{
-		foreach (KeyValuePair<string, int> item in model.powerupController.analPowerupData)
+		foreach (KeyValuePair<string, int> item in model.powerupController.analyticsPowerupData)
 		{
 			// Keys containing "Yoyo" are skipped, so they need no matching Params member.
 			if (item.Key.Contains("Yoyo"))
 				continue;
 
-			// Every key in analPowerupData other than the "Yoyo" ones must exactly match a Params
+			// Every key in analyticsPowerupData other than the "Yoyo" ones must exactly match a Params
 			// member name, such as skillCollectedMagnet. Enum.Parse throws on any other key and
 			// the whole mission event is lost.
 			Params key = (Params)Enum.Parse(typeof(Params), item.Key);
@@ -1091,7 +1091,7 @@ public static class Anl
 	/// <summary>
 	/// This event sends no missionType, unlike most other UI interaction events.
 	/// </summary>
-	public static void LogEventSubscriptionUiInteracion(string action, string location, string type)
+	public static void LogEventSubscriptionUiInteraction(string action, string location, string type)
 	{
 		string levelIndex = SaveManager.Data.lastSelectedLevel.ToString();
 		if (levelIndex.Length <= 1)
@@ -1107,7 +1107,7 @@ public static class Anl
 			Params.missionID, levelIndex);
 	}
 
-	public static void LogEventPowerupUsedUiInteracion(string action, string location, string name, string type)
+	public static void LogEventPowerupUsedUiInteraction(string action, string location, string name, string type)
 	{
 		string levelIndex = SaveManager.Data.lastSelectedLevel.ToString();
 		if (levelIndex.Length <= 1)

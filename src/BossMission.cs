@@ -43,7 +43,7 @@ public class BossMission : MissionHandler
         }
     }
 
-    public override int StarsAquired
+    public override int StarsAcquired
     {
         get
         {

@@ -421,7 +421,7 @@ public class CharacterSelector : MonoBehaviour
                     // run would otherwise add another click handler.
                     parentUnlockCharacters.GetComponent<Button>().onClick.RemoveAllListeners();
 
-                    string heroesPairName = SingletonMonoPrefab<Constants>.Instance.GetHeroPariKey(unlockableCharacter.charName);
+                    string heroesPairName = SingletonMonoPrefab<Constants>.Instance.GetHeroPairKey(unlockableCharacter.charName);
                     bool showFreeRun = GetFreeRunStatus(heroesPairName);
                     view.buttonPlay.gameObject.SetActive(false);
                     buyCharactersButtonHolder.SetActive(!showFreeRun);

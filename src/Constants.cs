@@ -83,7 +83,7 @@ public class Constants : SingletonMonoPrefab<Constants>
     public bool playerIsInLevel = false;
     public bool shouldCheckSubscriptionFromService = true;
 
-    public string GetHeroPariKey(string heroName)
+    public string GetHeroPairKey(string heroName)
     {
         switch (heroName)
         {

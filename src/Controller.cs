@@ -35,7 +35,7 @@ public class Controller : SingletonMono<Controller>
 
     [System.NonSerialized] public bool isGameOver;
     [System.NonSerialized] public bool controlEnabled = true;
-    [System.NonSerialized] public bool cannotChanceLane;
+    [System.NonSerialized] public bool cannotChangeLane;
     [System.NonSerialized] public bool landedOnCar;
     [System.NonSerialized] public bool isKicking;
     /// <summary>Lane 0, 1 or 2, from -x to +x.</summary>
@@ -129,7 +129,7 @@ public class Controller : SingletonMono<Controller>
         isStopping = false;
         controlsLocked = false;
         controlEnabled = true;
-        cannotChanceLane = false;
+        cannotChangeLane = false;
         landedOnCar = false;
         tutorialInfo = null;
         lastObstacleHit = string.Empty;
@@ -424,7 +424,7 @@ public class Controller : SingletonMono<Controller>
     /// </summary>
     void ChangeLane(int aDir)
     {
-        if (cannotChanceLane)
+        if (cannotChangeLane)
             return;
         if (isWallrunning)
         {
@@ -690,7 +690,7 @@ public class Controller : SingletonMono<Controller>
         Anl.LogObstacleHit(lastObstacleHit);
         onPlayerCrashed.Invoke();
         if (Game)
-            Game.OnPlayerDieded();
+            Game.OnPlayerDied();
     }
 
     /// <summary>

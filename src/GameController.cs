@@ -134,7 +134,7 @@ public class GameController : SingletonMono<GameController>
         else if (Constants.Instance.IsEligibleForSubscription)
         {
             Anl.lastSubscriptionLocation = SubscriptionImpressionLocations.vipMission;
-            Anl.LogEventSubscriptionUiInteracion("Impression", Anl.lastSubscriptionLocation.ToString(), "Button");
+            Anl.LogEventSubscriptionUiInteraction("Impression", Anl.lastSubscriptionLocation.ToString(), "Button");
             view.ShowSubscribePage();
         }
     }
@@ -425,7 +425,7 @@ public class GameController : SingletonMono<GameController>
         model.onHitSideStumble.Invoke();
     }
 
-    public void OnPlayerDieded()
+    public void OnPlayerDied()
     {
         model.SetupDeath();
         model.OnPlayerDead();
@@ -457,7 +457,7 @@ public class GameController : SingletonMono<GameController>
 
     public void OnPlayerFinishedEscapeSequence()
     {
-        if (PersistentData.CurrentLevel.ShouldShowGameHUDAtBegining)
+        if (PersistentData.CurrentLevel.ShouldShowGameHUDAtBeginning)
         {
             view.ShowGameHud(true);
         }
@@ -483,9 +483,9 @@ public class GameController : SingletonMono<GameController>
         if (!(PersistentData.CurrentLevel is InfiniteLevel))
         {
             var previousStars = SaveManager.Data.GetStarsForLevel(PersistentData.CurrentLevel);
-            if (model.StarsAquired > previousStars)
+            if (model.StarsAcquired > previousStars)
             {
-                SaveManager.Data.SetStarsForLevel(model.StarsAquired, PersistentData.CurrentLevel);
+                SaveManager.Data.SetStarsForLevel(model.StarsAcquired, PersistentData.CurrentLevel);
             }
 
             // Boss missions count as complete only at three times the pass progress; other levels

@@ -227,11 +227,11 @@ public class GameModel : MonoBehaviour
 		}
 	}
 
-	public int StarsAquired
+	public int StarsAcquired
 	{
 		get
 		{
-			return PersistentData.CurrentLevel.StarsAquired;
+			return PersistentData.CurrentLevel.StarsAcquired;
 		}
 	}
 

@@ -495,7 +495,7 @@ public class GameView : MonoBehaviour
         // stars, or in any VIP mission; otherwise it counts as a win.
         if (PersistentData.CurrentLevel is InfiniteLevel ||
             PersistentData.CurrentLevel.currentProgress < PersistentData.CurrentLevel.goals[0] ||
-            PersistentData.CurrentLevel is BossMission && PersistentData.CurrentLevel.StarsAquired < 3 ||
+            PersistentData.CurrentLevel is BossMission && PersistentData.CurrentLevel.StarsAcquired < 3 ||
             PersistentData.CurrentLevel.missionType == MissionType.Vip)
         {
             // The score is registered only on the failed branch.

@@ -11,5 +11,5 @@ public interface IPluginServices
     void HideBanners();
     void SendNotification(TimeSpan delay, string title, string message, Color32 bgColor, bool sound, bool vibrate, bool lights,
                                        string bigIcon, string soundName, MonoBehaviour handler, params string[] messageCallbacks);
-    void CancellAllNotifications();
+    void CancelAllNotifications();
 }

@@ -43,7 +43,7 @@ public class InfiniteLevel : MissionHandler
         }
     }
     
-    public override bool ShouldShowGameHUDAtBegining
+    public override bool ShouldShowGameHUDAtBeginning
     {
         get
         {

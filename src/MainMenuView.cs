@@ -412,7 +412,7 @@ public class MainMenuView : MonoBehaviour
 		SingletonMonoPrefab<Constants>.Instance.showedSubscriptionPromoOnSessionStart = true;
 		SingletonMonoPrefab<Constants>.Instance.lastTimeSubscriptionPromoWasShowed = PersistentSelfGeneratingSingleton<TimeKeeper>.Instance.GetLegitServerNowTime();
 		SingletonMonoPrefab<Constants>.Instance.levelsPassedForSubscriptionCondition = 0;
-		Anl.LogEventSubscriptionUiInteracion("Impression", Anl.lastSubscriptionLocation.ToString(), "Impression");
+		Anl.LogEventSubscriptionUiInteraction("Impression", Anl.lastSubscriptionLocation.ToString(), "Impression");
 	}
 
     void OnDisable()

@@ -286,7 +286,7 @@ public abstract class MissionHandler : MonoBehaviour
         }
     }
 
-    public virtual bool ShouldShowGameHUDAtBegining
+    public virtual bool ShouldShowGameHUDAtBeginning
     {
         get
         {
@@ -297,7 +297,7 @@ public abstract class MissionHandler : MonoBehaviour
     /// <summary>
     /// Stars come from the highest goal that progress has reached. InfiniteLevel returns -1.
     /// </summary>
-    public virtual int StarsAquired
+    public virtual int StarsAcquired
     {
         get
         {

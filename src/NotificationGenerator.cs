@@ -5,7 +5,7 @@ public class NotificationGenerator : MonoBehaviour
 {
 	private void Awake()
 	{
-		PluginManager.CancellAllNotifications();
+		PluginManager.CancelAllNotifications();
 	}
 
 	private void OnApplicationFocus(bool focus)
@@ -89,7 +89,7 @@ public class NotificationGenerator : MonoBehaviour
 		}
 		else
 		{
-			PluginManager.CancellAllNotifications();
+			PluginManager.CancelAllNotifications();
 		}
 	}
 

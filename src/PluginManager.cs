@@ -42,9 +42,9 @@ public static class PluginManager
         Services.SendNotification(delay, title, message, bgColor, sound, vibrate, lights, bigIcon, soundName, handler, messageCallbacks);
     }
 
-    public static void CancellAllNotifications()
+    public static void CancelAllNotifications()
     {
-        Services.CancellAllNotifications();
+        Services.CancelAllNotifications();
     }
 }
 
@@ -107,7 +107,7 @@ public class RealServices : IPluginServices
         NotificationManager.SendWithAppIcon(delay, title, message, bgColor, NotificationIcon.Message);
     }
 
-    public void CancellAllNotifications()
+    public void CancelAllNotifications()
     {
         NotificationManager.CancelAll();
     }

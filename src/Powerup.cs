@@ -109,11 +109,11 @@ public class Powerup : PickUpAble
 
 		string analyticsKey = "skillShown" + GetType ().ToString ();
 
-		if (!powerupController.analPowerupData.ContainsKey (analyticsKey)) {
+		if (!powerupController.analyticsPowerupData.ContainsKey (analyticsKey)) {
 			yield break;
 		}
 		
-		powerupController.analPowerupData [analyticsKey]++; 
+		powerupController.analyticsPowerupData [analyticsKey]++; 
 
 		yield break;
 	}

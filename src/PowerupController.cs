@@ -21,16 +21,16 @@ public class PowerupController : MonoBehaviour
 
     public List<Powerup> currentPowerups = new List<Powerup>();
 
-    public Dictionary<string, int> analPowerupData = new Dictionary<string, int>();
+    public Dictionary<string, int> analyticsPowerupData = new Dictionary<string, int>();
 
     public void ActivatePowerup(Powerup powerup)
     {
         // Only keys registered in Awake are counted; any other powerup type only logs a warning.
         string analyticsKey = string.Format("skillCollected{0}", powerup.GetType().ToString());
-        if (!analPowerupData.ContainsKey(analyticsKey))
+        if (!analyticsPowerupData.ContainsKey(analyticsKey))
             Debug.LogWarningFormat("No powerup {0} found for analytics", analyticsKey);
         else
-            analPowerupData[analyticsKey]++;
+            analyticsPowerupData[analyticsKey]++;
 
         Anl.LogItemCollect(powerup.GetType().ToString(), PersistentData.CurrentLevel.levelIndex);
 
@@ -145,12 +145,12 @@ public class PowerupController : MonoBehaviour
 
         // Sets up the analytics counters at zero; ActivatePowerup only increments keys that
         // already exist.
-        analPowerupData.Add(Anl.Params.skillCollectedMagnet.ToString(), 0);
-        analPowerupData.Add(Anl.Params.skillCollectedMultiplier.ToString(), 0);
-        analPowerupData.Add(Anl.Params.skillCollectedShield.ToString(), 0);
-        analPowerupData.Add(Anl.Params.skillShownMagnet.ToString(), 0);
-        analPowerupData.Add(Anl.Params.skillShownMultiplier.ToString(), 0);
-        analPowerupData.Add(Anl.Params.skillShownShield.ToString(), 0);
+        analyticsPowerupData.Add(Anl.Params.skillCollectedMagnet.ToString(), 0);
+        analyticsPowerupData.Add(Anl.Params.skillCollectedMultiplier.ToString(), 0);
+        analyticsPowerupData.Add(Anl.Params.skillCollectedShield.ToString(), 0);
+        analyticsPowerupData.Add(Anl.Params.skillShownMagnet.ToString(), 0);
+        analyticsPowerupData.Add(Anl.Params.skillShownMultiplier.ToString(), 0);
+        analyticsPowerupData.Add(Anl.Params.skillShownShield.ToString(), 0);
     }
 
     void Update()

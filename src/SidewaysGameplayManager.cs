@@ -23,7 +23,7 @@ public class SidewaysGameplayManager : MonoBehaviour
     {
         SidewaysGameplayEnabled = false;
         camController.ChangeToNormalCamera();
-        playerController.cannotChanceLane = false;
+        playerController.cannotChangeLane = false;
         QualitySettings.shadowDistance = initialShadowDistance;
     }
 
@@ -31,7 +31,7 @@ public class SidewaysGameplayManager : MonoBehaviour
     {
         SidewaysGameplayEnabled = true;
         camController.ChangeToSidewaysCamera();
-        playerController.cannotChanceLane = true;
+        playerController.cannotChangeLane = true;
         QualitySettings.shadowDistance = sidewaysShadowDistance;
     }
 

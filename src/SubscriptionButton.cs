@@ -38,11 +38,11 @@ public class SubscriptionButton : MonoBehaviour
     /// </summary>
     public void OnClick()
     {
-        Anl.LogEventSubscriptionUiInteracion("Click", Anl.lastSubscriptionLocation.ToString(), "Button");
+        Anl.LogEventSubscriptionUiInteraction("Click", Anl.lastSubscriptionLocation.ToString(), "Button");
         
         SingletonMonoPrefab<Constants>.Instance.BuySubscription(() =>
         {
-            Anl.LogEventSubscriptionUiInteracion("Unlocked", Anl.lastSubscriptionLocation.ToString(), "Complete");
+            Anl.LogEventSubscriptionUiInteraction("Unlocked", Anl.lastSubscriptionLocation.ToString(), "Complete");
             // The after-purchase menu handling runs only from the success callback.
             HandleMenusAfterPurchase.Invoke();
         });

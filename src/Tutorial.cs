@@ -21,7 +21,7 @@ public class Tutorial : MissionHandler
         }
     }
     
-    public override bool ShouldShowGameHUDAtBegining
+    public override bool ShouldShowGameHUDAtBeginning
     {
         get
         {

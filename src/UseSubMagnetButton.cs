@@ -157,7 +157,7 @@ public class UseSubMagnetButton : MonoBehaviour
 		}
 
 		//analytics
-		Anl.LogEventPowerupUsedUiInteracion("Used","gamePlay","subscriptionMagnet", "Complete");
+		Anl.LogEventPowerupUsedUiInteraction("Used","gamePlay","subscriptionMagnet", "Complete");
 
 		CheckForMagnets();
 	}

@@ -134,13 +134,13 @@ public class RunTests
         for (int i = 0; i < 170 && !sideways.SidewaysGameplayEnabled; i++) Steer(0.5f);
         float x = c.transform.position.x;
         Play.Do("key LeftArrow", "frames 20");
-        Assert.True(c.cannotChanceLane);
+        Assert.True(c.cannotChangeLane);
         Assert.Equal(x, c.transform.position.x);
         float runTime = (float)typeof(Controller).GetField("runTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(c);
         float factor = SaveManager.Data.GetDifficultyFactor() * SaveManager.Data.playerSkillFactor;
         Assert.Equal(Mathf.Lerp(SaveManager.Data.GetStartSpeed(), SaveManager.Data.GetEndSpeed(), runTime / SaveManager.Data.GetAccelerationTime()) * factor, c.CurrentLevelSpeed, 2);
         for (int i = 0; i < 30 && sideways.SidewaysGameplayEnabled; i++) Steer(1);
-        Assert.False(c.cannotChanceLane);
+        Assert.False(c.cannotChangeLane);
     }
 
     [Fact]
